@@ -1,0 +1,38 @@
+namespace Script.Data.Enum
+{
+	/// <summary>
+	/// Starts at 1, so 0 matches no member. The values run in order from SEAL_OFF_SCROLL 1 to
+	/// TREASURE_BOX 28, so inserting a member shifts every later value.
+	/// </summary>
+	public enum E_BasisItem
+	{
+		SEAL_OFF_SCROLL = 1,
+		UPGRADE_EXP_STONE,
+		UPGRADE_LUCKY_STONE,
+		SOUL_B,
+		SOUL_A,
+		SOUL_S,
+		PET_FOOD_S,
+		PET_FOOD_M,
+		PET_FOOD_L,
+		PET_UPGRADE_STONE_D,
+		PET_UPGRADE_STONE_C,
+		PET_UPGRADE_STONE_B,
+		PET_UPGRADE_STONE_A,
+		COSTUME_SHAPE_FIX_SCROLL,
+		COSTUME_OPTION_FIX_SCROLL,
+		COSTUME_GRADE_FIX_SCROLL,
+		RESURRECTION_FEATHERS,
+		ITEM_OPTION_INIT_WEAPON,
+		ITEM_OPTION_INIT_ARMOR,
+		ITEM_OPTION_INIT_EARRINGS,
+		ITEM_OPTION_INIT_RING,
+		ITEM_OPTION_INIT_BRACELET,
+		ITEM_OPTION_INIT_NECKLACE,
+		BRONZE_KEY,
+		SILVER_KEY,
+		GOLD_KEY,
+		LUCKY_KEY,
+		TREASURE_BOX
+	}
+}
