@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Constants;
+using static Constants;
 using Script.UI.Base;
 using Script.UI.Control;
 using Script.GameSystem.Manager;

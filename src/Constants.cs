@@ -248,6 +248,25 @@ public static class Constants
     }
 
     /// <summary>
+    /// 특정 timeStamp 값으로 utc와 차이 구하기: ts is the time left until to (plusHour hours later),
+    /// or with reverse the time since it; the result is whether that span is positive.
+    /// </summary>
+    public static bool TimeStampLeftUtc(long to, long delay, out TimeSpan ts, bool reverse = false, long multiplyTicks = 10000, int plusHour = 0)
+    {
+        return DateTimeLeftUtc(TimeStampToDateTimeUtc(to, multiplyTicks).AddHours(plusHour), delay, out ts, reverse);
+    }
+
+    /// <summary>
+    /// The span between to and the current UTC time shifted by delay ticks, as DateTimeLeftUtcBool judges it.
+    /// </summary>
+    public static bool DateTimeLeftUtc(DateTime to, long delay, out TimeSpan ts, bool reverse = false)
+    {
+        long utcNow = DateTime.UtcNow.Ticks + delay;
+        ts = new TimeSpan(reverse ? utcNow - to.Ticks : to.Ticks - utcNow);
+        return ts.Ticks > 0;
+    }
+
+    /// <summary>
     /// 인자로 들어온 타입으로 string 변환
     /// </summary>
     public static string DateTimeToString(DateTime time, string format)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Script.Data.Manager;
 using Script.GameSystem.Job;
-using Constants;
+using static Constants;
 using Script.Data.Enum;
 using Script.Data.Item;
 using Script.Data.Skill;

@@ -1,6 +1,6 @@
 using System.Collections;
 
-using Protocol;
+using static Protocol;
 
 using Script.Data.DNTableManager;
 using Script.GameSystem.Manager;

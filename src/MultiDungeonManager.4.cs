@@ -7,7 +7,7 @@ using Sfs2X.Entities.Data;
 
 using Multi.Object;
 
-using Constants.StatusEnum;
+using static Constants.StatusEnum;
 
 using Script.Data.Manager;
 using Script.Data.Stage;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Protocol;
+using static Protocol;
 using Sfs2X.Entities.Data;
 using Sfs2X.Util;
 using Script.Protocol;

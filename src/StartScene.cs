@@ -38,6 +38,6 @@ public class StartScene : MonoBehaviour
 
 	public void LoadTitle()
 	{
-		Script.GameSystem.Manager.LoadingManager.LoadLevel("ManagerLoading");
+		Script.GameSystem.Manager.LoadingManager.Instance.LoadLevel("ManagerLoading");
 	}
 }

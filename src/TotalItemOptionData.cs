@@ -6,7 +6,7 @@ using Script.Data.Enum;
 
 using CodeStage.AntiCheat.ObscuredTypes;
 using Script.Data.Manager;
-using Constants;
+using static Constants;
 
 /// <summary>
 /// Sums item option values by type. Adding two of these builds a new object and leaves both inputs

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Xml;
 using Script.Data.Manager;
-using Constants;
+using static Constants;
 
 namespace AIData
 {

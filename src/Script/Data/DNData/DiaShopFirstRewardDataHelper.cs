@@ -1,7 +1,7 @@
 using P31RestKitV3;
 using Assets.src.datas;
-using Constants;
-using Constants.Resource;
+using static Constants;
+using static Constants.Resource;
 
 namespace Script.Data.DNData
 {

@@ -1,4 +1,4 @@
-using Constants.Resource;
+using static Constants.Resource;
 
 namespace Script.Data.DNData
 {

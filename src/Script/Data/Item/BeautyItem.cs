@@ -2,7 +2,7 @@ using Script.Data;
 using Script.Data.DNData;
 using Script.GameSystem.Job;
 using UnityEngine;
-using Constants;
+using static Constants;
 
 namespace Script.Data.Item
 {

@@ -1,4 +1,4 @@
-using Constants;
+using static Constants;
 using Script.Data;
 using Script.Data.DNData;
 using Script.GameSystem.Job;

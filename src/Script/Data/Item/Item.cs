@@ -1,8 +1,8 @@
 using UnityEngine;
 
-using Constants;
-using Constants.Resource;
-using Constants.StatusEnum;
+using static Constants;
+using static Constants.Resource;
+using static Constants.StatusEnum;
 
 using Script.Data;
 using Script.Data.DNData;

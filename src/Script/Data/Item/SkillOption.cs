@@ -10,9 +10,9 @@ using Script.Data.Item;
 using Script.Data.DNData;
 using Script.Data.Enum;
 
-using Constants;
-using Constants.Resource;
-using Constants.StatusEnum;
+using static Constants;
+using static Constants.Resource;
+using static Constants.StatusEnum;
 
 namespace Script.Data.Item
 {

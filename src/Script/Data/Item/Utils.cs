@@ -1,4 +1,4 @@
-using Constants.StatusEnum;
+using static Constants.StatusEnum;
 using UnityEngine;
 
 namespace Script.Data.Item

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Newtonsoft.Json.Linq;
-using Constants;
+using static Constants;
 using JsonFx.Json;
 using P31RestKit;
 

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Constants;
+using static Constants;
 using Script.Data.Base;
 using Script.Data.DNData;
 using Script.Data.Manager.Base;
 using Script.Data.Status;
 using Script.GameSystem.Job;
-using Constants.StatusEnum;
+using static Constants.StatusEnum;
 
 namespace Script.Data.Manager
 {

@@ -1,4 +1,4 @@
-using Constants.Resource;
+using static Constants.Resource;
 using DN.Mission;
 using Constants.MissionEnum;
 using Script.Data.DNData;

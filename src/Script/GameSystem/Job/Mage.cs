@@ -2,7 +2,7 @@ namespace Script.GameSystem.Job
 {
     using UnityEngine;
     using Definition;
-    using Constants;
+    using static Constants;
     using UniRx;
 
     public class Mage : Magician

@@ -1,4 +1,4 @@
-using Protocol;
+using static Protocol;
 using Script.Data.Converter;
 using Script.Data.Enum;
 using Script.Data.Manager;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Constants;
+using static Constants;
 
 namespace Script.UI.Battle
 {

@@ -9,7 +9,7 @@ namespace Script.UI.Battle
     using GameSystem.Manager.States;
     using UI;
     using Script.UI.Common;
-    using Protocol;
+    using static Protocol;
     using Sfs2X.Entities.Data;
     using Script.UI.Base;
     using Script.Data.Data;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Script.UI.Base;
-using Protocol;
+using static Protocol;
 using Sfs2X.Entities.Data;
 using Script.Data.Enum;
 

@@ -9,7 +9,7 @@ using Script.Data.Manager;
 using Script.UI.Common;
 using Script.Data.DNData;
 using Sfs2X.Entities;
-using Protocol;
+using static Protocol;
 using Script.UI.WorldMap;
 
 namespace Script.UI.League {

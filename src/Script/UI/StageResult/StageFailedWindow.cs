@@ -6,7 +6,7 @@ namespace Script.UI.StageResult
     using Data.Maps;
     using Data.MasterData;
     using GameSystem.Manager;
-    using Protocol;
+    using static Protocol;
     using Sfs2X.Entities.Data;
     using UI.Base;
     using UI.Battle;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Script.UI.Base;
 using Script.UI.Common;
 using System;
-using Protocol;
+using static Protocol;
 using Sfs2X.Entities.Data;
 using Script.UI.MessageBox;
 using Script.GameSystem.Manager;

@@ -1,0 +1,90 @@
+// The stand-in for the Unity player: it loads the first scene, plays what the engine does there,
+// runs frames, prints each scene it loads, and reads typed commands as the device's input.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Player
+{
+	public static class Program
+	{
+		/// <summary>Frames the first scene's animation runs before its event calls StartScene.LoadTitle.</summary>
+		public const int TitleEventFrame = 60;
+		/// <summary>Frames run after the start and after each command, so what it started can settle.</summary>
+		public const int SettleFrames = 30;
+
+		public static int Main(string[] args)
+		{
+			Debug.ShowLogs = args.Contains("--logs");
+			Engine.SceneLoaded += name => Console.WriteLine("scene loaded: " + name);
+			Start();
+			string line;
+			Console.Write("> ");
+			while ((line = Console.ReadLine()) != null)
+			{
+				if (!Run(line.Trim())) break;
+				Console.Write("> ");
+			}
+			Application.Quit();
+			return 0;
+		}
+
+		/// <summary>Loads the first scene and plays its animation event, which starts the title.</summary>
+		public static void Start()
+		{
+			SceneTable.Register();
+			Engine.LoadNow(SceneTable.FirstScene);
+			Engine.Step(TitleEventFrame);
+			GameObject start = GameObject.Find("StartScene");
+			if (start != null) start.SendMessage("LoadTitle");
+			Engine.Step(SettleFrames);
+		}
+
+		/// <summary>Runs one typed command; false when the player should stop.</summary>
+		public static bool Run(string line)
+		{
+			string[] parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0) return true;
+			switch (parts[0])
+			{
+				case "quit":
+					return false;
+				case "frames":
+					Engine.Step(parts.Length > 1 ? int.Parse(parts[1]) : 1);
+					return true;
+				case "tree":
+					foreach (GameObject root in Engine.Roots()) Print(root.transform, 0);
+					return true;
+				case "click":
+					if (parts.Length < 2) break;
+					Input.Click(line.Substring(line.IndexOf(' ') + 1).Trim());
+					Engine.Step(SettleFrames);
+					return true;
+				case "type":
+					if (parts.Length < 3) break;
+					Input.Type(parts[1], parts[2]);
+					Engine.Step(SettleFrames);
+					return true;
+			}
+			Console.WriteLine("commands: click <path>, type <path> <text>, frames <n>, tree, quit");
+			return true;
+		}
+
+		static void Print(Transform t, int depth)
+		{
+			GameObject go = t.gameObject;
+			string text = string.Concat(go.GetComponents<Component>().Select(Text));
+			Console.WriteLine(new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " (inactive)") + text);
+			for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), depth + 1);
+		}
+
+		static string Text(Component c)
+		{
+			PropertyInfo p = c.GetType().GetProperty("text", typeof(string));
+			return p == null ? "" : " \"" + p.GetValue(c) + "\"";
+		}
+	}
+}

@@ -1,0 +1,29 @@
+using System;
+using System.IO;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>Gives each test a fresh stand-in engine with the player's scene table and its own data folder.</summary>
+	public abstract class EngineTest : IDisposable
+	{
+		protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+		protected EngineTest()
+		{
+			Engine.Reset();
+			Settings.DataFolder = DataFolder;
+			UnityEngine.Debug.ShowLogs = false;
+			Player.SceneTable.Register();
+		}
+
+		public virtual void Dispose()
+		{
+			Engine.Reset();
+			try { Directory.Delete(DataFolder, true); } catch (IOException) { }
+		}
+	}
+}
