@@ -1,5 +1,4 @@
 using Sfs2X.Entities.Data;
-using Sfs2X.Entities.Variables;
 using Sfs2X.Requests;
 using Script.Data;
 using Script.Data.Enum;

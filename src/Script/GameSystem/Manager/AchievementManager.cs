@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using Script.Data.Manager;
 using Script.Data.Enum;
-using Script.Extension.IO.SmartFox;
 using Script.UI.MessageBox;
 using Script.UI.Notice;
 using Script.Data.Achieve;

@@ -222,7 +222,7 @@ namespace Script.UI.Character
                         {
                             // On success the response carries the new character's simple info
                             // under key "1".
-                            Sfs2X.Entities.Data.SFSObject simpleInfoSFS = sfsObject.GetSFSObject("1");
+                            Sfs2X.Entities.Data.ISFSObject simpleInfoSFS = sfsObject.GetSFSObject("1");
 
                             DCharSimpleInfo simpleInfo = new DCharSimpleInfo(simpleInfoSFS);
                             simpleInfo.SetEquipItemDic();

@@ -3,7 +3,6 @@ namespace Script.UI.Guild
 	using UnityEngine;
 	using Script.Data.Enum;
 	
-	using SmartFoxClientAPI.Data;
 	using Script.UI.Base;
 	using Script.UI.Common;
 

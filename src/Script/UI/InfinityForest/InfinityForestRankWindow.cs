@@ -7,12 +7,9 @@ namespace Script.UI.InfinityForest
 	using GameSystem.Data;	
 	using GameSystem.Manager;	
 	using GameSystem.Player;	
-	using SmartFoxClientAPI.Data;	
-	using SmartFoxClientAPI.Protocol;	
 	using System.Collections.Generic;	
 	using UnityEngine;
 	using Sfs2X.Entities.Data;
-	using Sfs2X.Entities.Variables;
 	using Sfs2X.Entities;
 
 	using Base;

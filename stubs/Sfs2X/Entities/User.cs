@@ -1,0 +1,72 @@
+// Replacement for the SmartFox client's User and SFSUser: a user as the client sees it (id, name,
+// privilege, the rooms it is known in).
+using System.Collections.Generic;
+
+namespace Sfs2X.Entities
+{
+	public interface User
+	{
+		int Id { get; }
+		string Name { get; }
+		int PrivilegeId { get; }
+		bool IsItMe { get; }
+		bool IsJoinedInRoom(Room room);
+	}
+
+	public class SFSUser : User
+	{
+		private readonly int id;
+		private readonly string name;
+		private readonly bool isItMe;
+		private int privilegeId;
+		private readonly HashSet<int> roomIds = new HashSet<int>();
+
+		public SFSUser(int id, string name) : this(id, name, false)
+		{
+		}
+
+		public SFSUser(int id, string name, bool isItMe)
+		{
+			this.id = id;
+			this.name = name;
+			this.isItMe = isItMe;
+		}
+
+		public int Id
+		{
+			get { return id; }
+		}
+
+		public string Name
+		{
+			get { return name; }
+		}
+
+		public int PrivilegeId
+		{
+			get { return privilegeId; }
+			set { privilegeId = value; }
+		}
+
+		public bool IsItMe
+		{
+			get { return isItMe; }
+		}
+
+		public bool IsJoinedInRoom(Room room)
+		{
+			return room != null && roomIds.Contains(room.Id);
+		}
+
+		internal void SetJoined(Room room, bool joined)
+		{
+			if (joined) roomIds.Add(room.Id);
+			else roomIds.Remove(room.Id);
+		}
+
+		public override string ToString()
+		{
+			return "[User: " + name + ", Id: " + id + ", isMe: " + isItMe + "]";
+		}
+	}
+}
