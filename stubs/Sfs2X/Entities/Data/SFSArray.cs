@@ -98,7 +98,7 @@ namespace Sfs2X.Entities.Data
 
 		private void add(SFSDataType type, object val)
 		{
-			data.Add(new SFSDataWrapper(type, val));
+			data.Add(new SFSDataWrapper(val == null ? SFSDataType.NULL : type, val));
 		}
 
 		public void AddNull() { add(SFSDataType.NULL, null); }

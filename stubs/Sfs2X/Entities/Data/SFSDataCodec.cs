@@ -403,6 +403,8 @@ namespace Sfs2X.Entities.Data
 			{
 				case SFSDataType.BOOL:
 					return (bool)v ? "true" : "false";
+				case SFSDataType.BOOL_ARRAY:
+					return "[" + string.Join(", ", Array.ConvertAll((bool[])v, x => x ? "true" : "false")) + "]";
 				case SFSDataType.FLOAT:
 					return ((float)v).ToString("R", CultureInfo.InvariantCulture);
 				case SFSDataType.DOUBLE:

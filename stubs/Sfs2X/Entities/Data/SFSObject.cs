@@ -1,7 +1,8 @@
 // Replacement for the SmartFox client's SFSObject: string keys in insertion order, each holding a
 // typed value; typed Put/Get, a readable dump and a binary form (ToBinary / NewFromBinaryData).
 // A typed Get of a missing key gives null for strings, arrays and nested containers and throws
-// for numbers and bools; a Get of another type than the one put throws.
+// for numbers and bools; a Get of another type than the one put throws. A null put is kept as
+// a NULL value.
 using System;
 using System.Collections.Generic;
 using Sfs2X.Util;
@@ -132,7 +133,7 @@ namespace Sfs2X.Entities.Data
 			{
 				throw new ArgumentNullException("key", "SFSObject keys cannot be null");
 			}
-			data[key] = new SFSDataWrapper(type, val);
+			data[key] = new SFSDataWrapper(val == null ? SFSDataType.NULL : type, val);
 		}
 
 		public void PutNull(string key) { put(key, SFSDataType.NULL, null); }

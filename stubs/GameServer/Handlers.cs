@@ -1,0 +1,86 @@
+// Plain stand-in for the game's SmartFox server: the extension handler table, keyed by the
+// request's command string (the Protocol keys of src/Protocol.cs). A handler reads the request and
+// returns the reply, whose byte "0" is the result code (1 SUCCESS, 0 FAIL); null sends no reply.
+// A command with no handler is answered with FAIL, so the client's callbacks still run.
+// Handlers are added as small methods in partial files (Handlers.Login.cs, ...), registered in
+// their group's register method.
+using System;
+using System.Collections.Generic;
+using Sfs2X.Entities.Data;
+
+namespace GameServer
+{
+	public delegate ISFSObject ExtensionHandler(Session session, ISFSObject request);
+
+	public partial class Handlers
+	{
+		public const string RESULT = "0";
+		public const byte FAIL = 0;
+		public const byte SUCCESS = 1;
+
+		private readonly Dictionary<string, ExtensionHandler> table = new Dictionary<string, ExtensionHandler>();
+		private readonly ServerState state;
+
+		public Handlers(ServerState state)
+		{
+			this.state = state;
+			registerLogin();
+		}
+
+		public ServerState State
+		{
+			get { return state; }
+		}
+
+		/// <summary>Where the table logs unknown commands and failing handlers.</summary>
+		public Action<string> Log { get; set; }
+
+		/// <summary>Sets (or replaces) the handler of a command.</summary>
+		public void Set(string cmd, ExtensionHandler handler)
+		{
+			table[cmd] = handler;
+		}
+
+		public bool Has(string cmd)
+		{
+			return table.ContainsKey(cmd);
+		}
+
+		/// <summary>Runs the command's handler; FAIL when there is none or it throws.</summary>
+		public ISFSObject Handle(Session session, string cmd, ISFSObject request)
+		{
+			ExtensionHandler handler;
+			if (cmd == null || !table.TryGetValue(cmd, out handler))
+			{
+				if (Log != null) Log("no handler for command " + cmd + ": answering FAIL");
+				return Fail();
+			}
+			try
+			{
+				return handler(session, request);
+			}
+			catch (Exception e)
+			{
+				if (Log != null) Log("handler of command " + cmd + " failed: " + e);
+				return Fail();
+			}
+		}
+
+		public static SFSObject Fail()
+		{
+			return Result(FAIL);
+		}
+
+		public static SFSObject Success()
+		{
+			return Result(SUCCESS);
+		}
+
+		public static SFSObject Result(byte code)
+		{
+			SFSObject reply = SFSObject.NewInstance();
+			reply.PutByte(RESULT, code);
+			return reply;
+		}
+	}
+}
