@@ -37,11 +37,6 @@ namespace Sfs2X
 		{
 		}
 
-		public SmartFox(bool debug)
-		{
-			Debug = debug;
-		}
-
 		/// <summary>Logs every message sent and received.</summary>
 		public bool Debug { get; set; }
 
@@ -55,11 +50,6 @@ namespace Sfs2X
 		public bool IsConnected
 		{
 			get { return connected; }
-		}
-
-		public bool IsConnecting
-		{
-			get { return connecting; }
 		}
 
 		public string CurrentIp { get; private set; }
@@ -81,15 +71,6 @@ namespace Sfs2X
 		{
 			SFSRoom room;
 			return joinedRooms.TryGetValue(id, out room) ? room : null;
-		}
-
-		public Room GetRoomByName(string name)
-		{
-			foreach (SFSRoom room in joinedRooms.Values)
-			{
-				if (room.Name == name) return room;
-			}
-			return null;
 		}
 
 		// ---- listeners ----

@@ -15,7 +15,6 @@ namespace Sfs2X.Entities
 		int UserCount { get; }
 		List<User> UserList { get; }
 		User GetUserById(int id);
-		User GetUserByName(string name);
 		bool ContainsUser(User user);
 	}
 
@@ -74,11 +73,6 @@ namespace Sfs2X.Entities
 			return users.Find(u => u.Id == id);
 		}
 
-		public User GetUserByName(string name)
-		{
-			return users.Find(u => u.Name == name);
-		}
-
 		public bool ContainsUser(User user)
 		{
 			return user != null && GetUserById(user.Id) != null;
@@ -90,15 +84,11 @@ namespace Sfs2X.Entities
 			{
 				users.Add(user);
 			}
-			SFSUser sfsUser = user as SFSUser;
-			if (sfsUser != null) sfsUser.SetJoined(this, true);
 		}
 
 		public void RemoveUser(User user)
 		{
 			users.RemoveAll(u => u.Id == user.Id);
-			SFSUser sfsUser = user as SFSUser;
-			if (sfsUser != null) sfsUser.SetJoined(this, false);
 		}
 
 		public override string ToString()

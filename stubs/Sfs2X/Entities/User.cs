@@ -1,7 +1,5 @@
 // Replacement for the SmartFox client's User and SFSUser: a user as the client sees it (id, name,
-// privilege, the rooms it is known in).
-using System.Collections.Generic;
-
+// privilege, whether it is this client's own user).
 namespace Sfs2X.Entities
 {
 	public interface User
@@ -10,7 +8,6 @@ namespace Sfs2X.Entities
 		string Name { get; }
 		int PrivilegeId { get; }
 		bool IsItMe { get; }
-		bool IsJoinedInRoom(Room room);
 	}
 
 	public class SFSUser : User
@@ -19,7 +16,6 @@ namespace Sfs2X.Entities
 		private readonly string name;
 		private readonly bool isItMe;
 		private int privilegeId;
-		private readonly HashSet<int> roomIds = new HashSet<int>();
 
 		public SFSUser(int id, string name) : this(id, name, false)
 		{
@@ -51,17 +47,6 @@ namespace Sfs2X.Entities
 		public bool IsItMe
 		{
 			get { return isItMe; }
-		}
-
-		public bool IsJoinedInRoom(Room room)
-		{
-			return room != null && roomIds.Contains(room.Id);
-		}
-
-		internal void SetJoined(Room room, bool joined)
-		{
-			if (joined) roomIds.Add(room.Id);
-			else roomIds.Remove(room.Id);
 		}
 
 		public override string ToString()
