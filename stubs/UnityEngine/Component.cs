@@ -17,6 +17,16 @@ namespace UnityEngine
 		public string tag { get { return gameObjectRaw.tag; } set { gameObjectRaw.tag = value; } }
 		public bool CompareTag(string tag) { return gameObjectRaw.tag == tag; }
 
+		// Unity 4's component shortcuts: the first component of that kind on the object, or null.
+		public Animation animation { get { return gameObjectRaw.animation; } }
+		public AudioSource audio { get { return gameObjectRaw.audio; } }
+		public Camera camera { get { return gameObjectRaw.camera; } }
+		public Collider collider { get { return gameObjectRaw.collider; } }
+		public Collider2D collider2D { get { return gameObjectRaw.collider2D; } }
+		public ParticleSystem particleSystem { get { return gameObjectRaw.particleSystem; } }
+		public Renderer renderer { get { return gameObjectRaw.renderer; } }
+		public Rigidbody rigidbody { get { return gameObjectRaw.rigidbody; } }
+
 		public Component GetComponent(Type type) { return gameObjectRaw.GetComponent(type); }
 		public T GetComponent<T>() { return gameObjectRaw.GetComponent<T>(); }
 		public Component GetComponent(string type) { return gameObjectRaw.GetComponent(type); }

@@ -17,6 +17,12 @@ namespace UnityEngine.StandIn
 		public SceneDef(string name, params (string name, string[] scripts)[] roots) { Name = name; Roots = roots; }
 	}
 
+	/// <summary>A built-in component (not a script) that does something when its object becomes active, as Unity's play-on-awake settings do.</summary>
+	internal interface IActivated
+	{
+		void Activated();
+	}
+
 	public static class Engine
 	{
 		static readonly List<GameObject> roots = new List<GameObject>();
@@ -51,6 +57,9 @@ namespace UnityEngine.StandIn
 			Quitting = false;
 			Time.Reset();
 			Random.Reset();
+			PhysicsWorld.Reset();
+			GuiInput.Reset();
+			Keys.Reset();
 		}
 
 		internal static void AddRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
@@ -136,6 +145,7 @@ namespace UnityEngine.StandIn
 		internal static void ComponentAdded(Component c)
 		{
 			if (c is MonoBehaviour mb && c.gameObject.activeInHierarchy) Wake(mb);
+			else if (c is IActivated a && c.gameObject.activeInHierarchy) a.Activated();
 		}
 
 		static void Wake(MonoBehaviour mb)
@@ -155,6 +165,7 @@ namespace UnityEngine.StandIn
 				if (!g.activeInHierarchy) continue;
 				foreach (Component c in g.components.ToArray())
 					if (c is MonoBehaviour mb && !mb.destroyed) Wake(mb);
+					else if (c is IActivated a && !c.destroyed) a.Activated();
 			}
 		}
 
@@ -231,12 +242,16 @@ namespace UnityEngine.StandIn
 			Time.Advance();
 			foreach (MonoBehaviour mb in ActiveBehaviours().ToArray()) StartIfNeeded(mb);
 			foreach (MonoBehaviour mb in ActiveBehaviours().ToArray()) if (Live(mb)) Call(mb, "FixedUpdate");
+			PhysicsWorld.Step();
+			Keys.BeginFrame();
 			foreach (MonoBehaviour mb in ActiveBehaviours().ToArray()) if (Live(mb)) { StartIfNeeded(mb); Call(mb, "Update"); }
 			foreach (MonoBehaviour mb in ActiveBehaviours().ToArray()) RunInvokes(mb);
 			foreach (MonoBehaviour mb in CoroutineOwners()) StepCoroutines(mb, false);
 			foreach (MonoBehaviour mb in ActiveBehaviours().ToArray()) if (Live(mb)) Call(mb, "LateUpdate");
+			GuiInput.BeginFrame();
 			foreach (MonoBehaviour mb in ActiveBehaviours().ToArray()) if (Live(mb)) Call(mb, "OnGUI");
 			foreach (MonoBehaviour mb in CoroutineOwners()) StepCoroutines(mb, true);
+			GuiInput.EndFrame();
 			EndOfFrame();
 		}
 

@@ -56,6 +56,16 @@ namespace UnityEngine
 
 		public bool CompareTag(string tag) { return this.tag == tag; }
 
+		// Unity 4's component shortcuts: the first component of that kind on the object, or null.
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+
 		public Component AddComponent(Type componentType)
 		{
 			var c = (Component)Activator.CreateInstance(componentType, true);

@@ -199,8 +199,15 @@ namespace UnityEngine
 			MethodInfo clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 			object copy = clone.Invoke(value, null);
 			if (copy is Object o) o.instanceId = Object.nextId++;
+			if (copy is IPlainCopy own) own.AfterCopy();
 			return copy;
 		}
+	}
+
+	/// <summary>Lets a stand-in asset (material, mesh, texture...) take its own copy of its state after Instantiate copied it field by field.</summary>
+	internal interface IPlainCopy
+	{
+		void AfterCopy();
 	}
 
 	/// <summary>Lets a stand-in component copy state that is not in serialized fields when its object is instantiated.</summary>

@@ -1,5 +1,6 @@
 // Plain stand-in for Unity's Resources: Load reads Resources/<path>.* from the game's Resources
-// folder; text and bytes come back as a TextAsset, and an asset that is not there is null.
+// folder; text and bytes come back as a TextAsset, art (textures, sounds...) as a blank placeholder,
+// and an asset that is not there is null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,7 +36,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		/// <summary>Loaders for asset kinds other than text, keyed by the asset type they make (views, art placeholders).</summary>
-		internal static readonly List<Func<string, Type, Object>> Loaders = new List<Func<string, Type, Object>>();
+		internal static readonly List<Func<string, Type, Object>> Loaders = new List<Func<string, Type, Object>> { ArtPlaceholders.Load };
 
 		internal static string FindFile(string path)
 		{
