@@ -104,8 +104,8 @@ namespace UnityEngine
 		{
 			if (orthographic)
 				return new Ray(ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), transform.rotation * Vector3.forward);
-			Vector3 far = ViewportToWorldPoint(new Vector3(position.x, position.y, 1f));
-			return new Ray(transform.position, far - transform.position);
+			Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+			return new Ray(near, near - transform.position);
 		}
 		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 	}

@@ -387,8 +387,6 @@ namespace UnityEngine.StandIn
 			return layerIgnored[a.gameObject.layer & 31, b.gameObject.layer & 31] || ignoredPairs.Contains(Pair(a, b));
 		}
 
-		static bool HasBody(Collider c) { return c is CharacterController || c.attachedRigidbody != null; }
-
 		/// <summary>One physics step: bodies move, then trigger and collision messages go out for pairs that began, went on or ended touching.</summary>
 		internal static void Step()
 		{
@@ -399,17 +397,19 @@ namespace UnityEngine.StandIn
 					if (!rb.destroyed) Move(rb, dt, events);
 
 			Collider[] all = Colliders().ToArray();
+			Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
+			bool[] hasBody = all.Select((c, i) => c is CharacterController || bodies[i] != null).ToArray();
 			var now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < all.Length; i++)
 				for (int j = i + 1; j < all.Length; j++)
 				{
+					if (!hasBody[i] && !hasBody[j]) continue;
 					Collider a = all[i], b = all[j];
 					if (a.gameObject == b.gameObject) continue;
-					if (!HasBody(a) && !HasBody(b)) continue;
-					if (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody) continue;
-					if (Ignored(a, b) || !Overlap(a, b)) continue;
+					if (bodies[i] != null && ReferenceEquals(bodies[i], bodies[j])) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
-					if (!trigger && !(Dynamic(a) || Dynamic(b))) continue;
+					if (!trigger && !(IsDynamic(bodies[i]) || IsDynamic(bodies[j]))) continue;
+					if (Ignored(a, b) || !Overlap(a, b)) continue;
 					now.Add((a, b));
 				}
 			foreach (var p in now) events.Add((p.Item1, p.Item2, p.Item1.isTrigger || p.Item2.isTrigger, touching.Contains(p) ? 1 : 0, Vector3.zero));
@@ -431,7 +431,7 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		static bool Dynamic(Collider c) { Rigidbody rb = c.attachedRigidbody; return rb != null && !rb.isKinematic; }
+		static bool IsDynamic(Rigidbody rb) { return !ReferenceEquals(rb, null) && !rb.isKinematic; }
 
 		static void Send(Collider c, string message, object argument)
 		{

@@ -102,8 +102,16 @@ namespace UnityEngine
 
 	public class Renderer : Component, IClonedComponent
 	{
-		Material[] mShared = new Material[0];
-		bool[] mOwn = new bool[0];
+		Material[] mShared;
+		bool[] mOwn;
+
+		/// <summary>The materials are art and not in the views: a renderer given none has one blank material, so the game's colour changes have somewhere to go.</summary>
+		void EnsureMaterials()
+		{
+			if (mShared != null) return;
+			mShared = new[] { new Material(Shader.Find("Diffuse")) { name = "Default-Diffuse" } };
+			mOwn = new bool[1];
+		}
 
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
@@ -134,12 +142,12 @@ namespace UnityEngine
 
 		public Material sharedMaterial
 		{
-			get { return mShared.Length > 0 ? mShared[0] : null; }
-			set { if (mShared.Length == 0) sharedMaterials = new[] { value }; else { mShared[0] = value; mOwn[0] = false; } }
+			get { EnsureMaterials(); return mShared.Length > 0 ? mShared[0] : null; }
+			set { EnsureMaterials(); if (mShared.Length == 0) sharedMaterials = new[] { value }; else { mShared[0] = value; mOwn[0] = false; } }
 		}
 		public Material[] sharedMaterials
 		{
-			get { return (Material[])mShared.Clone(); }
+			get { EnsureMaterials(); return (Material[])mShared.Clone(); }
 			set { mShared = value == null ? new Material[0] : (Material[])value.Clone(); mOwn = new bool[mShared.Length]; }
 		}
 		/// <summary>The renderer's own material: on first use a copy of the shared one, as in Unity.</summary>
@@ -150,12 +158,13 @@ namespace UnityEngine
 		}
 		public Material[] materials
 		{
-			get { for (int i = 0; i < mShared.Length; i++) OwnMaterial(i); return (Material[])mShared.Clone(); }
+			get { EnsureMaterials(); for (int i = 0; i < mShared.Length; i++) OwnMaterial(i); return (Material[])mShared.Clone(); }
 			set { sharedMaterials = value; for (int i = 0; i < mOwn.Length; i++) mOwn[i] = true; }
 		}
 
 		Material OwnMaterial(int index)
 		{
+			EnsureMaterials();
 			if (index >= mShared.Length) return null;
 			if (!mOwn[index] && mShared[index] != null)
 			{
@@ -169,8 +178,8 @@ namespace UnityEngine
 		void IClonedComponent.CopyTo(Component target, Func<Object, Object> remap)
 		{
 			var r = (Renderer)target;
-			r.mShared = (Material[])mShared.Clone();
-			r.mOwn = new bool[mShared.Length];
+			r.mShared = mShared == null ? null : (Material[])mShared.Clone();
+			r.mOwn = mShared == null ? null : new bool[mShared.Length];
 		}
 	}
 
