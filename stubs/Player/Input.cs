@@ -7,10 +7,11 @@ namespace Player
 {
 	public static class Input
 	{
+		/// <summary>Sends the touch to the object at the path; with no such object, presses the on-screen GUI button of that text.</summary>
 		public static void Click(string path)
 		{
 			GameObject go = GameObject.Find(path);
-			if (go == null) { Console.WriteLine("no object at " + path); return; }
+			if (go == null) { UnityEngine.StandIn.GuiInput.Click(path); return; }
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 
