@@ -10,9 +10,9 @@ namespace Script.UI.Base
     /// </summary>
     public abstract class WindowObject : FindComponent
     {
-        public UIContainer GetUIContainer => uiContainer;
+        public UIContainer.UIContainer GetUIContainer => uiContainer;
         [SerializeField]
-        private UIContainer uiContainer = new UIContainer();
+        private UIContainer.UIContainer uiContainer = new UIContainer.UIContainer();
         
         protected UIWidget uiWidget { get; private set; }
         protected GameObject myGameObject { get; private set; }

@@ -97,7 +97,7 @@ namespace Script.UI.SaleBooth
                             // made from an outdated list.
                             SendBuyProtocol(tempCard.seq, tempCard.EventSales.Version);
                         },
-                        init: instance =>
+                        initMessageBox: instance =>
                         {
                             instance.InitCost(LocalUtil.ToText(Data.Enum.E_LocalizeKey.A414), tempCard.EventSales.Price, coinType);
                         });

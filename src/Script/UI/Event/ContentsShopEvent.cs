@@ -1,0 +1,68 @@
+using Script.UI.Base;
+using Script.UI.ContentsShop;
+using Script.UI.ContentsShop.Data;
+using UnityEngine;
+
+namespace Script.UI.Event
+{
+    /// <summary>
+    /// A workshop NPC: reaching it opens the contents shop on its tab. A caller sending the player
+    /// to the NPC sets the tab and the item to open with, and puts the previous tab back itself
+    /// (GetPreShopType).
+    /// </summary>
+    public class ContentsShopEvent : UIShowEventBase
+    {
+        [SerializeField]
+        private E_ContentsShopTab shopType;
+
+        private E_ContentsShopTab preShopType;
+        private DCharItem itemInfo;
+
+        public E_ContentsShopTab GetShopType
+        {
+            get { return shopType; }
+        }
+
+        /// <summary>
+        /// The tab before the last SetShopType.
+        /// </summary>
+        public E_ContentsShopTab GetPreShopType
+        {
+            get { return preShopType; }
+        }
+
+        protected override void Awake()
+        {
+            preShopType = shopType;
+            onTouched = openShop;
+        }
+
+        protected override void Update()
+        {
+            // The NPC can open the shop again once the shop is closed.
+            if (eventStart && UIManagerSingleton<ContentsShopUIManager>.IsCreated == false)
+                eventStart = false;
+            base.Update();
+        }
+
+        public void SetShopType(E_ContentsShopTab shopType)
+        {
+            preShopType = this.shopType;
+            this.shopType = shopType;
+        }
+
+        public void SetItemInfo(DCharItem itemInfo)
+        {
+            this.itemInfo = itemInfo;
+        }
+
+        private void openShop()
+        {
+            if (eventStart)
+                return;
+            eventStart = true;
+
+            ContentsShopUIManager.CreateUI(shopType, itemInfo);
+        }
+    }
+}
