@@ -1,0 +1,13 @@
+// Replacement for NGUI's UIDrawCall: only its clipping kinds, which panels use; nothing is drawn.
+using UnityEngine;
+
+public class UIDrawCall : MonoBehaviour
+{
+	public enum Clipping
+	{
+		None = 0,
+		TextureMask = 1,
+		SoftClip = 3,
+		ConstrainButDontClip = 4,
+	}
+}
