@@ -2,7 +2,6 @@ using UnityEngine;
 
 
 using Script.GameSystem.Data;
-using RaidLevelEnum = Constants.RaidLevelEnum;
 
 public class DirectionManager : MonoBehaviour 
 {

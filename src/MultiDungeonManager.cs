@@ -547,7 +547,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 
         yield return new WaitForSeconds(1.2f);
 
-        if (DGState != DungeonState.DungeonNONE)
+        if (DGState != DungeonState.None)
         {
             DGState = DungeonState.DungeonPlayingEnd;
         }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using static Protocol;
 using Sfs2X.Entities.Data;
 using Sfs2X.Util;
-using Script.Protocol;
 using Script.UI.MessageBox;
 using UnityEngine;
 
@@ -272,7 +271,7 @@ public class PushNotification : NonCreateSingleton<PushNotification>
 			{
 				SFSObject request = SFSObject.NewInstance();
 				request.PutUtfString("1", "b," + newToken);
-				int ProtocolCode = (int)Script.Protocol.Protocol.PUSH_UPDATE;
+				string ProtocolCode = PLAYER_SESSION_PING.Key;
 				NetworkManager.Instance.Send(ProtocolCode.ToString(), request);
 			}
 		}

@@ -215,7 +215,7 @@ public class PvPScene : MonoBehaviour
 			Time.timeScale = 1f;
 		}
 
-		LeagueResultUIManager.CreateUI(isWin ? LeagueResultUIManager.E_LeagueResult.DefeatWin : LeagueResultUIManager.E_LeagueResult.DefeatLose, score, gold, LeagueGrade, () =>
+		LeagueResultUIManager.CreateUI(isWin ? LeagueResultUIManager.E_LeagueResult.Win : LeagueResultUIManager.E_LeagueResult.Lose, score, gold, LeagueGrade, () =>
 		{
 			GlobalLoadingPig.Show(1.0f);
 			if (QuestManager.Instance != null)

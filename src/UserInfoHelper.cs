@@ -26,7 +26,7 @@ public class UserInfoHelper
             item = ItemDataManager.Instance.GetItem(itemCodes[i]);
             if (item == null)
             {
-                Constants.Constants.LogError("Item Is Null, ItemCode : ", itemCodes[i]);
+                Constants.LogError("Item Is Null, ItemCode : ", itemCodes[i]);
                 continue;
             }
 
@@ -40,7 +40,7 @@ public class UserInfoHelper
             // skipped.
             if (dic.ContainsKey(item.item_type.mItemPos))
             {
-                Constants.Constants.LogError("겹치는 Type 존재 :", item.item_type.mItemPos, ", 아이템 :", item.Name);
+                Constants.LogError("겹치는 Type 존재 :", item.item_type.mItemPos, ", 아이템 :", item.Name);
                 continue;
             }
             // The third DCharItem argument is false for every item built here.
@@ -74,7 +74,7 @@ public class UserInfoHelper
             skillInfoData = charSkillLevelData.ToSkillInfoData();
             if (skillInfoData == null)
             {
-                Constants.Constants.LogError("skillInfoData is Null : skill = " , charSkillLevelData.skill_id);
+                Constants.LogError("skillInfoData is Null : skill = " , charSkillLevelData.skill_id);
                 continue;
             }
 
@@ -83,7 +83,7 @@ public class UserInfoHelper
             activeSkillInfoData = skillInfoData as ActiveSkillInfoData;
             if (activeSkillInfoData == null)
             {
-                Constants.Constants.LogError("activeSkillInfoData is Null");
+                Constants.LogError("activeSkillInfoData is Null");
                 continue;
             }
 

@@ -79,7 +79,7 @@ namespace Script.Data.Manager
 
 			var totalCount = readData.Count;
 			// Used only as a starting capacity.
-			var jobCount = Enum.GetNames(typeof(BaseJob.E_Job)).Length - 1;
+			var jobCount = System.Enum.GetNames(typeof(BaseJob.E_Job)).Length - 1;
 
 			if (statusDataDic == null)
 			{
@@ -133,7 +133,7 @@ namespace Script.Data.Manager
 			}
 
 			var totalCount = readData.Count;
-			var enemyCount = Enum.GetNames(typeof(E_Monster)).Length - 1;
+			var enemyCount = System.Enum.GetNames(typeof(E_Monster)).Length - 1;
 
 			// This table is not cleared before loading, unlike the character table, so rows left
 			// from an earlier load stay and repeated levels get logged as duplicates.

@@ -1,5 +1,4 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using Constants.EventPassEnum;
 using Script.Data.Enum;
 using Script.Data.Item;
 using Script.Data.Manager;

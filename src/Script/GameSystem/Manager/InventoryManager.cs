@@ -363,7 +363,7 @@ namespace Script.GameSystem.Manager
             if (itemInfoList == null || itemInfoList.Count == 0) return;
 
             SFSObject sedData = SFSObject.NewInstance();
-            sedData.PutByte("1", (itemInfoList[0].item_pos == ItemPos.STORAGE) ? (byte)Item.Pos.STORAGE : (byte)Item.Pos.INVEN);
+            sedData.PutByte("1", (itemInfoList[0].item_pos == ItemPos.STORAGE) ? ItemPos.STORAGE.Key : ItemPos.INVEN.Key);
             sedData.PutLongArray("2", itemInfoList.ConvertAll<long>(a => a.item_no).ToArray());
             sedData.PutShort("3", itemInfoList[0].size);
             Protocol.ITEM_SELL.Send(sedData);
@@ -374,7 +374,7 @@ namespace Script.GameSystem.Manager
             if (itemInfo == null) return;
 
             SFSObject sedData = SFSObject.NewInstance();
-            sedData.PutByte("1", (itemInfo.item_pos == ItemPos.STORAGE) ? (byte)Item.Pos.STORAGE : (byte)Item.Pos.INVEN);
+            sedData.PutByte("1", (itemInfo.item_pos == ItemPos.STORAGE) ? ItemPos.STORAGE.Key : ItemPos.INVEN.Key);
             sedData.PutLongArray("2", new long[] { itemInfo.item_no });
             sedData.PutShort("3", count);
             Protocol.ITEM_SELL.Send(sedData);
@@ -715,13 +715,13 @@ namespace Script.GameSystem.Manager
                 SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold = sfsObject.GetInt("1");
                 ProcessCharItemUpdate(sfsObject, "2");
 
-                // The server sends 1 for a successful upgrade; any other byte counts as a failed
-                // attempt, even though the request itself succeeded.
+                // The server sends 1 for a big (jackpot) upgrade; any other byte is a normal
+                // upgrade.
                 bool isSuccValue = (sfsObject.GetByte("3") == 1);
 
                 UpdateItem();
 
-                returnType = isSuccValue ? UI.GoldShop.E_ServerReceiveType.ItemUpgradeSucc : UI.GoldShop.E_ServerReceiveType.ItemUpgradeFail;
+                returnType = isSuccValue ? UI.GoldShop.E_ServerReceiveType.ItemBigUpgrade : UI.GoldShop.E_ServerReceiveType.ItemUpgrade;
             }
             else
             {
@@ -876,7 +876,7 @@ namespace Script.GameSystem.Manager
 
                 UpdateItem();
 
-                returnType = containsLevelUpItem ? UI.GoldShop.E_ServerReceiveType.PetGrowthLevelUp : UI.GoldShop.E_ServerReceiveType.PetGrowth;
+                returnType = containsLevelUpItem ? UI.GoldShop.E_ServerReceiveType.PetBigGrowth : UI.GoldShop.E_ServerReceiveType.PetGrowth;
             }
             else
             {

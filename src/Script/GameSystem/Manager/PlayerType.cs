@@ -88,7 +88,7 @@ namespace Script.GameSystem.Manager
 		public GameObject GetNewPlayer(Transform tf_Parent)
 		{
             // Returns null when the prefab is missing; callers have to check for it.
-            GameObject prefab = Script.Data.Manager.Singleton.BundlePatchManager.Instance.ResourcesLoad<GameObject>("Public/Characters/" + PrefabName);
+            GameObject prefab = BundlePatchManager.Instance.ResourcesLoad<GameObject>("Public/Characters/" + PrefabName);
 			GameObject go_Player = null;
 
 			if (prefab)
@@ -117,7 +117,7 @@ namespace Script.GameSystem.Manager
 		/// <param name="vec"></param>
 		public GameObject GetNewPlayer(Vector3 vec , Quaternion qua)
 		{
-            GameObject prefab = Script.Data.Manager.Singleton.BundlePatchManager.Instance.ResourcesLoad<GameObject>("Public/Characters/" + PrefabName);
+            GameObject prefab = BundlePatchManager.Instance.ResourcesLoad<GameObject>("Public/Characters/" + PrefabName);
 			GameObject go_Player = null;
 
 			if (prefab)

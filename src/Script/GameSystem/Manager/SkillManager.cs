@@ -166,7 +166,7 @@ namespace Script.GameSystem.Manager
                     updateEquipSkillList[i] = equipSkill.Num;
                     TouchNoticeUIManager.ShowImageNotice("Public/Texture/SkillIcon/" + equipSkill.Icon, LocalUtil.ToText(E_LocalizeKey.A670, equipSkill.Name));
 
-                    NonCreateSingleton<PushNotification>.Instance.CharNotice |= PushNotification.E_CharNotice.SkillNoitce;
+                    NonCreateSingleton<PushNotification>.Instance.CharNotice |= PushNotification.E_CharNotice.SkillLearn;
                     break;
                 }
             }

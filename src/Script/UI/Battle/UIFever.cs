@@ -2,7 +2,7 @@ using D = Script.Data.Enum;
 namespace Script.UI.Battle
 {
     using Script.UI.Common;
-	using Script.Utility;
+	using Script.GameSystem.Manager;
 	using System.Collections;
     using UnityEngine;
 

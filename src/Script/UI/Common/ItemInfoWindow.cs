@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Script.Data.Enum;
 using Script.Data.Item;
 using Script.GameSystem.Manager;
+using Script.Data.Manager;
 
 namespace Script.UI.Common
 {

@@ -50,7 +50,7 @@ namespace Script.UI.Common
                 SetActiveIcon(true);
                 coinType = value;
                 // Changing the coin type also changes the icon sprite to match.
-                IconImage = Utils.GetSpriteName(coinType);
+                IconImage = coinType.GetSpriteName();
             }
         }
 

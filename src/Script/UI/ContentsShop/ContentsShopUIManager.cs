@@ -29,7 +29,7 @@ namespace Script.UI.ContentsShop
         public ContentsShopTitleWindow TitleWindow { get; private set; }
         public ContentsShopTabWindow TabWindow { get; private set; }
         public ContentsShopMaterialWindow MaterialWindow { get; private set; }
-        public ContentsResult.BlockWindow BlockWindow { get; private set; }
+        public GoldShop.BlockWindow BlockWindow { get; private set; }
         #endregion NguiElement
         #region PrivateField
         DCharItem StartCharItem;

@@ -71,7 +71,7 @@ namespace Script.UI.Friend
         {
             // Badges react only to the character flags; the user notice argument is not read.
             goIconListNew.SetActive ((charNotice & PushNotification.E_CharNotice.FriendList) > 0);
-            goIconRequestNew.SetActive ((charNotice & PushNotification.E_CharNotice.FriendAddRequest) > 0);
+            goIconRequestNew.SetActive ((charNotice & PushNotification.E_CharNotice.FriendRequest) > 0);
         }
 
         private void actionTabMode (E_FriendListType listType)
@@ -87,7 +87,7 @@ namespace Script.UI.Friend
                     goIconListNew.SetActive (false);
                     break;
                 case E_FriendListType.Request:
-                    PushNotification.Instance.CharNotice &= ~PushNotification.E_CharNotice.FriendAddRequest;
+                    PushNotification.Instance.CharNotice &= ~PushNotification.E_CharNotice.FriendRequest;
                     goIconRequestNew.SetActive (false);
                     break;
                 default:

@@ -5,6 +5,7 @@ using Script.Data.Enum;
 using System;
 using Script.UI.Common;
 using Script.UI.Tutorial;
+using Script.GameSystem.Manager;
 
 namespace Script.UI.GoldShop
 {

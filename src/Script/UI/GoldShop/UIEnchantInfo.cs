@@ -120,7 +120,7 @@ namespace Script.UI.GoldShop
 				return;
 			}
 
-			string iconName = Utils.GetSpriteName(E_CoinType.Gold);
+			string iconName = E_CoinType.Gold.GetSpriteName();
 			enchantInfo01.SetData(itemInfo.option_index1, itemInfo.value1, iconName);
 			enchantInfo02.SetData(itemInfo.option_index2, itemInfo.value2, iconName);
 			enchantInfo03.SetData(itemInfo.option_index3, itemInfo.value3, iconName);

@@ -63,7 +63,7 @@ namespace Script.UI.HiddenDungeon
 			if (StageManager.Instance != null)
 			{
 				_playEffect(E_SoundPath.S27);
-				StageManager.Instance.StartMission(hiddenQuestID);
+				StageManager.Instance.StartMission(hiddenQuestID, E_StageBuffType.None);
 			}
 		}
 

@@ -221,7 +221,7 @@ namespace Script.UI.Inventory
                         if (eventList[i].GetShopType == Script.UI.ContentsShop.Data.E_ContentsShopTab.Costume ||
                             eventList[i].GetShopType == Script.UI.ContentsShop.Data.E_ContentsShopTab.Pet)
                         {
-                            goNPC(eventList[i], isCostumeCompose ? Script.UI.ContentsShop.Data.E_ContentsShopTab.CostumeComposeDirect :  Script.UI.ContentsShop.Data.E_ContentsShopTab.PetTraining);
+                            goNPC(eventList[i], isCostumeCompose ? Script.UI.ContentsShop.Data.E_ContentsShopTab.Costume :  Script.UI.ContentsShop.Data.E_ContentsShopTab.Pet);
                             break;
                         }
                     }

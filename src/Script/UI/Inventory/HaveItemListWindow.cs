@@ -14,6 +14,7 @@ namespace Script.UI.Inventory
     public class HaveItemListWindow : WindowObject
     {
         public System.Action onCloseWindow { get; set; }
+        public System.Action<DCharItem> onClickedItem { get; set; }
 
         private UIButton btnClose;
         private UILabel labelUIName;
@@ -69,6 +70,7 @@ namespace Script.UI.Inventory
                     uiSlotList[i].SetData(haveItemList[index]);
                 else
                     uiSlotList[i].SetData(null);
+                uiSlotList[i].onClickedItemInfo = item => CustomUtils.Execute(onClickedItem, item);
                 ++index;
             }
             itemSlotList.UpdateToggle(tf);

@@ -45,12 +45,12 @@ namespace Script.UI.MissionAssist
             EventDelegate.Add(btnItemEnchant.onClick, onClickedBtnItemEnchant);
             EventDelegate.Add(btnSkillUpgrade.onClick, onClickedBtnSkillUpgrade);
 
-            // Upgrade and enchant both use the NPC whose shop type is WeaponGold; only the first
+            // Upgrade and enchant both use the NPC whose shop type is Upgrade; only the first
             // match is kept.
             var ccse = FindObjectsOfType<ContentsShopEvent>();     //무간신NPC UIEvent Script 설정
             foreach (ContentsShopEvent contentsEvent in ccse)
             {
-                if (contentsEvent.GetShopType == E_ContentsShopTab.WeaponGold)
+                if (contentsEvent.GetShopType == E_ContentsShopTab.Upgrade)
                 {
                     contentsShopEvent = contentsEvent;
                     break;

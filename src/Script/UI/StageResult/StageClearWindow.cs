@@ -170,7 +170,7 @@ namespace Script.UI.StageResult
         {
             if (show)
             {
-                _playEffect(isFail ? E_SoundPath.StageFailed : E_SoundPath.StageClear);
+                _playEffect(isFail ? E_SoundPath.S6 : E_SoundPath.S5);
                 updateWindow();
             }
         }

@@ -41,7 +41,7 @@ namespace Script.UI.Title
             EventDelegate.Add(this.btnLineGuestLogin.onClick, new EventDelegate.Callback(this.onClickedBtnGuestLogin));
             // In LINE builds the login label is centered, some title art is hidden, and the logo
             // tween starts fully opaque.
-            if (NonCreateSingleton<LoginManager>.Instance.LoginType == LoginManager.E_LOGIN.LINE)
+            if (NonCreateSingleton<LoginManager>.Instance.LoginType == LoginManager.E_LoginType.Line)
             {
                 Vector3 localPosition = this.btnLineLogin.GetLabel.transform.localPosition;
                 this.btnLineLogin.GetLabel.transform.localPosition = new Vector3(0f, localPosition.y, 0f);
@@ -107,7 +107,7 @@ namespace Script.UI.Title
 
         protected override void onLocalize()
         {
-            if (NonCreateSingleton<LoginManager>.Instance.LoginType == LoginManager.E_LOGIN.LINE)
+            if (NonCreateSingleton<LoginManager>.Instance.LoginType == LoginManager.E_LoginType.Line)
             {
                 this.btnLineLogin.ButtonText     = "Login";
                 this.btnLineGuestLogin.ButtonText = "GuestLogin";

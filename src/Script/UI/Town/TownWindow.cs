@@ -185,9 +185,9 @@ namespace Script.UI.Town
         {
             // The mail marker shows if either the account-level or the character-level flag has
             // the mail bit set.
-            iconMailNew.SetActive((userNotice & PushNotification.E_UserNoice.NewMailBox) > 0 || (charNotice & PushNotification.E_CharNotice.NewMail) > 0);
-            UpdateCommunity((charNotice & PushNotification.E_CharNotice.NewPartyRequest) > 0 || (charNotice & PushNotification.E_CharNotice.NewFriendRequest) > 0);
-            UpdateSkill(((charNotice & PushNotification.E_CharNotice.NewSkilLPoints) > 0));
+            iconMailNew.SetActive((userNotice & PushNotification.E_UserNoice.Gift) > 0 || (charNotice & PushNotification.E_CharNotice.Letter) > 0);
+            UpdateCommunity((charNotice & PushNotification.E_CharNotice.FriendList) > 0 || (charNotice & PushNotification.E_CharNotice.FriendRequest) > 0);
+            UpdateSkill(((charNotice & PushNotification.E_CharNotice.SkillLearn) > 0));
 			UpdateStoryBook(NonCreateSingleton<StoryBookManager>.Instance.IsNewStory);
         }
 

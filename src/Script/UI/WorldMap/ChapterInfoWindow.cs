@@ -10,6 +10,7 @@ using Script.Data.Manager;
 using Script.Data.DNData;
 using Script.UI.WorldMap.Data;
 using Script.UI.Common;
+using Script.GameSystem.Manager;
 
 namespace Script.UI.WorldMap
 {

@@ -101,7 +101,7 @@ namespace Script.UI.WorldMap
 
         public override void Find()
         {
-            this.FindComponentUtil.FindField<UILabel>(this);
+            FindComponentUtil.FindField<UILabel>(this);
             // The check sprites are children of each step label, so renaming a label in the prefab
             // breaks these lookups.
             goCheckClear01 = FindByName("LabelClear01/Sprite");

@@ -74,9 +74,9 @@ namespace Script.UI.WorldMap
 
 		public override void Find()
 		{
-			this.FindComponentUtil.FindField<UITexture>(this);
-			this.FindComponentUtil.FindField<UILabel>(this);
-			this.FindComponentUtil.FindField<UISprite>(this);
+			FindComponentUtil.FindField<UITexture>(this);
+			FindComponentUtil.FindField<UILabel>(this);
+			FindComponentUtil.FindField<UISprite>(this);
 		}
 	}
 }
