@@ -1,4 +1,5 @@
 using CodeStage.AntiCheat.ObscuredTypes;
+using Constants.EventPassEnum;
 using Script.Data.Enum;
 using Script.Data.Item;
 using Script.Data.Manager;

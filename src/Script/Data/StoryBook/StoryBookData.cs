@@ -1,5 +1,6 @@
 using static Constants.Resource;
 using DN.Mission;
+using Constants.MissionEnum;
 using Script.Data.DNData;
 
 namespace Script.Data.StoryBook
