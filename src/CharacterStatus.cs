@@ -9,7 +9,6 @@ using Script.GameSystem.Manager;
 using Script.GameSystem.Local;
 using Script.Data.Enum;
 using Script.Data.Item;
-using CustomLitJson;
 using Script.Data.Skill;
 using Script.Utils;
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Mono.Xml;
 using System.Xml.Serialization;
 using UnityEngine;
 

@@ -17,13 +17,13 @@ public class ImageDownloadManager : Singleton<ImageDownloadManager>
     /// companion queue holds the matching UITexture, and both queues are always enqueued and
     /// dequeued together.
     /// </summary>
-    private Queue<Tuple<bool, bool, string>> DownloadQueue = new Queue<Tuple<bool, bool, string>>();   // 텍스쳐 다운로드 및 적용 순서 
+    private Queue<UniRx.Tuple<bool, bool, string>> DownloadQueue = new Queue<UniRx.Tuple<bool, bool, string>>();   // 텍스쳐 다운로드 및 적용 순서 
     private Queue<UITexture> DownloadQueue2 = new Queue<UITexture>();   // ugui_texture 적용
 
     // url별 텍스쳐 메모리 캐시
     private Dictionary<string, Texture2D> TextureDic = new Dictionary<string, Texture2D>();
 
-    private Queue<Tuple<bool, bool, string>> CacheQueue = new Queue<Tuple<bool, bool, string>>();   // 텍스쳐 캐슁 및 적용(Disk) 순서
+    private Queue<UniRx.Tuple<bool, bool, string>> CacheQueue = new Queue<UniRx.Tuple<bool, bool, string>>();   // 텍스쳐 캐슁 및 적용(Disk) 순서
     private Queue<UITexture> CacheQueue2 = new Queue<UITexture>();      // ugui_texture 적용
 
     /// <summary>
@@ -85,7 +85,7 @@ public class ImageDownloadManager : Singleton<ImageDownloadManager>
                 }
                 else
                 {
-                    CacheQueue.Enqueue(Tuple.Create(isPixelPerfect, isDuplicate, imageURL));
+                    CacheQueue.Enqueue(UniRx.Tuple.Create(isPixelPerfect, isDuplicate, imageURL));
                     CacheQueue2.Enqueue(tex);
 
                     // The disk-cache worker is started only when this is the first queued item and
@@ -121,7 +121,7 @@ public class ImageDownloadManager : Singleton<ImageDownloadManager>
         while (CacheQueue.Count > 0)
         {
             isCacheDownload = true;
-            Tuple<bool, bool, string> que = CacheQueue.Dequeue();
+            UniRx.Tuple<bool, bool, string> que = CacheQueue.Dequeue();
             UITexture uiTexture = CacheQueue2.Dequeue();
             string url = que.Item3;
             bool isPixelPerfect = que.Item1;
@@ -183,7 +183,7 @@ public class ImageDownloadManager : Singleton<ImageDownloadManager>
             {
                 // If no readable disk copy exists, the request moves to the network queue, keeping
                 // the same tuple and target.
-                DownloadQueue.Enqueue(Tuple.Create(isPixelPerfect, isDuplicate, url));
+                DownloadQueue.Enqueue(UniRx.Tuple.Create(isPixelPerfect, isDuplicate, url));
                 DownloadQueue2.Enqueue(uiTexture);
 
                 if (DownloadQueue.Count == 1 && isDownload == false)
@@ -199,7 +199,7 @@ public class ImageDownloadManager : Singleton<ImageDownloadManager>
     }
 
 
-    IEnumerator textureDownload(Tuple<bool, bool, string> url, UITexture uiTexture)
+    IEnumerator textureDownload(UniRx.Tuple<bool, bool, string> url, UITexture uiTexture)
     {
         if (!TextureDic.ContainsKey(url.Item3))
         {

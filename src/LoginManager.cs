@@ -64,7 +64,7 @@ public class LoginManager : NonCreateSingleton<LoginManager>
 	/// DownloadQueue and DownloadQueue2 are parallel queues: entry n of one pairs with entry n of
 	/// the other, so they are always enqueued and dequeued together.
 	/// </summary>
-	private Queue<Tuple<bool, string>> DownloadQueue = new Queue<Tuple<bool, string>>();
+	private Queue<UniRx.Tuple<bool, string>> DownloadQueue = new Queue<UniRx.Tuple<bool, string>>();
 	private Queue<UITexture> DownloadQueue2 = new Queue<UITexture>();
     public E_LoginType LoginType;
 
@@ -374,7 +374,7 @@ public class LoginManager : NonCreateSingleton<LoginManager>
         }
     }
 
-    private IEnumerator textureDownload(Tuple<bool, string> url, UITexture uiTexture)
+    private IEnumerator textureDownload(UniRx.Tuple<bool, string> url, UITexture uiTexture)
     {
         // Checked again because an earlier queued download may already have fetched the same URL.
         if (TextureDic.ContainsKey(url.Item2) == false)
@@ -503,7 +503,7 @@ public class LoginManager : NonCreateSingleton<LoginManager>
 		}
 		else
 		{
-            DownloadQueue.Enqueue(Tuple.Create(isDuplicate, url));
+            DownloadQueue.Enqueue(UniRx.Tuple.Create(isDuplicate, url));
             DownloadQueue2.Enqueue(uiTexture);
 
             // Starts the worker only for the first queued item when none is running; otherwise the

@@ -787,7 +787,7 @@ public class SkillAnimation : MonoBehaviour {
     }
 
 
-    private IEnumerator AnimationStop(Tuple<float, string> t) {
+    private IEnumerator AnimationStop(UniRx.Tuple<float, string> t) {
         yield return new WaitForSeconds(t.Item1);
         ani.Stop(t.Item2);
     }
@@ -846,7 +846,7 @@ public class SkillAnimation : MonoBehaviour {
     /// The tuple carries the skill, the slot, the casting clip name and the joystick flag. The cast
     /// length always comes from the skill data.
     /// </summary>
-    private IEnumerator CastingCheck(Tuple<ActiveSkillInfoData, int, string, bool> tuple) {
+    private IEnumerator CastingCheck(UniRx.Tuple<ActiveSkillInfoData, int, string, bool> tuple) {
         ActiveSkillInfoData active = tuple.Item1;
         float castingTime = active.Skill.CastingTime;
         int skillIndex = tuple.Item2;

@@ -1,8 +1,5 @@
 using UnityEngine;
-using Newtonsoft.Json.Linq;
 using static Constants;
-using JsonFx.Json;
-using P31RestKit;
 
 namespace Script.Data.Manager
 {

@@ -52,14 +52,14 @@ namespace Script.GameSystem.Manager
         /// <summary>
         /// This holds the dungeon type and hard flag until startLastQuest consumes it.
         /// </summary>
-        private Tuple<QuestDungeonType, bool> lastQuestInfo = null;
+        private UniRx.Tuple<QuestDungeonType, bool> lastQuestInfo = null;
         private QuestData raidQuestInfo = null;
-        private Tuple<int, Action, Action> raidInviteInfo = null;
+        private UniRx.Tuple<int, Action, Action> raidInviteInfo = null;
         /// <summary>
         /// The fields are room index, own index, raid quest ID and the other members, passed as-is
         /// to the world map.
         /// </summary>
-        private Tuple<int, int, int, ISFSArray> raidPartyInfo = null;
+        private UniRx.Tuple<int, int, int, ISFSArray> raidPartyInfo = null;
         #endregion
 
 
@@ -555,7 +555,7 @@ namespace Script.GameSystem.Manager
 
             // The request is stored until the quest info callback runs and is cleared once the
             // world map has been created.
-            lastQuestInfo = Tuple.Create(dungeonType, isHardMission);
+            lastQuestInfo = UniRx.Tuple.Create(dungeonType, isHardMission);
             sendQuestInfo(startLastQuest);
         }
 
@@ -575,7 +575,7 @@ namespace Script.GameSystem.Manager
         // レイドパーティを始められるかを確認する
         public void CheckStartRaidParty(int questID, Action accept, Action reject)
         {
-            this.raidInviteInfo = Tuple.Create(questID, accept, reject);
+            this.raidInviteInfo = UniRx.Tuple.Create(questID, accept, reject);
             // Raid checks skip the unfinished quest prompt so an invite or party start is never
             // interrupted by it.
             sendQuestInfo(checkStartRaid, false);
@@ -594,7 +594,7 @@ namespace Script.GameSystem.Manager
                 return;
             }
 
-            this.raidPartyInfo = Tuple.Create(roomIndex, myIndex, raidQuestID, otherCharacters);
+            this.raidPartyInfo = UniRx.Tuple.Create(roomIndex, myIndex, raidQuestID, otherCharacters);
             sendQuestInfo(startRaidParty, false);
         }
 

@@ -340,7 +340,7 @@ namespace Script.UI.Character
 
                         // Only slot 0 plays the battle idle with the combo demo; the others play
                         // the weapon idle.
-                        StartCoroutine("playIdleAni", Tuple.Create(charData.slotDataList[i].CharTF, i == 0));
+                        StartCoroutine("playIdleAni", UniRx.Tuple.Create(charData.slotDataList[i].CharTF, i == 0));
                     }
                     else
                     {
@@ -365,7 +365,7 @@ namespace Script.UI.Character
             GameObject prefabGO = PlayerType.PlayerView.GetNewPlayer(data.CharTF);
         }
 
-        IEnumerator playIdleAni(Tuple<Transform, bool> tuple)
+        IEnumerator playIdleAni(UniRx.Tuple<Transform, bool> tuple)
         {
             Transform CharTF = tuple.Item1;
             bool isBtl = tuple.Item2;
@@ -395,7 +395,7 @@ namespace Script.UI.Character
                 comboAni.SetComboAnim(true);
                 comboAni.StopAIAttack();
                 fd.IsSupport = true;
-                Tuple<int, int> combo = fd.CharacterBaseJob.GetCreateComboIndex;
+                UniRx.Tuple<int, int> combo = fd.CharacterBaseJob.GetCreateComboIndex;
                 comboAni.AIAttackCombo(combo.Item1, combo.Item2, true);
             }
             else
@@ -464,8 +464,8 @@ namespace Script.UI.Character
             mainSlotData.SetData(clickedSlot.CharName, clickedSlot.Level);
             clickedSlot.SetData(mainCharName, mainCharLevel);
 
-            StartCoroutine("playIdleAni", Tuple.Create(charData.slotDataList[0].CharTF, true));
-            StartCoroutine("playIdleAni", Tuple.Create(clickedSlot.CharTF, false));
+            StartCoroutine("playIdleAni", UniRx.Tuple.Create(charData.slotDataList[0].CharTF, true));
+            StartCoroutine("playIdleAni", UniRx.Tuple.Create(clickedSlot.CharTF, false));
 
             charData.Forground.PlayReverse();
 
@@ -541,7 +541,7 @@ namespace Script.UI.Character
                         {
                             if (charData.slotDataList[0].CharTF.childCount > 0)
                             {
-                                StartCoroutine("playIdleAni", Tuple.Create(charData.slotDataList[0].CharTF, true));
+                                StartCoroutine("playIdleAni", UniRx.Tuple.Create(charData.slotDataList[0].CharTF, true));
                             }
                         };
                     }

@@ -4,7 +4,6 @@ using UILoader.Utils;
 using Script.Data.Manager;
 using Script.Login;
 using Script.Login.Line;
-using MessagePacker;
 using Script.Data.Enum;
 
 namespace Script.UI.LineFriend

@@ -1,5 +1,4 @@
 using UnityEngine;
-using NGUI_20_HSB_Picker;
 using Script.Base;
 using Script.Battle.GamePlay;
 using Script.Battle.UI;
@@ -11,7 +10,6 @@ using Script.UI.ToolTip;
 using Util;
 using Protocols;
 using Script.Battle.GamePlay.Type;
-using P31RestKit;
 using Script.Auth.Manager;
 using Script.Data.Auth;
 using Script.Data.Friend;

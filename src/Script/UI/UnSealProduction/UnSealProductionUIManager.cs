@@ -3,7 +3,6 @@ namespace Script.UI.UnSealProduction
 	using UnityEngine;
 	using System.Collections;
 	using System.Collections.Generic;
-	using TKWrapper;
 	using Script.Data.Item;
 	using Script.UI.Base;
 	using Script.UI.MessageBox;

@@ -18,7 +18,6 @@ using Multi.Manager;
 using Multi.Object;
 using Multi.Message.S2C;
 using Script.UI.StageResult;
-using LitJson;
 using Script.UI.Label;
 using Script.Data.Battle;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using HttpRequest;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace Script.Data.Manager.Base

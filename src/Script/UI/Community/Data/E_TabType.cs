@@ -1,4 +1,3 @@
-using P31RestKit;
 using Protocols;
 using Script.Data.Table;
 using Script.Data.Table.Table;

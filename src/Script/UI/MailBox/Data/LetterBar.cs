@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DG.Tweening;
 using Script.Data.Enum;
 using Script.GameSystem;
 using Script.GameSystem.Manager;

@@ -1,0 +1,52 @@
+// Replacement for the small MiniJSON reader: Deserialize turns JSON text into Dictionary<string,
+// object>, List<object>, string, long, double, bool and null, with the parsing done by
+// System.Text.Json. Text that is not JSON gives null.
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace MiniJSON
+{
+	public static class Json
+	{
+		public static object Deserialize(string json)
+		{
+			if (json == null) return null;
+			try
+			{
+				using (JsonDocument doc = JsonDocument.Parse(json))
+					return ToObject(doc.RootElement);
+			}
+			catch (JsonException)
+			{
+				return null;
+			}
+		}
+
+		static object ToObject(JsonElement e)
+		{
+			switch (e.ValueKind)
+			{
+				case JsonValueKind.Object:
+					var dict = new Dictionary<string, object>();
+					foreach (JsonProperty p in e.EnumerateObject()) dict[p.Name] = ToObject(p.Value);
+					return dict;
+				case JsonValueKind.Array:
+					var list = new List<object>();
+					foreach (JsonElement item in e.EnumerateArray()) list.Add(ToObject(item));
+					return list;
+				case JsonValueKind.String:
+					return e.GetString();
+				case JsonValueKind.Number:
+					// Whole numbers come back as long and the others as double.
+					if (e.TryGetInt64(out long l)) return l;
+					return e.GetDouble();
+				case JsonValueKind.True:
+					return true;
+				case JsonValueKind.False:
+					return false;
+				default:
+					return null;
+			}
+		}
+	}
+}

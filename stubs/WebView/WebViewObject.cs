@@ -1,0 +1,95 @@
+// Plain stand-in for the native web view plugin's WebViewObject: it keeps the page address with a
+// back/forward history, the visibility, the margins and the scripts run on the page, and passes
+// messages from the page to the callback given to Init. No page is shown.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class WebViewObject : MonoBehaviour
+{
+	Action<string> callback;
+	readonly List<string> history = new List<string>();
+	int current = -1;
+	readonly List<string> scripts = new List<string>();
+
+	internal string Url { get { return current >= 0 ? history[current] : null; } }
+	internal bool Visible { get; private set; }
+	internal int Left { get; private set; }
+	internal int Bottom { get; private set; }
+	internal int Right { get; private set; }
+	internal int Top { get; private set; }
+	internal IList<string> EvaluatedScripts { get { return scripts; } }
+	internal int LoadCount { get; private set; }
+
+	/// <summary>Sets the callback that receives the messages the page sends.</summary>
+	public void Init(Action<string> cb)
+	{
+		callback = cb;
+	}
+
+	public void LoadURL(string url)
+	{
+		if (string.IsNullOrEmpty(url)) return;
+		// A new page drops the forward history, as a browser does.
+		if (current + 1 < history.Count) history.RemoveRange(current + 1, history.Count - current - 1);
+		history.Add(url);
+		current = history.Count - 1;
+		Load();
+	}
+
+	public void EvaluateJS(string js)
+	{
+		scripts.Add(js);
+	}
+
+	public void SetVisibility(bool v)
+	{
+		Visible = v;
+	}
+
+	/// <summary>Insets of the view from the screen edges, in pixels.</summary>
+	public void SetMargins(int left, int top, int right, int bottom)
+	{
+		Left = left;
+		Top = top;
+		Right = right;
+		Bottom = bottom;
+	}
+
+	public void ControlBack()
+	{
+		if (current <= 0) return;
+		current--;
+		Load();
+	}
+
+	public void ControlForward()
+	{
+		if (current + 1 >= history.Count) return;
+		current++;
+		Load();
+	}
+
+	public void ControlRefresh()
+	{
+		if (current >= 0) Load();
+	}
+
+	void Load()
+	{
+		LoadCount++;
+		// A page is loaded afresh, so the scripts evaluated on the old one are gone.
+		scripts.Clear();
+	}
+
+	/// <summary>A message from the page (the stand-in's page sends none by itself).</summary>
+	internal void CallFromJS(string message)
+	{
+		callback?.Invoke(message);
+	}
+
+	void OnDestroy()
+	{
+		callback = null;
+	}
+}
