@@ -121,9 +121,8 @@ public class MyDemo : MonoBehaviour
 
     void ResourceToDBTest2()
     {
-        // The import targets SQLiteManager's main database path, not the data.ds file opened by
-        // db.
-        DSDatabase.ResourceToDB("RandomTableData", "needResourcePath", SQLiteManager.Instance.MainDBPath);
+        // The import targets SQLiteManager's main database path, the data.ds file opened by db.
+        DSDatabase.ResourceToDB("RandomTableData", SQLiteManager.PATH_OF_PACKAGED_DATA + "RandomTableData", SQLiteManager.Instance.MainDBPath);
         SQLiteManager.Instance.Open (null);
     }
 

@@ -25,6 +25,6 @@ public class Test : DNData
 		}
 		public override string getTableName()
 		{
-				return string.Empty;
+				return "Test";
 		}
 }

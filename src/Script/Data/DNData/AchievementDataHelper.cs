@@ -1,5 +1,4 @@
 using Script.Data.Enum;
-using Constants = Constants.Resource;
 using Assets.src.datas;
 
 namespace Script.Data.DNData
@@ -29,7 +28,7 @@ namespace Script.Data.DNData
         /// Table name comes from the enum member name, so renaming that member changes the table
         /// looked up.
         /// </summary>
-        private readonly string tableName = Constants.E_DataType.AchieveData.ToString();
+        private readonly string tableName = Constants.Resource.E_DataType.AchieveData.ToString();
 
         public override string[] getPrimaryKey()
         {

@@ -1,4 +1,3 @@
-using P31RestKitV3;
 using Assets.src.datas;
 using static Constants;
 using static Constants.Resource;

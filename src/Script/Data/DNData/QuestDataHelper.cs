@@ -1,5 +1,4 @@
 using Assets.src.datas;
-using Constants = Assets.src.datas.Constants;
 
 namespace Script.Data.DNData
 {

@@ -92,7 +92,7 @@ namespace Script.Data.Enum
 				case E_ItemGrade.H_PLUS:
 					return E_ItemGradeGroup.H_GROUP;
 
-                case E_ItemGrade.None:
+                case E_ItemGrade.NONE:
                     return E_ItemGradeGroup.N_GROUP;
             }
             return E_ItemGradeGroup.NONE;

@@ -533,7 +533,7 @@ namespace Script.Data.Manager
 				return null;
 			}
 			
-			var itemSetType = itemInfo.mItem.item_type.IsCostume ? E_ItemSetType.Costume : E_ItemSetType.Equipment;
+			var itemSetType = itemInfo.mItem.item_type.IsCostume ? E_ItemSetType.COSTUME : E_ItemSetType.H_GRADE;
 			var gradeGroup = ItemGradeUtil.GetGradeGroup(itemInfo.mItem.item_grade);
 			var level = itemInfo.mItem.level;
 
@@ -571,7 +571,7 @@ namespace Script.Data.Manager
 				return null;
 			}
 
-			var itemSetType = tempItem.item_type.IsCostume ? E_ItemSetType.Costume : E_ItemSetType.Equipment;
+			var itemSetType = tempItem.item_type.IsCostume ? E_ItemSetType.COSTUME : E_ItemSetType.H_GRADE;
 			var gradeGroup = ItemGradeUtil.GetGradeGroup(tempItem.item_grade);
 			var level = tempItem.level;
 
@@ -622,7 +622,7 @@ namespace Script.Data.Manager
 					continue;
 				}
 				
-				var itemSetType = charItem.Key.IsCostumeGroup ? E_ItemSetType.Costume : E_ItemSetType.Equipment;
+				var itemSetType = charItem.Key.IsCostumeGroup ? E_ItemSetType.COSTUME : E_ItemSetType.H_GRADE;
 				var gradeGroup = ItemGradeUtil.GetGradeGroup(charItem.Value.mItem.item_grade);
 				var level = charItem.Value.mItem.level;
 
@@ -709,6 +709,33 @@ namespace Script.Data.Manager
 				// is unset. An item with no row gives an empty list.
 				resultList.Add(ItemOptionType.GetByKey(itemFixedOptionDIc[itemId].item_option_type1));
 				resultList.Add(ItemOptionType.GetByKey(itemFixedOptionDIc[itemId].item_option_type2));
+			}
+
+			return resultList;
+		}
+
+		/// <summary>
+		/// The drops of one box in seq order, as a new list; a box without drops gives an empty
+		/// list. With readItemData the item rows of its item gifts are read first, so that the
+		/// list can show them.
+		/// </summary>
+		public List<BoxDropData> GetBoxDropDataList(int itemID, bool readItemData) {
+			var resultList = new List<BoxDropData>();
+			if (null == boxDropDataDic || false == boxDropDataDic.ContainsKey(itemID)) {
+				return resultList;
+			}
+
+			resultList.AddRange(boxDropDataDic[itemID]);
+			resultList.Sort((BoxDropData a, BoxDropData b) => { return a.seq.CompareTo(b.seq); });
+
+			if (readItemData) {
+				var itemIDList = new List<int>();
+				for (int i = 0; i < resultList.Count; i++) {
+					if (Constants.ToEnum<E_GiftType>(resultList[i].giftObject.gift_type) == E_GiftType.ITEM) {
+						itemIDList.Add(resultList[i].giftObject.gift);
+					}
+				}
+				ReadItemList(itemIDList);
 			}
 
 			return resultList;

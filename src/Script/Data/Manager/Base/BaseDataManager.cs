@@ -19,9 +19,9 @@ namespace Script.Data.Manager.Base
     struct DataReader
     {
         readonly LoadingDelegate del;
-        readonly int orderNum;
+        readonly float orderNum;
 
-        public DataReader( LoadingDelegate del, int orderNum)
+        public DataReader( LoadingDelegate del, float orderNum)
         {
             this.del = del;
             this.orderNum = orderNum;
@@ -201,7 +201,7 @@ namespace Script.Data.Manager.Base
         /// <summary>
         /// Queues the reader globally and remembers it locally for removal on destroy.
         /// </summary>
-        protected void _setLoadEvent( LoadingDelegate del, int orderNum )
+        protected void _setLoadEvent( LoadingDelegate del, float orderNum )
         {
             DataReader dataReader = new DataReader( del, orderNum );
             dataReader.AddEvent();
