@@ -99,7 +99,7 @@ namespace Assets.database
             {
                 try
                 {
-                    using (SqliteCommand command = createCommand(sql, null))
+                    using (SqliteCommand command = prepare(sql))
                     {
                         command.Transaction = transaction;
                         for (int i = 0; paramList != null && i < paramList.Count; i++)
@@ -223,6 +223,16 @@ namespace Assets.database
 
         SqliteCommand createCommand(string sql, object[] param)
         {
+            SqliteCommand command = prepare(sql);
+            bind(command, param);
+            return command;
+        }
+
+        /// <summary>
+        /// A command for the statement with one parameter for each "?", not yet given values.
+        /// </summary>
+        SqliteCommand prepare(string sql)
+        {
             if (connection == null)
             {
                 throw new InvalidOperationException("The database is closed");
@@ -235,7 +245,6 @@ namespace Assets.database
             {
                 command.Parameters.Add(new SqliteParameter("@p" + i, DBNull.Value));
             }
-            bind(command, param);
             return command;
         }
 
