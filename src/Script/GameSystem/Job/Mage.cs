@@ -1,7 +1,6 @@
 namespace Script.GameSystem.Job
 {
     using UnityEngine;
-    using Definition;
     using static Constants;
     using UniRx;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Script.Framework.Resource;
 using Script.Data.Enum;
 
 namespace Script.GameSystem.Job
