@@ -1368,7 +1368,7 @@ public class CharacterManager : MonoBehaviour
         // Status is read before the model is built, so the AI starts with current stats.
         aiPlayer.GetComponent<CharacterStatus>().ReadStatus(true);
         PlayerAI aiPlayerAI = aiPlayer.GetComponent<PlayerAI>();
-        aiPlayerAI.e_AIMode = (fd.IsSupport) ? PlayerAI.E_AIMode.SUPPORT : PlayerAI.E_AIMode.PVP;
+        aiPlayerAI.e_AIMode = (fd.IsSupport) ? PlayerAI.E_AIMode.PlayerSupport : PlayerAI.E_AIMode.PlayerFight;
 
         GameObject armor = null;
 

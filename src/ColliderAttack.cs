@@ -272,7 +272,7 @@ public class ColliderAttack : MonoBehaviour
                         // A downed enemy is hit only if the skill allows down attacks.
                         if ((enemyData.m_AI.IsDown && m_Active.DownAtk) || !enemyData.m_AI.IsDown)
                         {
-                            m_ActiveSkill.GetRealDamage(ref SkillMinDamage, ref SkillMaxDamage, playerSkillDamage);
+                            m_ActiveSkill.GetRealDamage(ref SkillMinDamage, ref SkillMaxDamage, playerSkillDamage, false);
 
                             E_ActiveOptionType optionType = E_ActiveOptionType.None;
 

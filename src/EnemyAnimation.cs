@@ -239,7 +239,7 @@ public class EnemyAnimation : MonoBehaviour
 	/// The hit effect and sound always play; the flinch and knock-back only happen while the enemy
 	/// is not down or blown up.
 	/// </summary>
-	public void Dmg( Vector3 dir, float plusSpeed, Script.GameSystem.Job.FriendData fd, bool isDmgAniPlay = true)
+	public void Dmg( Vector3 dir, float plusSpeed, FriendData fd, bool isDmgAniPlay = true)
 	{
 		damageEffect(fd);
 
@@ -286,7 +286,7 @@ public class EnemyAnimation : MonoBehaviour
 		}
 	}
 
-	public void DownDmg( Script.GameSystem.Job.FriendData fd )
+	public void DownDmg( FriendData fd )
 	{
 		if( ai.IsDown == true )
 		{
@@ -310,7 +310,7 @@ public class EnemyAnimation : MonoBehaviour
 		return newEffect;
 	}
 
-	void damageEffect( Script.GameSystem.Job.FriendData fd )
+	void damageEffect( FriendData fd )
 	{
 		// The effect name depends on the attacker's class rule, so pooled hit effects need to
 		// exist for each class.

@@ -365,6 +365,7 @@ namespace AIActionData
             CountSkill = 3,
             Dash = 4,
             BackDash = 5,
+            Dodge = 6,
             A101 = 101,
             A102 = 102,
             A103 = 103,
