@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using LitJson;
 using Script.Data.Enum;
 using EnhancedEnum;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Script.Data;
-using Script.Data.ETC;
 using Script.Data.Manager;
 using Script.Data.Item;
 using Script.Data.DNData;

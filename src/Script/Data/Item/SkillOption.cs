@@ -3,8 +3,6 @@ using System;
 using UnityEngine;
 
 using Script.Data;
-using Script.Data.ETC;
-using Script.Data.Integration;
 using Script.Data.Manager;
 using Script.Data.Item;
 using Script.Data.DNData;

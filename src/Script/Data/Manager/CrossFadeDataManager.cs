@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Xml.Serialization;
 using Script.Data.Manager.Base;
-using Script.GameSystem.Utils;
 
 namespace Script.Data.Manager
 {

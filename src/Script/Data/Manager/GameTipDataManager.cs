@@ -1,8 +1,5 @@
 using UnityEngine;
-using Newtonsoft.Json.Linq;
 using static Constants;
-using JsonFx.Json;
-using P31RestKit;
 
 namespace Script.Data.Manager
 {
@@ -21,7 +18,7 @@ namespace Script.Data.Manager
       /// </summary>
       private string readRandomData()
       {
-          var bundleData = Singleton.BundlePatchManager.Instance.ResourcesLoad<TextAsset>(PATH_OF_GAME_TIP + "_" + OptionManager.Instance.Language);
+          var bundleData = Singleton<BundlePatchManager>.Instance.ResourcesLoad<TextAsset>(PATH_OF_GAME_TIP + "_" + OptionManager.Instance.Language);
           if (bundleData == null) return string.Empty;
 
           // Tips are separated by CRLF only, so a file with bare LF line endings becomes one

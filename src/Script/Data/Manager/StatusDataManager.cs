@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using static Constants;
-using Script.Data.Base;
 using Script.Data.DNData;
 using Script.Data.Manager.Base;
 using Script.Data.Status;

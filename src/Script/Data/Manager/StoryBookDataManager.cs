@@ -1,4 +1,3 @@
-using Script.Data.Base;
 using Script.Data.DNData;
 using Script.Data.Manager.Base;
 using Script.Data.StoryBook;

@@ -1,5 +1,4 @@
 using Assets.src.datas;
-using LITJson;
 using Script.Data.DNData;
 using Script.Data.Enum;
 

@@ -1,10 +1,8 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using Constants.EventPassEnum;
 using Script.Data.Enum;
 using Script.Data.Item;
 using Script.Data.Manager;
 using Script.Data.Skill;
-using Script.Data.Skin;
 using Script.GameSystem.Job;
 using UnityEngine;
 

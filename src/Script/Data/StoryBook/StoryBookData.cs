@@ -1,6 +1,4 @@
 using static Constants.Resource;
-using DN.Mission;
-using Constants.MissionEnum;
 using Script.Data.DNData;
 
 namespace Script.Data.StoryBook

@@ -1,8 +1,6 @@
 using Script.Data;
 using Script.Data.Manager;
 using Script.GameSystem.Manager;
-using Script.GameSystem.Sound;
-using UniRx;
 
 namespace Script.UI.Title
 {
