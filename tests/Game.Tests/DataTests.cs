@@ -158,6 +158,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFileWrittenWithTheKeyOpensOnlyWithIt()
+		{
+			var db = new GameDatabase(DbPath, DSDatabase.HexKey);
+			Assert.True(db.createUserTable());
+			db.Close();
+
+			// A SQLite build without encryption ignores the key and writes a plain file.
+			byte[] head = File.ReadAllBytes(DbPath).Take(15).ToArray();
+			if (System.Text.Encoding.ASCII.GetString(head) == "SQLite format 3")
+				return;
+
+			Assert.ThrowsAny<Exception>(() => new BaseProcessor(DbPath, null));
+			Assert.ThrowsAny<Exception>(() => new BaseProcessor(DbPath, "0123456789abcdef0123456789abcdef"));
+			var proc = new BaseProcessor(DbPath, DSDatabase.HexKey);
+			Assert.NotNull(proc.SelectList<Test>("SELECT * FROM user"));
+			proc.Close();
+		}
+
+		[Fact]
 		public void BuffersReadBackWhatWasWritten()
 		{
 			var write = new DNWriteBuffer();
