@@ -1,4 +1,3 @@
-using AI;
 using Script.Data.DNData;
 using Script.Data.Enum;
 using Script.Data.Manager;
