@@ -7,7 +7,6 @@ using Script.GameSystem.Manager;
 using Script.GameSystem.Job;
 using Script.UI.Base;
 using Script.UI.Battle;
-using Script.GameSystem.Data;
 
 /// <summary>
 /// 플레이어의 chainCombo연계 공격을 담당하는 클래스

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ChainComboEnum = Constants.ChainComboEnum;
 using Script.Data.Enum;
-using Script.Data.Model;
 using Script.Data.Skill;
 using Script.GameSystem.Job;
 using Script.GameSystem.Manager;

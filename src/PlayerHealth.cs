@@ -4,7 +4,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using Script.GameSystem.Manager;
 using Script;
 using Script.Data.Enum;
-using Script.ServerTime;
 using Script.Data;
 using Script.UI.Battle;
 
