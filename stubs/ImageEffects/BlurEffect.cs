@@ -10,6 +10,6 @@ public class BlurEffect : MonoBehaviour
 	/// <summary>Blur spread for each iteration.</summary>
 	public float blurSpread = 0.6f;
 
-	/// <summary>The blur shader (a Shader; typed as Object until the engine stand-in has Shader).</summary>
-	public Object blurShader;
+	/// <summary>The shader that does the blur.</summary>
+	public Shader blurShader;
 }
