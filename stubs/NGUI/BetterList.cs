@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 public class BetterList<T> : IEnumerable<T>
 {
-	public delegate int CompareFunc(T left, T right);
-
 	/// <summary>The items; only the first <see cref="size"/> entries are in use.</summary>
 	public T[] buffer;
 	public int size = 0;
@@ -32,25 +30,10 @@ public class BetterList<T> : IEnumerable<T>
 
 	public void Clear() { size = 0; }
 
-	public void Release()
-	{
-		size = 0;
-		buffer = null;
-	}
-
 	public void Add(T item)
 	{
 		if (buffer == null || size == buffer.Length) Grow();
 		buffer[size++] = item;
-	}
-
-	public void Insert(int index, T item)
-	{
-		if (index < 0 || index >= size) { Add(item); return; }
-		if (buffer == null || size == buffer.Length) Grow();
-		Array.Copy(buffer, index, buffer, index + 1, size - index);
-		buffer[index] = item;
-		size++;
 	}
 
 	public int IndexOf(T item)
@@ -79,23 +62,10 @@ public class BetterList<T> : IEnumerable<T>
 		buffer[size] = default(T);
 	}
 
-	public T Pop()
-	{
-		if (buffer == null || size == 0) return default(T);
-		T item = buffer[--size];
-		buffer[size] = default(T);
-		return item;
-	}
-
 	public T[] ToArray()
 	{
 		T[] copy = new T[size];
 		if (size > 0) Array.Copy(buffer, copy, size);
 		return copy;
-	}
-
-	public void Sort(CompareFunc comparer)
-	{
-		if (size > 1) Array.Sort(buffer, 0, size, Comparer<T>.Create((a, b) => comparer(a, b)));
 	}
 }

@@ -20,33 +20,14 @@ public class EventDelegate
 	/// <summary>The entry is removed from its list after it runs once.</summary>
 	public bool oneShot = false;
 
-	public EventDelegate() { }
 	public EventDelegate(Callback call) { Set(call); }
-	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
 
-	public MonoBehaviour target { get { return mTarget; } }
-	public string methodName { get { return mMethodName; } }
-
-	/// <summary>True when there is something to call: a callback, or a live script and a method name.</summary>
-	public bool isValid
-	{
-		get { return ReferenceEquals(mTarget, null) ? mCallback != null : mTarget != null && !string.IsNullOrEmpty(mMethodName); }
-	}
-
-	public void Set(Callback call)
+	void Set(Callback call)
 	{
 		mCallback = call;
 		mMethod = call?.Method;
 		mTarget = call?.Target as MonoBehaviour;
 		mMethodName = ReferenceEquals(mTarget, null) ? null : call.Method.Name;
-	}
-
-	public void Set(MonoBehaviour target, string methodName)
-	{
-		mTarget = target;
-		mMethodName = methodName;
-		mCallback = null;
-		mMethod = null;
 	}
 
 	/// <summary>Calls the method; false when there was nothing to call (for instance, its script was destroyed).</summary>
@@ -88,16 +69,6 @@ public class EventDelegate
 		return !ReferenceEquals(mTarget, null) && ReferenceEquals(call.Target, mTarget) && call.Method.Name == mMethodName;
 	}
 
-	public override bool Equals(object obj)
-	{
-		if (obj is Callback call) return Matches(call);
-		if (obj is EventDelegate other)
-			return ReferenceEquals(this, other) || (ReferenceEquals(mTarget, other.mTarget) && mMethodName == other.mMethodName && (mMethodName != null || Equals(mCallback, other.mCallback)));
-		return false;
-	}
-
-	public override int GetHashCode() { return mMethodName != null ? mMethodName.GetHashCode() : (mCallback?.GetHashCode() ?? 0); }
-
 	public override string ToString()
 	{
 		if (!ReferenceEquals(mTarget, null)) return mTarget.GetType().Name + "/" + mMethodName;
@@ -124,29 +95,6 @@ public class EventDelegate
 		}
 	}
 
-	public static bool IsValid(List<EventDelegate> list)
-	{
-		if (list == null) return false;
-		foreach (EventDelegate del in list) if (del != null && del.isValid) return true;
-		return false;
-	}
-
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return null;
-		var del = new EventDelegate(callback);
-		list.Clear();
-		list.Add(del);
-		return del;
-	}
-
-	public static void Set(List<EventDelegate> list, EventDelegate del)
-	{
-		if (list == null) return;
-		list.Clear();
-		list.Add(del);
-	}
-
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
 
 	/// <summary>Adds the callback to the list unless the list already calls it; returns the entry.</summary>
@@ -164,35 +112,11 @@ public class EventDelegate
 		return del;
 	}
 
-	public static void Add(List<EventDelegate> list, EventDelegate ev) { Add(list, ev, ev != null && ev.oneShot); }
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
-	{
-		if (list == null)
-		{
-			Debug.LogWarning("Attempting to add a callback to a list that's null");
-			return;
-		}
-		if (ev == null) return;
-		foreach (EventDelegate existing in list)
-			if (existing != null && existing.Equals(ev)) return;
-		var copy = new EventDelegate { mTarget = ev.mTarget, mMethodName = ev.mMethodName, mCallback = ev.mCallback, mMethod = ev.mMethod, oneShot = oneShot };
-		list.Add(copy);
-	}
-
 	public static bool Remove(List<EventDelegate> list, Callback callback)
 	{
 		if (list == null) return false;
 		for (int i = 0; i < list.Count; i++)
 			if (list[i] != null && list[i].Matches(callback)) { list.RemoveAt(i); return true; }
-		return false;
-	}
-
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; i++)
-			if (list[i] != null && list[i].Equals(ev)) { list.RemoveAt(i); return true; }
 		return false;
 	}
 }

@@ -60,11 +60,6 @@ public static class NGUIMath
 		return Vector3.LerpUnclamped(from, to, SpringFactor(strength, deltaTime));
 	}
 
-	public static float SpringLerp(float from, float to, float strength, float deltaTime)
-	{
-		return Mathf.LerpUnclamped(from, to, SpringFactor(strength, deltaTime));
-	}
-
 	static float SpringFactor(float strength, float deltaTime)
 	{
 		if (deltaTime <= 0f) return 0f;

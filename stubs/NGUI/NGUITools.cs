@@ -62,5 +62,4 @@ public static class NGUITools
 public static class NGUIText
 {
 	public enum SymbolStyle { None, Normal, Colored }
-	public enum Alignment { Automatic, Left, Center, Right, Justified }
 }

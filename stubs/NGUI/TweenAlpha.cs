@@ -42,7 +42,4 @@ public class TweenAlpha : UITweener
 		}
 		return comp;
 	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }

@@ -1,31 +1,22 @@
-// Replacement for NGUI's TweenPosition: tweens the object's local (or world) position.
+// Replacement for NGUI's TweenPosition: tweens the object's local position.
 using UnityEngine;
 
 public class TweenPosition : UITweener
 {
 	public Vector3 from;
 	public Vector3 to;
-	public bool worldSpace = false;
-
 	public Vector3 value
 	{
-		get { return worldSpace ? transform.position : transform.localPosition; }
-		set
-		{
-			if (worldSpace) transform.position = value;
-			else transform.localPosition = value;
-		}
+		get { return transform.localPosition; }
+		set { transform.localPosition = value; }
 	}
 
 	protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
 
 	/// <summary>Tweens the object's local position from where it is to pos over duration seconds (at once when duration is 0).</summary>
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos) { return Begin(go, duration, pos, false); }
-
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos, bool worldSpace)
+	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
 	{
 		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
-		comp.worldSpace = worldSpace;
 		comp.from = comp.value;
 		comp.to = pos;
 		if (duration <= 0f)
@@ -35,7 +26,4 @@ public class TweenPosition : UITweener
 		}
 		return comp;
 	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }

@@ -5,24 +5,13 @@ public class TweenScale : UITweener
 {
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
-	/// <summary>Repositions the table or grid above the object while it scales.</summary>
-	public bool updateTable = false;
-
 	public Vector3 value
 	{
 		get { return transform.localScale; }
 		set { transform.localScale = value; }
 	}
 
-	protected override void OnUpdate(float factor, bool isFinished)
-	{
-		value = from * (1f - factor) + to * factor;
-		if (updateTable)
-		{
-			UIGrid grid = NGUITools.FindInParents<UIGrid>(transform.parent);
-			if (grid != null) grid.repositionNow = true;
-		}
-	}
+	protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
 
 	/// <summary>Tweens the object's scale from what it is to scale over duration seconds (at once when duration is 0).</summary>
 	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
@@ -37,7 +26,4 @@ public class TweenScale : UITweener
 		}
 		return comp;
 	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }

@@ -11,10 +11,6 @@ public class TypewriterEffect : MonoBehaviour
 	public static TypewriterEffect current;
 
 	public int charsPerSecond = 20;
-	/// <summary>Extra seconds of pause after a period, question or exclamation mark.</summary>
-	public float delayOnPeriod = 0f;
-	/// <summary>Extra seconds of pause after a line break.</summary>
-	public float delayOnNewLine = 0f;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	[NonSerialized] UILabel mLabel;
@@ -23,9 +19,6 @@ public class TypewriterEffect : MonoBehaviour
 	[NonSerialized] float mNextChar = 0f;
 	[NonSerialized] bool mReset = true;
 	[NonSerialized] bool mActive = false;
-
-	/// <summary>True while text is still being revealed.</summary>
-	public bool isActive { get { return mActive; } }
 
 	/// <summary>Starts again from the first character of the label's text (running onFinished of a reveal that was under way).</summary>
 	public void ResetToBeginning()
@@ -75,17 +68,8 @@ public class TypewriterEffect : MonoBehaviour
 		float now = Time.unscaledTime;
 		while (mCurrentOffset < mFullText.Length && mNextChar <= now)
 		{
-			int before = mCurrentOffset;
 			mCurrentOffset = NextOffset(mCurrentOffset);
-			char last = mFullText[mCurrentOffset - 1];
-			float delay = 1f / Mathf.Max(1, charsPerSecond);
-			if (last == '.' || last == '!' || last == '?')
-			{
-				if (mCurrentOffset == mFullText.Length || mFullText[mCurrentOffset] == ' ' || mFullText[mCurrentOffset] == '\n') delay += delayOnPeriod;
-			}
-			else if (last == '\n') delay += delayOnNewLine;
-			mNextChar = (mNextChar == 0f ? now : mNextChar) + delay;
-			if (before == mCurrentOffset) break;
+			mNextChar = (mNextChar == 0f ? now : mNextChar) + 1f / Mathf.Max(1, charsPerSecond);
 		}
 		mLabel.text = mFullText.Substring(0, mCurrentOffset);
 		if (mCurrentOffset >= mFullText.Length) Finish();

@@ -8,11 +8,8 @@ public class UIButton : UIButtonColor
 	/// <summary>The button whose onClick list is running; null otherwise.</summary>
 	public static UIButton current;
 
-	public bool dragHighlight = false;
-	public string hoverSprite;
 	public string pressedSprite;
 	public string disabledSprite;
-	public bool pixelSnap = false;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	// A button is switched on and off through its collider. On an object without one, this flag stands in
@@ -81,7 +78,7 @@ public class UIButton : UIButtonColor
 
 	string SpriteFor(State state)
 	{
-		string name = state == State.Hover ? hoverSprite : state == State.Pressed ? pressedSprite : state == State.Disabled ? disabledSprite : null;
+		string name = state == State.Pressed ? pressedSprite : state == State.Disabled ? disabledSprite : null;
 		return string.IsNullOrEmpty(name) ? mNormalSprite : name;
 	}
 
@@ -89,7 +86,6 @@ public class UIButton : UIButtonColor
 	{
 		if (mSprite == null || string.IsNullOrEmpty(name) || mSprite.spriteName == name) return;
 		mSprite.spriteName = name;
-		if (pixelSnap) mSprite.MakePixelPerfect();
 	}
 
 	/// <summary>A click runs the onClick list, unless the button is disabled or another button's list is running.</summary>

@@ -1,4 +1,4 @@
-// Replacement for NGUI's UIButtonColor: tints a target widget by the button's state (normal, hover, pressed, disabled).
+// Replacement for NGUI's UIButtonColor: tints a target widget by the button's state (normal, pressed, disabled); the stand-in has no hover.
 using System;
 using UnityEngine;
 
@@ -8,7 +8,6 @@ public class UIButtonColor : UIWidgetContainer
 
 	/// <summary>The object whose widget is tinted; this object when not set.</summary>
 	public GameObject tweenTarget;
-	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
 	public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
 	public Color disabledColor = Color.grey;
 	/// <summary>Seconds a change of tint takes.</summary>
@@ -89,7 +88,7 @@ public class UIButtonColor : UIWidgetContainer
 	public void UpdateColor(bool instant)
 	{
 		if (tweenTarget == null || mWidget == null) return;
-		Color c = mState == State.Hover ? hover : mState == State.Pressed ? pressed : mState == State.Disabled ? disabledColor : mDefaultColor;
+		Color c = mState == State.Pressed ? pressed : mState == State.Disabled ? disabledColor : mDefaultColor;
 		TweenColor tc = tweenTarget.GetComponent<TweenColor>();
 		if (instant || duration <= 0f || !tweenTarget.activeInHierarchy)
 		{

@@ -4,10 +4,6 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	public enum EventType { World_3D, UI_3D, World_2D, UI_2D }
-
-	public enum ClickNotification { None, Always, BasedOnDelta }
-
 	/// <summary>The state of one touch (or the mouse) while its events are delivered.</summary>
 	public class MouseOrTouch
 	{
@@ -22,7 +18,6 @@ public class UICamera : MonoBehaviour
 		public GameObject dragged;
 		public float pressTime = 0f;
 		public float clickTime = 0f;
-		public ClickNotification clickNotification = ClickNotification.Always;
 		public bool touchBegan = true;
 		public bool pressStarted = false;
 		public bool dragStarted = false;
@@ -37,21 +32,14 @@ public class UICamera : MonoBehaviour
 	/// <summary>The touch whose event is being delivered; null outside an event.</summary>
 	public static MouseOrTouch currentTouch = null;
 	public static int currentTouchID = -100;
-	/// <summary>Also receives every event sent to a touched object.</summary>
-	public static GameObject genericEventHandler;
-	/// <summary>Receives the events of touches that hit nothing.</summary>
-	public static GameObject fallThrough;
 	public static GameObject hoveredObject;
 
 	static GameObject mSelected;
 
-	public EventType eventType = EventType.UI_3D;
-	public bool useMouse = true;
+	/// <summary>Whether the camera takes touches; while off, a touch reaches nothing.</summary>
 	public bool useTouch = true;
+	/// <summary>Whether several fingers may touch at once (the host plays one touch at a time).</summary>
 	public bool allowMultiTouch = true;
-	public bool useKeyboard = true;
-	public bool useController = true;
-	public float dragThreshold = 4f;
 
 	public Camera cachedCamera { get { return GetComponent<Camera>(); } }
 
@@ -81,7 +69,7 @@ public class UICamera : MonoBehaviour
 	/// <summary>True while the current touch is on a UI object.</summary>
 	public static bool isOverUI
 	{
-		get { return currentTouch != null && currentTouch.current != null && currentTouch.current != fallThrough; }
+		get { return currentTouch != null && currentTouch.current != null; }
 	}
 
 	/// <summary>The object that has the input focus; changing it sends OnSelect(false) to the old one and OnSelect(true) to the new one.</summary>
@@ -105,16 +93,10 @@ public class UICamera : MonoBehaviour
 		return false;
 	}
 
-	/// <summary>Sends an event message to an active object (and to the generic handler).</summary>
+	/// <summary>Sends an event message to an active object.</summary>
 	public static void Notify(GameObject go, string funcName, object obj)
 	{
 		if (go == null || !go.activeInHierarchy) return;
-		Send(go, funcName, obj);
-		if (genericEventHandler != null && genericEventHandler != go) Send(genericEventHandler, funcName, obj);
-	}
-
-	static void Send(GameObject go, string funcName, object obj)
-	{
 		if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
 		else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 	}

@@ -5,8 +5,6 @@ using UnityEngine;
 
 public class UIGrid : UIWidgetContainer
 {
-	public delegate void OnReposition();
-
 	public enum Arrangement { Horizontal, Vertical, CellSnap }
 	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
 
@@ -18,24 +16,8 @@ public class UIGrid : UIWidgetContainer
 	public int maxPerLine = 0;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool animateSmoothly = false;
+	/// <summary>Inactive children take no cell.</summary>
 	public bool hideInactive = false;
-	public bool keepWithinPanel = false;
-	[NonSerialized] public OnReposition onReposition;
-	[NonSerialized] public Comparison<Transform> onCustomSort;
-
-	[NonSerialized] protected bool mReposition = false;
-
-	/// <summary>Asks for a reposition on the next update.</summary>
-	public bool repositionNow
-	{
-		set
-		{
-			if (!value) return;
-			mReposition = true;
-			enabled = true;
-		}
-	}
 
 	public static int SortByName(Transform a, Transform b) { return string.Compare(a.name, b.name, StringComparison.Ordinal); }
 	public static int SortHorizontal(Transform a, Transform b) { return a.localPosition.x.CompareTo(b.localPosition.x); }
@@ -56,7 +38,6 @@ public class UIGrid : UIWidgetContainer
 			if (sorting == Sorting.Alphabetic) list.Sort(SortByName);
 			else if (sorting == Sorting.Horizontal) list.Sort(SortHorizontal);
 			else if (sorting == Sorting.Vertical) list.Sort(SortVertical);
-			else if (onCustomSort != null) list.Sort(onCustomSort);
 			else Sort(list);
 		}
 		return list;
@@ -80,10 +61,7 @@ public class UIGrid : UIWidgetContainer
 	/// <summary>Places the children now.</summary>
 	public virtual void Reposition()
 	{
-		mReposition = false;
 		ResetPosition(GetChildList());
-		if (keepWithinPanel) ConstrainWithinPanel();
-		onReposition?.Invoke();
 	}
 
 	protected virtual void ResetPosition(List<Transform> list)
@@ -117,17 +95,6 @@ public class UIGrid : UIWidgetContainer
 			int row = arrangement == Arrangement.Horizontal ? i / perLine : i % perLine;
 			Transform child = list[i];
 			child.localPosition = new Vector3(col * cellWidth + shiftX, -row * cellHeight + shiftY, child.localPosition.z);
-		}
-	}
-
-	/// <summary>Keeps the grid's children over the panel's view.</summary>
-	public void ConstrainWithinPanel()
-	{
-		UIScrollView sv = NGUITools.FindInParents<UIScrollView>(gameObject);
-		if (sv != null)
-		{
-			sv.InvalidateBounds();
-			sv.RestrictWithinBounds(true);
 		}
 	}
 }

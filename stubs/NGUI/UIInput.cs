@@ -6,39 +6,30 @@ using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
-	public enum InputType { Standard, AutoCorrect, Password }
 	public enum Validation { None, Integer, Float, Alphanumeric, Username, Name, Filename }
 	public enum KeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
-	public enum OnReturnKey { Default, Submit, NewLine }
-
-	public delegate char OnValidate(string text, int charIndex, char addedChar);
 
 	/// <summary>The field whose onChange or onSubmit list is running; null otherwise.</summary>
 	public static UIInput current;
-	/// <summary>The field that has the input focus.</summary>
-	public static UIInput selection;
 
 	/// <summary>The label that shows the text (or the default text while the field is empty).</summary>
 	public UILabel label;
-	public InputType inputType = InputType.Standard;
-	public OnReturnKey onReturnKey = OnReturnKey.Default;
+	/// <summary>The device keyboard the field asks for.</summary>
 	public KeyboardType keyboardType = KeyboardType.Default;
-	public bool hideInput = false;
+	/// <summary>Which characters typing may enter.</summary>
 	public Validation validation = Validation.None;
-	/// <summary>The most characters the field takes; 0 for no limit.</summary>
+	/// <summary>The most characters typing may enter; 0 for no limit.</summary>
 	public int characterLimit = 0;
-	/// <summary>When set, the value is kept in PlayerPrefs under this key.</summary>
-	public string savedAs;
 	public Color activeTextColor = Color.white;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	[NonSerialized] public OnValidate onValidate;
 
 	[SerializeField] protected string mValue;
 	[NonSerialized] protected string mDefaultText = "";
 	[NonSerialized] protected Color mDefaultColor = Color.white;
 	[NonSerialized] protected bool mDoInit = true;
 
+	/// <summary>The text the label shows while the field is empty; at first the label's own text.</summary>
 	public string defaultText
 	{
 		get
@@ -69,34 +60,25 @@ public class UIInput : MonoBehaviour
 			if (mValue == value) return;
 			mValue = value;
 			UpdateLabel();
-			ExecuteOnChange();
+			if (current == null)
+			{
+				current = this;
+				try { EventDelegate.Execute(onChange); }
+				finally { current = null; }
+			}
 		}
 	}
 
-	public bool isSelected
-	{
-		get { return selection == this; }
-		set
-		{
-			if (value) UICamera.selectedObject = gameObject;
-			else if (selection == this) UICamera.selectedObject = null;
-		}
-	}
-
-	/// <summary>Runs onSubmit with current set to this field, as pressing Return does; the value is saved when savedAs is set.</summary>
+	/// <summary>Runs onSubmit with current set to this field, as pressing Return on the device keyboard does.</summary>
 	public void Submit()
 	{
-		if (!NGUITools.GetActive(this)) return;
-		if (current == null)
-		{
-			current = this;
-			try { EventDelegate.Execute(onSubmit); }
-			finally { current = null; }
-		}
-		SaveToPlayerPrefs(value);
+		if (!NGUITools.GetActive(this) || current != null) return;
+		current = this;
+		try { EventDelegate.Execute(onSubmit); }
+		finally { current = null; }
 	}
 
-	/// <summary>The text as typing it would enter it: characters the validation refuses are left out, and it is cut at the character limit.</summary>
+	/// <summary>The text as typing it would enter it: characters the validation refuses are left out, and it stops at the character limit.</summary>
 	public string Validate(string val)
 	{
 		if (string.IsNullOrEmpty(val)) return "";
@@ -104,29 +86,26 @@ public class UIInput : MonoBehaviour
 		foreach (char c in val)
 		{
 			if (characterLimit > 0 && sb.Length >= characterLimit) break;
-			char ch = onValidate != null ? onValidate(sb.ToString(), sb.Length, c)
-				: validation != Validation.None ? Validate(sb.ToString(), sb.Length, c) : c;
+			char ch = Validate(sb.ToString(), sb.Length, c);
 			if (ch != 0) sb.Append(ch);
 		}
 		return sb.ToString();
 	}
 
-	/// <summary>The character to enter at pos for the typed ch, by the field's validation; 0 to refuse it.</summary>
+	/// <summary>The character entered at pos when ch is typed, by the field's validation; 0 when it is refused.</summary>
 	protected char Validate(string text, int pos, char ch)
 	{
 		switch (validation)
 		{
 			case Validation.Integer:
 				if (ch >= '0' && ch <= '9') return ch;
-				if (ch == '-' && pos == 0 && !text.Contains("-")) return ch;
-				return (char)0;
+				return ch == '-' && pos == 0 && !text.Contains("-") ? ch : (char)0;
 			case Validation.Float:
 				if (ch >= '0' && ch <= '9') return ch;
 				if (ch == '-' && pos == 0 && !text.Contains("-")) return ch;
-				if (ch == '.' && !text.Contains(".")) return ch;
-				return (char)0;
+				return ch == '.' && !text.Contains(".") ? ch : (char)0;
 			case Validation.Alphanumeric:
-				return char.IsLetterOrDigit(ch) && ch < 128 ? ch : (char)0;
+				return ch < 128 && char.IsLetterOrDigit(ch) ? ch : (char)0;
 			case Validation.Username:
 				if (ch >= 'A' && ch <= 'Z') return (char)(ch - 'A' + 'a');
 				return (ch >= 'a' && ch <= 'z') || (ch >= '0' && ch <= '9') ? ch : (char)0;
@@ -134,8 +113,7 @@ public class UIInput : MonoBehaviour
 			{
 				char prev = pos > 0 ? text[pos - 1] : ' ';
 				if (char.IsLetter(ch)) return prev == ' ' || prev == '\'' ? char.ToUpperInvariant(ch) : char.ToLowerInvariant(ch);
-				if (ch == ' ') return prev != ' ' && pos > 0 ? ch : (char)0;
-				if (ch == '\'') return prev != ' ' && prev != '\'' && pos > 0 ? ch : (char)0;
+				if (ch == ' ' || ch == '\'') return pos > 0 && prev != ' ' && prev != '\'' ? ch : (char)0;
 				return (char)0;
 			}
 			case Validation.Filename:
@@ -156,50 +134,25 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	protected void ExecuteOnChange()
-	{
-		if (current != null) return;
-		current = this;
-		try { EventDelegate.Execute(onChange); }
-		finally { current = null; }
-	}
-
-	/// <summary>Shows the value in the label, or the default text in its starting color while the field is empty.</summary>
-	public void UpdateLabel()
+	/// <summary>Shows the value in the label, or the default text in its first color while the field is empty.</summary>
+	void UpdateLabel()
 	{
 		if (label == null) return;
-		if (mDoInit) Init();
-		string shown = mValue ?? "";
-		if (shown.Length == 0)
+		if (string.IsNullOrEmpty(mValue))
 		{
 			label.text = mDefaultText;
 			label.color = mDefaultColor;
 		}
 		else
 		{
-			label.text = inputType == InputType.Password ? new string('*', shown.Length) : shown;
+			label.text = mValue;
 			label.color = activeTextColor;
 		}
-	}
-
-	void SaveToPlayerPrefs(string val)
-	{
-		if (string.IsNullOrEmpty(savedAs)) return;
-		if (string.IsNullOrEmpty(val)) PlayerPrefs.DeleteKey(savedAs);
-		else PlayerPrefs.SetString(savedAs, val);
 	}
 
 	protected virtual void Start()
 	{
 		if (mDoInit) Init();
-		if (!string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs)) value = PlayerPrefs.GetString(savedAs);
-		else UpdateLabel();
-	}
-
-	/// <summary>Gaining or losing the input focus (from a touch).</summary>
-	protected virtual void OnSelect(bool isSelected)
-	{
-		if (isSelected) selection = this;
-		else if (selection == this) selection = null;
+		UpdateLabel();
 	}
 }

@@ -6,16 +6,14 @@ public class UILabel : UIWidget
 {
 	public enum Effect { None, Shadow, Outline, Outline8 }
 	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
-	public enum Crispness { Never, OnDesktop, Always }
 
 	[SerializeField] string mText = "";
-	[SerializeField] UIFont mFont;
-	[SerializeField] Font mTrueTypeFont;
 	[SerializeField] int mFontSize = 16;
 	[SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
-	[SerializeField] NGUIText.Alignment mAlignment = NGUIText.Alignment.Automatic;
 	[SerializeField] bool mEncoding = true;
 	[SerializeField] int mMaxLineCount = 0;
+	[SerializeField] int mSpacingX = 0;
+	[SerializeField] int mSpacingY = 0;
 	[SerializeField] Effect mEffectStyle = Effect.None;
 	[SerializeField] Color mEffectColor = Color.black;
 	[SerializeField] Vector2 mEffectDistance = Vector2.one;
@@ -23,8 +21,6 @@ public class UILabel : UIWidget
 	[SerializeField] bool mApplyGradient = false;
 	[SerializeField] Color mGradientTop = Color.white;
 	[SerializeField] Color mGradientBottom = new Color(0.7f, 0.7f, 0.7f);
-	[SerializeField] int mSpacingX = 0;
-	[SerializeField] int mSpacingY = 0;
 
 	/// <summary>Markup codes of the label's encoding: [rrggbb], [rrggbbaa], [-], [b], [i], [u], [s], [sub], [sup], [c], [url=...] and their closing forms.</summary>
 	internal static readonly Regex Markup = new Regex(@"\[(?:[0-9a-fA-F]{6}|[0-9a-fA-F]{8}|-|/?[bisuc]|/?sub|/?sup|url=[^\]]*|/url)\]");
@@ -40,21 +36,6 @@ public class UILabel : UIWidget
 			MarkAsChanged();
 			FitToText();
 		}
-	}
-
-	/// <summary>The text as shown: without its markup codes when the label reads them.</summary>
-	public string processedText { get { return mEncoding ? Markup.Replace(mText, "") : mText; } }
-
-	public UIFont bitmapFont
-	{
-		get { return mFont; }
-		set { if (mFont != value) { mFont = value; MarkAsChanged(); } }
-	}
-
-	public Font trueTypeFont
-	{
-		get { return mTrueTypeFont != null ? mTrueTypeFont : (mFont != null ? mFont.dynamicFont : null); }
-		set { if (mTrueTypeFont != value) { mTrueTypeFont = value; MarkAsChanged(); } }
 	}
 
 	public int fontSize
@@ -82,12 +63,6 @@ public class UILabel : UIWidget
 		}
 	}
 
-	public NGUIText.Alignment alignment
-	{
-		get { return mAlignment; }
-		set { if (mAlignment != value) { mAlignment = value; MarkAsChanged(); } }
-	}
-
 	/// <summary>Whether the label reads markup codes in its text.</summary>
 	public bool supportEncoding
 	{
@@ -99,18 +74,6 @@ public class UILabel : UIWidget
 	{
 		get { return mSymbols; }
 		set { if (mSymbols != value) { mSymbols = value; MarkAsChanged(); } }
-	}
-
-	public int maxLineCount
-	{
-		get { return mMaxLineCount; }
-		set { if (mMaxLineCount != value) { mMaxLineCount = Mathf.Max(value, 0); MarkAsChanged(); FitToText(); } }
-	}
-
-	public bool multiLine
-	{
-		get { return mMaxLineCount != 1; }
-		set { maxLineCount = value ? 0 : 1; }
 	}
 
 	public Effect effectStyle
@@ -149,24 +112,6 @@ public class UILabel : UIWidget
 		set { if (mGradientBottom != value) { mGradientBottom = value; if (mApplyGradient) MarkAsChanged(); } }
 	}
 
-	public int spacingX
-	{
-		get { return mSpacingX; }
-		set { if (mSpacingX != value) { mSpacingX = value; MarkAsChanged(); FitToText(); } }
-	}
-
-	public int spacingY
-	{
-		get { return mSpacingY; }
-		set { if (mSpacingY != value) { mSpacingY = value; MarkAsChanged(); FitToText(); } }
-	}
-
-	/// <summary>The estimated size of the text as it would be printed within the label's width.</summary>
-	public Vector2 printedSize
-	{
-		get { return Measure(mOverflow == Overflow.ResizeFreely ? 0 : mWidth); }
-	}
-
 	/// <summary>A label that resizes to its text takes the estimated size of its text.</summary>
 	void FitToText()
 	{
@@ -185,7 +130,7 @@ public class UILabel : UIWidget
 	/// any other half of it; lines break at line breaks and, when maxWidth is above 0, where a line would pass it.</summary>
 	Vector2 Measure(int maxWidth)
 	{
-		string shown = processedText;
+		string shown = mEncoding ? Markup.Replace(mText, "") : mText;
 		if (shown.Length == 0) return new Vector2(0f, 0f);
 		float widest = 0f, line = 0f;
 		int lines = 1;

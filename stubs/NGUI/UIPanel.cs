@@ -16,12 +16,8 @@ public class UIPanel : UIRect
 	[SerializeField] Vector2 mClipSoftness = new Vector2(4f, 4f);
 	[SerializeField] Vector2 mClipOffset = Vector2.zero;
 	[SerializeField] int mDepth = 0;
-	[SerializeField] int mSortingOrder = 0;
 
-	public bool widgetsAreStatic = false;
-	public bool cullWhileDragging = true;
-	public bool alwaysOnScreen = false;
-	public int startingRenderQueue = 3000;
+	/// <summary>Called when the clip offset moves (as a scroll view scrolls).</summary>
 	[NonSerialized] public OnClippingMoved onClipMove;
 
 	[NonSerialized] readonly List<UIWidget> mWidgets = new List<UIWidget>();
@@ -59,19 +55,11 @@ public class UIPanel : UIRect
 		}
 	}
 
-	public int sortingOrder
-	{
-		get { return mSortingOrder; }
-		set { if (mSortingOrder != value) { mSortingOrder = value; SetDirty(); } }
-	}
-
 	public UIDrawCall.Clipping clipping
 	{
 		get { return mClipping; }
 		set { if (mClipping != value) { mClipping = value; SetDirty(); } }
 	}
-
-	public bool hasClipping { get { return mClipping == UIDrawCall.Clipping.SoftClip || mClipping == UIDrawCall.Clipping.TextureMask; } }
 
 	/// <summary>The clip region as set: center x, y and size w, h in the panel's space.</summary>
 	public Vector4 baseClipRegion
@@ -118,9 +106,6 @@ public class UIPanel : UIRect
 		}
 	}
 
-	public float width { get { return GetViewSize().x; } }
-	public float height { get { return GetViewSize().y; } }
-
 	/// <summary>The size of the view: the clip region's size, or the screen's in the UI's pixels.</summary>
 	public Vector2 GetViewSize()
 	{
@@ -141,20 +126,10 @@ public class UIPanel : UIRect
 		}
 	}
 
-	/// <summary>The widgets drawn by this panel, in drawing order (by depth); brought up to date by <see cref="Refresh"/>.</summary>
-	public List<UIWidget> widgets
-	{
-		get
-		{
-			if (mDirty) Refresh();
-			return mWidgets;
-		}
-	}
-
 	/// <summary>Marks the panel as needing a refresh.</summary>
 	public void SetDirty() { mDirty = true; }
 
-	/// <summary>Gathers the panel's widgets again, in depth order, and marks them up to date.</summary>
+	/// <summary>Brings the panel up to date at once: gathers its widgets again, in drawing (depth) order, and marks them up to date.</summary>
 	public void Refresh()
 	{
 		mDirty = false;
@@ -163,32 +138,6 @@ public class UIPanel : UIRect
 			if (w.panel == this) mWidgets.Add(w);
 		mWidgets.Sort((a, b) => a.depth.CompareTo(b.depth));
 		foreach (UIWidget w in mWidgets) w.ClearChanged();
-	}
-
-	/// <summary>True when the point (world space) lies inside the region that shows.</summary>
-	public bool IsVisible(Vector3 worldPos)
-	{
-		if (mAlpha < 0.001f) return false;
-		if (!hasClipping) return true;
-		Vector3 p = cachedTransform.InverseTransformPoint(worldPos);
-		Vector4 cr = finalClipRegion;
-		return Mathf.Abs(p.x - cr.x) <= cr.z * 0.5f && Mathf.Abs(p.y - cr.y) <= cr.w * 0.5f;
-	}
-
-	/// <summary>True when some of the widget lies inside the region that shows.</summary>
-	public bool IsVisible(UIWidget w)
-	{
-		if (w == null || mAlpha < 0.001f) return false;
-		if (!hasClipping) return true;
-		Vector4 cr = finalClipRegion;
-		float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
-		foreach (Vector3 c in w.worldCorners)
-		{
-			Vector3 p = cachedTransform.InverseTransformPoint(c);
-			minX = Mathf.Min(minX, p.x); maxX = Mathf.Max(maxX, p.x);
-			minY = Mathf.Min(minY, p.y); maxY = Mathf.Max(maxY, p.y);
-		}
-		return maxX >= cr.x - cr.z * 0.5f && minX <= cr.x + cr.z * 0.5f && maxY >= cr.y - cr.w * 0.5f && minY <= cr.y + cr.w * 0.5f;
 	}
 
 	/// <summary>The offset that keeps content (given by its min and max in the panel's space) over the region that shows.</summary>
@@ -234,4 +183,7 @@ public class UIPanel : UIRect
 	}
 
 	void OnDisable() { list.Remove(this); }
+
+	/// <summary>At the end of a frame in which something changed, the panel brings itself up to date.</summary>
+	void LateUpdate() { if (mDirty) Refresh(); }
 }

@@ -16,7 +16,6 @@ public class UIPopupList : UIWidgetContainer
 
 	[SerializeField] protected string mSelectedItem;
 	[NonSerialized] bool mExecuting = false;
-	[NonSerialized] bool mOpen = false;
 
 	/// <summary>The chosen item. Setting one (even the same again) runs onChange.</summary>
 	public string value
@@ -39,32 +38,17 @@ public class UIPopupList : UIWidgetContainer
 		}
 	}
 
-	public bool isOpen { get { return mOpen; } }
-
 	public void Clear()
 	{
 		items.Clear();
 		itemData.Clear();
 	}
 
-	public void AddItem(string text) { AddItem(text, null); }
-
 	public void AddItem(string text, object data)
 	{
 		items.Add(text);
 		itemData.Add(data);
 	}
-
-	public void RemoveItem(string text)
-	{
-		int index = items.IndexOf(text);
-		if (index < 0) return;
-		items.RemoveAt(index);
-		if (index < itemData.Count) itemData.RemoveAt(index);
-	}
-
-	public void Open() { mOpen = items.Count > 0 && NGUITools.GetActive(this); }
-	public void Close() { mOpen = false; }
 
 	protected void TriggerCallbacks()
 	{
@@ -88,11 +72,5 @@ public class UIPopupList : UIWidgetContainer
 			if (items.Count > 0) value = items[0];
 		}
 		else value = mSelectedItem;
-	}
-
-	void OnClick()
-	{
-		if (!enabled) return;
-		if (mOpen) Close(); else Open();
 	}
 }

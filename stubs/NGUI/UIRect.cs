@@ -68,11 +68,6 @@ public abstract class UIRect : MonoBehaviour
 		get { return leftAnchor.target != null || rightAnchor.target != null || bottomAnchor.target != null || topAnchor.target != null; }
 	}
 
-	public bool isFullyAnchored
-	{
-		get { return leftAnchor.target != null && rightAnchor.target != null && bottomAnchor.target != null && topAnchor.target != null; }
-	}
-
 	/// <summary>Midpoints of the left, top, right and bottom sides, in the space of relativeTo (world space when null).</summary>
 	public virtual Vector3[] GetSides(Transform relativeTo)
 	{

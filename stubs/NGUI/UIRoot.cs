@@ -17,19 +17,14 @@ public class UIRoot : MonoBehaviour
 	public bool fitWidth = false;
 	public bool fitHeight = true;
 
-	/// <summary>The scaling in effect: the stand-in device is a desktop, so ConstrainedOnMobiles is Flexible.</summary>
-	public Scaling activeScaling
-	{
-		get { return scalingStyle == Scaling.ConstrainedOnMobiles ? Scaling.Flexible : scalingStyle; }
-	}
-
 	/// <summary>The height of the screen in the UI's pixels.</summary>
 	public int activeHeight
 	{
 		get
 		{
 			int screenHeight = Mathf.Max(2, Screen.height);
-			if (activeScaling == Scaling.Flexible)
+			// The stand-in device is a desktop, where ConstrainedOnMobiles scales as Flexible.
+			if (scalingStyle != Scaling.Constrained)
 				return Mathf.Clamp(screenHeight, minimumHeight, maximumHeight);
 			float aspect = Screen.width / (float)screenHeight;
 			float designAspect = manualWidth / (float)manualHeight;
@@ -49,7 +44,7 @@ public class UIRoot : MonoBehaviour
 	void Update() { UpdateScale(); }
 
 	/// <summary>Scales the tree so the screen's height spans two units, as the UI camera sees it.</summary>
-	public void UpdateScale()
+	void UpdateScale()
 	{
 		float h = activeHeight;
 		if (h <= 0f) return;
@@ -64,12 +59,5 @@ public class UIRoot : MonoBehaviour
 	{
 		foreach (UIRoot root in list.ToArray())
 			if (root != null) root.BroadcastMessage(funcName, SendMessageOptions.DontRequireReceiver);
-	}
-
-	public static void Broadcast(string funcName, object param)
-	{
-		if (param == null) { Broadcast(funcName); return; }
-		foreach (UIRoot root in list.ToArray())
-			if (root != null) root.BroadcastMessage(funcName, param, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -6,7 +6,6 @@ public class UIScrollView : MonoBehaviour
 {
 	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
 	public enum DragEffect { None, Momentum, MomentumAndSpring }
-	public enum ShowCondition { Always, OnlyIfNeeded, WhenDragging }
 
 	public delegate void OnDragNotification();
 
@@ -15,20 +14,15 @@ public class UIScrollView : MonoBehaviour
 	public bool restrictWithinPanel = true;
 	/// <summary>Content that fits in the view does not move.</summary>
 	public bool disableDragIfFits = false;
-	public bool smoothDragStart = true;
-	public float scrollWheelFactor = 0.25f;
 	public float momentumAmount = 35f;
 	public float dampenStrength = 9f;
 	public UIProgressBar horizontalScrollBar;
 	public UIProgressBar verticalScrollBar;
-	public ShowCondition showScrollBars = ShowCondition.OnlyIfNeeded;
 	public Vector2 customMovement = new Vector2(1f, 0f);
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
 
-	[NonSerialized] public OnDragNotification onDragStarted;
+	/// <summary>Called when the player stops dragging the content.</summary>
 	[NonSerialized] public OnDragNotification onDragFinished;
-	[NonSerialized] public OnDragNotification onMomentumMove;
-	[NonSerialized] public OnDragNotification onStoppedMoving;
 
 	[NonSerialized] protected Vector3 mMomentum = Vector3.zero;
 	[NonSerialized] protected Bounds mBounds;
@@ -61,30 +55,6 @@ public class UIScrollView : MonoBehaviour
 		get { return movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f); }
 	}
 
-	public virtual bool shouldMoveHorizontally
-	{
-		get
-		{
-			UIPanel p = panel;
-			if (p == null) return false;
-			float size = bounds.size.x;
-			if (p.clipping == UIDrawCall.Clipping.SoftClip) size += p.clipSoftness.x * 2f;
-			return Mathf.RoundToInt(size - p.width) > 0;
-		}
-	}
-
-	public virtual bool shouldMoveVertically
-	{
-		get
-		{
-			UIPanel p = panel;
-			if (p == null) return false;
-			float size = bounds.size.y;
-			if (p.clipping == UIDrawCall.Clipping.SoftClip) size += p.clipSoftness.y * 2f;
-			return Mathf.RoundToInt(size - p.height) > 0;
-		}
-	}
-
 	public Vector3 currentMomentum
 	{
 		get { return mMomentum; }
@@ -112,14 +82,6 @@ public class UIScrollView : MonoBehaviour
 			p.clipOffset = co;
 		}
 		UpdateScrollbars(false);
-	}
-
-	/// <summary>Moves the content by a world-space offset.</summary>
-	public void MoveAbsolute(Vector3 absolute)
-	{
-		Vector3 a = transform.InverseTransformPoint(absolute);
-		Vector3 b = transform.InverseTransformPoint(Vector3.zero);
-		MoveRelative(a - b);
 	}
 
 	public bool RestrictWithinBounds(bool instant) { return RestrictWithinBounds(instant, true, true); }
@@ -194,16 +156,6 @@ public class UIScrollView : MonoBehaviour
 		SetDragAmount(pv.x, 1f - pv.y, true);
 	}
 
-	/// <summary>Keeps the content where it is after it changed: it is brought back over the view if needed.</summary>
-	public void UpdatePosition()
-	{
-		mCalculatedBounds = false;
-		if (restrictWithinPanel) RestrictWithinBounds(true);
-		UpdateScrollbars(false);
-	}
-
-	public void UpdateScrollbars() { UpdateScrollbars(true); }
-
 	/// <summary>Sets the scroll bars to how far the view is along the content.</summary>
 	public virtual void UpdateScrollbars(bool recalculateBounds)
 	{
@@ -237,7 +189,6 @@ public class UIScrollView : MonoBehaviour
 		if (!canMoveHorizontally) offset.x = 0f;
 		if (!canMoveVertically) offset.y = 0f;
 		MoveRelative(offset);
-		onMomentumMove?.Invoke();
 		UIPanel p = panel;
 		if (restrictWithinPanel && p != null && p.clipping != UIDrawCall.Clipping.None)
 			RestrictWithinBounds(dragEffect == DragEffect.None, canMoveHorizontally, canMoveVertically);
@@ -245,7 +196,6 @@ public class UIScrollView : MonoBehaviour
 		{
 			mMomentum = Vector3.zero;
 			mMoving = false;
-			onStoppedMoving?.Invoke();
 		}
 	}
 }

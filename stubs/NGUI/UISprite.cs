@@ -23,11 +23,6 @@ public class UISprite : UIBasicSprite
 		}
 	}
 
-	/// <summary>True when the atlas has the sprite named.</summary>
-	public bool isValid { get { return GetAtlasSprite() != null; } }
-
-	public override Material material { get { return mAtlas != null ? mAtlas.spriteMaterial : null; } set { } }
-
 	public UISpriteData GetAtlasSprite() { return mAtlas != null ? mAtlas.GetSprite(mSpriteName) : null; }
 
 	protected override bool TryGetArtSize(out int width, out int height)
@@ -36,15 +31,5 @@ public class UISprite : UIBasicSprite
 		width = sd != null ? sd.width + sd.paddingLeft + sd.paddingRight : 0;
 		height = sd != null ? sd.height + sd.paddingTop + sd.paddingBottom : 0;
 		return sd != null;
-	}
-
-	public override Vector4 border
-	{
-		get
-		{
-			UISpriteData sd = GetAtlasSprite();
-			return sd != null ? new Vector4(sd.borderLeft, sd.borderBottom, sd.borderRight, sd.borderTop) : Vector4.zero;
-		}
-		set { }
 	}
 }

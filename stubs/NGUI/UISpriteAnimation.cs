@@ -17,12 +17,7 @@ public class UISpriteAnimation : MonoBehaviour
 	[NonSerialized] protected bool mActive = true;
 	[NonSerialized] protected List<string> mSpriteNames = new List<string>();
 
-	public int frames { get { return mSpriteNames.Count; } }
-	public int framesPerSecond { get { return mFPS; } set { mFPS = value; } }
-	public bool loop { get { return mLoop; } set { mLoop = value; } }
-	public bool isPlaying { get { return mActive; } }
-
-	/// <summary>The start of the names of the frames; changing it picks the frames again.</summary>
+	/// <summary>The start of the names of the frames; changing it picks the frames again, from the first.</summary>
 	public string namePrefix
 	{
 		get { return mPrefix; }
@@ -36,10 +31,11 @@ public class UISpriteAnimation : MonoBehaviour
 
 	protected virtual void Start() { RebuildSpriteList(); }
 
+	/// <summary>Shows the next frame each 1/fps seconds of unscaled time; a one-time animation stops on its last frame.</summary>
 	protected virtual void Update()
 	{
 		if (!mActive || mSpriteNames.Count < 2 || mFPS <= 0 || mSprite == null) return;
-		mDelta += Time.deltaTime;
+		mDelta += Time.unscaledDeltaTime;
 		float rate = 1f / mFPS;
 		while (mDelta >= rate && mActive)
 		{
@@ -64,23 +60,14 @@ public class UISpriteAnimation : MonoBehaviour
 	{
 		if (mSprite == null) mSprite = GetComponent<UISprite>();
 		mSpriteNames.Clear();
+		mIndex = 0;
+		mDelta = 0f;
+		mActive = true;
 		if (mSprite == null || mSprite.atlas == null) return;
 		foreach (UISpriteData sd in mSprite.atlas.spriteList)
 			if (sd != null && (string.IsNullOrEmpty(mPrefix) || sd.name.StartsWith(mPrefix, StringComparison.Ordinal)))
 				mSpriteNames.Add(sd.name);
 		mSpriteNames.Sort(StringComparer.Ordinal);
-		mIndex = 0;
 		if (mSpriteNames.Count > 0) ShowFrame();
-	}
-
-	public void Play() { mActive = true; }
-	public void Pause() { mActive = false; }
-
-	public void ResetToBeginning()
-	{
-		mActive = true;
-		mIndex = 0;
-		mDelta = 0f;
-		if (mSprite != null && mSpriteNames.Count > 0) ShowFrame();
 	}
 }

@@ -7,21 +7,20 @@ public class UITexture : UIBasicSprite
 	[SerializeField] Texture mTexture;
 	[SerializeField] Material mMat;
 	[SerializeField] Shader mShader;
-	[SerializeField] Vector4 mBorder = Vector4.zero;
 
-	public override Texture mainTexture
+	public Texture mainTexture
 	{
 		get { return mTexture; }
 		set { if (mTexture != value) { mTexture = value; MarkAsChanged(); } }
 	}
 
-	public override Material material
+	public Material material
 	{
 		get { return mMat; }
 		set { if (mMat != value) { mMat = value; MarkAsChanged(); } }
 	}
 
-	public override Shader shader
+	public Shader shader
 	{
 		get { return mShader; }
 		set { if (mShader != value) { mShader = value; MarkAsChanged(); } }
@@ -32,12 +31,6 @@ public class UITexture : UIBasicSprite
 	{
 		get { return mRect; }
 		set { if (mRect != value) { mRect = value; MarkAsChanged(); } }
-	}
-
-	public override Vector4 border
-	{
-		get { return mBorder; }
-		set { if (mBorder != value) { mBorder = value; MarkAsChanged(); } }
 	}
 
 	protected override bool TryGetArtSize(out int width, out int height)

@@ -35,7 +35,7 @@ public class UIToggle : UIWidgetContainer
 		}
 	}
 
-	public bool isColliderEnabled
+	bool isColliderEnabled
 	{
 		get
 		{

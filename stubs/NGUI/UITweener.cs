@@ -43,13 +43,6 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
-	/// <summary>Where the tween is, from 0 (from) to 1 (to).</summary>
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
-
 	protected virtual void Start() { Update(); }
 
 	protected virtual void OnDisable() { mStarted = false; }
@@ -101,11 +94,7 @@ public abstract class UITweener : MonoBehaviour
 		else Sample(mFactor, false);
 	}
 
-	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-	public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
-	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
-	public void RemoveOnFinished(EventDelegate del) { EventDelegate.Remove(onFinished, del); }
 
 	/// <summary>Applies the tween at the factor (0 to 1), eased by its method.</summary>
 	public void Sample(float factor, bool isFinished)
@@ -167,14 +156,6 @@ public abstract class UITweener : MonoBehaviour
 		Sample(mFactor, false);
 	}
 
-	/// <summary>Reverses the direction of play.</summary>
-	public void Toggle()
-	{
-		if (mFactor > 0f) mAmountPerDelta = -amountPerDelta;
-		else mAmountPerDelta = Mathf.Abs(amountPerDelta);
-		enabled = true;
-	}
-
 	/// <summary>Shows the tween at the eased factor.</summary>
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
@@ -193,7 +174,4 @@ public abstract class UITweener : MonoBehaviour
 		comp.enabled = true;
 		return comp;
 	}
-
-	public virtual void SetStartToCurrentValue() { }
-	public virtual void SetEndToCurrentValue() { }
 }

@@ -6,8 +6,6 @@ public class UIWidget : UIRect
 {
 	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
 
-	public delegate void OnDimensionsChanged();
-
 	[SerializeField] protected Color mColor = Color.white;
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
 	[SerializeField] protected int mWidth = 100;
@@ -18,11 +16,9 @@ public class UIWidget : UIRect
 	public bool autoResizeBoxCollider = false;
 	/// <summary>The part of the rectangle that is drawn: x0, y0, x1, y1 from 0 to 1.</summary>
 	public Vector4 drawRegion = new Vector4(0f, 0f, 1f, 1f);
-	[NonSerialized] public OnDimensionsChanged onChange;
-
 	[NonSerialized] bool mChanged = true;
 
-	/// <summary>True after a change, until the panel's next refresh.</summary>
+	/// <summary>True after a change, until its panel's next refresh.</summary>
 	public bool hasChanged { get { return mChanged; } }
 
 	public Color color
@@ -46,9 +42,6 @@ public class UIWidget : UIRect
 		}
 	}
 
-	/// <summary>Visible when enabled, active and not fully transparent.</summary>
-	public bool isVisible { get { return enabled && gameObject.activeInHierarchy && finalAlpha > 0.001f; } }
-
 	public int depth
 	{
 		get { return mDepth; }
@@ -70,8 +63,6 @@ public class UIWidget : UIRect
 		set { SetDimensions(mWidth, value); }
 	}
 
-	public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
-
 	/// <summary>Changing the pivot keeps the rectangle where it is on screen and moves the object instead.</summary>
 	public Pivot pivot
 	{
@@ -88,19 +79,7 @@ public class UIWidget : UIRect
 		}
 	}
 
-	public Pivot rawPivot
-	{
-		get { return mPivot; }
-		set { if (mPivot != value) { mPivot = value; MarkAsChanged(); } }
-	}
-
 	public Vector2 pivotOffset { get { return NGUIMath.GetPivotOffset(mPivot); } }
-
-	public virtual Vector4 border { get { return Vector4.zero; } set { } }
-
-	public virtual Texture mainTexture { get { return null; } set { } }
-	public virtual Material material { get { return null; } set { } }
-	public virtual Shader shader { get { return null; } set { } }
 
 	/// <summary>The panel this widget belongs to: the nearest one above it.</summary>
 	public UIPanel panel { get { return NGUITools.FindInParents<UIPanel>(cachedTransform); } }
@@ -138,7 +117,6 @@ public class UIWidget : UIRect
 		mHeight = h;
 		MarkAsChanged();
 		if (autoResizeBoxCollider) ResizeCollider();
-		onChange?.Invoke();
 	}
 
 	/// <summary>Records that the widget changed, so its panel brings it up to date.</summary>
@@ -205,8 +183,6 @@ public class UIWidget : UIRect
 		int h = scale.y != 0f ? Mathf.RoundToInt((top - bottom) / scale.y) : mHeight;
 		SetDimensions(w, h);
 	}
-
-	protected virtual void Awake() { }
 
 	protected override void OnEnable()
 	{
