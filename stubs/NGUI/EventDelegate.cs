@@ -16,11 +16,18 @@ public class EventDelegate
 	[SerializeField] string mMethodName;
 	[NonSerialized] Callback mCallback;
 	[NonSerialized] MethodInfo mMethod;
+	// Instantiate copies an entry field by field; a copy finds this pointing at its original and then keeps only
+	// what a saved entry keeps (script and method name), as the engine's copy of a scene object would.
+	[NonSerialized] EventDelegate mSelf;
 
 	/// <summary>The entry is removed from its list after it runs once.</summary>
 	public bool oneShot = false;
 
-	public EventDelegate(Callback call) { Set(call); }
+	public EventDelegate(Callback call)
+	{
+		mSelf = this;
+		Set(call);
+	}
 
 	void Set(Callback call)
 	{
@@ -39,8 +46,17 @@ public class EventDelegate
 		return true;
 	}
 
+	void DropIfCopied()
+	{
+		if (ReferenceEquals(mSelf, this)) return;
+		mSelf = this;
+		mCallback = null;
+		mMethod = null;
+	}
+
 	Callback Resolve()
 	{
+		DropIfCopied();
 		if (ReferenceEquals(mTarget, null)) return mCallback;
 		if (mTarget == null) return null;
 		if (mCallback != null && ReferenceEquals(mCallback.Target, mTarget)) return mCallback;
@@ -65,6 +81,7 @@ public class EventDelegate
 	bool Matches(Callback call)
 	{
 		if (call == null) return false;
+		DropIfCopied();
 		if (mCallback != null && mCallback.Equals(call)) return true;
 		return !ReferenceEquals(mTarget, null) && ReferenceEquals(call.Target, mTarget) && call.Method.Name == mMethodName;
 	}
