@@ -16,37 +16,25 @@ public class EventDelegate
 	[SerializeField] string mMethodName;
 	[NonSerialized] Callback mCallback;
 	[NonSerialized] MethodInfo mMethod;
+	// Instantiate copies an entry field by field; a copy finds this pointing at its original and then keeps only
+	// what a saved entry keeps (script and method name), as the engine's copy of a scene object would.
+	[NonSerialized] EventDelegate mSelf;
 
 	/// <summary>The entry is removed from its list after it runs once.</summary>
 	public bool oneShot = false;
 
-	public EventDelegate() { }
-	public EventDelegate(Callback call) { Set(call); }
-	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
-
-	public MonoBehaviour target { get { return mTarget; } }
-	public string methodName { get { return mMethodName; } }
-
-	/// <summary>True when there is something to call: a callback, or a live script and a method name.</summary>
-	public bool isValid
+	public EventDelegate(Callback call)
 	{
-		get { return ReferenceEquals(mTarget, null) ? mCallback != null : mTarget != null && !string.IsNullOrEmpty(mMethodName); }
+		mSelf = this;
+		Set(call);
 	}
 
-	public void Set(Callback call)
+	void Set(Callback call)
 	{
 		mCallback = call;
 		mMethod = call?.Method;
 		mTarget = call?.Target as MonoBehaviour;
 		mMethodName = ReferenceEquals(mTarget, null) ? null : call.Method.Name;
-	}
-
-	public void Set(MonoBehaviour target, string methodName)
-	{
-		mTarget = target;
-		mMethodName = methodName;
-		mCallback = null;
-		mMethod = null;
 	}
 
 	/// <summary>Calls the method; false when there was nothing to call (for instance, its script was destroyed).</summary>
@@ -58,8 +46,17 @@ public class EventDelegate
 		return true;
 	}
 
+	void DropIfCopied()
+	{
+		if (ReferenceEquals(mSelf, this)) return;
+		mSelf = this;
+		mCallback = null;
+		mMethod = null;
+	}
+
 	Callback Resolve()
 	{
+		DropIfCopied();
 		if (ReferenceEquals(mTarget, null)) return mCallback;
 		if (mTarget == null) return null;
 		if (mCallback != null && ReferenceEquals(mCallback.Target, mTarget)) return mCallback;
@@ -84,19 +81,10 @@ public class EventDelegate
 	bool Matches(Callback call)
 	{
 		if (call == null) return false;
+		DropIfCopied();
 		if (mCallback != null && mCallback.Equals(call)) return true;
 		return !ReferenceEquals(mTarget, null) && ReferenceEquals(call.Target, mTarget) && call.Method.Name == mMethodName;
 	}
-
-	public override bool Equals(object obj)
-	{
-		if (obj is Callback call) return Matches(call);
-		if (obj is EventDelegate other)
-			return ReferenceEquals(this, other) || (ReferenceEquals(mTarget, other.mTarget) && mMethodName == other.mMethodName && (mMethodName != null || Equals(mCallback, other.mCallback)));
-		return false;
-	}
-
-	public override int GetHashCode() { return mMethodName != null ? mMethodName.GetHashCode() : (mCallback?.GetHashCode() ?? 0); }
 
 	public override string ToString()
 	{
@@ -124,29 +112,6 @@ public class EventDelegate
 		}
 	}
 
-	public static bool IsValid(List<EventDelegate> list)
-	{
-		if (list == null) return false;
-		foreach (EventDelegate del in list) if (del != null && del.isValid) return true;
-		return false;
-	}
-
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return null;
-		var del = new EventDelegate(callback);
-		list.Clear();
-		list.Add(del);
-		return del;
-	}
-
-	public static void Set(List<EventDelegate> list, EventDelegate del)
-	{
-		if (list == null) return;
-		list.Clear();
-		list.Add(del);
-	}
-
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
 
 	/// <summary>Adds the callback to the list unless the list already calls it; returns the entry.</summary>
@@ -164,35 +129,11 @@ public class EventDelegate
 		return del;
 	}
 
-	public static void Add(List<EventDelegate> list, EventDelegate ev) { Add(list, ev, ev != null && ev.oneShot); }
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
-	{
-		if (list == null)
-		{
-			Debug.LogWarning("Attempting to add a callback to a list that's null");
-			return;
-		}
-		if (ev == null) return;
-		foreach (EventDelegate existing in list)
-			if (existing != null && existing.Equals(ev)) return;
-		var copy = new EventDelegate { mTarget = ev.mTarget, mMethodName = ev.mMethodName, mCallback = ev.mCallback, mMethod = ev.mMethod, oneShot = oneShot };
-		list.Add(copy);
-	}
-
 	public static bool Remove(List<EventDelegate> list, Callback callback)
 	{
 		if (list == null) return false;
 		for (int i = 0; i < list.Count; i++)
 			if (list[i] != null && list[i].Matches(callback)) { list.RemoveAt(i); return true; }
-		return false;
-	}
-
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; i++)
-			if (list[i] != null && list[i].Equals(ev)) { list.RemoveAt(i); return true; }
 		return false;
 	}
 }
