@@ -28,7 +28,7 @@ namespace Script.UI.Battle
             EventDelegate.Add(btn.onClick, () =>
             {
                 if (item.CharItem == null) return;
-                UsableItemManager.E_USABLE_TYPE potionType = item.CharItem.item_pos == ItemPos.HP ? UsableItemManager.E_USABLE_TYPE.hp : UsableItemManager.E_USABLE_TYPE.mp;
+                UsableItemManager.E_USABLE_TYPE potionType = item.CharItem.item_pos == ItemPos.HP ? UsableItemManager.E_USABLE_TYPE.HPPotion : UsableItemManager.E_USABLE_TYPE.MPPotion;
 
                 UsableItemManager.Instance.UseItem(potionType, true);
             });
