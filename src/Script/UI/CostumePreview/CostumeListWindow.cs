@@ -14,7 +14,6 @@ using Script.UI.Base;
 using Script.UI.CostumePreview.Data;
 using Script.UI.Common;
 
-using MapPacket.RequestPacket;
 
 /// <summary>
 /// 코스튬 미리보기 UI - 코스튬 선택 윈도우
