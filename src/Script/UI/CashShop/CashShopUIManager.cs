@@ -14,7 +14,6 @@ namespace Script.UI.CashShop
     using System.Collections;
     using System.Collections.Generic;
     using System;
-    using CustomEnum;
     using UnityEngine;
 
     /// <summary>
