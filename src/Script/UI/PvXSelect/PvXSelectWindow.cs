@@ -1,7 +1,6 @@
 #region
 
 using UnityEngine;
-using LocalServer;
 using Script.Data.Enum;
 using Script.UI.Base;
 using Script.UI.League;

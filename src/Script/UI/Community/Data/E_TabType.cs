@@ -1,6 +1,3 @@
-using Protocols;
-using Script.Data.Table;
-using Script.Data.Table.Table;
 using Script.Login.Line;
 
 namespace Script.UI.Community.Data
