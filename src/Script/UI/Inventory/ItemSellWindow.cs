@@ -5,7 +5,6 @@ using Script.UI.Base;
 using Script.UI.Common;
 using Script.Data;
 using Script.Data.Enum;
-using Loader = Script.UI.Common.UILoader;
 using Script.GameSystem.Data;
 using Script.GameSystem.Manager;
 using Script.UI.Dashboard;

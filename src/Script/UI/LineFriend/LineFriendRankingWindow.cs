@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UILoader.Utils;
 using Script.Data.Manager;
 using Script.Login;
 using Script.Login.Line;
