@@ -1,6 +1,5 @@
 using Script.Data.Enum;
 using Script.Data.Item;
-using Script.GameSystem.Controller;
 using Script.GameSystem.Manager;
 using Script.UI.Common;
 

@@ -6,7 +6,6 @@ using UnityEngine;
 
 namespace Script.UI.GoldShop
 {
-    using Script.Data.Global;
 
     internal static class GoldShopUtils
     {

@@ -132,7 +132,7 @@ namespace Script.UI.GoldShop
                         int b_count = getSoulCount(E_BasisItem.SOUL_B);
                         // Shows how many souls were gained, which relies on SaveSoulCount being
                         // called before the decompose request.
-                        resultSoul.SetData(s_count - savedSSoulCount, a_count - savedASoulCount, b_count - savedBSoulCount);
+                        resultSoul.SetData(s_count - savedSSoulCount, a_count - savedASoulCount, b_count - savedBSoulCount, false);
                         resultItem.SetActive(false);
                     } else {
                         resultItem.SetData(itemInfo);

@@ -5,8 +5,6 @@ using Script.Data.Enum;
 using Script.Data.Item;
 using Script.Data.Manager;
 using Script.GameSystem.Manager;
-using Script.GameSystem.Option;
-using Script.GameSystem.Protobuf;
 using Script.UI;
 using Script.UI.Common;
 using Script.UI.GoldShop;

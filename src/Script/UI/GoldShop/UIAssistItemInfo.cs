@@ -1,7 +1,6 @@
 using Script.Data.Enum;
 using Script.Data.Item;
 using Script.Data.Manager;
-using Script.GameSystem.Option;
 using Script.UI;
 using Script.UI.Common;
 using Script.UI.GoldShop;

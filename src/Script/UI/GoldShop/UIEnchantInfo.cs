@@ -2,7 +2,6 @@ using System;
 using Script.Data.Enum;
 using Script.Data.Item;
 using Script.GameSystem.Job;
-using Script.GameSystem.Option;
 using Script.UI;
 using Script.UI.Common;
 using Script.UI.GoldShop;

@@ -2,7 +2,6 @@ using System;
 using Script.Data.Enum;
 using Script.Data.Item;
 using Script.Data.Manager;
-using Script.GameSystem.Option;
 using Script.UI.Common;
 using Script.UI.GoldShop;
 using UnityEngine;

@@ -4,8 +4,6 @@ using Script.UI.Common;
 using Script.GameSystem.Manager;
 using Script.Data.Enum;
 using Script.Data.Manager;
-using Script.Data.Sheet;
-using Script.UI.Popup.AlertPop;
 
 namespace Script.UI.PetGrowth
 {

@@ -2,14 +2,12 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Script.UI.Common;
-using Script.UI.Popup.AlertPop;
 using Script.UI.CashShop;
 using Script.Data.Enum;
 using Script.UI.MessageBox;
 using Script.UI.UpgradeShop;
 using Script.GameSystem.Manager;
 using Script.Data.Manager;
-using Script.Data.Sheet;
 using Script.Data;
 
 namespace Script.UI.PetGrowth

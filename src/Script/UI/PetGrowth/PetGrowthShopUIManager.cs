@@ -1,15 +1,11 @@
 using UnityEngine;
 
-using Script.UI.Pop;
-using Script.UI.Popup.AlertPop;
-using Script.UI.Popup.GuidePop;
 using Script.Data.Enum;
 using Script.UI.Common;
 using Script.UI.ContentsShop;
 using Script.UI.Base;
 using Script.UI.UpgradeShop;
 using Script.GameSystem.Manager;
-using Script.Data.Sheet;
 using Script.Data.Manager;
 
 namespace Script.UI.PetGrowth
