@@ -87,7 +87,7 @@ public class UIWrapContentTwoHelper<T, T2> : IDisposable where T : Component, IW
     /// </summary>
     /// <param name="dataList">아이템에 뿌려질 정보</param>
     /// <param name="isSort">정렬여부 </param>
-    public void SetData(List<T2> dataList, bool isSort = true, bool hasNextPage = false)
+    public void SetData(List<T2> dataList = null, bool isSort = true, bool hasNextPage = false)
     {
         if (dataList == null)
         {

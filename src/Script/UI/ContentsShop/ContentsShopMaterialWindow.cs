@@ -1,19 +1,12 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Script.Framework;
 using Script.UI.Base;
 using Script.UI.Common;
 using Script.Data.Enum;
-using Script.UI.Data.Tooltip;
-using Script.UI.Data.ToolTip;
-using Script.Framework.Singleton;
 using Script.GameSystem;
-using Script.UI.Data;
 using Script.GameSystem.Manager;
 using Script.Data.Manager;
-using Script.Data.Struct;
-using Framework;
 
 namespace Script.UI.ContentsShop
 {

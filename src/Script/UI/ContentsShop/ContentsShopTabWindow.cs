@@ -1,5 +1,4 @@
 using System;
-using Script.Framework;
 using Script.UI.Base;
 using Script.UI.Common;
 using Script.Data.Enum;

@@ -1,5 +1,3 @@
-using Script.Framework;
-using Script.Framework.Singleton;
 using Script.UI.Base;
 using Script.Data.Enum;
 using Script.UI.ContentsShop.Data;

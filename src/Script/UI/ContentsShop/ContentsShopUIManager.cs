@@ -1,8 +1,5 @@
 using Script.Data.Enum;
 using Script.Data.Manager;
-using Script.Data.Struct;
-using Script.Framework;
-using Script.Framework.Singleton;
 using Script.GameSystem;
 using Script.GameSystem.Manager;
 using Script.UI.Base;
@@ -13,7 +10,6 @@ using Script.UI.DecomposeShop;
 using Script.UI.EnchantShop;
 using Script.UI.PetGrowth;
 using Script.UI.UpgradeShop;
-using Framework;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Script.Framework.Singleton;
 using Script.GameSystem;
 using Script.GameSystem.Manager;
 using Script.UI.Base;

@@ -255,7 +255,7 @@ namespace Script.UI.DecomposeShop
 
             if (charItem != null)
             {
-                MaterialWindow.UpdateToggle(charItem);
+                MaterialWindow.UpdateToggle(charItem, true);
                 // UpdateToggle does not raise the check callback, so it is called by hand to
                 // refresh the list and the buttons.
                 onCheckMaterialItem(charItem, true);
