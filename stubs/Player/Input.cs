@@ -7,19 +7,22 @@ namespace Player
 {
 	public static class Input
 	{
-		/// <summary>Sends the touch to the object at the path; with no such object, presses the on-screen GUI button of that text.</summary>
+		/// <summary>Touches the object at the path; with no such object, presses the on-screen GUI button of that text.</summary>
 		public static void Click(string path)
 		{
 			GameObject go = GameObject.Find(path);
 			if (go == null) { UnityEngine.StandIn.GuiInput.Click(path); return; }
-			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			if (!UICamera.Tap(go)) Console.WriteLine("the touch does not reach " + path);
 		}
 
+		/// <summary>Types the text into the input field at the path and submits it.</summary>
 		public static void Type(string path, string text)
 		{
 			GameObject go = GameObject.Find(path);
-			if (go == null) { Console.WriteLine("no object at " + path); return; }
-			Console.WriteLine("no input field at " + path);
+			UIInput input = go == null ? null : go.GetComponent<UIInput>();
+			if (input == null) { Console.WriteLine("no input field at " + path); return; }
+			input.value = input.Validate(text);
+			input.Submit();
 		}
 	}
 }
