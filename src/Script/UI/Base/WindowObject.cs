@@ -1,9 +1,10 @@
 using Script.UI.Base;
-using Script.UI.UIContainer;
 using UnityEngine;
 
 namespace Script.UI.Base
 {
+    using Script.UI.UIContainer;
+
     /// <summary>
     /// Base for a window inside a screen; subclasses supply setup, teardown, show and localization
     /// behaviour.
