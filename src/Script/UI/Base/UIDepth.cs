@@ -95,7 +95,7 @@ namespace Script.UI.Base
             return group;
         }
 
-        public static UIDepth AddDepthManaged(int? fixedDepth, GameObject panel, bool ignoreRatio)
+        public static UIDepth AddDepthManaged(int? fixedDepth, GameObject panel, bool ignoreRatio = false)
         {
             UIDepth data;
             // Non-fixed screens are appended above the previous one by advancing the shared
