@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using static Constants;
-using Script.Data.Base;
 using Script.Data.DNData;
 using Script.Data.Manager.Base;
 using Script.Data.Status;
@@ -79,7 +78,7 @@ namespace Script.Data.Manager
 
 			var totalCount = readData.Count;
 			// Used only as a starting capacity.
-			var jobCount = Enum.GetNames(typeof(BaseJob.E_Job)).Length - 1;
+			var jobCount = System.Enum.GetNames(typeof(BaseJob.E_Job)).Length - 1;
 
 			if (statusDataDic == null)
 			{
@@ -133,7 +132,7 @@ namespace Script.Data.Manager
 			}
 
 			var totalCount = readData.Count;
-			var enemyCount = Enum.GetNames(typeof(E_Monster)).Length - 1;
+			var enemyCount = System.Enum.GetNames(typeof(E_Monster)).Length - 1;
 
 			// This table is not cleared before loading, unlike the character table, so rows left
 			// from an earlier load stay and repeated levels get logged as duplicates.
