@@ -128,22 +128,33 @@ namespace Script.UI.Base
             myTransform = transform;
         }
 
+        /// <summary>
+        /// A screen placed in a scene, not opened through CreateUI, initializes itself here.
+        /// </summary>
         protected virtual void Start()
         {
+            if (!isInitialized)
+                __initialize();
         }
 
         protected virtual void OnDestroy()
         {
-            if (isInitialized && !isDestroyed)
+            try
             {
-                isDestroyed = true;
-                __destroy();
+                if (isInitialized && !isDestroyed)
+                {
+                    isDestroyed = true;
+                    __destroy();
+                }
             }
-
-            Action action = onDestroyed;
-            onDestroyed = null;
-            if (action != null)
-                action();
+            finally
+            {
+                // The caller's callback runs even when a window failed to clean up.
+                Action action = onDestroyed;
+                onDestroyed = null;
+                if (action != null)
+                    action();
+            }
         }
 
         /// <summary>
@@ -156,7 +167,7 @@ namespace Script.UI.Base
             myRootPanel = GetComponent<UIPanel>();
 
             UIType type = thisType;
-            uiDepth = UIDepth.AddDepthManaged(type.FixedDepth, gameObject, type.IgnoreRatio);
+            uiDepth = UIDepth.AddDepthManaged(type == null ? null : type.FixedDepth, gameObject, type != null && type.IgnoreRatio);
 
             windowList.Clear();
             windowList.AddRange(GetComponentsInChildren<WindowObject>(true));
@@ -174,7 +185,7 @@ namespace Script.UI.Base
             isInitialized = true;
             init();
 
-            if (type.UseBackKey)
+            if (type != null && type.UseBackKey)
                 setBackKey(true);
         }
 
