@@ -22,6 +22,11 @@ namespace Script.UI.Base
         /// </summary>
         protected static UIType thisType => UIType.GetByManager(typeof(T).Name);
 
+        /// <summary>
+        /// Runs once the screen is gone, e.g. to show the next pop-up after it.
+        /// </summary>
+        public Action onDestroyUI { get; set; }
+
         protected UIPanel myRootPanel { get; private set; }
         protected Transform myTransform { get; private set; }
 
@@ -149,9 +154,14 @@ namespace Script.UI.Base
             }
             finally
             {
-                // The caller's callback runs even when a window failed to clean up.
+                // The callbacks run even when a window failed to clean up.
                 Action action = onDestroyed;
                 onDestroyed = null;
+                if (action != null)
+                    action();
+
+                action = onDestroyUI;
+                onDestroyUI = null;
                 if (action != null)
                     action();
             }

@@ -52,7 +52,7 @@ namespace Script.UI.Base
             onLocalize();
         }
 
-        public void ShowWindow(bool show)
+        public void ShowWindow(bool show = true)
         {
             // Only a repeated show is skipped; hide always runs, so overrideShowWindow(false) can
             // fire on an already hidden window.

@@ -53,13 +53,14 @@ namespace Script.UI.Battle
         }
 
         /// <summary>
-        /// When another boss has taken the bar since, it is named after this one again.
+        /// When another boss has taken the bar since, it is named after this one again (only when
+        /// the name is given).
         /// </summary>
-        public void AdjustHP(int currentHP, string name, Constants.StatusEnum.E_Monster bossType)
+        public void AdjustHP(int currentHP, string name = null, Constants.StatusEnum.E_Monster bossType = Constants.StatusEnum.E_Monster.NONE)
         {
             this.currentHP = currentHP;
             BattleBossWindow bossWindow = window;
-            if (bossWindow != null && bossWindow.IsCurrentBoss(name) == false)
+            if (name != null && bossWindow != null && bossWindow.IsCurrentBoss(name) == false)
                 SetBossImageName(name, bossType, false);
             updateBar();
         }
