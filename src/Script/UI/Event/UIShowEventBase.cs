@@ -9,7 +9,7 @@ namespace Script.UI.Event
     /// </summary>
     public abstract class UIShowEventBase : MonoBehaviour
     {
-        public e_ColliderEvent collEvent = e_ColliderEvent.OnCollision;
+        public e_ColliderEvent collEvent = e_ColliderEvent.OnTouched;
 
         public TouchEventManager.OnTouched onTouched;
 
