@@ -5,13 +5,11 @@ using Script.Data;
 using Script.GameSystem.Job;
 using Script.Data.Skill;
 using Multi.Object;
-using UI;
 using UnityEngine;
 using Sfs2X.Core;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using Sfs2X.Util;
-using MultiData;
 using Script.GameSystem.Manager;
 using Script.Data.Manager;
 
