@@ -827,7 +827,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
         else
         {
             status.FinalStatus.PlusHPMP(iPlusMaxHP, iPlusMaxMP);
-            health.UpdateStatus();
+            health.UpdateStatus(false);
         }
         
         // When a current mana value is supplied, the gain is corrected by the difference from it.
@@ -908,7 +908,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
         // Revival sets the maximum HP/MP outright rather than adding to them, then refreshes
         // health before the current values are adjusted.
         status.FinalStatus.SetHPMP(iMaxHP, iMaxMP);
-        health.UpdateStatus();
+        health.UpdateStatus(false);
         health.AdjustCurrentHealth(iHP, null, true, false, true);
         health.AdjustCurrentMana(iMP, false);
         

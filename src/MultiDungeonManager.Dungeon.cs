@@ -141,7 +141,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
         // absolute value is the attack ID.
         int attackID = System.Math.Abs(_attackKey);
        
-        AttackInfo _attackData = CharAttackInfoDataManager.Instance.GetCharAttackInfoData(attackID);
+        AttackInfo _attackData = CharAttackInfoDataManager.Instance.GetCharAttackInfoData(attackID, 1);
 
         // The attack ID packs job, combo cell and key. For example 21034 gives job 21, cell 3 (34
         // / 10) and key 4.
@@ -232,7 +232,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
             // position and direction.
             if (isRecalcuAttack)
             {
-                mc.mMulti.OnChainComboAttakEvent(drs, x, atkY, z, combo, _keyIndex, _cellIndex);
+                mc.mMulti.OnChainComboAttakEvent(drs, x, atkY, z, combo, _keyIndex, (byte)_cellIndex);
             }
         }
 
@@ -343,7 +343,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 
         bool _isDownAttack = false;
         float _plusSpeed = 0f;
-        AttackInfo _attackData = CharAttackInfoDataManager.Instance.GetCharAttackInfoData(_skillID);
+        AttackInfo _attackData = CharAttackInfoDataManager.Instance.GetCharAttackInfoData(_skillID, 1);
 
         byte _combo = byteArray.ReadByte();
 
@@ -416,12 +416,11 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
         // unchanged.
         if (sHP > 0)
         {
-            // HP is applied with sending enabled, mana without.
-            health.AdjustCurrentHealth(sHP, null, isSend: true, isApplyLifeSteal: false, updateUI: true);
+            health.AdjustCurrentHealth(sHP, null, true, false, true);
         }
         if (sMP > 0)
         {
-            health.AdjustCurrentMana(sMP, isSend: false);
+            health.AdjustCurrentMana(sMP, false);
         }
         
         SkillAnimation animation = mtrans.GetComponent<SkillAnimation>();

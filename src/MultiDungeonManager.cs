@@ -717,7 +717,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
         short[] _Ids = null;
         if (attackID > 0)
         {
-            Multi.Object.AttackInfo attackInfo = Script.Data.Manager.CharAttackInfoDataManager.Instance.GetCharAttackInfoData(attackID);
+            Multi.Object.AttackInfo attackInfo = Script.Data.Manager.CharAttackInfoDataManager.Instance.GetCharAttackInfoData(attackID, 1);
             _Ids = calcDungeonMonstersDamage(trans, attackInfo);
         }
         else

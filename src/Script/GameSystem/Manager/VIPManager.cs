@@ -126,7 +126,7 @@ namespace Script.GameSystem.Manager
         protected override void addEvent()
         {
             Protocol.RESULT_VIP_UPDATE.AddEvent(onVIPUpdate);
-            _addTownAction(TownEvent.E_TownEvent.VIPLevelUp, showVIPLevelUpUI);
+            _addTownAction(Base.TownEvent.E_TownEvent.VIPLevelUp, showVIPLevelUpUI);
         }
 
         protected override void removeEvent()
