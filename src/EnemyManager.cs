@@ -81,10 +81,7 @@ public class EnemyManager : NonCreateSingleton<EnemyManager>
 
 	void Awake()
 	{
-		foreach (GameObject enemy in GameObject.FindGameObjectsWithTag(TAG_ENEMY))
-			register(enemy, false);
-		foreach (GameObject trap in GameObject.FindGameObjectsWithTag(TAG_TRAP))
-			register(trap, false);
+		registerScene();
 	}
 
 	/// <summary>
@@ -93,6 +90,8 @@ public class EnemyManager : NonCreateSingleton<EnemyManager>
 	/// </summary>
 	void Start()
 	{
+		// Objects built after this one were not there in Awake.
+		registerScene();
 		isStarted = true;
 		if (isMultiDungeon)
 			return;
@@ -265,6 +264,14 @@ public class EnemyManager : NonCreateSingleton<EnemyManager>
 		}
 
 		AddEnemy(root.transform.GetChild(0).gameObject, isSpawn);
+	}
+
+	private void registerScene()
+	{
+		foreach (GameObject enemy in GameObject.FindGameObjectsWithTag(TAG_ENEMY))
+			register(enemy, false);
+		foreach (GameObject trap in GameObject.FindGameObjectsWithTag(TAG_TRAP))
+			register(trap, false);
 	}
 
 	private EnemyObjectData register(GameObject enemy, bool isEvent)
