@@ -3,13 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using Script.Data;
-using Script.Data.MonsterData;
 using Script.Data.Manager;
 using Script.GameSystem.Manager;
-using Script.GameSystem.Local;
 using Script.Data.Enum;
 using Script.Data.Item;
-using CustomLitJson;
 using Script.Data.Skill;
 using Script.Utils;
 
