@@ -34,6 +34,11 @@ public class UsableItemManager : NonCreateSingleton<UsableItemManager>
 	private Dictionary<E_USABLE_TYPE, float> coolTimeLeft = new Dictionary<E_USABLE_TYPE, float>();
 	private Dictionary<E_USABLE_TYPE, float> coolTimeFull = new Dictionary<E_USABLE_TYPE, float>();
 
+	/// <summary>
+	/// True while a potion's heal is applied.
+	/// </summary>
+	private bool isUsing;
+
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
@@ -59,7 +64,7 @@ public class UsableItemManager : NonCreateSingleton<UsableItemManager>
 	/// </summary>
 	public void UseItem(E_USABLE_TYPE type, bool isTouch = false)
 	{
-		if (coolTimeLeft.ContainsKey(type))
+		if (isUsing || coolTimeLeft.ContainsKey(type))
 			return;
 
 		if (InventoryManager.Instance == null || CharacterManager.Instance == null)
@@ -79,14 +84,22 @@ public class UsableItemManager : NonCreateSingleton<UsableItemManager>
 		if (isTouch && cur >= max)
 			return;
 
-		// The cool time starts first, so the automatic use the heal may trigger finds it running.
+		// The heal may trigger an automatic use; the cool time, started first, and the flag keep
+		// it from drinking a second potion.
 		startCoolTime(type, usable.CoolTime);
-
-		int heal = usable.Heal + CustomUtils.RoundToInt(max * usable.HealPer * 0.001f);
-		if (type == E_USABLE_TYPE.HPPotion)
-			health.AdjustCurrentHealth(heal, null, false);
-		else
-			health.AdjustCurrentMana(heal);
+		isUsing = true;
+		try
+		{
+			int heal = usable.Heal + CustomUtils.RoundToInt(max * usable.HealPer * 0.001f);
+			if (type == E_USABLE_TYPE.HPPotion)
+				health.AdjustCurrentHealth(heal, null, false);
+			else
+				health.AdjustCurrentMana(heal);
+		}
+		finally
+		{
+			isUsing = false;
+		}
 
 		InventoryManager.Instance.SendPortion(type);
 	}
