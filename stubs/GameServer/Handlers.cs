@@ -25,6 +25,7 @@ namespace GameServer
 		{
 			this.state = state;
 			registerLogin();
+			registerCharacter();
 		}
 
 		public ServerState State

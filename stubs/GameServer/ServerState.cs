@@ -6,7 +6,7 @@ using Sfs2X.Entities;
 
 namespace GameServer
 {
-	public class ServerState
+	public partial class ServerState
 	{
 		public readonly object Sync = new object();
 
@@ -66,7 +66,7 @@ namespace GameServer
 	}
 
 	/// <summary>What the server keeps for one user name across connections.</summary>
-	public class Account
+	public partial class Account
 	{
 		public Account(string name)
 		{

@@ -1,0 +1,283 @@
+// Plain stand-in for the game's SmartFox server: the handlers of the login's last steps and of the
+// character screen (clock sync, account info, character list, create, delete, slot purchase, entering
+// the game map). Each reply carries the fields the client's readers take from it (DCharSimpleInfo,
+// DCharInfo, DCharItem, NetworkManager's readers).
+using System;
+using Sfs2X.Entities.Data;
+
+namespace GameServer
+{
+	public partial class Handlers
+	{
+		public const string SERVER_SYNC_TIME = "2";
+		public const string USER_INFO = "11";
+		public const string CHARACTER_LIST = "12";
+		public const string CREATE_CHARACTER = "13";
+		public const string DELETE_CHARACTER = "14";
+		public const string BUY_CHARACTER_SLOT = "15";
+		public const string JOIN_GAME_MAP = "16";
+		public const string REJOIN_GAME_MAP = "17";
+
+		/// <summary>ResultCode keys the character replies use besides SUCCESS and FAIL.</summary>
+		public const byte ALREADY_EXISTS = 2;
+		public const byte NOT_ENOUGHT_CASH = 11;
+
+		private void registerCharacter()
+		{
+			Set(SERVER_SYNC_TIME, ServerSyncTime);
+			Set(USER_INFO, UserInfo);
+			Set(CHARACTER_LIST, CharacterList);
+			Set(CREATE_CHARACTER, CreateCharacter);
+			Set(DELETE_CHARACTER, DeleteCharacter);
+			Set(BUY_CHARACTER_SLOT, BuyCharacterSlot);
+			Set(JOIN_GAME_MAP, JoinGameMap);
+			Set(REJOIN_GAME_MAP, JoinGameMap);
+		}
+
+		/// <summary>"1": the server's UTC time in milliseconds since 1970.</summary>
+		public ISFSObject ServerSyncTime(Session session, ISFSObject request)
+		{
+			SFSObject reply = Success();
+			reply.PutLong("1", state.NowMillis());
+			return reply;
+		}
+
+		/// <summary>
+		/// The account: "1" user id, "2" diamonds, "3" friend points, "4" character slots open,
+		/// "5" storage slots, "6" friend point gifts sent today. A new account is set up here.
+		/// </summary>
+		public ISFSObject UserInfo(Session session, ISFSObject request)
+		{
+			Account account = session.Account;
+			account.SetUp(state);
+			SFSObject reply = Success();
+			reply.PutInt("1", account.UserId);
+			reply.PutInt("2", account.Dia);
+			reply.PutInt("3", account.FriendPoint);
+			reply.PutByte("4", account.CharacterSlot);
+			reply.PutInt("5", account.StorageCount);
+			reply.PutByte("6", account.DailyFriendPointCount);
+			return reply;
+		}
+
+		/// <summary>"1": the account's characters, each as DCharSimpleInfo reads it.</summary>
+		public ISFSObject CharacterList(Session session, ISFSObject request)
+		{
+			session.Account.SetUp(state);
+			SFSObject reply = Success();
+			reply.PutSFSArray("1", characterArray(session.Account));
+			return reply;
+		}
+
+		/// <summary>
+		/// Request "1" name, "2" job, "3" gender. Refused (FAIL) with an empty name, an unknown job
+		/// or gender, or every open slot taken; ALREADY_EXISTS when any account has the name.
+		/// Reply "1": the new character's simple info.
+		/// </summary>
+		public ISFSObject CreateCharacter(Session session, ISFSObject request)
+		{
+			Account account = session.Account;
+			account.SetUp(state);
+			string name = request.ContainsKey("1") ? request.GetUtfString("1") : null;
+			byte job = request.ContainsKey("2") ? request.GetByte("2") : (byte)0;
+			byte gender = request.ContainsKey("3") ? request.GetByte("3") : (byte)0;
+			if (string.IsNullOrEmpty(name) || name.Trim().Length == 0 || !state.StartingWeapon.ContainsKey(job) || (gender != 1 && gender != 2))
+			{
+				return Fail();
+			}
+			if (account.Characters.Count >= account.CharacterSlot)
+			{
+				return Fail();
+			}
+			if (state.FindCharacter(name) != null)
+			{
+				return Result(ALREADY_EXISTS);
+			}
+			ServerCharacter character = new ServerCharacter
+			{
+				Id = state.NextCharacterId(),
+				UserId = account.UserId,
+				Name = name,
+				Job = job,
+				Gender = gender,
+				Gold = state.StartingGold,
+				InventoryCount = state.StartingInventoryCount,
+				ActionPoint = state.StartingActionPoint,
+				BattlePoint = state.StartingBattlePoint,
+				HairColor = state.StartingHairColor(gender),
+				InsertTime = state.NowMillis(),
+			};
+			character.Items.Add(new ServerItem { ItemNo = state.NextItemNo(), ItemId = state.StartingWeapon[job], Pos = 4 });
+			int shield;
+			if (state.StartingShield.TryGetValue(job, out shield))
+			{
+				character.Items.Add(new ServerItem { ItemNo = state.NextItemNo(), ItemId = shield, Pos = 5 });
+			}
+			account.Characters.Add(character);
+			SFSObject reply = Success();
+			reply.PutSFSObject("1", simpleInfo(character));
+			return reply;
+		}
+
+		/// <summary>
+		/// Request "1" character id, "2" its name (both must match one of the account's
+		/// characters). Reply "1": the characters left.
+		/// </summary>
+		public ISFSObject DeleteCharacter(Session session, ISFSObject request)
+		{
+			Account account = session.Account;
+			ServerCharacter character = request.ContainsKey("1") ? account.GetCharacter(request.GetInt("1")) : null;
+			if (character == null || !request.ContainsKey("2") || request.GetUtfString("2") != character.Name)
+			{
+				return Fail();
+			}
+			account.Characters.Remove(character);
+			if (account.Playing == character)
+			{
+				account.Playing = null;
+			}
+			SFSObject reply = Success();
+			reply.PutSFSArray("1", characterArray(account));
+			return reply;
+		}
+
+		/// <summary>
+		/// One more slot for the price in diamonds: NOT_ENOUGHT_CASH without them, FAIL at the
+		/// most slots. Reply "1" diamonds left, "2" slots open.
+		/// </summary>
+		public ISFSObject BuyCharacterSlot(Session session, ISFSObject request)
+		{
+			Account account = session.Account;
+			account.SetUp(state);
+			if (account.CharacterSlot >= state.MaxCharacterSlot)
+			{
+				return Fail();
+			}
+			if (account.Dia < state.CharacterSlotPrice)
+			{
+				return Result(NOT_ENOUGHT_CASH);
+			}
+			account.Dia -= state.CharacterSlotPrice;
+			account.CharacterSlot++;
+			SFSObject reply = Success();
+			reply.PutInt("1", account.Dia);
+			reply.PutByte("2", account.CharacterSlot);
+			return reply;
+		}
+
+		/// <summary>
+		/// Request "1" character id. Reply "1" the character (DCharInfo), "2" its items (DCharItem),
+		/// "4" no new achievement. The session plays that character from now on.
+		/// </summary>
+		public ISFSObject JoinGameMap(Session session, ISFSObject request)
+		{
+			ServerCharacter character = request.ContainsKey("1") ? session.Account.GetCharacter(request.GetInt("1")) : null;
+			if (character == null)
+			{
+				return Fail();
+			}
+			session.Account.Playing = character;
+			SFSObject reply = Success();
+			reply.PutSFSObject("1", charInfo(character));
+			SFSArray items = SFSArray.NewInstance();
+			foreach (ServerItem item in character.Items)
+			{
+				items.AddSFSObject(charItem(character, item));
+			}
+			reply.PutSFSArray("2", items);
+			reply.PutByte("4", 0);
+			return reply;
+		}
+
+		private static SFSArray characterArray(Account account)
+		{
+			SFSArray list = SFSArray.NewInstance();
+			foreach (ServerCharacter character in account.Characters)
+			{
+				list.AddSFSObject(simpleInfo(character));
+			}
+			return list;
+		}
+
+		/// <summary>As DCharSimpleInfo reads it: "1" id ... "16" creation time.</summary>
+		private static SFSObject simpleInfo(ServerCharacter c)
+		{
+			SFSObject o = SFSObject.NewInstance();
+			o.PutInt("1", c.Id);
+			o.PutUtfString("2", c.Name);
+			o.PutByte("3", c.Job);
+			o.PutByte("4", c.Gender);
+			o.PutShort("5", c.Level);
+			o.PutInt("6", c.Exp);
+			o.PutInt("7", c.Face);
+			o.PutInt("8", c.Hair);
+			o.PutByte("9", c.HairColor);
+			o.PutInt("10", c.Worn(4));
+			o.PutInt("11", c.Worn(5));
+			o.PutInt("12", c.Worn(13));
+			o.PutInt("13", c.Worn(15));
+			o.PutInt("14", c.Worn(16));
+			o.PutInt("15", c.Worn(14));
+			o.PutLong("16", c.InsertTime);
+			return o;
+		}
+
+		/// <summary>As DCharInfo reads it: "1" id ... "31" main mission state.</summary>
+		private SFSObject charInfo(ServerCharacter c)
+		{
+			long now = state.NowMillis();
+			SFSObject o = SFSObject.NewInstance();
+			o.PutInt("1", c.Id);
+			o.PutUtfString("2", c.Name);
+			o.PutByte("3", c.Job);
+			o.PutByte("4", c.Gender);
+			o.PutShort("5", c.Level);
+			o.PutInt("6", c.Exp);
+			o.PutInt("7", c.Gold);
+			o.PutByte("8", c.InventoryCount);
+			o.PutInt("9", 0);
+			o.PutInt("10", 0);
+			o.PutShort("11", 0);
+			o.PutInt("12", 0);
+			o.PutInt("13", c.ActionPoint);
+			o.PutLong("14", now);
+			o.PutInt("15", c.BattlePoint);
+			o.PutLong("16", now);
+			o.PutInt("17", c.Face);
+			o.PutInt("18", c.Hair);
+			o.PutByte("19", c.HairColor);
+			o.PutInt("20", 0);
+			o.PutInt("21", 0);
+			o.PutInt("22", 0);
+			o.PutInt("23", 0);
+			o.PutInt("24", 0);
+			o.PutUtfString("25", string.Empty);
+			o.PutShort("26", 0);
+			o.PutInt("27", 0);
+			o.PutLong("28", 0);
+			o.PutInt("29", 0);
+			o.PutShort("30", 0);
+			o.PutByte("31", 0);
+			return o;
+		}
+
+		/// <summary>As DCharItem reads it: every key "1".."16" is read, so all are sent.</summary>
+		private static SFSObject charItem(ServerCharacter c, ServerItem item)
+		{
+			SFSObject o = SFSObject.NewInstance();
+			o.PutInt("1", c.Id);
+			o.PutInt("2", c.UserId);
+			o.PutLong("3", item.ItemNo);
+			o.PutInt("4", item.ItemId);
+			o.PutShort("5", item.Size);
+			o.PutByte("6", item.Upgrade);
+			o.PutByte("7", item.Pos);
+			for (int key = 8; key <= 15; key++)
+			{
+				o.PutShort(key.ToString(), 0);
+			}
+			o.PutInt("16", 0);
+			return o;
+		}
+	}
+}
