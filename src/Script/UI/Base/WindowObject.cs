@@ -11,9 +11,9 @@ namespace Script.UI.Base
     /// </summary>
     public abstract class WindowObject : FindComponent
     {
-        public UIContainer.UIContainer GetUIContainer => uiContainer;
+        public UIContainer GetUIContainer => uiContainer;
         [SerializeField]
-        private UIContainer.UIContainer uiContainer = new UIContainer.UIContainer();
+        private UIContainer uiContainer = new UIContainer();
         
         protected UIWidget uiWidget { get; private set; }
         protected GameObject myGameObject { get; private set; }
