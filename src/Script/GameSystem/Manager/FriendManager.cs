@@ -5,7 +5,7 @@ using Sfs2X.Entities.Data;
 using Script.Data.Enum;
 using Script.Data.Manager;
 using Script.UI.MessageBox;
-using Script.UI.WorldMap.AccompanyWindow;
+using static Script.UI.WorldMap.AccompanyWindow;
 
 namespace Script.GameSystem.Manager
 {

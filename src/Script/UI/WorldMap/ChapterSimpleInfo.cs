@@ -1,5 +1,3 @@
-using Script.CommonData.GameEnum;
-using Script.Data.Common;
 using Script.Data.Enum;
 using Script.Data.Manager;
 using Script.Data.Quest;

@@ -1,4 +1,3 @@
-using Script.Data.Common;
 using Script.Data.Enum;
 using Script.Data.Manager;
 using Script.Data.Quest;

@@ -2,13 +2,11 @@ using UnityEngine;
 
 using Script.Data.Enum;
 
-using Script.GameSystem.Character;
 
 using Script.UI.Base;
 using Script.UI.Common;
 using Script.UI.InfinityForest;
 using Script.UI.Town;
-using Script.UI.Label;
 
 using Script.GameSystem.Manager;
 

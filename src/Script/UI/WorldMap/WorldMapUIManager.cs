@@ -7,7 +7,6 @@ using Script.Data.Enum;
 
 using Script.Data.Quest;
 
-using Script.GameSystem.Character;
 
 using Script.GameSystem.Job;
 
@@ -17,10 +16,8 @@ using Script.Data.Manager;
 using Script.GameSystem.Manager;
 using UniRx;
 using Script.UI.Control;
-using Script.UI.Label;
 using Script.UI.InfinityForest;
 using Script.UI.StageResult;
-using Multi.Manager;
 using Multi.Object;
 using Script.UI.Town;
 using Sfs2X.Entities.Data;

@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Script.Data.Enum;
-using Script.Data.Param;
-using Script.GameSystem.Character;
 using Script.GameSystem.Manager;
 using Script.UI.Base;
 using Script.Data.Quest;
@@ -14,12 +12,8 @@ using Sfs2X.Entities.Data;
 using UniRx;
 using Script.UI.Chat;
 using Script.UI.Guild;
-using Multi.Manager;
 using Multi.Object;
-using Multi.Message.S2C;
 using Script.UI.StageResult;
-using Script.UI.Label;
-using Script.Data.Battle;
 
 namespace Script.UI.WorldMap
 {
