@@ -92,11 +92,6 @@ namespace Script.UI.WorldMap
 
 		protected override void overrideShowWindow(bool show)
 		{
-			if (show)
-			{
-				UIManagerSingleton<WorldMapUIManager>.Instance.GetWindow<WorldMapTitleWindow>().TitleName =
-					(questData != null && questData.DungeonType == QuestDungeonType.RAID_DUNGEON) ? WorldMapTitleWindow.Title.Raid : WorldMapTitleWindow.Title.BattleReady;
-			}
 		}
 
 		protected override void onLocalize()
@@ -149,6 +144,13 @@ namespace Script.UI.WorldMap
 			}
 
 			HardDailyEntranceCount = getDailyCount(questData);
+
+			// The title names the screen the briefing belongs to; Back then leads to the stage list.
+			if (IsShow)
+			{
+				UIManagerSingleton<WorldMapUIManager>.Instance.GetWindow<WorldMapTitleWindow>().TitleName =
+					questData.DungeonType == QuestDungeonType.RAID_DUNGEON ? WorldMapTitleWindow.Title.Raid : WorldMapTitleWindow.Title.BattleReady;
+			}
 
 			// Drops: one slot per card drop, extra slots hidden.
 			List<QuestDropCardData> drops = NonCreateSingleton<QuestDataManager>.Instance.GetQuestDropCardDataList(questData.quest_id);
