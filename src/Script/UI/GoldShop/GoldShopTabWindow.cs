@@ -12,6 +12,7 @@ namespace Script.UI.GoldShop
     public class GoldShopTabWindow : WindowObject
     {
         private TabHelper<E_GoldShopType> tabHelper;
+        private bool isNotified;
 
         /// <summary>
         /// Raised when a tab is switched on.
@@ -22,7 +23,11 @@ namespace Script.UI.GoldShop
         {
             tabHelper = new TabHelper<E_GoldShopType>(GetUIContainer.Get<Transform>("Tab").gameObject);
             tabHelper.FindChildsInToggleHelper();
-            tabHelper.onChangedTab += (shopType) => CustomUtils.Execute(onChangedShopType, shopType);
+            tabHelper.onChangedTab += (shopType) =>
+            {
+                isNotified = true;
+                CustomUtils.Execute(onChangedShopType, shopType);
+            };
         }
 
         protected override void destroy()
@@ -52,14 +57,14 @@ namespace Script.UI.GoldShop
         /// </summary>
         public void SetShopType(E_GoldShopType shopType)
         {
-            UIToggleHelper toggle = tabHelper.GetToggle(shopType);
-            if (toggle != null && toggle.value)
+            isNotified = false;
+            tabHelper.SelectTab(shopType);
+
+            // A toggle that was on already, or has not started yet, reports nothing.
+            if (!isNotified)
             {
                 CustomUtils.Execute(onChangedShopType, shopType);
-                return;
             }
-
-            tabHelper.SelectTab(shopType);
         }
 
         private void setTabText(E_GoldShopType shopType, E_LocalizeKey key)
