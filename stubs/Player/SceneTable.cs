@@ -1,5 +1,6 @@
 // The host's scene table: each scene by name, in build order, with its root objects and the
 // scripts they carry, read from what the game's code expects to find in that scene.
+using UnityEngine;
 using UnityEngine.StandIn;
 
 namespace Player
@@ -16,14 +17,97 @@ namespace Player
 				("OptionManager", new[] { "OptionManager" }),
 				("MDNManager", new[] { "MDNManager" }),
 				("LoadingManager", new[] { "Script.GameSystem.Manager.LoadingManager" })),
-			new SceneDef("ManagerLoading"),
+			// The managers that live across scenes, on one root that NetworkManager and LoginManager
+			// keep (SaveDataManager, CharacterManager and SoundManager drop a second copy's whole root).
+			// The data managers queue their table readers in Awake; NetworkManager.Start opens the title.
+			new SceneDef("ManagerLoading",
+				("Managers", new[]
+				{
+					"SQLiteManager",
+					"Script.Data.Manager.BasisDataManager",
+					"Script.Data.Manager.LanguageDataManager",
+					"Script.Data.Manager.RandomTableDataManager",
+					"Script.Data.Manager.StatusDataManager",
+					"Script.Data.Manager.SkillDataManager",
+					"Script.Data.Manager.CharAttackInfoDataManager",
+					"Script.Data.Manager.ItemDataManager",
+					"Script.Data.Manager.QuestDataManager",
+					"Script.Data.Manager.StageDataManager",
+					"Script.Data.Manager.AIDataManager",
+					"Script.Data.Manager.AchievementDataManager",
+					"Script.Data.Manager.LoginBonusDataManager",
+					"Script.Data.Manager.LeagueDataManager",
+					"Script.Data.Manager.VIPDataManager",
+					"Script.Data.Manager.RouletteDataManager",
+					"Script.Data.Manager.StoryBookDataManager",
+					"Script.Data.Manager.ScenarioDataManager",
+					"Script.Data.Manager.CrossFadeDataManager",
+					"SaveDataManager",
+					"NGUILocalization",
+					"SoundManager",
+					"CharacterManager",
+					"NetworkManager",
+					"LoginManager",
+					"Script.Login.Renrenor.RenrenorManager",
+					"AppsFlyerManager",
+					"ADBrixManager",
+					"MATManager",
+					"PushNotification",
+					"InAppPurchaseManager",
+					"PurchaseManager",
+					"ChattingManager",
+					"MultiTownManager",
+					"MultiDungeonManager",
+					"Script.GameSystem.Manager.InventoryManager",
+					"Script.GameSystem.Manager.SkillManager",
+					"Script.GameSystem.Manager.QuestManager",
+					"Script.GameSystem.Manager.FriendManager",
+					"Script.GameSystem.Manager.GuildManager",
+					"Script.GameSystem.Manager.DailyCheckManager",
+					"Script.GameSystem.Manager.AchievementManager",
+					"Script.GameSystem.Manager.MailManager",
+					"Script.GameSystem.Manager.StageManager",
+					"Script.GameSystem.Manager.VIPManager",
+					"PetManager",
+					"ActionPointManager",
+					"UsableItemManager",
+					"TutorialManager",
+					"BonusManager",
+					"Script.UI.Character.BuffManager",
+					"Script.UI.StoryBook.StoryBookManager",
+					"RaidManager",
+					"PvPTagManager",
+					"InfinityForestManager",
+				}),
+				("AndroidBackKey", new[] { "AndroidBackKey" })),
+			// LogoManager opens the title screen and closes it when the scene goes.
+			new SceneDef("Title",
+				("LogoManager", new[] { "LogoManager" })),
+			// CreateScene opens character selection and chat; the selection scene's camera is the
+			// main camera (CharacterSelectWindow takes its audio listener away on entering the game).
+			new SceneDef("Char_Create",
+				("CreateScene", new[] { "CreateScene" }),
+				(MainCamera, new[] { "Camera", "AudioListener" })),
+			new SceneDef("Town"),
+			new SceneDef("Ch01_S00"),
 		};
+
+		/// <summary>The scenes' camera objects, tagged MainCamera once their scene is built.</summary>
+		const string MainCamera = "Main Camera";
 
 		/// <summary>Puts the table into the stand-in engine.</summary>
 		public static void Register()
 		{
 			Engine.Scenes.Clear();
 			Engine.Scenes.AddRange(Scenes);
+			Engine.SceneLoaded -= tagMainCamera;
+			Engine.SceneLoaded += tagMainCamera;
+		}
+
+		static void tagMainCamera(string scene)
+		{
+			GameObject camera = GameObject.Find(MainCamera);
+			if (camera != null) camera.tag = "MainCamera";
 		}
 	}
 }
