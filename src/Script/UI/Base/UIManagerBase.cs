@@ -22,6 +22,11 @@ namespace Script.UI.Base
         /// </summary>
         protected static UIType thisType => UIType.GetByManager(typeof(T).Name);
 
+        /// <summary>
+        /// Runs once the screen is gone, e.g. to show the next pop-up after it.
+        /// </summary>
+        public Action onDestroyUI { get; set; }
+
         protected UIPanel myRootPanel { get; private set; }
         protected Transform myTransform { get; private set; }
 
@@ -128,22 +133,38 @@ namespace Script.UI.Base
             myTransform = transform;
         }
 
+        /// <summary>
+        /// A screen placed in a scene, not opened through CreateUI, initializes itself here.
+        /// </summary>
         protected virtual void Start()
         {
+            if (!isInitialized)
+                __initialize();
         }
 
         protected virtual void OnDestroy()
         {
-            if (isInitialized && !isDestroyed)
+            try
             {
-                isDestroyed = true;
-                __destroy();
+                if (isInitialized && !isDestroyed)
+                {
+                    isDestroyed = true;
+                    __destroy();
+                }
             }
+            finally
+            {
+                // The callbacks run even when a window failed to clean up.
+                Action action = onDestroyed;
+                onDestroyed = null;
+                if (action != null)
+                    action();
 
-            Action action = onDestroyed;
-            onDestroyed = null;
-            if (action != null)
-                action();
+                action = onDestroyUI;
+                onDestroyUI = null;
+                if (action != null)
+                    action();
+            }
         }
 
         /// <summary>
@@ -156,7 +177,7 @@ namespace Script.UI.Base
             myRootPanel = GetComponent<UIPanel>();
 
             UIType type = thisType;
-            uiDepth = UIDepth.AddDepthManaged(type.FixedDepth, gameObject, type.IgnoreRatio);
+            uiDepth = UIDepth.AddDepthManaged(type == null ? null : type.FixedDepth, gameObject, type != null && type.IgnoreRatio);
 
             windowList.Clear();
             windowList.AddRange(GetComponentsInChildren<WindowObject>(true));
@@ -174,7 +195,7 @@ namespace Script.UI.Base
             isInitialized = true;
             init();
 
-            if (type.UseBackKey)
+            if (type != null && type.UseBackKey)
                 setBackKey(true);
         }
 
