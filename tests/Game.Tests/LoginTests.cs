@@ -1,0 +1,216 @@
+using System;
+using System.Linq;
+using GameServer;
+using Script.GameSystem.Manager;
+using Script.UI.Character;
+using Script.UI.Title;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The start and character jobs through the game's code: the player's first scene, the title, a
+	/// login and the character screen, against the game server stand-in on a free loopback port
+	/// (the servers' host names point at 127.0.0.1 through the hosts file).
+	/// </summary>
+	public class LoginTests : EngineTest
+	{
+		const string TitleWindowPath = "UI Root/Title UI/TitleWindow";
+		const string MessageBoxPath = "UI Root/MessageBox UI";
+		const string SelectWindowPath = "UI Root/CharacterSelect UI/CharacterSelectWindow";
+		const string CreateWindowPath = "UI Root/CharacterCreate UI/CharacterCreateWindow";
+
+		readonly Server server = new Server();
+
+		public LoginTests()
+		{
+			server.Log = null;
+			server.Start(0);
+		}
+
+		public override void Dispose()
+		{
+			base.Dispose();
+			server.Dispose();
+		}
+
+		[Fact]
+		public void TypedIdLoginReachesTheCharacterList()
+		{
+			seedCharacter("typist", "Aldo", 1, 1);
+
+			toTitle();
+			Player.Input.Click(TitleWindowPath + "/BtnLineLogin");
+			acceptTerms();
+			// InputLoginProcess asks for the ID in an input box; its OK logs in with it.
+			Player.Input.Type(MessageBoxPath + "/Input", "Typist");
+			Player.Input.Click(MessageBoxPath + "/BtnYes");
+			toCharacterScene();
+
+			Assert.Equal("typist", NonCreateSingleton<LoginManager>.Instance.LoginID);
+			Assert.True(CharacterSelectUIManager.IsCreated);
+			Assert.Equal("Aldo", label(SelectWindowPath + "/CharData/Slot0/SimpleInfo/LabelName"));
+		}
+
+		[Fact]
+		public void GuestLoginUsesTheDevice()
+		{
+			toTitle();
+			Player.Input.Click(TitleWindowPath + "/BtnLineGuestLogin");
+			// The guest button first offers an account login (No), then asks again (Yes).
+			Player.Input.Click(MessageBoxPath + "/BtnNo");
+			Player.Input.Click(MessageBoxPath + "/BtnYes");
+			acceptTerms();
+			toCharacterScene();
+
+			string device = NonCreateSingleton<LoginManager>.Instance.UUID;
+			Assert.Equal(device, NonCreateSingleton<LoginManager>.Instance.LoginID);
+			Assert.Equal(1, PlayerPrefs.GetInt("GUEST_AUTO_LOGIN", 0));
+			Assert.True(server.State.Accounts.ContainsKey(device));
+			// A new account has no character, so the create screen opens at once.
+			Assert.True(CharacterCreateUIManager.IsCreated);
+		}
+
+		[Fact]
+		public void NewCharacterFromClassAndNameJoinsTheList()
+		{
+			loginAs("maker");
+			Assert.True(CharacterCreateUIManager.IsCreated);
+
+			// No name: the screen says so and sends nothing.
+			Player.Input.Click(CreateWindowPath + "/ClassList/Mage");
+			Player.Input.Click(CreateWindowPath + "/BtnCreate");
+			Assert.Empty(account("maker").Characters);
+			Assert.NotNull(GameObject.Find("UI Root/Notice UI"));
+
+			Player.Input.Type(CreateWindowPath + "/InputName", "Merlin");
+			Player.Input.Click(CreateWindowPath + "/BtnCreate");
+			Player.Input.Click(MessageBoxPath + "/BtnYes");
+			Engine.StepUntil(() => !CharacterCreateUIManager.IsCreated, 300);
+
+			ServerCharacter made = Assert.Single(account("maker").Characters);
+			Assert.Equal("Merlin", made.Name);
+			Assert.Equal(3, made.Job);
+			Assert.Equal("Merlin", label(SelectWindowPath + "/CharData/Slot0/SimpleInfo/LabelName"));
+		}
+
+		[Fact]
+		public void DeleteRemovesTheCharacter()
+		{
+			seedCharacter("remover", "Oldie", 2, 1);
+			loginAs("remover");
+			Assert.Equal("Oldie", label(SelectWindowPath + "/CharData/Slot0/SimpleInfo/LabelName"));
+
+			Player.Input.Click(SelectWindowPath + "/BtnDelete");
+			// The name must be typed to confirm.
+			Player.Input.Type(MessageBoxPath + "/Input", "Oldie");
+			Player.Input.Click(MessageBoxPath + "/BtnYes");
+			Engine.StepUntil(() => account("remover").Characters.Count == 0, 300);
+
+			Assert.Empty(account("remover").Characters);
+		}
+
+		[Fact]
+		public void StartWithACharacterLoadsTheNextScene()
+		{
+			seedCharacter("starter", "Rolf", 5, 1);
+			loginAs("starter");
+
+			Player.Input.Click(SelectWindowPath + "/BtnStart");
+			Engine.StepUntil(() => LoadingManager.loadedLevelName != "Char_Create" && !LoadingManager.IsVisible, 600);
+
+			Assert.Contains(LoadingManager.loadedLevelName, new[] { "Town", "Ch01_S00" });
+			Assert.Equal(NetworkManager.E_ServerState.TownEnter, NetworkManager.Instance.mLoginState);
+			Assert.Equal("Rolf", account("starter").Playing.Name);
+		}
+
+		// ---- steps ----
+
+		/// <summary>The player's start: the first scene, its animation event, the managers' scene, the title.</summary>
+		void toTitle()
+		{
+			Player.Program.Start();
+			Assert.True(Engine.StepUntil(() => NonCreateSingleton<NetworkManager>.Instance != null, 300));
+			NetworkManager.Instance.LoginServerPort = server.Port;
+			Assert.True(Engine.StepUntil(() => LoadingManager.loadedLevelName == "Title" && TitleUIManager.IsCreated, 300));
+			// The title's intro ends, then the login button shows.
+			Assert.True(Engine.StepUntil(() => active(TitleWindowPath + "/BtnLineLogin"), 600));
+		}
+
+		void acceptTerms()
+		{
+			Player.Input.Click("UI Root/Terms UI/TermsWindow/BtnOK");
+		}
+
+		/// <summary>The login reaches the game server and loads the data; a touch on the title opens the character scene.</summary>
+		void toCharacterScene()
+		{
+			Assert.True(Engine.StepUntil(() => NetworkManager.Instance.mLoginState == NetworkManager.E_ServerState.Enter, 1000));
+			Assert.True(Engine.StepUntil(() => active(TitleWindowPath + "/TouchScreen"), 300));
+			Player.Input.Click(TitleWindowPath + "/TouchScreen");
+			Assert.True(Engine.StepUntil(() => LoadingManager.loadedLevelName == "Char_Create" && !LoadingManager.IsVisible, 600));
+			Assert.True(Engine.StepUntil(() => CharacterSelectUIManager.IsCreated, 300));
+			Engine.Step(30);
+		}
+
+		void loginAs(string id)
+		{
+			toTitle();
+			Player.Input.Click(TitleWindowPath + "/BtnLineLogin");
+			acceptTerms();
+			Player.Input.Type(MessageBoxPath + "/Input", id);
+			Player.Input.Click(MessageBoxPath + "/BtnYes");
+			toCharacterScene();
+		}
+
+		// ---- the server's side ----
+
+		Account account(string name)
+		{
+			lock (server.State.Sync)
+			{
+				return server.State.GetAccount(name);
+			}
+		}
+
+		/// <summary>An account with one character made two days ago (old enough to be deleted).</summary>
+		void seedCharacter(string accountName, string name, byte job, byte gender)
+		{
+			lock (server.State.Sync)
+			{
+				Account owner = server.State.GetAccount(accountName);
+				owner.SetUp(server.State);
+				var character = new ServerCharacter
+				{
+					Id = server.State.NextCharacterId(),
+					UserId = owner.UserId,
+					Name = name,
+					Job = job,
+					Gender = gender,
+					HairColor = server.State.StartingHairColor(gender),
+					InventoryCount = server.State.StartingInventoryCount,
+					InsertTime = server.State.NowMillis() - (long)TimeSpan.FromDays(2).TotalMilliseconds,
+				};
+				character.Items.Add(new ServerItem { ItemNo = server.State.NextItemNo(), ItemId = server.State.StartingWeapon[job], Pos = 4 });
+				owner.Characters.Add(character);
+			}
+		}
+
+		// ---- the screen ----
+
+		static bool active(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			return go != null && go.activeInHierarchy;
+		}
+
+		static string label(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			Assert.NotNull(go);
+			return go.GetComponent<UILabel>().text;
+		}
+	}
+}
