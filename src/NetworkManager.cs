@@ -19,9 +19,10 @@ using UnityEngine;
 /// Persistent connection to the servers. After the login process has an ID, the network step
 /// (mLoginState = ResourceUpdate or Connect) logs in to the login server, asks it for the game
 /// server (LOGIN_SERVER_INFO), logs in there, syncs the clock, checks the data versions, downloads
-/// what changed and reads the data tables; the title then waits for a touch, and SendUserInfo
-/// takes the account's data and opens character selection. Requests go out as extension messages
-/// named by the Protocol key, and each reply goes back to Protocol.Receive of the same key.
+/// what changed, loads the animation sets and reads the data tables; the title then waits for a
+/// touch, and SendUserInfo takes the account's data and opens character selection. Requests go out
+/// as extension messages named by the Protocol key, and each reply goes back to Protocol.Receive of
+/// the same key.
 /// </summary>
 public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 {
@@ -74,6 +75,8 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 	private const float AUTO_WAIT_TIME = 3f;
 	private const string LOGIN_ZONE = "Login";
 	private const string GAME_ZONE = "Game";
+	/// <summary>Folder of the asset bundles that hold the characters' animations.</summary>
+	private const string ANIMATION_BUNDLES = "Public/Animation/";
 
 	/// <summary>The servers to use; ServerType names their host names.</summary>
 	public GameServerType mServerType = GameServerType.BrisaVioReal;
@@ -431,12 +434,39 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 			onFinishedDownload();
 		}
 
+		yield return StartCoroutine(loadAnimation());
 		yield return StartCoroutine(DataReader.Load(onLoadData, onLoadSubData));
 
 		loginState = E_ServerState.Enter;
 		if (onFinishedLoad != null)
 		{
 			onFinishedLoad();
+		}
+	}
+
+	/// <summary>Loads the characters' animation sets once, one set a frame, so the screens after the title have them.</summary>
+	private IEnumerator loadAnimation()
+	{
+		List<Constants.AssetBundle.AssetBundleNames> animationSets = new List<Constants.AssetBundle.AssetBundleNames>();
+		foreach (Constants.AssetBundle.AssetBundleNames bundleName in Constants.AssetBundle.AssetBundleNames.GetValues())
+		{
+			if (bundleName.Value.StartsWith(ANIMATION_BUNDLES))
+			{
+				animationSets.Add(bundleName);
+			}
+		}
+		for (int i = 0; i < animationSets.Count; i++)
+		{
+			if (onLoadAnimation != null)
+			{
+				onLoadAnimation(E_ProcessType.LoadAnimation, i, animationSets.Count);
+			}
+			Singleton<BundlePatchManager>.Instance.ResourcesLoadAll<AnimationClip>(animationSets[i]);
+			if (onLoadSubAnimation != null)
+			{
+				onLoadSubAnimation(E_ProcessType.LoadAnimation, (i + 1) / (float)animationSets.Count);
+			}
+			yield return null;
 		}
 	}
 
