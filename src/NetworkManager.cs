@@ -438,6 +438,11 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 		yield return StartCoroutine(DataReader.Load(onLoadData, onLoadSubData));
 
 		loginState = E_ServerState.Enter;
+		// Logged in, the device's push token can be registered with the game server.
+		if (NonCreateSingleton<PushNotification>.Instance != null)
+		{
+			NonCreateSingleton<PushNotification>.Instance.PushCheck();
+		}
 		if (onFinishedLoad != null)
 		{
 			onFinishedLoad();
