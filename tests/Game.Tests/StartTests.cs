@@ -12,6 +12,8 @@ namespace Game.Tests
 		public void LoadLevelChangesSceneBehindTheLoadingScreen()
 		{
 			var steps = new List<string>();
+			Engine.Scenes.Clear();
+			Engine.Scenes.Add(new SceneDef("ManagerLoading"));
 			new GameObject("LoadingManager").AddComponent<LoadingManager>();
 			LoadingManager.OnFadeInEnd += () => steps.Add("fade in " + LoadingManager.loadedLevelName);
 			LoadingManager.OnFadeOutEnd += () => steps.Add("fade out " + LoadingManager.loadedLevelName);
