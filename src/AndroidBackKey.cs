@@ -6,11 +6,8 @@ using Script.Data.Quest;
 using Script.GameSystem.Manager;
 using Script.UI.Base;
 using Script.UI.Battle;
-using Script.UI.Button;
-using Script.UI.Item;
 using Script.UI.Terms;
 using Script.UI.Webview;
-using Script.Utility;
 using Sfs2X.Entities.Data;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
 using Script.UI.Common;
-using Script.UI.Main;
 using System;
 using UnityEngine;
 

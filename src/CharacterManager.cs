@@ -426,7 +426,7 @@ public class CharacterManager : MonoBehaviour
     }
 
     //FriendData 데이터만 가지고 캐릭터를 만드는 경우
-    public FriendData CreatePlayer( PlayerType mPlayerType, IUserinfo userInfo, GameObject goPlayer )
+    public FriendData CreatePlayer( PlayerType mPlayerType, IUserinfo userInfo, GameObject goPlayer = null )
     {   
         if( mPlayerType == null )
         {
@@ -1480,7 +1480,7 @@ public class CharacterManager : MonoBehaviour
         DestroyCharacterRoot(fd.gameObject);
     }
 
-    public void PlayerPause(bool isStop)
+    public void PlayerPause(bool isStop = true)
     {
         if(Player)
         {
@@ -1488,7 +1488,7 @@ public class CharacterManager : MonoBehaviour
         }
     }
 
-    public void GamePause(bool isStop)
+    public void GamePause(bool isStop = true)
     {
         // 연출 중에는 멈추지 않는다.
         if (Script.GameSystem.Manager.LoadingManager.loadedLevelName.Contains("Direction"))

@@ -282,7 +282,7 @@ public class ChattingManager : NonCreateSingleton<ChattingManager>
 		// Key "1" carries the channel number; the same key is read back as the joined channel in
 		// the reply.
 		SendObject.PutInt("1", channelNo);
-		Protocol.REQUEST_JOIN_CHANNEL_CHAT.Send(SendObject, null);
+		Protocol.REQUEST_JOIN_CHANNEL_CHAT.Send(SendObject);
 
 	}
 	
@@ -290,7 +290,7 @@ public class ChattingManager : NonCreateSingleton<ChattingManager>
 	{
 		SFSObject SendObject = SFSObject.NewInstance();
 		SendObject.PutUtfString("1", msg);
-		Protocol.REQUEST_CHANNEL_CHAT_MSG.Send(SendObject, null);
+		Protocol.REQUEST_CHANNEL_CHAT_MSG.Send(SendObject);
 		
 		// 입력된 채팅을 넣어준다.
 		SetChatUIMessage(new ChatData( eChatVariety.World, msg,  SaveDataManager.Instance.m_PlayerName, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.CharacterID));
@@ -302,7 +302,7 @@ public class ChattingManager : NonCreateSingleton<ChattingManager>
 	{
 		SFSObject SendObject = SFSObject.NewInstance();
 		SendObject.PutUtfString("1", msg);
-		Protocol.GUILD_CHAT_MSG.Send(SendObject, null);
+		Protocol.GUILD_CHAT_MSG.Send(SendObject);
 
 		SetChatUIMessage(new ChatData( eChatVariety.Guild, msg, SaveDataManager.Instance.m_PlayerName, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.CharacterID));
 	}
@@ -316,7 +316,7 @@ public class ChattingManager : NonCreateSingleton<ChattingManager>
 		SendObject.PutUtfString("1", message);
 		SendObject.PutInt("2", 0);
 		SendObject.PutUtfString("3", characterName);
-		Protocol.REQUEST_CHAT_WHISPER_MSG.Send(SendObject, null);
+		Protocol.REQUEST_CHAT_WHISPER_MSG.Send(SendObject);
 		
 		// 입력된 채팅을 넣어준다.
 		SetChatUIMessage(new ChatData( eChatVariety.Whisper, message, "To." + characterName, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.CharacterID));

@@ -3,7 +3,6 @@ using Script.Data.Enum;
 using Script.Data.Manager;
 using Script.GameSystem.Job;
 using Script.GameSystem.Manager;
-using Script.GameSystem.Skill;
 using Script.UI.Base;
 using UnityEngine;
 

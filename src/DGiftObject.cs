@@ -13,7 +13,7 @@ public class DGiftObject
     public readonly byte gift_option;
     public readonly short item_count;
 
-    public DGiftObject(bool _isSeal, byte _giftType, int _gift, byte _giftOption, short _itemCount = 0)
+    public DGiftObject(bool _isSeal, byte _giftType, int _gift, byte _giftOption = 0, short _itemCount = 0)
     {
         isSeal = _isSeal;
         gift_type = _giftType;

@@ -28,10 +28,10 @@ public class DLeagueBattleHistory
     {
         cid = obj.GetInt("1");
         battle_cid = obj.GetInt("2");
-        play_type = ToEnum<E_PlayType >(obj.GetByte("3"));
-        game_state[0] = ToEnum<E_GameState>(obj.GetByte("4"));
-        game_state[1] = ToEnum<E_GameState>(obj.GetByte("5"));
-        game_state[2] = ToEnum<E_GameState >(obj.GetByte("6"));
+        play_type = Constants.ToEnum<E_PlayType >(obj.GetByte("3"));
+        game_state[0] = Constants.ToEnum<E_GameState>(obj.GetByte("4"));
+        game_state[1] = Constants.ToEnum<E_GameState>(obj.GetByte("5"));
+        game_state[2] = Constants.ToEnum<E_GameState >(obj.GetByte("6"));
         battle_unlock_dt = obj.GetLong("7");
     }
 }

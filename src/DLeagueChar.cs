@@ -23,12 +23,12 @@ public class DLeagueChar
 
     public DLeagueChar(ISFSObject obj)
     {
-        league_grade = ToEnum<E_LeagueGradeType>(obj.GetByte("1"));
+        league_grade = Constants.ToEnum<E_LeagueGradeType>(obj.GetByte("1"));
         uid = obj.GetInt("2");
         cid = obj.GetInt("3");
         name = obj.GetUtfString("4");
-        job = ToEnum<BaseJob.E_Job>(obj.GetByte("5"));
-        gender = ToEnum<BaseJob.E_Gender>(obj.GetByte("6"));
+        job = Constants.ToEnum<BaseJob.E_Job>(obj.GetByte("5"));
+        gender = Constants.ToEnum<BaseJob.E_Gender>(obj.GetByte("6"));
         level = obj.GetShort("7");
         score = obj.GetInt("8");
     }

@@ -35,7 +35,7 @@ public class DResourceVersion
 
     public bool Init()
     {
-        e_type = ToEnum<Resource.E_DataType>(m_data_type);
+        e_type = Constants.ToEnum<Resource.E_DataType>(m_data_type);
         resKey = Resource.GetEnumResKey(e_type);
         resHashKey = Resource.GetEnumResHashKey(e_type);
 

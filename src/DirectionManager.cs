@@ -1,7 +1,6 @@
 using UnityEngine;
 
 
-using Script.GameSystem.Data;
 
 public class DirectionManager : MonoBehaviour 
 {

@@ -1,6 +1,3 @@
-using Script.Framework;
-using Script.Framework.Singleton;
-using Framework;
 using UnityEngine;
 
 /// <summary>

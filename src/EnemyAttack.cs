@@ -706,7 +706,7 @@ public class EnemyAttack : MonoBehaviour
                         {
                             if (MultiDungeonManager.Instance.playerTransfrom.GetComponent<PlayerAnimation>().IsInvincible == false)
                             {
-                                int index = 0; // normalAttack
+                                short index = 0; // normalAttack
 
                                 MultiDungeonManager.Instance.AddPlayerNormalDamage(myTransform, target, index);
                             }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Script.UI.Common;
 using System.Collections.Generic;
-using Script.UI.InfinityDungeon;
 
 /// <summary>
 /// One reward row; its item icons are gathered from the children of RewardGrid.

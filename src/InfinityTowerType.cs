@@ -2,7 +2,6 @@ using System.Collections;
 
 using static Protocol;
 
-using Script.Data.DNTableManager;
 using Script.GameSystem.Manager;
 using Script.UI.Base;
 using Script.UI.Battle;
@@ -93,7 +92,7 @@ public class InfinityTowerType : NonCreateSingleton<InfinityTowerType>
 			// progress as soon as it is entered.
 			sfs.PutInt("1", NonCreateSingleton<StageManager>.Instance.TrialTowerSeq);
 			sfs.PutInt("2", NonCreateSingleton<StageManager>.Instance.mQuestData.quest_id);
-			TRIALTOWER_PROGRESS.Send(sfs, null);
+			TRIALTOWER_PROGRESS.Send(sfs);
 			break;
 
 		case E_TowerType.Occupant:

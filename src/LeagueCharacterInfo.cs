@@ -1,6 +1,5 @@
 using Script.UI.League;
 using Script.Data.Enum;
-using Script.Utility;
 
 /// <summary>
 /// 대전 보기 정보

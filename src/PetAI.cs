@@ -189,9 +189,9 @@ public class PetAI : MonoBehaviour {
     private void emotionTimer() {
         if (animator.GetCurrentAnimatorStateInfo(0).IsName("Idle")) {
             
-            // Emotes play when enabled for the UI or for pets of grade PowerPetBlessSP and above;
+            // Emotes play when enabled for the UI or for pets of grade S+ and above;
             // the idle sound below plays for every pet.
-            if ((isEmotion || (petData != null && petData.item_grade >= Item.ItemGrade.PowerPetBlessSP)))
+            if ((isEmotion || (petData != null && petData.item_grade >= Script.Data.Enum.E_ItemGrade.S_PLUS)))
             {
                 idleDeltaTime += Time.fixedDeltaTime;
                 if (idleDeltaTime >= emotionTime)

@@ -64,7 +64,7 @@ public class PurchaseManager : NonCreateSingleton<PurchaseManager>
         sfsSend.PutByte("2", (byte)NetworkManager.Instance.StoreType);
         sfsSend.PutFloat( "3", shopItem.usd );
 
-        Protocol.BUY_DIA_PRODUCT_ID.Send(sfsSend, null);
+        Protocol.BUY_DIA_PRODUCT_ID.Send(sfsSend);
     }
 
     /// <summary>
@@ -84,7 +84,7 @@ public class PurchaseManager : NonCreateSingleton<PurchaseManager>
                 sfsSend.PutByteArray("4", NonCreateSingleton<NetworkManager>.Instance.GetEncrypterWithKeyIv(purchaseInfo.ReceiptORSignedData));
                 sfsSend.PutUtfString("5", purchaseInfo.Signature);
 
-                Protocol.BUY_DIA_SHOP_DIA.Send(sfsSend, null);
+                Protocol.BUY_DIA_SHOP_DIA.Send(sfsSend);
             }
         }
         else
@@ -95,7 +95,7 @@ public class PurchaseManager : NonCreateSingleton<PurchaseManager>
             sfsSend.PutUtfString("3", purchaseInfo.ProductID);
             sfsSend.PutByteArray("4", NonCreateSingleton<NetworkManager>.Instance.GetEncrypterWithKeyIv(purchaseInfo.ReceiptORSignedData));
 
-            Protocol.BUY_DIA_SHOP_DIA.Send(sfsSend, null);
+            Protocol.BUY_DIA_SHOP_DIA.Send(sfsSend);
         }
     }
 

@@ -87,7 +87,7 @@ public class PvPScene : MonoBehaviour
 		SFSObject sfsObject = SFSObject.NewInstance();
 		sfsObject.PutInt("1", aiFD.CharacterID);
 		sfsObject.PutByte("2", (byte)(isWin ? 1 : 0));
-		Protocol.LEAGUE_BATTLE_END.Send(sfsObject, null);
+		Protocol.LEAGUE_BATTLE_END.Send(sfsObject);
 	}
 
 	private IEnumerator wait()
@@ -145,7 +145,7 @@ public class PvPScene : MonoBehaviour
 		SFSObject sfsObject = SFSObject.NewInstance();
 		sfsObject.PutInt("1", aiFD.CharacterID);
 		sfsObject.PutByte("2", (byte)(isWin ? 1 : 0));
-		Protocol.LEAGUE_BATTLE_END.Send(sfsObject, null);
+		Protocol.LEAGUE_BATTLE_END.Send(sfsObject);
 	}
 
 	private IEnumerator checkTime()

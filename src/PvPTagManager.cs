@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Sfs2X.Entities.Data;
 
-using Script.UI.Arena;
 
 /// <summary>
 /// PvP Room Manager

@@ -4,8 +4,6 @@ using Script.UI.Common;
 using Script.Data.Manager;
 using Script.Data.Item;
 using Script.Data.Enum;
-using Script.Data.Reward;
-using Script.Data.VO;
 
 /// <summary>
 /// One reward card on the result screen. The back face receives taps, and the front shows an item

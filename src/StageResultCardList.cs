@@ -2,10 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Script.Data.VO;
 using Script.Data.Manager;
 using Script.Data.Enum;
-using Script.Utill;
 
 /// <summary>
 /// A row of reward cards: it fills them with data, shuffles them together and apart, and opens the

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DN;
 using Script.Data.DNData;
 using Script.Data.Enum;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Script.GameSystem.Manager;
-using Script.Data.Table;
 
 /// <summary>
 /// Debug button whose action depends on the button value chosen in the inspector.

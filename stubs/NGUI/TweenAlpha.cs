@@ -29,6 +29,9 @@ public class TweenAlpha : UITweener
 
 	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.Lerp(from, to, factor); }
 
+	/// <summary>Makes the alpha the object has now the tween's start.</summary>
+	public void SetStartToCurrentValue() { from = value; }
+
 	/// <summary>Tweens the object's alpha from what it is to alpha over duration seconds (at once when duration is 0).</summary>
 	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
 	{

@@ -1,4 +1,3 @@
-using Script.GameSystem.Object;
 using UnityEngine;
 
 namespace Multi.Object

@@ -37,7 +37,7 @@ namespace Script.UI
         /// An atlas-backed sprite can be sized right away. With no atlas yet and isWait set, sizing
         /// is handed to the bundle manager to run later.
         /// </summary>
-        static public void MakePixelPerfect(this UISprite sprite, bool isWait)
+        static public void MakePixelPerfect(this UISprite sprite, bool isWait = true)
         {
             if (sprite == null)
                 return;

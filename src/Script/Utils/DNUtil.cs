@@ -2,7 +2,6 @@ using System;
 using System.Security.Cryptography;
 using Script.UI;
 using Script.Data.Manager;
-using Script.Data.Json;
 using Script.Data.Enum;
 using UnityEngine;
 

@@ -46,7 +46,7 @@ namespace Script.Data.DNData
 		/// </summary>
 		public int getStdYYMM()
 		{
-			return !this.std_yymm.IsNumber() ?
+			return !CustomUtils.IsNumber(this.std_yymm) ?
 				-1 : int.Parse(this.std_yymm);
 		}
 	}

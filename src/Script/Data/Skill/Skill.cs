@@ -163,7 +163,7 @@ namespace Script.Data.Skill
 			string option = string.Empty;
 			// Only option1 and plus1 feed the description; value1 is not added here. Example:
 			// plus1 = 5 at upgrade level 3 gives 15.
-			option = option1.GetItemOptionTypeValue( plus1 * upgradeLevel );
+			option = option1.GetItemOptionTypeValue( plus1 * upgradeLevel ).ToString();
 
 			// The localized description must contain a {0} slot, which receives the option text.
 			return string.Format( LanguageUtil.ToLanguageText( description_id ), option );

@@ -366,9 +366,9 @@ namespace Script.GameSystem.Job
         /// <summary>
         /// Default hair colour index: the first colour for men, the second for women.
         /// </summary>
-        public static int GetDefaultHairColor(E_Job job, E_Gender gender)
+        public static byte GetDefaultHairColor(E_Job job, E_Gender gender)
         {
-            return gender == E_Gender.Woman ? 2 : 1;
+            return (byte)(gender == E_Gender.Woman ? 2 : 1);
         }
 
         /// <summary>

@@ -211,7 +211,7 @@ namespace Script.GameSystem.Manager
             this.achieve_id = achieve_id;
             SFSObject temp = SFSObject.NewInstance();
             temp.PutInt("1", achieve_id);
-            Protocol.ACHIEVE_REWARD.Send(temp, null);
+            Protocol.ACHIEVE_REWARD.Send(temp);
         }
 
         public void SendAchieveNew()

@@ -279,7 +279,7 @@ namespace Script.GameSystem.Manager
             Protocol.USER_STORAGE_ITEMS.Send();
         }
 
-        public bool SendItemMove(DCharItem itemInfo, bool isToStorage, short size = 0)
+        public bool SendItemMove(DCharItem itemInfo, bool isToStorage = false, short size = 0)
         {
             if (itemInfo == null) return false;
 

@@ -23,7 +23,7 @@ namespace Script.GameSystem.Manager
 		public static Action OnFadeOutEnd;
 
 		/// <summary>True while the loading screen covers the game.</summary>
-		public static bool IsVisible { get; private set; }
+		public static bool IsVisible { get; set; }
 		public static string loadedLevelName { get { return Application.loadedLevelName; } }
 		/// <summary>The scene that was loaded before the current change.</summary>
 		public static string preLoadedLevelName { get; private set; } = string.Empty;

@@ -1,5 +1,4 @@
 using static Protocol;
-using Script.Data.Converter;
 using Script.Data.Enum;
 using Script.Data.Manager;
 using Script.UI.Base;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Script.Data.Manager;
 using Script.UI.Common;
-using Script.UI.Win;
 using Script.Data.Item;
 using Script.Data.Enum;
 using Script.UI.MessageBox;

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Script.Data.Enum;
 using Script.Data.Manager;
-using Script.Data.Packet;
 using Script.Data.Quest;
 using Script.UI.Battle;
 using Script.UI.Base;

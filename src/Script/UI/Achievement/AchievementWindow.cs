@@ -2,17 +2,13 @@ namespace Script.UI.Achievement
 {
     using System;
     using System.Collections.Generic;
-    using Script.Component.Common;
     using Script.Data.Achieve;
-    using Script.Data.Attribute;
-    using Script.Data.Contents;
     using Script.Data.Enum;
     using Script.Data.Item;
     using Script.Data.Manager;
     using Script.GameSystem.Manager;
     using Script.UI.Base;
     using Script.UI.Common;
-    using Script.Util;
     using UnityEngine;
     /// <summary>
     /// Achievement popup with tabs, a recycled list of bars and markers on tabs that hold unclaimed

@@ -1,4 +1,5 @@
 using Script.Data.Enum;
+using Script.GameSystem.Manager;
 using Script.Data.Item;
 using Script.UI.Common;
 using Script.UI.Notice;

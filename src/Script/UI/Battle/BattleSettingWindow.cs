@@ -2,19 +2,14 @@ using MessageBoxUIManager = Script.UI.MessageBox.MessageBoxUIManager;
 
 namespace Script.UI.Battle
 {
-    using CustomEnum;
     using Data.Enum;
     using Data.Manager;
     using GameSystem.Manager;
-    using GameSystem.Manager.States;
     using UI;
     using Script.UI.Common;
     using static Protocol;
     using Sfs2X.Entities.Data;
     using Script.UI.Base;
-    using Script.Data.Data;
-    using Script.Data.Enum.Invade;
-    using Script.Data.Data.get;
     using UnityEngine;
 
     public class BattleSettingWindow : WindowObject

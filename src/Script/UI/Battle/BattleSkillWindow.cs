@@ -4,7 +4,6 @@ namespace Script.UI.Battle
 	using UnityEngine;
     using System.Collections.Generic;
     using Script.UI.Base;
-    using Script.UI.Show.Hair;
 
     /// <summary>
     /// Shows the four equipped skill slots, their cooldowns and a short flash when a skill becomes

@@ -1,6 +1,5 @@
 namespace Script.UI.Battle
 {
-	using Script.Network.API.MissionDungeonService;
 	using UnityEngine;
 
 	public class UIBattleSkillSlot : FindComponent

@@ -6,20 +6,15 @@ using Script.UI.Common;
 using Script.GameSystem.Manager;
 using Script.Data.Enum;
 using Script.UI.Control;
-using Script.GUIData;
-using Game.AudioSystem;
 using Script.UI.Inventory;
 using System;
-using Script.Util;
 using Script.Data.Item;
 using Script.GameSystem;
 using Script.Data.Manager;
-using Script.Data.Inven;
 using Script.UI.Character.Data;
 using Script.UI.Base;
 using Script.UI.MessageBox;
 using Script.UI.Notice;
-using Script.UI.Shop;
 using UniRx;
 
 namespace Script.UI.Character

@@ -3,13 +3,11 @@ using System;
 using System.Text;
 
 using Script.Data;
-using Script.Data.Static;
 using Script.Data.Enum;
 using Script.Data.Item;
 using Script.Data.Manager;
 using Script.GameSystem.Manager;
 using Script.GameSystem.Job;
-using Script.Data.Runa;
 
 namespace Script.UI.Common
 {

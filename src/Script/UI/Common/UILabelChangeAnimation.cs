@@ -29,7 +29,7 @@ namespace Script.UI.Common
             label.alpha = 0f;
         }
 
-        public void SetValue(int change)
+        public void SetValue(float change)
         {
             Init();
             if (label == null)

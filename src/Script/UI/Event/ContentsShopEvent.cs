@@ -12,8 +12,14 @@ namespace Script.UI.Event
     /// </summary>
     public class ContentsShopEvent : UIShowEventBase
     {
+        /// <summary>The shop type of an NPC that no tab is set on yet.</summary>
+        public static class CONTENTS_SHOP
+        {
+            public const E_ContentsShopTab NONE = (E_ContentsShopTab)(-1);
+        }
+
         [SerializeField]
-        private E_ContentsShopTab shopType;
+        private E_ContentsShopTab shopType = CONTENTS_SHOP.NONE;
 
         private E_ContentsShopTab preShopType;
         private DCharItem itemInfo;

@@ -1,5 +1,4 @@
 using Script.Data.Enum;
-using Script.Extension;
 using Script.UI.Common;
 using Script.UI.Guild.Data;
 using UnityEngine;

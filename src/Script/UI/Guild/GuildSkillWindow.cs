@@ -4,8 +4,6 @@ namespace Script.UI.Guild
 	using UnityEngine;
     using System;
     using Script.UI.Common;
-	using Script.GameSystem.Model;
-    using Script.GameSystem.Data;
 
 	/// <summary>
 	/// Guild skill screen with attack and defense trees, the buff list and the guild skill point

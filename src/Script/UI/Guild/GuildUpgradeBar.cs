@@ -3,7 +3,6 @@ namespace Script.UI.Guild
 	using UnityEngine;
 	using Script.UI.Common;
 	using Script.UI.Base;
-	using Script.GameSystem.Player;
     using Script.Data.Item;
 	/// <summary>
 	/// Upgrade bar with a description and a buy button; coinType is only set from the inspector.

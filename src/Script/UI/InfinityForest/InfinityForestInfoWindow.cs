@@ -5,8 +5,6 @@ namespace Script.UI.InfinityForest
 	using Script.Data.Enum;
 	using Script.Data.Manager;
 	using Script.Data.Quest;
-	using GameSystem.Data;
-	using GameSystem.Player;
 	using Sfs2X.Entities.Data;
 	using Base;
 	using UnityEngine;

@@ -4,9 +4,7 @@ namespace Script.UI.InfinityForest
 	using Data;	
 	using Script.Data.Enum;	
 	using Script.Data.Manager;	
-	using GameSystem.Data;	
 	using GameSystem.Manager;	
-	using GameSystem.Player;	
 	using System.Collections.Generic;	
 	using UnityEngine;
 	using Sfs2X.Entities.Data;

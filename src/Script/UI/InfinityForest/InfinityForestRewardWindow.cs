@@ -1,6 +1,5 @@
 using Script.Data.Enum;
 using Script.Data.Manager;
-using Script.Data.Model;
 using System.Collections;
 using UnityEngine;
 

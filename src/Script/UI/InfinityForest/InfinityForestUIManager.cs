@@ -7,14 +7,11 @@ namespace Script.UI.InfinityForest
 	using Script.Data;
 	using Script.Data.Enum;
 	using Script.Data.Quest;
-	using Script.GameSystem.Player;
-	using Script.GameSystem.Data;
 	using Script.Data.Manager;
 	using Script.GameSystem.Manager;
 	using Script.UI.Common;
 	using Script.UI.Base;
 	using Script.UI.Town;
-	using Script.UI.InfinityDungeon;
 	using Script.UI.Control;
 	using Script.UI.InfinityForest.Data;
 	

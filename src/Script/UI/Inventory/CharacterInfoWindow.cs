@@ -1,7 +1,5 @@
 using Script.Data.Enum;
-using Script.Data.Model;
 using Script.GameSystem.Job;
-using Script.Handler.Object;
 using Script.UI.Base;
 using Script.UI.Common;
 using Script.UI.CharacterInformation;

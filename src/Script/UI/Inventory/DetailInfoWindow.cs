@@ -5,7 +5,6 @@ namespace Script.UI.Inventory
 	using Script.UI.Base;
 	using Script.Data.Enum;
 	using Script.Data.Status;
-	using Script.Util;
 
 	/// <summary>
 	/// Shows a friend's final stats, each with the bonus over its basic value in green; it does

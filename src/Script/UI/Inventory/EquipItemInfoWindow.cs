@@ -8,9 +8,7 @@ namespace Script.UI.Inventory
 	using Script.UI.MessageBox;
 	using Script.UI.CashShop;
 	using Script.GameSystem.Autotargeting;
-	using Script.Util;
 	using Script.UI.Event;
-	using Script.Data.Const;
 	using ContentsShop;
 	using Script.UI.ContentsShop.Data;
 	using Script.UI.WorldMap;

@@ -1,7 +1,6 @@
 using Script.Data.Enum;
 using Script.Data.Item;
 using Script.Data.Manager;
-using Script.Data.Model;
 using Script.GameSystem.Manager;
 using Script.UI.Base;
 using System.Collections.Generic;

@@ -237,7 +237,7 @@ namespace Script.UI.Inventory
         /// <summary>
         /// A null item is ignored and the window stays as it was.
         /// </summary>
-        public void ShowWindow(DCharItem itemInfo, bool isStorage)
+        public void ShowWindow(DCharItem itemInfo, bool isStorage = false)
         {
             if (itemInfo == null)
                 return;

@@ -5,9 +5,7 @@ using Script.UI.Base;
 using Script.UI.Common;
 using Script.Data;
 using Script.Data.Enum;
-using Script.GameSystem.Data;
 using Script.GameSystem.Manager;
-using Script.UI.Dashboard;
 
 namespace Script.UI.Inventory
 {

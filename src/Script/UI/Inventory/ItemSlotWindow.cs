@@ -6,7 +6,6 @@ using Script.UI.Base;
 using Script.UI.Common;
 using Script.Data;
 using Script.Data.Enum;
-using Script.GameSystem.Data;
 using System.Collections;
 using Script.Data.Item;
 using Script.GameSystem.Manager;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Script.Data.DNData;
 using Script.Data.Enum;
-using Script.Utility;
 
 namespace Script.UI.Inventory
 {

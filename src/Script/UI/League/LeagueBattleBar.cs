@@ -1,6 +1,5 @@
 using Script.Data.Enum;
 using Script.Data.Manager;
-using Script.Utility;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using Script.Data.Enum;
 using Script.UI.Common;
 using System.Collections.Generic;
 using Script.Data.DNData;
-using Script.UI.AdventureMap.Content;
 using Script.Data.Manager;
 
 namespace Script.UI.League {

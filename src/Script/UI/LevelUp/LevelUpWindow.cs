@@ -7,7 +7,6 @@ using Sfs2X.Entities.Data;
 using Script.UI;
 using Script.UI.Base;
 using Script.UI.Common;
-using Script.UI.Text;
 using Script.Data.Enum;
 using Script.Login.Line;
 using Script.GameSystem.Manager;

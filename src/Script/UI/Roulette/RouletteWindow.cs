@@ -149,7 +149,7 @@ namespace Script.UI.Roulette
             // Key "1" carries the payment type, 0 for friend points or 1 for diamonds.
             sfsObject.PutByte("1", (byte)buyType);
 
-            Protocol.ROULETTE_USE.Send(sfsObject, null);
+            Protocol.ROULETTE_USE.Send(sfsObject);
 
             // Both buttons stay disabled until the result window closes, or until a failed reply
             // re-enables them.

@@ -90,7 +90,7 @@ namespace Script.UI.SelectKey
 			SFSObject param = SFSObject.NewInstance();
 			param.PutLong("1", itemInfo.item_no);
 			// No callback is passed; the reply arrives through the event registered in init.
-			Protocol.TREASURE_BOX_OPEN.Send(param, null);
+			Protocol.TREASURE_BOX_OPEN.Send(param);
 		}
 
 		private void updateWindow()

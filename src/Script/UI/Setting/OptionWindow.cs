@@ -1,5 +1,4 @@
 using UnityEngine;
-using Script.Util;
 using Script.Data.Enum;
 using Script.UI.Base;
 using Script.UI.Common;

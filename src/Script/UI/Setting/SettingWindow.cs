@@ -1,9 +1,6 @@
 using UnityEngine;
-using Script.Util;
 using System;
-using Script.Util.ProtocolExt;
 using Script.Data.Enum;
-using Script.Data.Packet;
 using Script.UI.Base;
 using Script.GameSystem.Manager;
 using Script.UI.Common;

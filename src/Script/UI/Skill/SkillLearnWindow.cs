@@ -222,7 +222,7 @@ namespace Script.UI.Skill
                 activeSkillInfo.LabelNeedLevel.text = "Lv. " + selectedSkill.NeedLevel;
 
                 string texturePath = "Public/Texture/SkillIcon/" + SelectedSkill.Icon;
-                UICustomUtils.SetTexture(activeSkillInfo.Icon, texturePath, cached: false);
+                UICustomUtils.SetTexture(activeSkillInfo.Icon, texturePath);
 
                 activeSkillInfo.goLock.SetActive(SaveDataManager.Instance.m_PlayerLevel < selectedSkill.NeedLevel);
 

@@ -2,14 +2,8 @@ using UnityEngine;
 using System;
 using Script.Data.Manager;
 using Script.Data.Enum;
-using Script.Data.Define;
-using Script.Data.VO;
-using Script.Data.Util;
-using Script.Data.Guild;
-using Script.Data.Helper;
 using Script.UI.Base;
 using Script.UI.Common;
-using Script.Utill;
 
 namespace Script.UI.Skill
 {

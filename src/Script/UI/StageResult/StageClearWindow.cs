@@ -1,12 +1,9 @@
 namespace Script.UI.StageResult
 {
     using Data;
-    using Data.Characters;
     using Data.Enum;
     using Data.Item;
     using Data.Manager;
-    using Data.Maps;
-    using Data.MasterData;
     using Data.Quest;
     using GameSystem.Manager;
     using System;
@@ -15,7 +12,6 @@ namespace Script.UI.StageResult
     using UI.Base;
     using UI.Common;
     using UI.LevelUp;
-    using UI.SelectDungeon;
     using UI.WorldMap;
     using UnityEngine;
 

@@ -3,8 +3,6 @@ namespace Script.UI.StageResult
     using Data;
     using Data.Enum;
     using Data.Item;
-    using Data.Maps;
-    using Data.MasterData;
     using GameSystem.Manager;
     using static Protocol;
     using Sfs2X.Entities.Data;

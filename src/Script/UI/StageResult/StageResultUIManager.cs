@@ -112,7 +112,7 @@ public class StageResultUIManager : UIManagerSingleton<StageResultUIManager>
 
     private void sendQuestEnd()
     {
-        Protocol.QUEST_END.Send( sfsQuestEnd, null );
+        Protocol.QUEST_END.Send( sfsQuestEnd );
     }
 
     /// <summary>
@@ -461,7 +461,7 @@ public class StageResultUIManager : UIManagerSingleton<StageResultUIManager>
 
         if (timeAttackDia > 0)
         {
-            TouchNoticeUIManager.ShowImageNotice(new DGiftObject(false, ItemType.DIA, timeAttackDia), LocalUtil.ToText(E_LocalizeKey.A1077));
+            TouchNoticeUIManager.ShowImageNotice(new DGiftObject(false, (byte)E_GiftType.DIA, timeAttackDia), LocalUtil.ToText(E_LocalizeKey.A1077));
         }
     }
 

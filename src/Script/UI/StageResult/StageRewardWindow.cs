@@ -7,7 +7,6 @@ using static Protocol;
 using Sfs2X.Entities.Data;
 using Script.UI.MessageBox;
 using Script.GameSystem.Manager;
-using SaveDataManagerSpace;
 using Script.Data.Item;
 using Script.Data.Enum;
 
@@ -266,7 +265,7 @@ namespace Script.UI.StageResult
 				obj.PutByte("3", remainReward <= 0 ? (byte)1 : (byte)0);
 			}
 
-			QUEST_REWARD.Send(obj, null);
+			QUEST_REWARD.Send(obj);
 		}
 	}
 }

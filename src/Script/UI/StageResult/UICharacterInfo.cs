@@ -1,6 +1,5 @@
 using UnityEngine;
 using Script.UI.Common;
-using SaveDataManagerSpace;
 using Script.Data.Enum;
 
 namespace Script.UI.StageResult

@@ -429,7 +429,7 @@ namespace Script.UI.Friend.Data
             btnSendDisable.SetActive(true);
 
             string outText;
-            while (expiredDT.TimeStampLeftUtcToString(delayTime, out outText, false))
+            while (Constants.TimeStampLeftUtcToString(expiredDT, delayTime, out outText, false))
             {
                 btnSendDisable.ButtonText = outText;
                 yield return ws;

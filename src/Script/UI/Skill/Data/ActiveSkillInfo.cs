@@ -1,5 +1,4 @@
 using Script.GameSystem.Manager;
-using Script.UI.Message;
 using System.Collections.Generic;
 using UnityEngine;
 namespace Script.UI.Skill.Data

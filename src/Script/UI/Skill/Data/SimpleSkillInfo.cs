@@ -3,8 +3,6 @@ using Script.Data.Manager;
 using Script.Data.Skill;
 using Script.GameSystem.Manager;
 using Script.UI.Common;
-using Script.UI.Message;
-using Script.Util;
 using System.Linq;
 using UnityEngine;
 namespace Script.UI.Skill.Data

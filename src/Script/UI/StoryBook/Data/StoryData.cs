@@ -1,4 +1,3 @@
-using Script.Data.Table;
 namespace Script.UI.StoryBook.Data
 {
     /// <summary>

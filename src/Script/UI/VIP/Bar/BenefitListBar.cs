@@ -5,7 +5,6 @@ using Script.Data.Manager;
 using Script.Data.VIP;
 using Script.GameSystem;
 using Script.GameSystem.Manager;
-using Script.GameSystem.Misc;
 using Script.UI.Common;
 using System;
 using UnityEngine;
