@@ -98,6 +98,8 @@ namespace Player
 		/// <summary>Puts the table into the stand-in engine.</summary>
 		public static void Register()
 		{
+			// The game's scripts, so the table's script names resolve.
+			System.Reflection.Assembly.Load("Game");
 			Engine.Scenes.Clear();
 			Engine.Scenes.AddRange(Scenes);
 			Engine.SceneLoaded -= tagMainCamera;
