@@ -353,7 +353,9 @@ namespace UnityEngine.StandIn
 				}
 				built.Add(go);
 			}
-			foreach (GameObject go in built) go.SetActive(true);
+			// As in Unity, every object of the scene is active before the first Awake runs, so Awake can find the others.
+			foreach (GameObject go in built) go.activeSelfRaw = true;
+			foreach (GameObject go in built) Activate(go);
 			foreach (MonoBehaviour mb in ActiveBehaviours().ToArray()) Call(mb, "OnLevelWasLoaded", LoadedIndex);
 			SceneLoaded?.Invoke(scene.Name);
 		}
