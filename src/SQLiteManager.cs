@@ -8,7 +8,7 @@ using UnityEngine;
 /// Keeps the game's local database open for the data managers. Its tables are written by
 /// DSDatabase.ResourceToDB: from each downloaded resource, and, when the database is opened, from
 /// the data shipped under Resources/Data/DB for every table the file lacks or whose shipped data
-/// has changed since it was last installed.
+/// has changed since it was last installed, unless a download wrote it.
 /// </summary>
 public class SQLiteManager : NonCreateSingleton<SQLiteManager>
 {
@@ -124,7 +124,8 @@ public class SQLiteManager : NonCreateSingleton<SQLiteManager>
 
     /// <summary>
     /// Writes each shipped table that the database at path is missing, or whose shipped file has
-    /// changed since it was installed.
+    /// changed since it was installed. A table written by a download (its version is kept under
+    /// the resource key) is the server's and stays.
     /// </summary>
     void installPackagedData(string path)
     {
@@ -156,7 +157,7 @@ public class SQLiteManager : NonCreateSingleton<SQLiteManager>
 
             string hash = MD5HAshCompare.GetHash(asset.bytes);
             string key = PREFS_PACKAGED_HASH + type;
-            if (tables.Contains(type.ToString()) && PlayerPrefs.GetString(key, string.Empty) == hash)
+            if (tables.Contains(type.ToString()) && (PlayerPrefs.HasKey(Constants.Resource.GetEnumResKey(type)) || PlayerPrefs.GetString(key, string.Empty) == hash))
             {
                 continue;
             }

@@ -20,7 +20,9 @@ namespace Player
 		{
 			Debug.ShowLogs = args.Contains("--logs");
 			Engine.SceneLoaded += name => Console.WriteLine("scene loaded: " + name);
-			Start();
+			int scene = Array.IndexOf(args, "--scene");
+			if (scene >= 0 && scene + 1 < args.Length) Start(args[scene + 1]);
+			else Start();
 			string line;
 			Console.Write("> ");
 			while ((line = Console.ReadLine()) != null)
@@ -40,6 +42,14 @@ namespace Player
 			Engine.Step(TitleEventFrame);
 			GameObject start = GameObject.Find("StartScene");
 			if (start != null) start.SendMessage("LoadTitle");
+			Engine.Step(SettleFrames);
+		}
+
+		/// <summary>Loads the named scene alone, as the editor plays one scene (a developer's test screen).</summary>
+		public static void Start(string scene)
+		{
+			SceneTable.Register();
+			Engine.LoadNow(scene);
 			Engine.Step(SettleFrames);
 		}
 

@@ -90,6 +90,10 @@ namespace Player
 				(MainCamera, new[] { "Camera", "AudioListener" })),
 			new SceneDef("Town"),
 			new SceneDef("Ch01_S00"),
+			// The database test screen (started with --scene MyDemo): its buttons use the database
+			// manager of the scene as well as their own connection.
+			new SceneDef("MyDemo",
+				("MyDemo", new[] { "MyDemo", "SQLiteManager" })),
 		};
 
 		/// <summary>The scenes' camera objects, tagged MainCamera once their scene is built.</summary>

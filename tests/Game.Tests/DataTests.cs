@@ -158,6 +158,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ADownloadedTableIsKeptWhenTheDatabaseFirstOpens()
+		{
+			// As the title's download does before the tables are read: the table goes into the file
+			// and its version into the settings.
+			var manager = new GameObject("SQLiteManager").AddComponent<SQLiteManager>();
+			string res = Path.Combine(DataFolder, "RouletteDataDB");
+			File.WriteAllText(res, "id\tgift_type\tgift\tgift_option\titem_count\teffect_type\n1\t2\t0\t0\t777\t0\n");
+			Assert.True(DSDatabase.ResourceToDB("RouletteData", res, manager.DataDBPath));
+			PlayerPrefs.SetInt(Constants.Resource.GetEnumResKey(Constants.Resource.E_DataType.RouletteData), 5);
+
+			var rows = manager.GameDatabase.ReadTable<RouletteData>();
+			Assert.Equal(777, rows.Single().item_count);
+			// A table never downloaded is installed from the shipped data.
+			Assert.Equal(19, manager.GameDatabase.ReadTable<VIPBenefitsDataHelper>().Count);
+			manager.Close();
+		}
+
+		[Fact]
 		public void AFileWrittenWithTheKeyOpensOnlyWithIt()
 		{
 			var db = new GameDatabase(DbPath, DSDatabase.HexKey);
@@ -174,6 +192,24 @@ namespace Game.Tests
 			var proc = new BaseProcessor(DbPath, DSDatabase.HexKey);
 			Assert.NotNull(proc.SelectList<Test>("SELECT * FROM user"));
 			proc.Close();
+		}
+
+		[Fact]
+		public void TheTestScreenImportsTheRandomTableAndReadsItBack()
+		{
+			var output = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(output);
+			UnityEngine.Debug.ShowLogs = true;
+			try
+			{
+				Player.Program.Start("MyDemo");
+				Player.Program.Run("click ResourceToDBTest2");
+				Player.Program.Run("click ReadDBTest2");
+			}
+			finally { Console.SetOut(console); }
+
+			Assert.Contains("array size:200", output.ToString());
 		}
 
 		[Fact]
