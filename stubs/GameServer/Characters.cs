@@ -30,16 +30,19 @@ namespace GameServer
 		public int StartingActionPoint = 30;
 		public int StartingBattlePoint = 5;
 
-		/// <summary>Weapon a new character of each job (1 Knight ... 6 Assassin) starts with.</summary>
+		/// <summary>
+		/// Weapon a new character of each job (1 Knight ... 6 Assassin) starts with: the first
+		/// weapon of that job in the game's item table (Resources/Data/DB/ItemData).
+		/// </summary>
 		public readonly Dictionary<byte, int> StartingWeapon = new Dictionary<byte, int>
 		{
-			{ 1, 100101 }, { 2, 100201 }, { 3, 100301 }, { 4, 100401 }, { 5, 100501 }, { 6, 100601 },
+			{ 1, 106001 }, { 2, 107001 }, { 3, 108001 }, { 4, 109001 }, { 5, 110001 }, { 6, 111001 },
 		};
 
-		/// <summary>Shields by job; only the Knight starts with one.</summary>
+		/// <summary>Shields by job; only the Knight starts with one (the table's knight shield).</summary>
 		public readonly Dictionary<byte, int> StartingShield = new Dictionary<byte, int>
 		{
-			{ 1, 110101 },
+			{ 1, 310001 },
 		};
 
 		/// <summary>Hair colour of a new character by gender (1 man, 2 woman).</summary>

@@ -19,7 +19,8 @@ namespace Player
 				("LoadingManager", new[] { "Script.GameSystem.Manager.LoadingManager" })),
 			// The managers that live across scenes, on one root that NetworkManager and LoginManager
 			// keep (SaveDataManager, CharacterManager and SoundManager drop a second copy's whole root).
-			// The data managers queue their table readers in Awake; NetworkManager.Start opens the title.
+			// OptionManager is here again, as the first scene's copy goes with it. The data managers
+			// queue their table readers in Awake; NetworkManager.Start opens the title.
 			new SceneDef("ManagerLoading",
 				("Managers", new[]
 				{
@@ -42,6 +43,7 @@ namespace Player
 					"Script.Data.Manager.StoryBookDataManager",
 					"Script.Data.Manager.ScenarioDataManager",
 					"Script.Data.Manager.CrossFadeDataManager",
+					"OptionManager",
 					"SaveDataManager",
 					"NGUILocalization",
 					"SoundManager",
@@ -80,9 +82,11 @@ namespace Player
 					"InfinityForestManager",
 				}),
 				("AndroidBackKey", new[] { "AndroidBackKey" })),
-			// LogoManager opens the title screen and closes it when the scene goes.
+			// LogoManager opens the title screen and closes it when the scene goes; the title's music
+			// plays on the main camera.
 			new SceneDef("Title",
-				("LogoManager", new[] { "LogoManager" })),
+				("LogoManager", new[] { "LogoManager" }),
+				(MainCamera, new[] { "Camera", "AudioListener" })),
 			// CreateScene opens character selection and chat; the selection scene's camera is the
 			// main camera (CharacterSelectWindow takes its audio listener away on entering the game).
 			new SceneDef("Char_Create",

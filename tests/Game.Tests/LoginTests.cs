@@ -42,11 +42,11 @@ namespace Game.Tests
 			seedCharacter("typist", "Aldo", 1, 1);
 
 			toTitle();
-			Player.Input.Click(TitleWindowPath + "/BtnLineLogin");
+			click(TitleWindowPath + "/BtnLineLogin");
 			acceptTerms();
 			// InputLoginProcess asks for the ID in an input box; its OK logs in with it.
-			Player.Input.Type(MessageBoxPath + "/Input", "Typist");
-			Player.Input.Click(MessageBoxPath + "/BtnYes");
+			type(MessageBoxPath + "/Input", "Typist");
+			click(MessageBoxPath + "/BtnYes");
 			toCharacterScene();
 
 			Assert.Equal("typist", NonCreateSingleton<LoginManager>.Instance.LoginID);
@@ -58,10 +58,10 @@ namespace Game.Tests
 		public void GuestLoginUsesTheDevice()
 		{
 			toTitle();
-			Player.Input.Click(TitleWindowPath + "/BtnLineGuestLogin");
+			click(TitleWindowPath + "/BtnLineGuestLogin");
 			// The guest button first offers an account login (No), then asks again (Yes).
-			Player.Input.Click(MessageBoxPath + "/BtnNo");
-			Player.Input.Click(MessageBoxPath + "/BtnYes");
+			click(MessageBoxPath + "/BtnNo");
+			click(MessageBoxPath + "/BtnYes");
 			acceptTerms();
 			toCharacterScene();
 
@@ -80,14 +80,14 @@ namespace Game.Tests
 			Assert.True(CharacterCreateUIManager.IsCreated);
 
 			// No name: the screen says so and sends nothing.
-			Player.Input.Click(CreateWindowPath + "/ClassList/Mage");
-			Player.Input.Click(CreateWindowPath + "/BtnCreate");
+			click(CreateWindowPath + "/ClassList/Mage");
+			click(CreateWindowPath + "/BtnCreate");
 			Assert.Empty(account("maker").Characters);
 			Assert.NotNull(GameObject.Find("UI Root/Notice UI"));
 
-			Player.Input.Type(CreateWindowPath + "/InputName", "Merlin");
-			Player.Input.Click(CreateWindowPath + "/BtnCreate");
-			Player.Input.Click(MessageBoxPath + "/BtnYes");
+			type(CreateWindowPath + "/InputName", "Merlin");
+			click(CreateWindowPath + "/BtnCreate");
+			click(MessageBoxPath + "/BtnYes");
 			Engine.StepUntil(() => !CharacterCreateUIManager.IsCreated, 300);
 
 			ServerCharacter made = Assert.Single(account("maker").Characters);
@@ -103,10 +103,10 @@ namespace Game.Tests
 			loginAs("remover");
 			Assert.Equal("Oldie", label(SelectWindowPath + "/CharData/Slot0/SimpleInfo/LabelName"));
 
-			Player.Input.Click(SelectWindowPath + "/BtnDelete");
+			click(SelectWindowPath + "/BtnDelete");
 			// The name must be typed to confirm.
-			Player.Input.Type(MessageBoxPath + "/Input", "Oldie");
-			Player.Input.Click(MessageBoxPath + "/BtnYes");
+			type(MessageBoxPath + "/Input", "Oldie");
+			click(MessageBoxPath + "/BtnYes");
 			Engine.StepUntil(() => account("remover").Characters.Count == 0, 300);
 
 			Assert.Empty(account("remover").Characters);
@@ -118,7 +118,7 @@ namespace Game.Tests
 			seedCharacter("starter", "Rolf", 5, 1);
 			loginAs("starter");
 
-			Player.Input.Click(SelectWindowPath + "/BtnStart");
+			click(SelectWindowPath + "/BtnStart");
 			Engine.StepUntil(() => LoadingManager.loadedLevelName != "Char_Create" && !LoadingManager.IsVisible, 600);
 
 			Assert.Contains(LoadingManager.loadedLevelName, new[] { "Town", "Ch01_S00" });
@@ -135,13 +135,18 @@ namespace Game.Tests
 			Assert.True(Engine.StepUntil(() => NonCreateSingleton<NetworkManager>.Instance != null, 300));
 			NetworkManager.Instance.LoginServerPort = server.Port;
 			Assert.True(Engine.StepUntil(() => LoadingManager.loadedLevelName == "Title" && TitleUIManager.IsCreated, 300));
-			// The title's intro ends, then the login button shows.
+			// The title's intro ends, then the login button shows. The stand-in's Animation has no
+			// intro clip to play, so where the end is not seen the intro's end hook runs.
+			if (!Engine.StepUntil(() => active(TitleWindowPath + "/BtnLineLogin"), 120))
+			{
+				TitleUIManager.Instance.GetWindow<TitleWindow>().onAniEnd();
+			}
 			Assert.True(Engine.StepUntil(() => active(TitleWindowPath + "/BtnLineLogin"), 600));
 		}
 
 		void acceptTerms()
 		{
-			Player.Input.Click("UI Root/Terms UI/TermsWindow/BtnOK");
+			click("UI Root/Terms UI/TermsWindow/BtnOK");
 		}
 
 		/// <summary>The login reaches the game server and loads the data; a touch on the title opens the character scene.</summary>
@@ -149,7 +154,7 @@ namespace Game.Tests
 		{
 			Assert.True(Engine.StepUntil(() => NetworkManager.Instance.mLoginState == NetworkManager.E_ServerState.Enter, 1000));
 			Assert.True(Engine.StepUntil(() => active(TitleWindowPath + "/TouchScreen"), 300));
-			Player.Input.Click(TitleWindowPath + "/TouchScreen");
+			click(TitleWindowPath + "/TouchScreen");
 			Assert.True(Engine.StepUntil(() => LoadingManager.loadedLevelName == "Char_Create" && !LoadingManager.IsVisible, 600));
 			Assert.True(Engine.StepUntil(() => CharacterSelectUIManager.IsCreated, 300));
 			Engine.Step(30);
@@ -158,10 +163,10 @@ namespace Game.Tests
 		void loginAs(string id)
 		{
 			toTitle();
-			Player.Input.Click(TitleWindowPath + "/BtnLineLogin");
+			click(TitleWindowPath + "/BtnLineLogin");
 			acceptTerms();
-			Player.Input.Type(MessageBoxPath + "/Input", id);
-			Player.Input.Click(MessageBoxPath + "/BtnYes");
+			type(MessageBoxPath + "/Input", id);
+			click(MessageBoxPath + "/BtnYes");
 			toCharacterScene();
 		}
 
@@ -199,6 +204,21 @@ namespace Game.Tests
 		}
 
 		// ---- the screen ----
+
+		/// <summary>A touch on the object at the path, as the player's command does (frames run after it).</summary>
+		static void click(string path)
+		{
+			Assert.NotNull(GameObject.Find(path));
+			Player.Program.Run("click " + path);
+		}
+
+		/// <summary>Text typed into the input field at the path (frames run after it, as after the player's command).</summary>
+		static void type(string path, string text)
+		{
+			Assert.NotNull(GameObject.Find(path));
+			Player.Input.Type(path, text);
+			Engine.Step(Player.Program.SettleFrames);
+		}
 
 		static bool active(string path)
 		{

@@ -143,6 +143,7 @@ namespace Script.UI.Title
         public void SetActiveLoginButton(bool isActive)
         {
             this.btnLineLogin.SetActive(isActive);
+            this.btnLineGuestLogin.SetActive(isActive);
         }
 
         public void SetActiveTitleLoading(bool isEnable)
