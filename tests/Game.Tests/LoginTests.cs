@@ -79,11 +79,28 @@ namespace Game.Tests
 			loginAs("maker");
 			Assert.True(CharacterCreateUIManager.IsCreated);
 
-			// No name: the screen says so and sends nothing.
+			// The name mistakes the screen checks. No name: it says so and sends nothing.
 			click(CreateWindowPath + "/ClassList/Mage");
 			click(CreateWindowPath + "/BtnCreate");
 			Assert.Empty(account("maker").Characters);
 			Assert.NotNull(GameObject.Find("UI Root/Notice UI"));
+
+			// A name with a filtered word is refused on the spot.
+			type(CreateWindowPath + "/InputName", "GMboss");
+			click(CreateWindowPath + "/BtnCreate");
+			Assert.NotEmpty(label(MessageBoxPath + "/LabelDesc"));
+			click(MessageBoxPath + "/BtnOK");
+			Assert.Empty(account("maker").Characters);
+
+			// A name another account has is refused by the server.
+			seedCharacter("other", "Taken", 1, 1);
+			type(CreateWindowPath + "/InputName", "Taken");
+			click(CreateWindowPath + "/BtnCreate");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(Engine.StepUntil(() => active(MessageBoxPath + "/BtnOK"), 300));
+			Assert.NotEmpty(label(MessageBoxPath + "/LabelDesc"));
+			click(MessageBoxPath + "/BtnOK");
+			Assert.Empty(account("maker").Characters);
 
 			type(CreateWindowPath + "/InputName", "Merlin");
 			click(CreateWindowPath + "/BtnCreate");
@@ -94,6 +111,28 @@ namespace Game.Tests
 			Assert.Equal("Merlin", made.Name);
 			Assert.Equal(3, made.Job);
 			Assert.Equal("Merlin", label(SelectWindowPath + "/CharData/Slot0/SimpleInfo/LabelName"));
+		}
+
+		[Fact]
+		public void BuyingASlotOpensTheCreateScreen()
+		{
+			seedCharacter("buyer", "First", 1, 1);
+			seedCharacter("buyer", "Second", 2, 2);
+			lock (server.State.Sync)
+			{
+				account("buyer").Dia = 150;
+			}
+			loginAs("buyer");
+
+			// Both open slots hold a character: creating asks to buy one more for diamonds.
+			click(SelectWindowPath + "/BtnCreate");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(Engine.StepUntil(() => CharacterCreateUIManager.IsCreated, 300));
+
+			Assert.Equal(3, account("buyer").CharacterSlot);
+			Assert.Equal(50, account("buyer").Dia);
+			Assert.Equal(3, SaveDataManager.Instance.SaveData.CharacterSlot);
+			Assert.Equal(50, SaveDataManager.Instance.SaveData.Dia);
 		}
 
 		[Fact]
