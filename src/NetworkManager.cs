@@ -348,13 +348,18 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 		switch (code)
 		{
 			case SFSCustom.LoginError.DUPLICATION_LOGIN_ERROR:
+				// The other login may end: the same step is tried again.
+				MessageBoxUIManager.ShowOK(ResultCode.DUPLICATION_LOGIN.Message, retry);
+				break;
 			case SFSCustom.LoginError.ZONE_IS_FULL:
 			case SFSCustom.LoginError.SERVER_IS_FULL:
-				// The other login may end or the server make room: the same step is tried again.
-				showNetworkError(message, retry);
+				MessageBoxUIManager.ShowOK(ResultCode.SERVER_IS_BUSY.Message, retry);
+				break;
+			case SFSCustom.LoginError.LOGIN_BAD_USER_NAME:
+				AutoGoToTitle(ResultCode.LOGIN_BAD_USERNAME.Message);
 				break;
 			default:
-				AutoGoToTitle(LocalUtil.ToText(E_LocalizeKey.A1117) + "\n" + message);
+				AutoGoToTitle(message);
 				break;
 		}
 	}
