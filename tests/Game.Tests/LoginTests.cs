@@ -97,7 +97,7 @@ namespace Game.Tests
 			type(CreateWindowPath + "/InputName", "Taken");
 			click(CreateWindowPath + "/BtnCreate");
 			click(MessageBoxPath + "/BtnYes");
-			Assert.True(Engine.StepUntil(() => active(MessageBoxPath + "/BtnOK"), 300));
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
 			Assert.NotEmpty(label(MessageBoxPath + "/LabelDesc"));
 			click(MessageBoxPath + "/BtnOK");
 			Assert.Empty(account("maker").Characters);
@@ -105,7 +105,7 @@ namespace Game.Tests
 			type(CreateWindowPath + "/InputName", "Merlin");
 			click(CreateWindowPath + "/BtnCreate");
 			click(MessageBoxPath + "/BtnYes");
-			Engine.StepUntil(() => !CharacterCreateUIManager.IsCreated, 300);
+			waitUntil(() => !CharacterCreateUIManager.IsCreated);
 
 			ServerCharacter made = Assert.Single(account("maker").Characters);
 			Assert.Equal("Merlin", made.Name);
@@ -127,7 +127,7 @@ namespace Game.Tests
 			// Both open slots hold a character: creating asks to buy one more for diamonds.
 			click(SelectWindowPath + "/BtnCreate");
 			click(MessageBoxPath + "/BtnYes");
-			Assert.True(Engine.StepUntil(() => CharacterCreateUIManager.IsCreated, 300));
+			Assert.True(waitUntil(() => CharacterCreateUIManager.IsCreated));
 
 			Assert.Equal(3, account("buyer").CharacterSlot);
 			Assert.Equal(50, account("buyer").Dia);
@@ -146,7 +146,7 @@ namespace Game.Tests
 			// The name must be typed to confirm.
 			type(MessageBoxPath + "/Input", "Oldie");
 			click(MessageBoxPath + "/BtnYes");
-			Engine.StepUntil(() => account("remover").Characters.Count == 0, 300);
+			waitUntil(() => account("remover").Characters.Count == 0);
 
 			Assert.Empty(account("remover").Characters);
 		}
@@ -158,7 +158,7 @@ namespace Game.Tests
 			loginAs("starter");
 
 			click(SelectWindowPath + "/BtnStart");
-			Engine.StepUntil(() => LoadingManager.loadedLevelName != "Char_Create" && !LoadingManager.IsVisible, 600);
+			waitUntil(() => LoadingManager.loadedLevelName != "Char_Create" && !LoadingManager.IsVisible);
 
 			Assert.Contains(LoadingManager.loadedLevelName, new[] { "Town", "Ch01_S00" });
 			Assert.Equal(NetworkManager.E_ServerState.TownEnter, NetworkManager.Instance.mLoginState);
@@ -171,16 +171,16 @@ namespace Game.Tests
 		void toTitle()
 		{
 			Player.Program.Start();
-			Assert.True(Engine.StepUntil(() => NonCreateSingleton<NetworkManager>.Instance != null, 300));
+			Assert.True(waitUntil(() => NonCreateSingleton<NetworkManager>.Instance != null));
 			NetworkManager.Instance.LoginServerPort = server.Port;
-			Assert.True(Engine.StepUntil(() => LoadingManager.loadedLevelName == "Title" && TitleUIManager.IsCreated, 300));
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Title" && TitleUIManager.IsCreated));
 			// The title's intro ends, then the login button shows. The stand-in's Animation has no
 			// intro clip to play, so where the end is not seen the intro's end hook runs.
 			if (!Engine.StepUntil(() => active(TitleWindowPath + "/BtnLineLogin"), 120))
 			{
 				TitleUIManager.Instance.GetWindow<TitleWindow>().onAniEnd();
 			}
-			Assert.True(Engine.StepUntil(() => active(TitleWindowPath + "/BtnLineLogin"), 600));
+			Assert.True(waitUntil(() => active(TitleWindowPath + "/BtnLineLogin")));
 		}
 
 		void acceptTerms()
@@ -191,11 +191,11 @@ namespace Game.Tests
 		/// <summary>The login reaches the game server and loads the data; a touch on the title opens the character scene.</summary>
 		void toCharacterScene()
 		{
-			Assert.True(Engine.StepUntil(() => NetworkManager.Instance.mLoginState == NetworkManager.E_ServerState.Enter, 1000));
-			Assert.True(Engine.StepUntil(() => active(TitleWindowPath + "/TouchScreen"), 300));
+			Assert.True(waitUntil(() => NetworkManager.Instance.mLoginState == NetworkManager.E_ServerState.Enter));
+			Assert.True(waitUntil(() => active(TitleWindowPath + "/TouchScreen")));
 			click(TitleWindowPath + "/TouchScreen");
-			Assert.True(Engine.StepUntil(() => LoadingManager.loadedLevelName == "Char_Create" && !LoadingManager.IsVisible, 600));
-			Assert.True(Engine.StepUntil(() => CharacterSelectUIManager.IsCreated, 300));
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Char_Create" && !LoadingManager.IsVisible));
+			Assert.True(waitUntil(() => CharacterSelectUIManager.IsCreated));
 			Engine.Step(30);
 		}
 
@@ -243,6 +243,22 @@ namespace Game.Tests
 		}
 
 		// ---- the screen ----
+
+		/// <summary>
+		/// Runs frames until the condition holds, for up to ten seconds: the server's replies come
+		/// on their own time while the stand-in's frames take almost none.
+		/// </summary>
+		static bool waitUntil(Func<bool> condition)
+		{
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			while (!condition())
+			{
+				if (clock.Elapsed > TimeSpan.FromSeconds(10)) return false;
+				Engine.Step();
+				System.Threading.Thread.Sleep(1);
+			}
+			return true;
+		}
 
 		/// <summary>A touch on the object at the path, as the player's command does (frames run after it).</summary>
 		static void click(string path)
