@@ -63,7 +63,7 @@ namespace Player
 				case "quit":
 					return false;
 				case "frames":
-					Engine.Step(parts.Length > 1 ? int.Parse(parts[1]) : 1);
+					Run(parts.Length > 1 ? int.Parse(parts[1]) : 1);
 					return true;
 				case "tree":
 					foreach (GameObject root in Engine.Roots()) Print(root.transform, 0);
@@ -71,16 +71,30 @@ namespace Player
 				case "click":
 					if (parts.Length < 2) break;
 					Input.Click(line.Substring(line.IndexOf(' ') + 1).Trim());
-					Engine.Step(SettleFrames);
+					Run(SettleFrames);
 					return true;
 				case "type":
-					if (parts.Length < 3) break;
-					Input.Type(parts[1], parts[2]);
-					Engine.Step(SettleFrames);
+					// A path with spaces is written in quotes: type "UI Root/Box/Input" text
+					string rest = line.Substring(line.IndexOf(' ') + 1).TrimStart();
+					int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
+					if (end < 0) break;
+					string path = rest.StartsWith("\"") ? rest.Substring(1, end - 1) : rest.Substring(0, end);
+					Input.Type(path, rest.Substring(end + 1).Trim());
+					Run(SettleFrames);
 					return true;
 			}
-			Console.WriteLine("commands: click <path>, type <path> <text>, frames <n>, tree, quit");
+			Console.WriteLine("commands: click <path>, type <path> <text> (a path with spaces in quotes), frames <n>, tree, quit");
 			return true;
+		}
+
+		/// <summary>Runs frames at most one a millisecond, so that what the game waits for (the server's replies) arrives in between.</summary>
+		static void Run(int frames)
+		{
+			for (int i = 0; i < frames; i++)
+			{
+				Engine.Step();
+				System.Threading.Thread.Sleep(1);
+			}
 		}
 
 		static void Print(Transform t, int depth)

@@ -1,6 +1,6 @@
 // Plain stand-ins for Unity's legacy Animation (states, clips, play/cross-fade/queue on the
 // stand-in's clock) and for Animator (parameters and state). The game's clips are art and not
-// here: a clip asked for by name is a blank one of no length, so it is done at once; nothing moves.
+// here: a clip asked for by name is a blank one of no length, so it is done once its frame is over; nothing moves.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -156,7 +156,7 @@ namespace UnityEngine
 				foreach (AnimationState s in states)
 				{
 					float? e = s.EndClock();
-					if (e.HasValue && e.Value <= Time.time && (!firstEnd.HasValue || e.Value < firstEnd.Value)) firstEnd = e;
+					if (e.HasValue && e.Value < Time.time && (!firstEnd.HasValue || e.Value < firstEnd.Value)) firstEnd = e;
 				}
 				if (!firstEnd.HasValue) return;
 				foreach (AnimationState s in states)

@@ -28,7 +28,7 @@ namespace UnityEngine.StandIn
 			return o;
 		}
 
-		static bool IsArt(Type type)
+		internal static bool IsArt(Type type)
 		{
 			return typeof(Texture).IsAssignableFrom(type) || type == typeof(AudioClip) || type == typeof(Material) || type == typeof(Shader)
 				|| type == typeof(Font) || type == typeof(AnimationClip) || type == typeof(Mesh);

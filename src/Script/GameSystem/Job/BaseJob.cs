@@ -318,19 +318,19 @@ namespace Script.GameSystem.Job
 
         #region Defaults of a new character
         /// <summary>
-        /// Starting weapon item of each job, and the Knight's shield. 0 is no item.
+        /// Starting weapon item of each job, and the Knight's shield (the item table's first of each). 0 is no item.
         /// </summary>
         static readonly Dictionary<E_Job, int> defaultWeaponCodes = new Dictionary<E_Job, int>
         {
-            { E_Job.Knight, 100101 },
-            { E_Job.Warrior, 100201 },
-            { E_Job.Mage, 100301 },
-            { E_Job.BattleMage, 100401 },
-            { E_Job.Rogue, 100501 },
-            { E_Job.Assassin, 100601 },
+            { E_Job.Knight, 106001 },
+            { E_Job.Warrior, 107001 },
+            { E_Job.Mage, 108001 },
+            { E_Job.BattleMage, 109001 },
+            { E_Job.Rogue, 110001 },
+            { E_Job.Assassin, 111001 },
         };
 
-        const int DEFAULT_KNIGHT_SHIELD = 110101;
+        const int DEFAULT_KNIGHT_SHIELD = 310001;
 
         /// <summary>
         /// Item code of an empty slot.
