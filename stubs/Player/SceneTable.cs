@@ -98,6 +98,9 @@ namespace Player
 			// manager of the scene as well as their own connection.
 			new SceneDef("MyDemo",
 				("MyDemo", new[] { "MyDemo", "SQLiteManager" })),
+			// The sample screen's template (started with --scene Sample): touching the event object opens it.
+			new SceneDef("Sample",
+				("SampleEvent", new[] { "Script.UI.Sample.SampleEvent" })),
 		};
 
 		/// <summary>The scenes' camera objects, tagged MainCamera once their scene is built.</summary>

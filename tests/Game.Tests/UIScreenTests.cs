@@ -25,17 +25,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AScreenOpensFromItsViewAndShowsItsWindow()
+		public void TheSampleScreenOpensFromItsEventAndAgainOnceClosed()
 		{
-			UIManagerBase<SampleUIManager>.CreateUI(null);
+			Player.Program.Start("Sample");
+			Player.Input.Click("SampleEvent");
 
 			Assert.True(UIManagerSingleton<SampleUIManager>.IsCreated);
 			Assert.True(SampleUIManager.Instance.GetWindow<SampleWindow>().IsShow);
 			Assert.Equal("UI Root", SampleUIManager.Instance.transform.parent.name);
 
 			UIManagerSingleton<SampleUIManager>.DestroyUI();
-			Engine.Step();
+			Engine.Step(2);
 			Assert.False(UIManagerSingleton<SampleUIManager>.IsCreated);
+			Player.Input.Click("SampleEvent");
+			Assert.True(UIManagerSingleton<SampleUIManager>.IsCreated);
 		}
 
 		[Fact]
