@@ -1,45 +1,22 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Recycles the children of this object as the rows of a long list in a scroll view: the rows sit
-/// itemSize apart along the scroll axis, each shows the entry its position stands for (realIndex,
-/// counted from minIndex), and a row that scrolls out of the view on one side moves to the other
-/// side while there are entries left. An optional paging button asks for more entries.
+/// A long list of rows itemSize apart in a scroll view (UIWrapContentBase); an optional paging
+/// button asks for more entries.
 /// </summary>
-public class UIWrapContentAdvanced : MonoBehaviour
+public class UIWrapContentAdvanced : UIWrapContentBase
 {
-    public delegate void OnInitializeItem(Transform item, int wrapIndex, int realIndex);
-
     /// <summary>Distance between two rows along the scroll axis.</summary>
     public int itemSize = 100;
     /// <summary>Rows outside the view are hidden.</summary>
     public bool cullContent = true;
     /// <summary>Rows run up (vertical) or left (horizontal) instead of down or right.</summary>
     public bool isReverse;
-    public int minIndex;
-    [SerializeField]
-    private int maxIndex;
     [SerializeField]
     private bool horizontal;
     /// <summary>Button below the last row that asks for the next page; not one of the rows.</summary>
     [SerializeField]
     private GameObject btnPaging;
-
-    public OnInitializeItem onInitializeItem;
-    public Action onUpdatePaging;
-
-    private Transform mTrans;
-    private UIScrollView mScroll;
-    private readonly List<Transform> mChildren = new List<Transform>();
-    private float lastCenter = float.NaN;
-
-    public int MaxIndex
-    {
-        get { return maxIndex; }
-        set { maxIndex = value; }
-    }
 
     public bool IsHorigontal
     {
@@ -52,24 +29,29 @@ public class UIWrapContentAdvanced : MonoBehaviour
     /// <summary>While set, sorting the rows also scrolls the view back to its start.</summary>
     public bool InitPaingPos { get; set; } = true;
 
-    public Transform CachedTransform
+    protected override int step
     {
-        get
-        {
-            if (mTrans == null)
-                mTrans = transform;
-            return mTrans;
-        }
+        get { return itemSize; }
     }
 
-    public UIScrollView GetScrollView
+    protected override bool alongX
     {
-        get
-        {
-            if (mScroll == null)
-                mScroll = GetComponentInParent<UIScrollView>();
-            return mScroll;
-        }
+        get { return horizontal; }
+    }
+
+    protected override bool culls
+    {
+        get { return cullContent; }
+    }
+
+    protected override bool reversed
+    {
+        get { return isReverse; }
+    }
+
+    protected override bool resetsView
+    {
+        get { return InitPaingPos; }
     }
 
     private void Awake()
@@ -83,108 +65,6 @@ public class UIWrapContentAdvanced : MonoBehaviour
         }
     }
 
-    private void Start()
-    {
-        SortBasedOnScrollMovement();
-    }
-
-    /// <summary>
-    /// Rows follow the view when it is scrolled.
-    /// </summary>
-    private void LateUpdate()
-    {
-        float center;
-        if (getView(out center, out _) && center != lastCenter)
-            WrapContent();
-    }
-
-    /// <summary>
-    /// Takes the rows in their order along the axis, lays them out from the first entry again and
-    /// fills each one.
-    /// </summary>
-    public void SortBasedOnScrollMovement()
-    {
-        collectChildren(true);
-        for (int i = 0; i < mChildren.Count; i++)
-            mChildren[i].localPosition = positionAt(i * itemSize, mChildren[i].localPosition);
-
-        if (InitPaingPos && GetScrollView != null)
-            GetScrollView.ResetPosition();
-
-        WrapContent();
-        UpdateItem();
-    }
-
-    /// <summary>
-    /// Moves the rows that left the view to its other side, as long as the entry they would show
-    /// lies between minIndex and MaxIndex, and fills the rows that moved.
-    /// </summary>
-    public void WrapContent()
-    {
-        collectChildren(false);
-        if (mChildren.Count == 0)
-            return;
-
-        float center, halfView;
-        if (!getView(out center, out halfView))
-            return;
-        lastCenter = center;
-
-        float extents = itemSize * mChildren.Count;
-        float half = extents * 0.5f;
-        for (int i = 0; i < mChildren.Count; i++)
-        {
-            Transform t = mChildren[i];
-            float offset = offsetOf(t);
-            bool moved = false;
-            while (offset - center < -half && realIndexAt(offset + extents) <= maxIndex)
-            {
-                offset += extents;
-                moved = true;
-            }
-            while (offset - center > half && realIndexAt(offset - extents) >= minIndex)
-            {
-                offset -= extents;
-                moved = true;
-            }
-            if (moved)
-            {
-                t.localPosition = positionAt(offset, t.localPosition);
-                initItem(t, i);
-            }
-            if (cullContent)
-                t.gameObject.SetActive(Mathf.Abs(offset - center) <= halfView + itemSize * 0.5f);
-        }
-    }
-
-    /// <summary>
-    /// Fills every row again with the entry its position stands for.
-    /// </summary>
-    public void UpdateItem()
-    {
-        collectChildren(false);
-        for (int i = 0; i < mChildren.Count; i++)
-            initItem(mChildren[i], i);
-    }
-
-    /// <summary>
-    /// Keeps the rows between minIndex and MaxIndex: when the list has shrunk below the rows, they
-    /// are laid out from the first entry again.
-    /// </summary>
-    public void SetFirstLast()
-    {
-        collectChildren(false);
-        for (int i = 0; i < mChildren.Count; i++)
-        {
-            int realIndex = realIndexAt(offsetOf(mChildren[i]));
-            if (realIndex > Mathf.Max(maxIndex, minIndex + mChildren.Count - 1))
-            {
-                SortBasedOnScrollMovement();
-                return;
-            }
-        }
-    }
-
     /// <summary>
     /// Puts the paging button at a position given in this object's space; it shows while IsPaging.
     /// </summary>
@@ -194,73 +74,5 @@ public class UIWrapContentAdvanced : MonoBehaviour
             return;
         btnPaging.transform.position = CachedTransform.TransformPoint(localPosition);
         btnPaging.SetActive(IsPaging);
-    }
-
-    private void onClickedPaging()
-    {
-        if (onUpdatePaging != null)
-            onUpdatePaging();
-    }
-
-    /// <summary>
-    /// The rows are the children, in their order along the axis; they are read again when asked or
-    /// when children were added or removed.
-    /// </summary>
-    private void collectChildren(bool always)
-    {
-        if (!always && mChildren.Count == CachedTransform.childCount && mChildren.TrueForAll(t => t != null && t.parent == CachedTransform))
-            return;
-        mChildren.Clear();
-        for (int i = 0; i < CachedTransform.childCount; i++)
-            mChildren.Add(CachedTransform.GetChild(i));
-        mChildren.Sort((a, b) => offsetOf(a).CompareTo(offsetOf(b)));
-    }
-
-    private void initItem(Transform t, int wrapIndex)
-    {
-        if (onInitializeItem != null)
-            onInitializeItem(t, wrapIndex, realIndexAt(offsetOf(t)));
-    }
-
-    private int realIndexAt(float offset)
-    {
-        return minIndex + Mathf.RoundToInt(offset / itemSize);
-    }
-
-    /// <summary>
-    /// Distance of a row from the first slot along the scroll direction.
-    /// </summary>
-    private float offsetOf(Transform t)
-    {
-        Vector3 p = t.localPosition;
-        float offset = horizontal ? p.x : -p.y;
-        return isReverse ? -offset : offset;
-    }
-
-    private Vector3 positionAt(float offset, Vector3 current)
-    {
-        if (isReverse)
-            offset = -offset;
-        return horizontal ? new Vector3(offset, current.y, current.z) : new Vector3(current.x, -offset, current.z);
-    }
-
-    /// <summary>
-    /// The middle of the scroll view's visible area as a distance along the scroll direction, and
-    /// half its size; false without a scroll view.
-    /// </summary>
-    private bool getView(out float center, out float halfView)
-    {
-        center = 0f;
-        halfView = 0f;
-        if (GetScrollView == null || GetScrollView.panel == null)
-            return false;
-
-        UIPanel panel = GetScrollView.panel;
-        Vector4 clip = panel.finalClipRegion;
-        Vector3 local = CachedTransform.InverseTransformPoint(panel.transform.TransformPoint(new Vector3(clip.x, clip.y, 0f)));
-        float offset = horizontal ? local.x : -local.y;
-        center = isReverse ? -offset : offset;
-        halfView = (horizontal ? clip.z : clip.w) * 0.5f;
-        return true;
     }
 }
