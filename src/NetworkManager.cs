@@ -6,6 +6,7 @@ using System.Text;
 using Script.Data.Enum;
 using Script.Data.Manager.Base;
 using Script.GameSystem.Manager;
+using Script.UI.Control;
 using Script.UI.MessageBox;
 using Script.UI.Title;
 using Sfs2X;
@@ -511,6 +512,12 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 		saveData.CharacterSlot = sfsObject.GetByte("4");
 		saveData.StorageCount = sfsObject.GetInt("5");
 		saveData.DailyFriendPointCount = sfsObject.GetByte("6");
+		// The battle and town controls are made once the account has entered: hidden on the
+		// character screen, set up for the chosen character and shown by their own code in the town.
+		if (!ControlUIManager.IsCreated)
+		{
+			ControlUIManager.CreateUI();
+		}
 		LoadingManager.Instance.LoadLevel("Char_Create", E_FADE_EFFECT.FadeInOut, true);
 	}
 

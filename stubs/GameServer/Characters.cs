@@ -45,6 +45,17 @@ namespace GameServer
 			{ 1, 310001 },
 		};
 
+		/// <summary>Face and hair a new character of each gender (1 man, 2 woman) starts with: the item table's face and hair of that gender.</summary>
+		public int StartingFace(byte gender)
+		{
+			return gender == 2 ? 410002 : 410001;
+		}
+
+		public int StartingHair(byte gender)
+		{
+			return gender == 2 ? 420002 : 420001;
+		}
+
 		/// <summary>Hair colour of a new character by gender (1 man, 2 woman).</summary>
 		public byte StartingHairColor(byte gender)
 		{
@@ -136,6 +147,8 @@ namespace GameServer
 		public byte HairColor;
 		/// <summary>Creation time, milliseconds since 1970 (UTC).</summary>
 		public long InsertTime;
+		/// <summary>Tutorials finished, as the client's E_TutorialType bit flags (TUTORIAL_FINISH).</summary>
+		public int Tutorial;
 		public readonly List<ServerItem> Items = new List<ServerItem>();
 
 		/// <summary>Item code worn at that position (4 weapon, 5 shield, 13..16 costumes), 0 for none.</summary>

@@ -104,6 +104,8 @@ namespace GameServer
 				InventoryCount = state.StartingInventoryCount,
 				ActionPoint = state.StartingActionPoint,
 				BattlePoint = state.StartingBattlePoint,
+				Face = state.StartingFace(gender),
+				Hair = state.StartingHair(gender),
 				HairColor = state.StartingHairColor(gender),
 				InsertTime = state.NowMillis(),
 			};
@@ -167,7 +169,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Request "1" character id. Reply "1" the character (DCharInfo), "2" its items (DCharItem),
-		/// "4" no new achievement. The session plays that character from now on.
+		/// "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials finished). The
+		/// session plays that character from now on.
 		/// </summary>
 		public ISFSObject JoinGameMap(Session session, ISFSObject request)
 		{
@@ -186,6 +189,9 @@ namespace GameServer
 			}
 			reply.PutSFSArray("2", items);
 			reply.PutByte("4", 0);
+			SFSObject ext = SFSObject.NewInstance();
+			ext.PutInt("3", character.Tutorial);
+			reply.PutSFSObject("5", ext);
 			return reply;
 		}
 

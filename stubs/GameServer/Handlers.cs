@@ -3,9 +3,10 @@
 // returns the reply, whose byte "0" is the result code (1 SUCCESS, 0 FAIL); null sends no reply.
 // A command with no handler is answered with FAIL, so the client's callbacks still run.
 // Handlers are added as small methods in partial files (Handlers.Login.cs, ...), registered in
-// their group's register method.
+// their area's register method, which the constructor finds by its name.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Sfs2X.Entities.Data;
 
 namespace GameServer
@@ -24,8 +25,11 @@ namespace GameServer
 		public Handlers(ServerState state)
 		{
 			this.state = state;
-			registerLogin();
-			registerCharacter();
+			// Each area's partial file has its register method (registerLogin, registerCharacter, ...).
+			foreach (MethodInfo register in typeof(Handlers).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic))
+			{
+				if (register.Name.StartsWith("register") && register.GetParameters().Length == 0) register.Invoke(this, null);
+			}
 		}
 
 		public ServerState State

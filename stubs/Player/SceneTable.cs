@@ -81,7 +81,11 @@ namespace Player
 					"PvPTagManager",
 					"InfinityForestManager",
 				}),
-				("AndroidBackKey", new[] { "AndroidBackKey" })),
+				("AndroidBackKey", new[] { "AndroidBackKey" }))
+			{
+				// The combo manager with each job's combos, as set on it in the scene.
+				Views = new[] { "Scenes/ManagerLoading/ChainComboManager" },
+			},
 			// LogoManager opens the title screen and closes it when the scene goes; the title's music
 			// plays on the main camera.
 			new SceneDef("Title",
@@ -92,7 +96,11 @@ namespace Player
 			new SceneDef("Char_Create",
 				("CreateScene", new[] { "CreateScene" }),
 				(MainCamera, new[] { "Camera", "AudioListener" })),
-			new SceneDef("Town"),
+			// The town: the player is put on the PlayerPosition marker and followed by the camera;
+			// LoadingManager.LoadTown opens the town screen.
+			new SceneDef("Town",
+				("PlayerPosition", new string[0]),
+				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" })),
 			new SceneDef("Ch01_S00"),
 			// The database test screen (started with --scene MyDemo): its buttons use the database
 			// manager of the scene as well as their own connection.
@@ -103,7 +111,7 @@ namespace Player
 				("SampleEvent", new[] { "Script.UI.Sample.SampleEvent" })),
 		};
 
-		/// <summary>The scenes' camera objects, tagged MainCamera once their scene is built.</summary>
+		/// <summary>The scenes' camera objects, tagged MainCamera as their scene is built.</summary>
 		const string MainCamera = "Main Camera";
 
 		/// <summary>Puts the table into the stand-in engine.</summary>
@@ -113,14 +121,10 @@ namespace Player
 			System.Reflection.Assembly.Load("Game");
 			Engine.Scenes.Clear();
 			Engine.Scenes.AddRange(Scenes);
-			Engine.SceneLoaded -= tagMainCamera;
-			Engine.SceneLoaded += tagMainCamera;
+			Engine.RootTags[MainCamera] = "MainCamera";
+			// The marker the character manager puts the player on in the town and the stages.
+			Engine.RootTags["PlayerPosition"] = "PlayerPosition";
 		}
 
-		static void tagMainCamera(string scene)
-		{
-			GameObject camera = GameObject.Find(MainCamera);
-			if (camera != null) camera.tag = "MainCamera";
-		}
 	}
 }

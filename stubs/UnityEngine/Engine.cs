@@ -14,6 +14,8 @@ namespace UnityEngine.StandIn
 	{
 		public readonly string Name;
 		public readonly (string name, string[] scripts)[] Roots;
+		/// <summary>Views placed in the scene (Resources paths), as a scene holds prefab instances with their data; each is built after the roots.</summary>
+		public string[] Views { get; init; } = new string[0];
 		public SceneDef(string name, params (string name, string[] scripts)[] roots) { Name = name; Roots = roots; }
 	}
 
@@ -33,6 +35,8 @@ namespace UnityEngine.StandIn
 
 		/// <summary>The host's scene table, in build order (the index is Application.loadedLevel).</summary>
 		public static readonly List<SceneDef> Scenes = new List<SceneDef>();
+		/// <summary>The host's tags for scene roots by their names (a scene's marker objects), set as each scene is built.</summary>
+		public static readonly Dictionary<string, string> RootTags = new Dictionary<string, string>();
 		/// <summary>Raised after a scene is loaded, with its name.</summary>
 		public static event Action<string> SceneLoaded;
 		/// <summary>Exceptions thrown by scripts' messages and coroutines, which the player logs and goes on after.</summary>
@@ -50,6 +54,7 @@ namespace UnityEngine.StandIn
 			destroyQueue.Clear();
 			pendingScene = null;
 			Scenes.Clear();
+			RootTags.Clear();
 			Errors.Clear();
 			SceneLoaded = null;
 			LoadedScene = "";
@@ -346,11 +351,21 @@ namespace UnityEngine.StandIn
 			foreach (var root in scene.Roots)
 			{
 				var go = new GameObject(root.name) { activeSelfRaw = false };
+				if (RootTags.TryGetValue(root.name, out string tag)) go.tag = tag;
 				foreach (string script in root.scripts)
 				{
 					Type t = FindType(script) ?? throw new ArgumentException("Script " + script + " of scene " + name + " not found.");
 					go.AddComponent(t);
 				}
+				built.Add(go);
+			}
+			foreach (string view in scene.Views)
+			{
+				GameObject template = Resources.Load<GameObject>(view) ?? throw new ArgumentException("View " + view + " of scene " + name + " not found.");
+				template.activeSelfRaw = false;
+				GameObject go = Object.Instantiate(template);
+				template.activeSelfRaw = true;
+				go.name = template.name;
 				built.Add(go);
 			}
 			// As in Unity, every object of the scene is active before the first Awake runs, so Awake can find the others.

@@ -17,6 +17,13 @@ namespace Game.Tests
 			Engine.Reset();
 			Settings.DataFolder = DataFolder;
 			UnityEngine.Debug.ShowLogs = false;
+			// GAME_TEST_LOG=<file> keeps the game's log lines of the tests in that file.
+			string log = Environment.GetEnvironmentVariable("GAME_TEST_LOG");
+			if (!string.IsNullOrEmpty(log))
+			{
+				UnityEngine.Debug.ShowLogs = true;
+				Console.SetOut(new StreamWriter(log, true) { AutoFlush = true });
+			}
 			Player.SceneTable.Register();
 		}
 

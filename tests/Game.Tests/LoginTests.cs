@@ -15,27 +15,8 @@ namespace Game.Tests
 	/// login and the character screen, against the game server stand-in on a free loopback port
 	/// (the servers' host names point at 127.0.0.1 through the hosts file).
 	/// </summary>
-	public class LoginTests : EngineTest
+	public class LoginTests : GameTest
 	{
-		const string TitleWindowPath = "UI Root/Title UI/TitleWindow";
-		const string MessageBoxPath = "UI Root/MessageBox UI";
-		const string SelectWindowPath = "UI Root/CharacterSelect UI/CharacterSelectWindow";
-		const string CreateWindowPath = "UI Root/CharacterCreate UI/CharacterCreateWindow";
-
-		readonly Server server = new Server();
-
-		public LoginTests()
-		{
-			server.Log = null;
-			server.Start(0);
-		}
-
-		public override void Dispose()
-		{
-			base.Dispose();
-			server.Dispose();
-		}
-
 		[Fact]
 		public void TypedIdLoginReachesTheCharacterList()
 		{
@@ -163,129 +144,6 @@ namespace Game.Tests
 			Assert.Contains(LoadingManager.loadedLevelName, new[] { "Town", "Ch01_S00" });
 			Assert.Equal(NetworkManager.E_ServerState.TownEnter, NetworkManager.Instance.mLoginState);
 			Assert.Equal("Rolf", account("starter").Playing.Name);
-		}
-
-		// ---- steps ----
-
-		/// <summary>The player's start: the first scene, its animation event, the managers' scene, the title.</summary>
-		void toTitle()
-		{
-			Player.Program.Start();
-			Assert.True(waitUntil(() => NonCreateSingleton<NetworkManager>.Instance != null));
-			NetworkManager.Instance.LoginServerPort = server.Port;
-			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Title" && TitleUIManager.IsCreated));
-			// The title's intro ends, then the login button shows. The stand-in's Animation has no
-			// intro clip to play, so where the end is not seen the intro's end hook runs.
-			if (!Engine.StepUntil(() => active(TitleWindowPath + "/BtnLineLogin"), 120))
-			{
-				TitleUIManager.Instance.GetWindow<TitleWindow>().onAniEnd();
-			}
-			Assert.True(waitUntil(() => active(TitleWindowPath + "/BtnLineLogin")));
-		}
-
-		void acceptTerms()
-		{
-			click("UI Root/Terms UI/TermsWindow/BtnOK");
-		}
-
-		/// <summary>The login reaches the game server and loads the data; a touch on the title opens the character scene.</summary>
-		void toCharacterScene()
-		{
-			Assert.True(waitUntil(() => NetworkManager.Instance.mLoginState == NetworkManager.E_ServerState.Enter));
-			Assert.True(waitUntil(() => active(TitleWindowPath + "/TouchScreen")));
-			click(TitleWindowPath + "/TouchScreen");
-			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Char_Create" && !LoadingManager.IsVisible));
-			Assert.True(waitUntil(() => CharacterSelectUIManager.IsCreated));
-			Engine.Step(30);
-		}
-
-		void loginAs(string id)
-		{
-			toTitle();
-			click(TitleWindowPath + "/BtnLineLogin");
-			acceptTerms();
-			type(MessageBoxPath + "/Input", id);
-			click(MessageBoxPath + "/BtnYes");
-			toCharacterScene();
-		}
-
-		// ---- the server's side ----
-
-		Account account(string name)
-		{
-			lock (server.State.Sync)
-			{
-				return server.State.GetAccount(name);
-			}
-		}
-
-		/// <summary>An account with one character made two days ago (old enough to be deleted).</summary>
-		void seedCharacter(string accountName, string name, byte job, byte gender)
-		{
-			lock (server.State.Sync)
-			{
-				Account owner = server.State.GetAccount(accountName);
-				owner.SetUp(server.State);
-				var character = new ServerCharacter
-				{
-					Id = server.State.NextCharacterId(),
-					UserId = owner.UserId,
-					Name = name,
-					Job = job,
-					Gender = gender,
-					HairColor = server.State.StartingHairColor(gender),
-					InventoryCount = server.State.StartingInventoryCount,
-					InsertTime = server.State.NowMillis() - (long)TimeSpan.FromDays(2).TotalMilliseconds,
-				};
-				character.Items.Add(new ServerItem { ItemNo = server.State.NextItemNo(), ItemId = server.State.StartingWeapon[job], Pos = 4 });
-				owner.Characters.Add(character);
-			}
-		}
-
-		// ---- the screen ----
-
-		/// <summary>
-		/// Runs frames until the condition holds, for up to ten seconds: the server's replies come
-		/// on their own time while the stand-in's frames take almost none.
-		/// </summary>
-		static bool waitUntil(Func<bool> condition)
-		{
-			var clock = System.Diagnostics.Stopwatch.StartNew();
-			while (!condition())
-			{
-				if (clock.Elapsed > TimeSpan.FromSeconds(10)) return false;
-				Engine.Step();
-				System.Threading.Thread.Sleep(1);
-			}
-			return true;
-		}
-
-		/// <summary>A touch on the object at the path, as the player's command does (frames run after it).</summary>
-		static void click(string path)
-		{
-			Assert.NotNull(GameObject.Find(path));
-			Player.Program.Run("click " + path);
-		}
-
-		/// <summary>Text typed into the input field at the path (frames run after it, as after the player's command).</summary>
-		static void type(string path, string text)
-		{
-			Assert.NotNull(GameObject.Find(path));
-			Player.Input.Type(path, text);
-			Engine.Step(Player.Program.SettleFrames);
-		}
-
-		static bool active(string path)
-		{
-			GameObject go = GameObject.Find(path);
-			return go != null && go.activeInHierarchy;
-		}
-
-		static string label(string path)
-		{
-			GameObject go = GameObject.Find(path);
-			Assert.NotNull(go);
-			return go.GetComponent<UILabel>().text;
 		}
 	}
 }

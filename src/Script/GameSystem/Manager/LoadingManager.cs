@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Script.Data.Enum;
+using Script.UI.Town;
 using UnityEngine;
 
 namespace Script.GameSystem.Manager
@@ -74,9 +75,22 @@ namespace Script.GameSystem.Manager
 			StartCoroutine(loadLevel(levelName, visible ? fadeEffect : E_FADE_EFFECT.None));
 		}
 
+		/// <summary>
+		/// Loads the town. The town screen opens behind the loading screen, before the town's
+		/// scripts wake, so the town's pop-ups (TownEvent) find it when the scene is loaded.
+		/// </summary>
 		public void LoadTown(E_FADE_EFFECT fadeEffect, bool withLock = false, bool visible = true, bool useCIRcular = false, bool isUseLoadingScene = false)
 		{
+			if (withLock && isLoading)
+				return;
+			OnFadeInEnd += openTownUI;
 			LoadLevel("Town", fadeEffect, withLock, visible);
+		}
+
+		static void openTownUI()
+		{
+			if (!TownUIManager.IsCreated)
+				TownUIManager.CreateUI();
 		}
 
 		public void LoadLeagueStage(E_FADE_EFFECT fadeEffect)

@@ -604,6 +604,10 @@ namespace Script.UI.Character
                     }
                 }
 
+                // The character's extra info (tutorials finished, league and friend point counts).
+                if (sfsObject.ContainsKey("5"))
+                    DCharExtInfo.Update(sfsObject.GetSFSObject("5"));
+
                 // 이벤트 버프가 있는지?
                 if (BuffManager.Instance != null)
                 {
