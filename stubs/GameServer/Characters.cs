@@ -129,7 +129,7 @@ namespace GameServer
 		}
 	}
 
-	public class ServerCharacter
+	public partial class ServerCharacter
 	{
 		public int Id;
 		public int UserId;
@@ -159,7 +159,7 @@ namespace GameServer
 		}
 	}
 
-	public class ServerItem
+	public partial class ServerItem
 	{
 		public long ItemNo;
 		public int ItemId;
