@@ -1,4 +1,4 @@
-// Replacement for NGUI's UIToggle: an on/off switch, optionally one of a group where only one is on; fires onChange when it flips.
+// Replacement for NGUI's UIToggle: an on/off switch, optionally one of a group where only one is on; fires onChange when it flips and when it starts.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -60,12 +60,16 @@ public class UIToggle : UIWidgetContainer
 	void OnEnable() { if (!list.Contains(this)) list.Add(this); }
 	void OnDisable() { list.Remove(this); }
 
+	/// <summary>As NGUI does, starting sets the start value with onChange (from the other state, so it always fires).</summary>
 	void Start()
 	{
 		if (mStarted) return;
-		mIsActive = startsActive;
-		if (activeSprite != null) activeSprite.alpha = mIsActive ? 1f : 0f;
+		mIsActive = !startsActive;
 		mStarted = true;
+		bool instant = instantTween;
+		instantTween = true;
+		Set(startsActive);
+		instantTween = instant;
 	}
 
 	/// <summary>A click flips the toggle (a toggle on in a group stays on unless optionCanBeNone).</summary>
