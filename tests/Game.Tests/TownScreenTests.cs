@@ -29,6 +29,13 @@ namespace Game.Tests
 			Assert.True(active(MapPath + "/ChapterInfoWindow"));
 			Assert.Equal("01. Stage 1-1", label(StagesPath + "/Stage1/StageName"));
 			Assert.True(enabled(StagesPath + "/Stage1/BtnReady"));
+
+			// Back closes the chapter, then the map, and the town screen is there again.
+			click(MapPath + "/WorldMapTitleWindow/BtnBack");
+			Assert.False(active(MapPath + "/ChapterInfoWindow"));
+			click(MapPath + "/WorldMapTitleWindow/BtnBack");
+			Assert.False(UIManagerSingleton<WorldMapUIManager>.IsCreated);
+			Assert.True(active(TownWindowPath + "/BtnWorldMap"));
 		}
 
 		[Fact]

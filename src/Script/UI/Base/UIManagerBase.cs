@@ -8,7 +8,7 @@ namespace Script.UI.Base
     /// Base of every screen: CreateUI loads the view that UIType names for T, puts it under the UI
     /// root, initializes its windows and then the screen, and hands the screen to the caller.
     /// Screens that are not singletons (tool tip, touch notice, message box) can be open more than
-    /// once.
+    /// once; a singleton that is open is handed over as it is.
     /// </summary>
     public abstract class UIManagerBase<T> : FindComponent where T : UIManagerBase<T>
     {
@@ -43,6 +43,14 @@ namespace Script.UI.Base
         /// </summary>
         public static void CreateUI(Action<T> onCreate = null)
         {
+            // A singleton screen that is open already is not opened twice; the caller gets the open one.
+            if (UIManagerSingleton.GetInstance(typeof(T)) is T open && open != null)
+            {
+                if (onCreate != null)
+                    onCreate(open);
+                return;
+            }
+
             UIType type = thisType;
             if (type == null)
             {
