@@ -121,6 +121,7 @@ namespace GameServer
 			UserId = state.NextAccountUserId();
 			Dia = state.StartingDia;
 			CharacterSlot = state.StartingCharacterSlot;
+			StorageCount = Tables.Basis(Handlers.STORAGE_DEFAULT_SLOT);
 		}
 
 		public ServerCharacter GetCharacter(int cid)

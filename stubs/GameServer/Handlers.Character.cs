@@ -185,7 +185,7 @@ namespace GameServer
 			SFSArray items = SFSArray.NewInstance();
 			foreach (ServerItem item in character.Items)
 			{
-				items.AddSFSObject(charItem(character, item));
+				items.AddSFSObject(ItemObject(character, item));
 			}
 			reply.PutSFSArray("2", items);
 			reply.PutByte("4", 0);
@@ -241,7 +241,7 @@ namespace GameServer
 			o.PutInt("6", c.Exp);
 			o.PutInt("7", c.Gold);
 			o.PutByte("8", c.InventoryCount);
-			o.PutInt("9", 0);
+			o.PutInt("9", c.InvenRemainMillis(now));
 			o.PutInt("10", 0);
 			o.PutShort("11", 0);
 			o.PutInt("12", 0);
@@ -264,25 +264,6 @@ namespace GameServer
 			o.PutInt("29", 0);
 			o.PutShort("30", 0);
 			o.PutByte("31", 0);
-			return o;
-		}
-
-		/// <summary>As DCharItem reads it: every key "1".."16" is read, so all are sent.</summary>
-		private static SFSObject charItem(ServerCharacter c, ServerItem item)
-		{
-			SFSObject o = SFSObject.NewInstance();
-			o.PutInt("1", c.Id);
-			o.PutInt("2", c.UserId);
-			o.PutLong("3", item.ItemNo);
-			o.PutInt("4", item.ItemId);
-			o.PutShort("5", item.Size);
-			o.PutByte("6", item.Upgrade);
-			o.PutByte("7", item.Pos);
-			for (int key = 8; key <= 15; key++)
-			{
-				o.PutShort(key.ToString(), 0);
-			}
-			o.PutInt("16", 0);
 			return o;
 		}
 	}
