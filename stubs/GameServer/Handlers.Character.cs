@@ -169,8 +169,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Request "1" character id. Reply "1" the character (DCharInfo), "2" its items (DCharItem),
-		/// "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials finished). The
-		/// session plays that character from now on.
+		/// "3" its skill levels, "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials finished). The
+		/// session plays that character from now on; the account's daily counts are pushed.
 		/// </summary>
 		public ISFSObject JoinGameMap(Session session, ISFSObject request)
 		{
@@ -188,10 +188,12 @@ namespace GameServer
 				items.AddSFSObject(charItem(character, item));
 			}
 			reply.PutSFSArray("2", items);
+			reply.PutSFSArray("3", skillLevels(character));
 			reply.PutByte("4", 0);
 			SFSObject ext = SFSObject.NewInstance();
 			ext.PutInt("3", character.Tutorial);
 			reply.PutSFSObject("5", ext);
+			pushDailyCalc(session);
 			return reply;
 		}
 
@@ -242,8 +244,8 @@ namespace GameServer
 			o.PutInt("7", c.Gold);
 			o.PutByte("8", c.InventoryCount);
 			o.PutInt("9", 0);
-			o.PutInt("10", 0);
-			o.PutShort("11", 0);
+			o.PutInt("10", c.SkillPoint);
+			o.PutShort("11", c.SkillPointBuyCount);
 			o.PutInt("12", 0);
 			o.PutInt("13", c.ActionPoint);
 			o.PutLong("14", now);
@@ -252,12 +254,12 @@ namespace GameServer
 			o.PutInt("17", c.Face);
 			o.PutInt("18", c.Hair);
 			o.PutByte("19", c.HairColor);
-			o.PutInt("20", 0);
-			o.PutInt("21", 0);
-			o.PutInt("22", 0);
-			o.PutInt("23", 0);
-			o.PutInt("24", 0);
-			o.PutUtfString("25", string.Empty);
+			o.PutInt("20", c.SkillSlots[0]);
+			o.PutInt("21", c.SkillSlots[1]);
+			o.PutInt("22", c.SkillSlots[2]);
+			o.PutInt("23", c.SkillSlots[3]);
+			o.PutInt("24", c.GuildId);
+			o.PutUtfString("25", c.GuildName ?? string.Empty);
 			o.PutShort("26", 0);
 			o.PutInt("27", 0);
 			o.PutLong("28", 0);

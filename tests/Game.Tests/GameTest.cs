@@ -1,10 +1,15 @@
 using System;
+using System.Linq;
 using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
 using Script.UI.Character;
 using Script.UI.Title;
 using Script.UI.Town;
+using Sfs2X;
+using Sfs2X.Core;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -128,6 +133,60 @@ namespace Game.Tests
 				character.Items.Add(new ServerItem { ItemNo = server.State.NextItemNo(), ItemId = server.State.StartingWeapon[job], Pos = 4 });
 				owner.Characters.Add(character);
 				return character;
+			}
+		}
+
+		/// <summary>
+		/// A second person: a plain client logged in to the server as the account, playing the
+		/// character, that sends what the other game would send and waits for the answers.
+		/// </summary>
+		protected sealed class OtherPlayer : IDisposable
+		{
+			private readonly SmartFox sfs = new SmartFox { ThreadSafeMode = false };
+			private readonly System.Collections.Concurrent.BlockingCollection<(string cmd, ISFSObject data)> received =
+				new System.Collections.Concurrent.BlockingCollection<(string, ISFSObject)>();
+
+			public OtherPlayer(Server server, ServerCharacter character)
+			{
+				var ready = new System.Threading.ManualResetEventSlim();
+				sfs.AddEventListener(SFSEvent.CONNECTION, e => ready.Set());
+				sfs.AddEventListener(SFSEvent.LOGIN, e => ready.Set());
+				sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, e => received.Add(((string)e.Params["cmd"], (ISFSObject)e.Params["params"])));
+				sfs.Connect("127.0.0.1", server.Port);
+				Assert.True(ready.Wait(TimeSpan.FromSeconds(10)));
+				ready.Reset();
+				string name;
+				lock (server.State.Sync)
+				{
+					name = server.State.Accounts.Values.First(a => a.Characters.Contains(character)).Name;
+				}
+				sfs.Send(new LoginRequest(name));
+				Assert.True(ready.Wait(TimeSpan.FromSeconds(10)));
+				SFSObject join = SFSObject.NewInstance();
+				join.PutInt("1", character.Id);
+				Send(Handlers.JOIN_GAME_MAP, join);
+			}
+
+			/// <summary>Sends the command and returns its answer (messages pushed meanwhile are passed over).</summary>
+			public ISFSObject Send(string cmd, ISFSObject data = null)
+			{
+				sfs.Send(new ExtensionRequest(cmd, data ?? SFSObject.NewInstance()));
+				return Receive(cmd);
+			}
+
+			/// <summary>The next message of that command the server sends.</summary>
+			public ISFSObject Receive(string cmd)
+			{
+				while (received.TryTake(out var message, TimeSpan.FromSeconds(10)))
+				{
+					if (message.cmd == cmd) return message.data;
+				}
+				throw new TimeoutException("no answer to " + cmd);
+			}
+
+			public void Dispose()
+			{
+				sfs.Disconnect();
 			}
 		}
 

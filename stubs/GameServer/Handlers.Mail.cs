@@ -1,0 +1,297 @@
+// Plain stand-in for the game's SmartFox server: the mailbox. An account keeps its gifts (from the
+// game, or friend points from friends), a character the letters friends wrote to it. Claiming a
+// gift adds its gold, diamonds or friend points; the replies carry DUserMailGift, DCharLetter,
+// DGiftObject and the changed totals as CharUpdateData reads them.
+using System.Collections.Generic;
+using System.Linq;
+using Sfs2X.Entities.Data;
+
+namespace GameServer
+{
+	public partial class ServerState
+	{
+		private int lastMailSeq;
+
+		/// <summary>Hours a letter is kept (DCharLetter "12").</summary>
+		public short LetterHours = 336;
+
+		public int NextMailSeq()
+		{
+			return ++lastMailSeq;
+		}
+
+		/// <summary>The account of that account number, or null.</summary>
+		public Account AccountOf(int uid)
+		{
+			return Accounts.Values.FirstOrDefault(a => a.UserId == uid);
+		}
+	}
+
+	/// <summary>A gift in an account's mailbox; its kind is E_GiftType (2 gold, 3 diamonds, 4 friend points).</summary>
+	public class MailGift
+	{
+		public int Seq;
+		public string Contents;
+		public byte GiftType;
+		public int Gift;
+		public short Count;
+		/// <summary>Milliseconds since 1970 (UTC).</summary>
+		public long UpdateTime;
+	}
+
+	/// <summary>A letter in a character's mailbox.</summary>
+	public class Letter
+	{
+		public int Seq;
+		public ServerCharacter From;
+		public string Content;
+		public byte GiftType;
+		public int Gift;
+		public short Count;
+		public bool Read;
+		public long InsertTime;
+	}
+
+	public partial class Account
+	{
+		public readonly List<MailGift> Gifts = new List<MailGift>();
+	}
+
+	public partial class ServerCharacter
+	{
+		public readonly List<Letter> Letters = new List<Letter>();
+	}
+
+	public partial class Handlers
+	{
+		public const string MAIL_LIST = "53";
+		public const string MAIL_GET = "54";
+		public const string MAIL_GET_ALL = "55";
+		public const string LETTER_SEND = "56";
+		public const string LETTER_LIST = "57";
+		public const string LETTER_DELETE = "58";
+		public const string LETTER_GIFT_GET = "59";
+		public const string LETTER_READ = "60";
+
+		/// <summary>E_GiftType values a gift can have here.</summary>
+		public const byte GIFT_GOLD = 2;
+		public const byte GIFT_DIA = 3;
+		public const byte GIFT_FP = 4;
+
+		/// <summary>Gifts or letters a list page holds.</summary>
+		public const int MAILS_PER_PAGE = 10;
+
+		private void registerMail()
+		{
+			Set(MAIL_LIST, MailList);
+			Set(MAIL_GET, MailGet);
+			Set(MAIL_GET_ALL, MailGetAll);
+			Set(LETTER_SEND, LetterSend);
+			Set(LETTER_LIST, LetterList);
+			Set(LETTER_DELETE, LetterDelete);
+			Set(LETTER_GIFT_GET, LetterGiftGet);
+			Set(LETTER_READ, LetterRead);
+		}
+
+		/// <summary>Request "1" page (from 1). Reply "1" the account's gifts of that page, "2" 1 while a next page follows.</summary>
+		public ISFSObject MailList(Session session, ISFSObject request)
+		{
+			List<MailGift> gifts = session.Account.Gifts;
+			int page = request.GetShort("1");
+			SFSArray list = SFSArray.NewInstance();
+			foreach (MailGift g in gifts.Skip((page - 1) * MAILS_PER_PAGE).Take(MAILS_PER_PAGE))
+			{
+				SFSObject o = SFSObject.NewInstance();
+				o.PutInt("1", g.Seq);
+				o.PutInt("2", session.Account.UserId);
+				o.PutUtfString("3", g.Contents ?? string.Empty);
+				o.PutByte("4", g.GiftType);
+				o.PutInt("5", g.Gift);
+				o.PutByte("6", 0);
+				o.PutShort("7", g.Count);
+				o.PutLong("8", g.UpdateTime);
+				list.AddSFSObject(o);
+			}
+			SFSObject reply = Success();
+			reply.PutSFSArray("1", list);
+			reply.PutByte("2", (byte)(gifts.Count > page * MAILS_PER_PAGE ? 1 : 0));
+			return reply;
+		}
+
+		/// <summary>Request "1" seq of a gift. Reply "1" seq, "2" the changed totals, "3" what was given; FAIL for no such gift.</summary>
+		public ISFSObject MailGet(Session session, ISFSObject request)
+		{
+			int seq = request.GetInt("1");
+			MailGift gift = session.Account.Gifts.FirstOrDefault(g => g.Seq == seq);
+			if (gift == null || session.Account.Playing == null)
+			{
+				return Fail();
+			}
+			SFSObject update = SFSObject.NewInstance();
+			SFSArray given = SFSArray.NewInstance();
+			claim(session, gift.GiftType, gift.Gift, gift.Count, update, given);
+			session.Account.Gifts.Remove(gift);
+			SFSObject reply = Success();
+			reply.PutInt("1", seq);
+			reply.PutSFSObject("2", update);
+			reply.PutSFSArray("3", given);
+			return reply;
+		}
+
+		/// <summary>Claims every gift. Reply "1" the changed totals, "2" what was given; neither when there was none.</summary>
+		public ISFSObject MailGetAll(Session session, ISFSObject request)
+		{
+			if (session.Account.Playing == null)
+			{
+				return Fail();
+			}
+			SFSObject reply = Success();
+			if (session.Account.Gifts.Count > 0)
+			{
+				SFSObject update = SFSObject.NewInstance();
+				SFSArray given = SFSArray.NewInstance();
+				foreach (MailGift gift in session.Account.Gifts)
+				{
+					claim(session, gift.GiftType, gift.Gift, gift.Count, update, given);
+				}
+				session.Account.Gifts.Clear();
+				reply.PutSFSObject("1", update);
+				reply.PutSFSArray("2", given);
+			}
+			return reply;
+		}
+
+		/// <summary>Request "1" account number, "2" character id of the addressee, "3" the text. FAIL when there is no such character.</summary>
+		public ISFSObject LetterSend(Session session, ISFSObject request)
+		{
+			ServerCharacter me = session.Account.Playing;
+			ServerCharacter to = state.FindCharacter(request.GetInt("1"), request.GetInt("2"));
+			if (me == null || to == null)
+			{
+				return Fail();
+			}
+			to.Letters.Add(new Letter { Seq = state.NextMailSeq(), From = me, Content = request.GetUtfString("3"), InsertTime = state.NowMillis() });
+			return Success();
+		}
+
+		/// <summary>Request "1" page (from 1). Reply "1" the playing character's letters of that page, "2" 1 while a next page follows.</summary>
+		public ISFSObject LetterList(Session session, ISFSObject request)
+		{
+			ServerCharacter me = session.Account.Playing;
+			List<Letter> letters = me != null ? me.Letters : new List<Letter>();
+			int page = request.GetShort("1");
+			SFSArray list = SFSArray.NewInstance();
+			foreach (Letter l in letters.Skip((page - 1) * MAILS_PER_PAGE).Take(MAILS_PER_PAGE))
+			{
+				SFSObject o = SFSObject.NewInstance();
+				o.PutInt("1", l.Seq);
+				o.PutInt("2", l.From.UserId);
+				o.PutInt("3", l.From.Id);
+				o.PutUtfString("4", l.From.Name);
+				o.PutUtfString("5", l.Content ?? string.Empty);
+				o.PutByte("6", 0);
+				o.PutByte("7", l.GiftType);
+				o.PutInt("8", l.Gift);
+				o.PutByte("9", 0);
+				o.PutShort("10", l.Count);
+				o.PutByte("11", (byte)(l.Read ? 1 : 0));
+				o.PutShort("12", state.LetterHours);
+				o.PutLong("13", l.InsertTime);
+				list.AddSFSObject(o);
+			}
+			SFSObject reply = Success();
+			reply.PutSFSArray("1", list);
+			reply.PutByte("2", (byte)(letters.Count > page * MAILS_PER_PAGE ? 1 : 0));
+			return reply;
+		}
+
+		/// <summary>Request "1" seq of a letter. FAIL for no such letter.</summary>
+		public ISFSObject LetterRead(Session session, ISFSObject request)
+		{
+			Letter letter = findLetter(session, request.GetInt("1"));
+			if (letter == null)
+			{
+				return Fail();
+			}
+			letter.Read = true;
+			return Success();
+		}
+
+		/// <summary>Request "1" seq of a letter. FAIL for no such letter.</summary>
+		public ISFSObject LetterDelete(Session session, ISFSObject request)
+		{
+			Letter letter = findLetter(session, request.GetInt("1"));
+			if (letter == null)
+			{
+				return Fail();
+			}
+			session.Account.Playing.Letters.Remove(letter);
+			return Success();
+		}
+
+		/// <summary>
+		/// Request "1" seq of a letter, 0 for every letter. Its attachment is claimed and the letter
+		/// read. Reply "1" the changed totals, "2" what was given; FAIL for no such letter.
+		/// </summary>
+		public ISFSObject LetterGiftGet(Session session, ISFSObject request)
+		{
+			int seq = request.GetInt("1");
+			ServerCharacter me = session.Account.Playing;
+			List<Letter> letters = me == null ? null : me.Letters.Where(l => seq == 0 || l.Seq == seq).ToList();
+			if (letters == null || (seq != 0 && letters.Count == 0))
+			{
+				return Fail();
+			}
+			SFSObject update = SFSObject.NewInstance();
+			SFSArray given = SFSArray.NewInstance();
+			foreach (Letter letter in letters.Where(l => l.GiftType != 0))
+			{
+				claim(session, letter.GiftType, letter.Gift, letter.Count, update, given);
+				letter.GiftType = 0;
+				letter.Gift = 0;
+				letter.Read = true;
+			}
+			SFSObject reply = Success();
+			reply.PutSFSObject("1", update);
+			reply.PutSFSArray("2", given);
+			return reply;
+		}
+
+		private static Letter findLetter(Session session, int seq)
+		{
+			ServerCharacter me = session.Account.Playing;
+			return me == null ? null : me.Letters.FirstOrDefault(l => l.Seq == seq);
+		}
+
+		/// <summary>
+		/// Gives a gift to the playing character's account: gold to the character, diamonds and
+		/// friend points to the account. The new totals go in update as CharUpdateData reads them
+		/// ("2" gold, "3" diamonds, "7" friend points), the gift in given as DGiftObject.
+		/// </summary>
+		private static void claim(Session session, byte type, int gift, short count, SFSObject update, SFSArray given)
+		{
+			Account account = session.Account;
+			switch (type)
+			{
+				case GIFT_GOLD:
+					account.Playing.Gold += count;
+					update.PutInt("2", account.Playing.Gold);
+					break;
+				case GIFT_DIA:
+					account.Dia += count;
+					update.PutInt("3", account.Dia);
+					break;
+				case GIFT_FP:
+					account.FriendPoint += count;
+					update.PutInt("7", account.FriendPoint);
+					break;
+			}
+			SFSObject o = SFSObject.NewInstance();
+			o.PutByte("1", type);
+			o.PutInt("2", gift);
+			o.PutByte("3", 0);
+			o.PutShort("4", count);
+			given.AddSFSObject(o);
+		}
+	}
+}
