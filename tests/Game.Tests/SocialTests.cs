@@ -72,5 +72,57 @@ namespace Game.Tests
 				Assert.Empty(aldo.Friends);
 			}
 		}
+	
+		[Fact]
+		public void ASearchForNobodyOrARequestToAFriendGetsTheGamesMessage()
+		{
+			ServerCharacter bea = seedCharacter("bea", "Bea", 2, 2);
+			ServerCharacter aldo = toTown("aldo", "Aldo");
+			lock (server.State.Sync)
+			{
+				aldo.Friends.Add(bea);
+				bea.Friends.Add(aldo);
+			}
+			openFriends();
+			click(Tabs + "/ToggleSearch");
+
+			type(Manage + "/Search/InputText", "Nobody");
+			click(Manage + "/Search/BtnSearch");
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
+			Assert.Equal("That character does not exist.", label(MessageBoxPath + "/LabelDesc"));
+			click(MessageBoxPath + "/BtnOK");
+
+			type(Manage + "/Search/InputText", "Bea");
+			click(Manage + "/Search/BtnSearch");
+			Assert.True(waitUntil(() => active(Row0 + "/Apply/BtnApply")));
+			click(Row0 + "/Apply/BtnApply");
+			confirm();
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
+			Assert.Equal("You are already friends.", label(MessageBoxPath + "/LabelDesc"));
+			Assert.Empty(server.State.FriendRequests);
+		}
+
+		[Fact]
+		public void ARequestRefusedOnTheScreenMakesNoFriends()
+		{
+			ServerCharacter bea = seedCharacter("bea", "Bea", 2, 2);
+			ServerCharacter aldo = toTown("aldo", "Aldo");
+			using (var other = new OtherPlayer(server, bea))
+			{
+				SFSObject ask = SFSObject.NewInstance();
+				ask.PutUtfString("3", "Aldo");
+				Assert.Equal(Handlers.SUCCESS, other.Send(Handlers.FRIEND_REQUEST, ask).GetByte("0"));
+				// Asking twice waits for the first answer.
+				Assert.Equal(Handlers.ALREADY_EXISTS, other.Send(Handlers.FRIEND_REQUEST, ask).GetByte("0"));
+			}
+			openFriends();
+			click(Tabs + "/ToggleRequest");
+			Assert.True(waitUntil(() => active(Row0 + "/Request/BtnRefuse") && label(Row0 + "/Grid/LabelCharName") == "Bea"));
+			click(Row0 + "/Request/BtnRefuse");
+			confirm();
+			Assert.True(waitUntil(() => !active(Row0)));
+			Assert.Empty(server.State.FriendRequests);
+			Assert.Empty(aldo.Friends);
+		}
 	}
 }
