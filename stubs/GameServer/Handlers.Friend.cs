@@ -363,7 +363,7 @@ namespace GameServer
 			SFSArray items = SFSArray.NewInstance();
 			foreach (ServerItem item in c.Items.Where(i => i.Pos != 0))
 			{
-				items.AddSFSObject(charItem(c, item));
+				items.AddSFSObject(ItemObject(c, item));
 			}
 			o.PutSFSArray("14", items);
 			o.PutSFSArray("15", skillLevels(c));
