@@ -71,7 +71,7 @@ namespace GameServer
 		public List<QuestRow> Quests()
 		{
 			var quests = new List<QuestRow>();
-			foreach (TableRow row in Table("QuestData"))
+			foreach (Dictionary<string, string> row in Tables.Rows("QuestData"))
 			{
 				quests.Add(new QuestRow { Id = row.Int("quest_id"), Chapter = (byte)row.Int("chapt_no"), Stage = (byte)row.Int("stage_no"), Mode = (byte)row.Int("quest_mode") });
 			}
