@@ -169,7 +169,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Request "1" character id. Reply "1" the character (DCharInfo), "2" its items (DCharItem),
-		/// "3" its skill levels, "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials finished). The
+		/// "3" its skill levels, "4" whether an achievement waits for its reward, "5" its extra info (DCharExtInfo: "3" tutorials finished). The
 		/// session plays that character from now on; the account's daily counts are pushed.
 		/// </summary>
 		public ISFSObject JoinGameMap(Session session, ISFSObject request)
@@ -189,7 +189,7 @@ namespace GameServer
 			}
 			reply.PutSFSArray("2", items);
 			reply.PutSFSArray("3", skillLevels(character));
-			reply.PutByte("4", 0);
+			reply.PutByte("4", hasNewAchieve(character));
 			SFSObject ext = SFSObject.NewInstance();
 			ext.PutInt("3", character.Tutorial);
 			reply.PutSFSObject("5", ext);
@@ -263,9 +263,10 @@ namespace GameServer
 			o.PutShort("26", 0);
 			o.PutInt("27", 0);
 			o.PutLong("28", 0);
-			o.PutInt("29", 0);
-			o.PutShort("30", 0);
-			o.PutByte("31", 0);
+			var mission = MainMission(c);
+			o.PutInt("29", mission.mission == null ? 0 : mission.mission.Id);
+			o.PutShort("30", mission.progress);
+			o.PutByte("31", mission.state);
 			return o;
 		}
 	}

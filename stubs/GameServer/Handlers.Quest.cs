@@ -1,6 +1,9 @@
-// Plain stand-in for the game's SmartFox server: the world map's handlers. The character's quest
-// progress (QUEST_INFO) is computed from the quests it cleared and the game's quest table; the day
-// dungeon (DAILY_QUEST_INFO) is the day of the server's clock.
+// Plain stand-in for the game's SmartFox server: the world map's and the main mission's handlers. The
+// character's quest progress (QUEST_INFO) is computed from the quests it cleared and the game's quest
+// table; the day dungeon (DAILY_QUEST_INFO) is the day of the server's clock. Its main mission is the
+// first of the mission table whose reward it has not taken (MAIN_MISSION_REWARD takes it); a change of
+// its progress (Progress, e.g. a stage cleared) is pushed (RESULT_MAIN_MISSION, ACHIEVE_NEW,
+// RESULT_STORY_BOOK_OPEN).
 using System;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
@@ -12,11 +15,17 @@ namespace GameServer
 	{
 		public const string QUEST_INFO = "64";
 		public const string DAILY_QUEST_INFO = "90";
+		public const string MAIN_MISSION_REWARD = "80";
+		public const string RESULT_MAIN_MISSION = "81";
+
+		/// <summary>E_CompleteType of a mission or achievement.</summary>
+		public const byte PROGRESSING = 0, STAND_BY_REWARD = 1, RECEIVED_REWARD = 2;
 
 		private void registerQuest()
 		{
 			Set(QUEST_INFO, QuestInfo);
 			Set(DAILY_QUEST_INFO, DailyQuestInfo);
+			Set(MAIN_MISSION_REWARD, MainMissionReward);
 		}
 
 		/// <summary>
@@ -87,6 +96,106 @@ namespace GameServer
 			reply.PutByte("1", (byte)(now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)now.DayOfWeek));
 			reply.PutLong("2", (long)(now.Date.AddDays(1).ToUniversalTime() - DateTime.UnixEpoch).TotalMilliseconds);
 			return reply;
+		}
+
+		/// <summary>
+		/// The playing character's main mission, if it is done: its gifts are given and the next
+		/// mission begins. FAIL when it is not done (or none is left). Reply "1" what the character got
+		/// (CharUpdateData), "2" the next mission's id, "3" its progress, "4" its E_CompleteType, "5"
+		/// the gifts (DGiftObject).
+		/// </summary>
+		public ISFSObject MainMissionReward(Session session, ISFSObject request)
+		{
+			Account account = session.Account;
+			ServerCharacter character = account.Playing;
+			var done = character == null ? default : MainMission(character);
+			if (done.state != STAND_BY_REWARD)
+			{
+				return Fail();
+			}
+			var changes = new ItemChanges(character);
+			SFSArray gifts = SFSArray.NewInstance();
+			foreach (int[] gift in done.mission.Gifts)
+			{
+				character.Give(state, account, gift[0], gift[1], giftAmount(gift[0], gift[1], gift[3]), changes);
+				gifts.AddSFSObject(GiftObject(gift[0], gift[1], gift[2], gift[3]));
+			}
+			character.MainMissionsRewarded.Add(done.mission.Id);
+			var next = MainMission(character);
+			SFSObject reply = Success();
+			reply.PutSFSObject("1", CharUpdate(character, account, changes));
+			reply.PutInt("2", next.mission == null ? 0 : next.mission.Id);
+			reply.PutShort("3", next.progress);
+			reply.PutByte("4", next.state);
+			reply.PutSFSArray("5", gifts);
+			return reply;
+		}
+
+		/// <summary>
+		/// The character's main mission: the first of the table (by seq) whose reward it has not
+		/// taken, with its progress and E_CompleteType (a stage mission is done once its quest is
+		/// cleared); the last one, taken, when every reward is; none for an empty table.
+		/// </summary>
+		public (MainMissionRow mission, short progress, byte state) MainMission(ServerCharacter character)
+		{
+			List<MainMissionRow> missions = state.MainMissions();
+			MainMissionRow mission = missions.Find(m => !character.MainMissionsRewarded.Contains(m.Id));
+			if (mission == null)
+			{
+				return (missions.Count == 0 ? null : missions[missions.Count - 1], 0, RECEIVED_REWARD);
+			}
+			short progress = (short)(mission.IsStageClear && character.QuestClears.ContainsKey(mission.Comp) ? 1 : 0);
+			int goal = mission.IsStageClear ? 1 : mission.Comp;
+			return (mission, progress, progress >= goal ? STAND_BY_REWARD : PROGRESSING);
+		}
+
+		/// <summary>
+		/// Runs a change of the playing character's progress (a stage cleared, a level reached, ...)
+		/// and pushes what it changed: RESULT_MAIN_MISSION ("1" progress, "2" E_CompleteType) when
+		/// its main mission moved, ACHIEVE_NEW when an achievement became ready to claim,
+		/// RESULT_STORY_BOOK_OPEN when a story book page became its own.
+		/// </summary>
+		public void Progress(Session session, Action<ServerCharacter> change)
+		{
+			ServerCharacter character = session.Account.Playing;
+			if (character == null) return;
+			var mission = MainMission(character);
+			List<int> ready = readyAchievements(character);
+			List<int> books = ownedBooks(character);
+			change(character);
+			var now = MainMission(character);
+			if (now.mission?.Id == mission.mission?.Id && (now.progress != mission.progress || now.state != mission.state))
+			{
+				SFSObject push = Success();
+				push.PutShort("1", now.progress);
+				push.PutByte("2", now.state);
+				session.SendExtension(RESULT_MAIN_MISSION, push);
+			}
+			if (readyAchievements(character).Exists(id => !ready.Contains(id)))
+			{
+				session.SendExtension(ACHIEVE_NEW, Success());
+			}
+			if (ownedBooks(character).Exists(book => !books.Contains(book)))
+			{
+				session.SendExtension(RESULT_STORY_BOOK_OPEN, Success());
+			}
+		}
+
+		/// <summary>What a table's gift gives: an item its count, gold, diamonds and points the amount in its gift (as the client shows them).</summary>
+		private static int giftAmount(int giftType, int gift, int count)
+		{
+			return giftType == 1 ? count : gift;
+		}
+
+		/// <summary>A gift as DGiftObject reads it: "1" E_GiftType, "2" gift, "3" option, "4" count.</summary>
+		public static SFSObject GiftObject(int giftType, int gift, int option, int count)
+		{
+			SFSObject o = SFSObject.NewInstance();
+			o.PutByte("1", (byte)giftType);
+			o.PutInt("2", gift);
+			o.PutByte("3", (byte)option);
+			o.PutShort("4", (short)count);
+			return o;
 		}
 
 		/// <summary>The main quest of that mode cleared furthest on (by chapter, then stage), 0 for none.</summary>

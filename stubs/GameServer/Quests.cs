@@ -65,8 +65,43 @@ namespace GameServer
 		}
 	}
 
+	/// <summary>A main mission of the game's mission table (MainMissionData), in the order of its seq.</summary>
+	public class MainMissionRow
+	{
+		/// <summary>E_MainMissionType: stage clears, whose goal (main_mission_comp) is a quest id.</summary>
+		public const int STAGE_CLEAR = 1, STAGE_CLEAR_EASY = 3, STAGE_CLEAR_HARD = 4;
+
+		public int Id;
+		public int Type;
+		public int Comp;
+		/// <summary>Up to four gifts: E_GiftType, gift, option, count (type 0 for an empty column).</summary>
+		public readonly List<int[]> Gifts = new List<int[]>();
+
+		public bool IsStageClear
+		{
+			get { return Type == STAGE_CLEAR || Type == STAGE_CLEAR_EASY || Type == STAGE_CLEAR_HARD; }
+		}
+	}
+
 	public partial class ServerState
 	{
+		/// <summary>The mission table's rows by seq.</summary>
+		public List<MainMissionRow> MainMissions()
+		{
+			var missions = new List<(int, MainMissionRow)>();
+			foreach (Dictionary<string, string> row in Tables.Rows("MainMissionData"))
+			{
+				var mission = new MainMissionRow { Id = row.Int("main_mission_id"), Type = row.Int("main_mission_type"), Comp = row.Int("main_mission_comp") };
+				for (int i = 1; i <= 4; i++)
+				{
+					if (row.Int("gift_type" + i) != 0) mission.Gifts.Add(new[] { row.Int("gift_type" + i), row.Int("gift" + i), row.Int("gift_option" + i), row.Int("item_count" + i) });
+				}
+				missions.Add((row.Int("seq"), mission));
+			}
+			missions.Sort((a, b) => a.Item1.CompareTo(b.Item1));
+			return missions.ConvertAll(m => m.Item2);
+		}
+
 		/// <summary>The quest table's rows.</summary>
 		public List<QuestRow> Quests()
 		{

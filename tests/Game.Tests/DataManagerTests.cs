@@ -235,7 +235,7 @@ namespace Game.Tests
 			Load(typeof(StoryBookDataManager));
 			var books = StoryBookDataManager.Instance;
 
-			Assert.Equal(2, books.GetStoryCount());
+			Assert.Equal(3, books.GetStoryCount());
 			Assert.Equal(new[] { 1, 2, 3 }, books.GetStoryBookList(1).Select(p => (int)p.Page));
 			// The list is a copy.
 			books.GetStoryBookList(1).Clear();

@@ -85,7 +85,9 @@ namespace Script.UI.MainMission
 			UICustomUtils.SetText(labelName, data != null ? data.Name : string.Empty);
 			UICustomUtils.SetText(labelDescription, data != null ? data.Description : string.Empty);
 
-			int goal = data != null ? data.main_mission_comp : 0;
+			// A stage mission's comp is the stage's quest id: it is done once, so its goal is 1.
+			bool isStage = data != null && (data.main_mission_type == E_MainMissionType.STAGE_CLEAR || data.main_mission_type == E_MainMissionType.STAGE_CLEAR_EASY || data.main_mission_type == E_MainMissionType.STAGE_CLEAR_HARD);
+			int goal = data == null ? 0 : isStage ? 1 : data.main_mission_comp;
 			int progress = info != null ? info.Progress : 0;
 			bool isDone = info != null && info.CompleteType == E_CompleteType.StandByReward;
 			// A finished mission shows as full whatever the count says.
