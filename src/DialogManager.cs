@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using Script.GameSystem.Manager;
 using Script.GameSystem.Job;
+using Script.Data.Manager;
 
 public class DialogManager : MonoBehaviour
 {
@@ -121,6 +122,10 @@ public class DialogManager : MonoBehaviour
 	void Start()
 	{
 		textIndex = -1;
+		ScenarioDataManager scenario = ScenarioDataManager.Instance;
+		dialogDataDic = scenario.GetScenarioDic();
+		scenarioCharacterDataDic = scenario.GetCharacterDic();
+		scenarioIllustDataDic = scenario.GetIllustDic();
 	}
 
 	private void Init()

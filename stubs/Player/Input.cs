@@ -15,6 +15,17 @@ namespace Player
 			if (!UICamera.Tap(go)) Console.WriteLine("the touch does not reach " + path);
 		}
 
+		/// <summary>Presses the object at the path, drags the touch by the delta, holds it while hold runs, then lets go.</summary>
+		public static void Drag(string path, Vector2 delta, Action hold)
+		{
+			GameObject go = GameObject.Find(path);
+			if (go == null || !go.activeInHierarchy) { Console.WriteLine("the touch does not reach " + path); return; }
+			UICamera.Notify(go, "OnPress", true);
+			UICamera.Notify(go, "OnDrag", delta);
+			hold();
+			UICamera.Notify(go, "OnPress", false);
+		}
+
 		/// <summary>Types the text into the input field at the path and submits it.</summary>
 		public static void Type(string path, string text)
 		{

@@ -73,6 +73,14 @@ namespace Player
 					Input.Click(line.Substring(line.IndexOf(' ') + 1).Trim());
 					Run(SettleFrames);
 					return true;
+				case "drag":
+					// drag <object path> <dx> <dy> <frames>: a touch presses the object, drags by (dx, dy) and is held for the frames
+					string[] args = line.Substring(4).Trim().Split(' ');
+					if (args.Length < 4) break;
+					string dragPath = string.Join(" ", args, 0, args.Length - 3);
+					Input.Drag(dragPath, new Vector2(float.Parse(args[args.Length - 3]), float.Parse(args[args.Length - 2])), () => Run(int.Parse(args[args.Length - 1])));
+					Run(SettleFrames);
+					return true;
 				case "type":
 					// A path with spaces is written in quotes: type "UI Root/Box/Input" text
 					string rest = line.Substring(line.IndexOf(' ') + 1).TrimStart();
@@ -83,7 +91,7 @@ namespace Player
 					Run(SettleFrames);
 					return true;
 			}
-			Console.WriteLine("commands: click <path>, type <path> <text> (a path with spaces in quotes), frames <n>, tree, quit");
+			Console.WriteLine("commands: click <path>, type <path> <text> (a path with spaces in quotes), drag <path> <dx> <dy> <frames>, frames <n>, tree, quit");
 			return true;
 		}
 

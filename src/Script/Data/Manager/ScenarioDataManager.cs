@@ -220,5 +220,26 @@ namespace Script.Data.Manager
 			else
                 return dialogDic[sceneInfo];
         }
+
+        public Dictionary<int, ScenarioCharacterData> GetCharacterDic() { return scenarioCharacterDic; }
+        public Dictionary<int, ScenarioIllustData> GetIllustDic() { return scenarioIllustDic; }
+
+        /// <summary>
+        /// The dialogs by scene, then mission, then area, as DialogManager looks them up.
+        /// </summary>
+        public Dictionary<string, ScenarioData.Mission> GetScenarioDic()
+        {
+            var scenarioDic = new Dictionary<string, ScenarioData.Mission>();
+            foreach (KeyValuePair<DialogSceneInfo, List<DialogData>> pair in dialogDic)
+            {
+                if (!scenarioDic.ContainsKey(pair.Key.SceneName))
+                    scenarioDic.Add(pair.Key.SceneName, new ScenarioData.Mission());
+                Dictionary<string, ScenarioData.Area> missionDic = scenarioDic[pair.Key.SceneName].MissionDic;
+                if (!missionDic.ContainsKey(pair.Key.MissionName))
+                    missionDic.Add(pair.Key.MissionName, new ScenarioData.Area());
+                missionDic[pair.Key.MissionName].AreaDic[pair.Key.AreaName] = pair.Value;
+            }
+            return scenarioDic;
+        }
 	}
 }
