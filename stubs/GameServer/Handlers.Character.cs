@@ -169,8 +169,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Request "1" character id. Reply "1" the character (DCharInfo), "2" its items (DCharItem),
-		/// "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials finished). The
-		/// session plays that character from now on.
+		/// "3" its skill levels, "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials finished). The
+		/// session plays that character from now on; the account's daily counts are pushed.
 		/// </summary>
 		public ISFSObject JoinGameMap(Session session, ISFSObject request)
 		{
@@ -185,13 +185,15 @@ namespace GameServer
 			SFSArray items = SFSArray.NewInstance();
 			foreach (ServerItem item in character.Items)
 			{
-				items.AddSFSObject(charItem(character, item));
+				items.AddSFSObject(ItemObject(character, item));
 			}
 			reply.PutSFSArray("2", items);
+			reply.PutSFSArray("3", skillLevels(character));
 			reply.PutByte("4", 0);
 			SFSObject ext = SFSObject.NewInstance();
 			ext.PutInt("3", character.Tutorial);
 			reply.PutSFSObject("5", ext);
+			pushDailyCalc(session);
 			return reply;
 		}
 
@@ -241,9 +243,9 @@ namespace GameServer
 			o.PutInt("6", c.Exp);
 			o.PutInt("7", c.Gold);
 			o.PutByte("8", c.InventoryCount);
-			o.PutInt("9", 0);
-			o.PutInt("10", 0);
-			o.PutShort("11", 0);
+			o.PutInt("9", c.InvenRemainMillis(now));
+			o.PutInt("10", c.SkillPoint);
+			o.PutShort("11", c.SkillPointBuyCount);
 			o.PutInt("12", 0);
 			o.PutInt("13", c.ActionPoint);
 			o.PutLong("14", now);
@@ -252,37 +254,18 @@ namespace GameServer
 			o.PutInt("17", c.Face);
 			o.PutInt("18", c.Hair);
 			o.PutByte("19", c.HairColor);
-			o.PutInt("20", 0);
-			o.PutInt("21", 0);
-			o.PutInt("22", 0);
-			o.PutInt("23", 0);
-			o.PutInt("24", 0);
-			o.PutUtfString("25", string.Empty);
+			o.PutInt("20", c.SkillSlots[0]);
+			o.PutInt("21", c.SkillSlots[1]);
+			o.PutInt("22", c.SkillSlots[2]);
+			o.PutInt("23", c.SkillSlots[3]);
+			o.PutInt("24", c.GuildId);
+			o.PutUtfString("25", c.GuildName ?? string.Empty);
 			o.PutShort("26", 0);
 			o.PutInt("27", 0);
 			o.PutLong("28", 0);
 			o.PutInt("29", 0);
 			o.PutShort("30", 0);
 			o.PutByte("31", 0);
-			return o;
-		}
-
-		/// <summary>As DCharItem reads it: every key "1".."16" is read, so all are sent.</summary>
-		private static SFSObject charItem(ServerCharacter c, ServerItem item)
-		{
-			SFSObject o = SFSObject.NewInstance();
-			o.PutInt("1", c.Id);
-			o.PutInt("2", c.UserId);
-			o.PutLong("3", item.ItemNo);
-			o.PutInt("4", item.ItemId);
-			o.PutShort("5", item.Size);
-			o.PutByte("6", item.Upgrade);
-			o.PutByte("7", item.Pos);
-			for (int key = 8; key <= 15; key++)
-			{
-				o.PutShort(key.ToString(), 0);
-			}
-			o.PutInt("16", 0);
 			return o;
 		}
 	}
