@@ -1059,6 +1059,10 @@ public class MultiTownManager : NonCreateSingleton<MultiTownManager> {
 		obj.PutByte("2", (byte)ClientRoomMessage.CLIENT2CLIENT_SPECIAL_ACTION_SKILL_ATK);
 		obj.PutFloat("3", dirY);
 		obj.PutInt("4", skillNumber);
+		Vector3 pos = CharacterManager.Instance.PlayerTransform.localPosition;
+		obj.PutFloat("5", pos.x);
+		obj.PutFloat("6", pos.z);
+		obj.PutFloat("7", pos.y);
 		
 		Protocol.REQUEST_TOWN_ROOM_ALLSEND.Send( obj );
 	}
@@ -1077,6 +1081,10 @@ public class MultiTownManager : NonCreateSingleton<MultiTownManager> {
 		obj.PutByte("4", attackKey);
 		obj.PutByte("5", ComboIndex);
 		obj.PutByte("6", ComboNumber);
+		Vector3 pos = CharacterManager.Instance.PlayerTransform.localPosition;
+		obj.PutFloat("7", pos.x);
+		obj.PutFloat("8", pos.z);
+		obj.PutFloat("9", pos.y);
 		
 		Protocol.REQUEST_TOWN_ROOM_ALLSEND.Send( obj );
 	}
@@ -1092,8 +1100,8 @@ public class MultiTownManager : NonCreateSingleton<MultiTownManager> {
 		int skillNumber = sfsobject.GetInt("4");
 		float duration = sfsobject.GetFloat("5");
 		float speed = sfsobject.GetFloat("6");
-		// Duration, speed and delay are read from the incoming packet, but SendSkillAttack writes
-		// only keys 3 and 4.
+		// Keys 5 to 7 are where the attacker stood (x, z, y, as in the dungeon's attacks), read
+		// here under the dash's names and handed on as the position.
 		float delay = 0;
 		
 		delay = sfsobject.GetFloat("7");

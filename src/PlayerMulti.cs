@@ -106,7 +106,8 @@ public class PlayerMulti : MonoBehaviour
                 return;
         }
 
-        if (playerAnimation != null && (playerAnimation.IsCantMoveStatus || playerAnimation.IsDash() || playerAnimation.AttackCheckMovement()))
+        // Until its model is made (a moment after it arrives) nothing holds the character back.
+        if (playerAnimation != null && GetComponentInChildren<Animation>() != null && (playerAnimation.IsCantMoveStatus || playerAnimation.IsDash() || playerAnimation.AttackCheckMovement()))
             return;
 
         Vector3 target = currentMove.Position;

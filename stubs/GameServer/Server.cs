@@ -314,7 +314,7 @@ namespace GameServer
 			WriteLog(session.User.Name + " joined room " + room.Name);
 		}
 
-		/// <summary>Takes the session out of the room: USER_EXIT_ROOM to everyone who was there, itself included.</summary>
+		/// <summary>Takes the session out of the room: USER_EXIT_ROOM to everyone who was there, itself included; then the room's Left runs.</summary>
 		public void LeaveRoom(Session session, ServerRoom room)
 		{
 			SFSObject exit = SFSObject.NewInstance();
@@ -326,6 +326,7 @@ namespace GameServer
 			}
 			room.Members.Remove(session);
 			session.Rooms.Remove(room);
+			if (room.Left != null) room.Left(session);
 			if (room.Members.Count == 0 && room.RemoveWhenEmpty)
 			{
 				state.Rooms.Remove(room.Id);

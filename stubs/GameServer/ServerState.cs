@@ -94,6 +94,8 @@ namespace GameServer
 		public int MaxUsers { get; set; }
 		public bool RemoveWhenEmpty { get; set; }
 		public List<Session> Members { get; private set; }
+		/// <summary>Runs after a member has left (by request, logout or a closed connection).</summary>
+		public Action<Session> Left { get; set; }
 
 		/// <summary>The room as the client sees it, with its users.</summary>
 		public Room ToClientRoom()

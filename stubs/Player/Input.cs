@@ -1,5 +1,6 @@
-// The device's input for the player: a click reaches the object the way a touch does, and typed
-// text goes into the object's input field.
+// The device's input for the player: a click reaches the object the way a touch does, typed text
+// goes into the object's input field, a drag holds a finger on an object and moves it, and a touch
+// on a 3D object taps the screen where the main camera sees it.
 using System;
 using UnityEngine;
 
@@ -23,6 +24,28 @@ namespace Player
 			if (input == null) { Console.WriteLine("no input field at " + path); return; }
 			input.value = input.Validate(text);
 			input.Submit();
+		}
+
+		/// <summary>Presses the object at the path, drags the finger by (dx, dy) pixels, holds it while the frames run and lets go.</summary>
+		public static void Drag(string path, Vector2 delta, Action hold)
+		{
+			GameObject go = GameObject.Find(path);
+			if (go == null || !go.activeInHierarchy) { Console.WriteLine("the touch does not reach " + path); return; }
+			UICamera.Notify(go, "OnPress", true);
+			UICamera.Notify(go, "OnDrag", delta);
+			hold();
+			UICamera.Notify(go, "OnPress", false);
+		}
+
+		/// <summary>Touches the 3D object at the path: a tap on the screen at the middle of its collider (or its place), as the main camera sees it.</summary>
+		public static void Touch(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			Camera camera = Camera.main;
+			if (go == null || camera == null) { Console.WriteLine("no object or no camera to touch " + path); return; }
+			Collider collider = go.GetComponent<Collider>();
+			Vector3 point = camera.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
+			UnityEngine.StandIn.Touches.Tap(new Vector2(point.x, point.y));
 		}
 	}
 }

@@ -19,7 +19,8 @@ namespace Player
 				("LoadingManager", new[] { "Script.GameSystem.Manager.LoadingManager" })),
 			// The managers that live across scenes, on one root that NetworkManager and LoginManager
 			// keep (SaveDataManager, CharacterManager and SoundManager drop a second copy's whole root).
-			// OptionManager is here again, as the first scene's copy goes with it. The data managers
+			// OptionManager is here again, as the first scene's copy goes with it. The chat and the
+			// town rooms are switched on (IsActive), as set on them in the editor. The data managers
 			// queue their table readers in Awake; NetworkManager.Start opens the title.
 			new SceneDef("ManagerLoading",
 				("Managers", new[]
@@ -57,8 +58,8 @@ namespace Player
 					"PushNotification",
 					"InAppPurchaseManager",
 					"PurchaseManager",
-					"ChattingManager",
-					"MultiTownManager",
+					"ChattingManager {\"IsActive\": true}",
+					"MultiTownManager {\"IsActive\": true}",
 					"MultiDungeonManager",
 					"Script.GameSystem.Manager.InventoryManager",
 					"Script.GameSystem.Manager.SkillManager",

@@ -9,7 +9,7 @@ using System.Reflection;
 
 namespace UnityEngine.StandIn
 {
-	/// <summary>One scene of the host's table: its root objects and the scripts each carries.</summary>
+	/// <summary>One scene of the host's table: its root objects and the scripts each carries (a script name may be followed by its field values as a JSON object).</summary>
 	public sealed class SceneDef
 	{
 		public readonly string Name;
@@ -65,6 +65,7 @@ namespace UnityEngine.StandIn
 			PhysicsWorld.Reset();
 			GuiInput.Reset();
 			Keys.Reset();
+			Touches.Reset();
 		}
 
 		internal static void AddRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
@@ -249,6 +250,7 @@ namespace UnityEngine.StandIn
 			foreach (MonoBehaviour mb in ActiveBehaviours().ToArray()) if (Live(mb)) Call(mb, "FixedUpdate");
 			PhysicsWorld.Step();
 			Keys.BeginFrame();
+			Touches.BeginFrame();
 			foreach (MonoBehaviour mb in ActiveBehaviours().ToArray()) if (Live(mb)) { StartIfNeeded(mb); Call(mb, "Update"); }
 			foreach (MonoBehaviour mb in ActiveBehaviours().ToArray()) RunInvokes(mb);
 			foreach (MonoBehaviour mb in CoroutineOwners()) StepCoroutines(mb, false);
@@ -354,8 +356,11 @@ namespace UnityEngine.StandIn
 				if (RootTags.TryGetValue(root.name, out string tag)) go.tag = tag;
 				foreach (string script in root.scripts)
 				{
-					Type t = FindType(script) ?? throw new ArgumentException("Script " + script + " of scene " + name + " not found.");
-					go.AddComponent(t);
+					// "Type {json}": the script with field values set on it in the editor, given as a view gives them.
+					string[] parts = script.Split(' ', 2);
+					Type t = FindType(parts[0]) ?? throw new ArgumentException("Script " + script + " of scene " + name + " not found.");
+					Component c = go.AddComponent(t);
+					if (parts.Length > 1) Views.SetFields(c, parts[1]);
 				}
 				built.Add(go);
 			}

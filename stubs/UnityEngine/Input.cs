@@ -1,5 +1,6 @@
-// Plain stand-in for Unity's Input: a desktop with no touch screen and no pointer moves. Keys are
-// down only when the host presses them through UnityEngine.StandIn.Keys.Press.
+// Plain stand-in for Unity's Input: a desktop with no pointer moves. Keys are down only when the host
+// presses them through UnityEngine.StandIn.Keys.Press; a touch on the screen only when the host taps
+// through UnityEngine.StandIn.Touches.Tap.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -31,9 +32,9 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		public static int touchCount { get { return Touches.Current.Length; } }
+		public static Touch[] touches { get { return (Touch[])Touches.Current.Clone(); } }
+		public static Touch GetTouch(int index) { if (index < 0 || index >= Touches.Current.Length) throw new ArgumentException("Index out of bounds."); return Touches.Current[index]; }
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static bool touchSupported { get { return false; } }
 		public static bool mousePresent { get { return true; } }
@@ -65,6 +66,31 @@ namespace UnityEngine
 
 namespace UnityEngine.StandIn
 {
+	/// <summary>The host's touch screen: Tap puts one finger down at a screen point for the next frame (as the left mouse button, the way Unity reports a touch to the mouse calls).</summary>
+	public static class Touches
+	{
+		static readonly Touch[] none = new Touch[0];
+		static Vector2? pending;
+
+		internal static Touch[] Current { get; private set; } = none;
+
+		public static void Tap(Vector2 screenPoint)
+		{
+			lock (none) pending = screenPoint;
+			Keys.Press(KeyCode.Mouse0);
+		}
+
+		internal static void BeginFrame()
+		{
+			lock (none)
+			{
+				Current = pending.HasValue ? new[] { new Touch { position = pending.Value, phase = TouchPhase.Began, tapCount = 1 } } : none;
+				pending = null;
+			}
+		}
+		internal static void Reset() { lock (none) pending = null; Current = none; }
+	}
+
 	/// <summary>The host's keyboard: Press makes a key down for the next frame (and up the frame after).</summary>
 	public static class Keys
 	{
