@@ -511,6 +511,7 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 		saveData.FriendPoint = sfsObject.GetInt("3");
 		saveData.CharacterSlot = sfsObject.GetByte("4");
 		saveData.StorageCount = sfsObject.GetInt("5");
+		InventoryManager.Instance.StorageCount = saveData.StorageCount;
 		saveData.DailyFriendPointCount = sfsObject.GetByte("6");
 		// The battle and town controls are made once the account has entered: hidden on the
 		// character screen, set up for the chosen character and shown by their own code in the town.
