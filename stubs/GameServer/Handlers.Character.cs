@@ -169,8 +169,9 @@ namespace GameServer
 
 		/// <summary>
 		/// Request "1" character id. Reply "1" the character (DCharInfo), "2" its items (DCharItem),
-		/// "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials finished). The
-		/// session plays that character from now on.
+		/// "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials finished), "9" and
+		/// "10" whether the sale booth and the event shop are open. The session plays that character
+		/// from now on.
 		/// </summary>
 		public ISFSObject JoinGameMap(Session session, ISFSObject request)
 		{
@@ -192,6 +193,8 @@ namespace GameServer
 			SFSObject ext = SFSObject.NewInstance();
 			ext.PutInt("3", character.Tutorial);
 			reply.PutSFSObject("5", ext);
+			reply.PutByte("9", state.SaleBoothOpen ? (byte)1 : (byte)0);
+			reply.PutByte("10", state.SaleEventOpen ? (byte)1 : (byte)0);
 			return reply;
 		}
 
@@ -258,9 +261,9 @@ namespace GameServer
 			o.PutInt("23", 0);
 			o.PutInt("24", 0);
 			o.PutUtfString("25", string.Empty);
-			o.PutShort("26", 0);
-			o.PutInt("27", 0);
-			o.PutLong("28", 0);
+			o.PutShort("26", c.SeasonNo);
+			o.PutInt("27", c.SeasonSetId);
+			o.PutLong("28", c.SeasonExpire);
 			o.PutInt("29", 0);
 			o.PutShort("30", 0);
 			o.PutByte("31", 0);
