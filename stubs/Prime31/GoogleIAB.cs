@@ -53,6 +53,17 @@ public static class GoogleIABManager
 	internal static void ConsumePurchaseFailed(string error) { Later(() => consumePurchaseFailedEvent?.Invoke(error)); }
 
 	static void Later(Action action) { MainThreadDispatcher.Post(action); }
+
+	/// <summary>Forgets the listeners, as a new run of the game starts with none (a test's fresh engine).</summary>
+	internal static void Reset()
+	{
+		queryInventorySucceededEvent = null;
+		queryInventoryFailedEvent = null;
+		purchaseSucceededEvent = null;
+		purchaseFailedEvent = null;
+		consumePurchaseSucceededEvent = null;
+		consumePurchaseFailedEvent = null;
+	}
 }
 
 public static class GoogleIAB
@@ -73,6 +84,16 @@ public static class GoogleIAB
 	internal static bool PaymentsApproved { get; set; }
 
 	internal static bool AutoVerifySignatures { get { return autoVerifySignatures; } }
+
+	/// <summary>A store as a new run of the game finds it: not set up, nothing owned, payments declined, no listeners.</summary>
+	internal static void Reset()
+	{
+		initialized = false;
+		autoVerifySignatures = true;
+		PaymentsApproved = false;
+		owned.Clear();
+		GoogleIABManager.Reset();
+	}
 
 	public static void init(string publicKey)
 	{

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Gives each test a fresh stand-in engine with the player's scene table and its own data folder.</summary>
+	/// <summary>Gives each test a fresh stand-in engine and billing stand-in, with the player's scene table and its own data folder.</summary>
 	public abstract class EngineTest : IDisposable
 	{
 		protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
@@ -15,6 +15,7 @@ namespace Game.Tests
 		protected EngineTest()
 		{
 			Engine.Reset();
+			GoogleIAB.Reset();
 			Settings.DataFolder = DataFolder;
 			UnityEngine.Debug.ShowLogs = false;
 			// GAME_TEST_LOG=<file> keeps the game's log lines of the tests in that file.

@@ -1,6 +1,8 @@
 using System.Linq;
+using Script.GameSystem.Manager;
 using GameServer;
 using Script.UI.CashShop;
+using Script.UI.SaleBooth;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -15,10 +17,16 @@ namespace Game.Tests
 		const string Slots = Shop + "/CashShopSellWindow/ScrollView/Grid/";
 
 		/// <summary>The town's shop button opens the cash shop on its diamond page.</summary>
-		void openShop()
+		ServerCharacter town(string accountName, string name, System.Action<ServerCharacter> setUp = null)
 		{
+			ServerCharacter character = toTown(accountName, name, setUp: setUp);
 			// TODO: FRIEND_LIST has no handler yet; its FAIL box is closed until the friends' handlers land.
 			if (active(MessageBoxPath + "/BtnOK")) click(MessageBoxPath + "/BtnOK");
+			return character;
+		}
+
+		void openShop()
+		{
 			click("UI Root/Town UI/TownWindow/Quick/btnCashShop");
 			Assert.True(waitUntil(() => CashShopUIManager.IsCreated && label(Slots + "Slot/LabelName") == "60 Diamonds"));
 		}
@@ -32,7 +40,7 @@ namespace Game.Tests
 		[Fact]
 		public void BuyingAShopItemTakesThePriceAndGivesTheItem()
 		{
-			ServerCharacter sam = toTown("shopper", "Sam", setUp: c => c.Gold = 1000);
+			ServerCharacter sam = town("shopper", "Sam", setUp: c => c.Gold = 1000);
 			openShop();
 			openTab("Consumable", "HP Potion x10");
 
@@ -59,6 +67,170 @@ namespace Game.Tests
 				Assert.Equal(10, account("shopper").Dia);
 			}
 			Assert.Equal(10, SaveDataManager.Instance.SaveData.Dia);
+		}
+
+		[Fact]
+		public void ADiamondPurchaseIsRefusedUnpaidAndCreditedOnceTheStoreApprovesIt()
+		{
+			town("payer", "Pat");
+			openShop();
+
+			// The store stand-in answers unpaid: the screen says the purchase did not go through.
+			Assert.Equal("USD $0.99", label(Slots + "Slot/LabelCost"));
+			click(Slots + "Slot");
+			Assert.True(waitUntil(() => active("UI Root/Notice UI")));
+			Assert.Equal("The purchase was cancelled.", label("UI Root/Notice UI/Label"));
+			Assert.Equal(0, account("payer").Dia);
+
+			// Only the test's own approval pays: the server checks the receipt and credits the diamonds.
+			GoogleIAB.PaymentsApproved = true;
+			click(Slots + "Slot");
+			Assert.True(waitUntil(() => SaveDataManager.Instance.SaveData.Dia == 60));
+			Assert.Equal(60, account("payer").Dia);
+		}
+
+		[Fact]
+		public void TheSeasonCostumeSellsThroughTheStoreOnceAndTheCharacterWearsItsSeason()
+		{
+			ServerCharacter eve = town("eventer", "Eve");
+			const string Sale = "UI Root/SaleEvent UI/SaleEventWindow";
+			click("UI Root/Town UI/TownWindow/BtnEvent");
+			Assert.True(waitUntil(() => label(Sale + "/LabelItemName") == "Basic Male Outfit"));
+			Assert.Equal("USD $9.99", label(Sale + "/LabelPrice"));
+
+			click(Sale + "/BtnBuy");
+			Assert.True(waitUntil(() => active("UI Root/Notice UI")));
+			Assert.Equal(0, eve.SeasonNo);
+
+			GoogleIAB.PaymentsApproved = true;
+			click(Sale + "/BtnBuy");
+			Assert.True(waitUntil(() => CharacterManager.Instance.m_FriendData.SeasonNo == 1));
+			Assert.Equal("Season Outfit is yours for this season.", label("UI Root/TouchNotice UI/DescriptionNotice/LabelDescription"));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(1, eve.SeasonNo);
+				Assert.Equal(2, eve.SeasonSetId);
+			}
+		}
+
+		[Fact]
+		public void TheSaleBoothSellsItsListForGoldUpToEachSalesLimit()
+		{
+			ServerCharacter bo = town("boother", "Bo", setUp: c => c.Gold = 1000);
+			const string Booth = "UI Root/SaleBooth UI/SaleBoothSellWindow";
+			// Nothing in the game's code opens the booth yet (see the notes): it opens as its opener would.
+			SaleBoothUIManager.CreateUI();
+			Assert.True(waitUntil(() => active(Booth + "/SaleCard1") && label(Booth + "/SaleCard1/LabelCost") == "50"));
+			Assert.False(active(Booth + "/SaleCard2"));
+
+			click(Booth + "/SaleCard1/BtnBuy");
+			Assert.Equal("50", label(MessageBoxPath + "/Cost/LabelCost"));
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold == 950));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(5, bo.Items.Single(i => i.ItemId == 280001).Size);
+				Assert.Equal(1, bo.EventSalesBought[1]);
+			}
+		}
+
+		[Fact]
+		public void NewLooksBoughtForDiamondsChangeTheCharacter()
+		{
+			ServerCharacter lu = town("looker", "Lu", setUp: c => account("looker").Dia = 500);
+			const string Beauty = Shop + "/BeautyWindow";
+			const string Rows = Beauty + "/ScrollView/WrapContent/";
+			openShop();
+			click(Tabs + "TabBeauty");
+			// The faces of the character's gender; the one it has is locked.
+			Assert.True(waitUntil(() => active(Beauty) && active(Rows + "Row1")));
+			Assert.True(active(Rows + "Row0/Lock"));
+			click(Rows + "Row1/Button");
+			Assert.Equal("Bright Face", label(Beauty + "/Face/LabelItemName"));
+			click(Shop + "/CashShopTabWindow/DetailTab/Detail03");
+			Assert.True(waitUntil(() => active(Rows + "Row1") && !active(Rows + "Row2")));
+			click(Rows + "Row0/Button");
+			Assert.Equal("200", label(Beauty + "/BtnBuy/Label"));
+
+			click(Beauty + "/BtnBuy");
+			Assert.True(active(Shop + "/BeautyBuyWindow"));
+			Assert.Equal("200", label(Shop + "/BeautyBuyWindow/LabelTotalPrice"));
+			click(Shop + "/BeautyBuyWindow/BtnOK");
+			Assert.True(waitUntil(() => SaveDataManager.Instance.SaveData.Dia == 300));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(300, account("looker").Dia);
+				Assert.Equal(410003, lu.Face);
+				Assert.Equal(3, lu.HairColor);
+			}
+			// The character is made again with its new looks.
+			FriendData me = CharacterManager.Instance.Player.GetComponent<FriendData>();
+			Assert.Equal(410003, me.Face);
+			Assert.Equal(3, me.HairColor);
+		}
+
+		[Fact]
+		public void NotEnoughGoldOrDiamondsIsRefused()
+		{
+			ServerCharacter al = town("poor", "Al", setUp: c => { c.Gold = 50; account("poor").Dia = 100; });
+			openShop();
+
+			// The client sees the gold is short and offers the gold page instead of buying.
+			openTab("Consumable", "HP Potion x10");
+			click(Slots + "Slot");
+			Assert.Equal("Not enough Gold. Go to the shop?", label(MessageBoxPath + "/LabelDesc"));
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => label(Slots + "Slot/LabelName") == "10,000 Gold"));
+
+			// Diamonds spent elsewhere since: the server refuses what the client thought it could pay.
+			lock (server.State.Sync) account("poor").Dia = 0;
+			openTab("Costume", "Basic Male Outfit");
+			click(Slots + "Slot");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
+			Assert.Equal("You do not have enough diamonds.", label(MessageBoxPath + "/LabelDesc"));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(50, al.Gold);
+				Assert.DoesNotContain(al.Items, i => i.ItemId == 280001 || i.ItemId == 400118);
+			}
+		}
+
+		[Fact]
+		public void AStoreReceiptIsCreditedOnceAndOnlyForItsProduct()
+		{
+			town("replayer", "Ray");
+			openShop();
+			GooglePurchase paid = null;
+			GoogleIABManager.purchaseSucceededEvent += p => paid = p;
+			GoogleIAB.PaymentsApproved = true;
+			click(Slots + "Slot");
+			Assert.True(waitUntil(() => SaveDataManager.Instance.SaveData.Dia == 60));
+			click(MessageBoxPath + "/BtnOK");
+
+			// The same receipt again, as a purchase left pending is sent again on the next start.
+			PurchaseManager.Instance.SendBuyShopItem(new IAPPurchaseInfo(true, paid.productId, paid.originalJson, paid.signature) { ShopIndex = 1 });
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
+			Assert.Equal("This purchase has already been received.", label(MessageBoxPath + "/LabelDesc"));
+			click(MessageBoxPath + "/BtnOK");
+			// A receipt of the cheap goods offered for the dear ones.
+			PurchaseManager.Instance.SendBuyShopItem(new IAPPurchaseInfo(true, "dia_330", paid.originalJson, paid.signature) { ShopIndex = 2 });
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
+			Assert.Equal(60, account("replayer").Dia);
+		}
+
+		[Fact]
+		public void TheEventShopsStayClosedWhenTheServerSaysSo()
+		{
+			server.State.SaleEventOpen = false;
+			server.State.SaleBoothOpen = false;
+			town("late", "Lee");
+			Assert.False(active("UI Root/Town UI/TownWindow/BtnEvent"));
+
+			SaleBoothUIManager.CreateUI();
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
+			click(MessageBoxPath + "/BtnOK");
+			Assert.True(waitUntil(() => !SaleBoothUIManager.IsCreated));
 		}
 	}
 }

@@ -43,6 +43,16 @@ namespace Script.UI.Base
         /// </summary>
         public static void CreateUI(Action<T> onCreate = null)
         {
+            // A singleton screen that is open already is handed over as it is, not opened twice
+            // (e.g. the shop asked for from within the shop).
+            T open = UIManagerSingleton.GetInstance(typeof(T)) as T;
+            if (open != null)
+            {
+                if (onCreate != null)
+                    onCreate(open);
+                return;
+            }
+
             UIType type = thisType;
             if (type == null)
             {

@@ -5,7 +5,8 @@ using UnityEngine;
 namespace Script.UI.Common
 {
     /// <summary>
-    /// One shop item in a row: its icon, name and price; a click on it buys it.
+    /// One shop item in a row: its icon, name and price (in money for goods bought in the store); a
+    /// click on it buys it.
     /// </summary>
     public class UIShopItemSlot : FindComponent
     {
@@ -37,7 +38,7 @@ namespace Script.UI.Common
             if (labelName != null)
                 labelName.text = shopItem.Name;
             if (labelCost != null)
-                labelCost.text = shopItem.cost.ToString();
+                labelCost.text = shopItem.usd > 0 ? "USD $" + shopItem.usd : shopItem.cost.ToString();
             if (spriteCoin != null)
                 spriteCoin.spriteName = shopItem.cost_type.GetSpriteName();
         }
