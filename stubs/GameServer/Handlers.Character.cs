@@ -169,8 +169,9 @@ namespace GameServer
 
 		/// <summary>
 		/// Request "1" character id. Reply "1" the character (DCharInfo), "2" its items (DCharItem),
-		/// "3" its skill levels, "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials finished). The
-		/// session plays that character from now on; the account's daily counts are pushed.
+		/// "3" its skill levels, "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials
+		/// finished), "9" and "10" whether the sale booth and the event shop are open. The session plays
+		/// that character from now on; the account's daily counts are pushed.
 		/// </summary>
 		public ISFSObject JoinGameMap(Session session, ISFSObject request)
 		{
@@ -194,6 +195,8 @@ namespace GameServer
 			ext.PutInt("3", character.Tutorial);
 			reply.PutSFSObject("5", ext);
 			pushDailyCalc(session);
+			reply.PutByte("9", state.SaleBoothOpen ? (byte)1 : (byte)0);
+			reply.PutByte("10", state.SaleEventOpen ? (byte)1 : (byte)0);
 			return reply;
 		}
 
@@ -260,9 +263,9 @@ namespace GameServer
 			o.PutInt("23", c.SkillSlots[3]);
 			o.PutInt("24", c.GuildId);
 			o.PutUtfString("25", c.GuildName ?? string.Empty);
-			o.PutShort("26", 0);
-			o.PutInt("27", 0);
-			o.PutLong("28", 0);
+			o.PutShort("26", c.SeasonNo);
+			o.PutInt("27", c.SeasonSetId);
+			o.PutLong("28", c.SeasonExpire);
 			o.PutInt("29", 0);
 			o.PutShort("30", 0);
 			o.PutByte("31", 0);
