@@ -1,6 +1,8 @@
 using System.Linq;
 using GameServer;
+using Script.UI.Common;
 using Sfs2X.Entities.Data;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -123,6 +125,29 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => !active(Row0)));
 			Assert.Empty(server.State.FriendRequests);
 			Assert.Empty(aldo.Friends);
+		}
+	
+		[Fact]
+		public void AFriendsProfileShowsHerEquipmentAndStatus()
+		{
+			ServerCharacter bea = seedCharacter("bea", "Bea", 2, 2);
+			ServerCharacter aldo = toTown("aldo", "Aldo");
+			lock (server.State.Sync)
+			{
+				bea.Level = 7;
+				aldo.Friends.Add(bea);
+				bea.Friends.Add(aldo);
+			}
+			openFriends();
+			Assert.True(waitUntil(() => active(Row0 + "/BtnView")));
+			click(Row0 + "/BtnView");
+
+			const string Info = "UI Root/CharacterInformation UI/CharacterInformationWindow";
+			Assert.True(waitUntil(() => active(Info)));
+			Assert.Equal("[fe8713]Lv.7 Warrior[-] Bea", label(Info + "/LabelBasicCharInfo"));
+			var weapon = GameObject.Find(Info + "/slotBag/WEAPON").GetComponent<UIItemSlot>();
+			Assert.Equal(server.State.StartingWeapon[2], weapon.ItemInfo.item_id);
+			Assert.StartsWith("[c]", label(Info + "/SimpleStatus/LabelStr"));
 		}
 	}
 }
