@@ -147,6 +147,58 @@ public class UICamera : MonoBehaviour
 		return true;
 	}
 
+	/// <summary>
+	/// Plays one drag from an object onto another as the device delivers it: OnPress(true) and OnDragStart on the
+	/// first, OnDrag as the touch moves to the second, OnDragOver and OnDrop(first) on the second, then OnDragEnd and
+	/// OnPress(false) on the first (no click). False when the touch cannot reach the first or the camera takes no touches.
+	/// </summary>
+	public static bool Drag(GameObject from, GameObject to)
+	{
+		if (from == null || to == null || !from.activeInHierarchy || !IsTouchable(from)) return false;
+		UICamera cam = eventHandler;
+		if (cam != null && !cam.useTouch) return false;
+
+		UICamera prevCurrent = current;
+		Camera prevCamera = currentCamera;
+		MouseOrTouch prevTouch = currentTouch;
+		int prevID = currentTouchID;
+
+		var touch = new MouseOrTouch();
+		touch.pos = touch.lastPos = ScreenPoint(from);
+		touch.current = touch.last = touch.pressed = touch.dragged = from;
+		touch.pressedCam = cam != null ? cam.cachedCamera : null;
+		touch.pressTime = Time.unscaledTime;
+		touch.pressStarted = true;
+
+		current = cam;
+		currentCamera = touch.pressedCam;
+		currentTouch = touch;
+		currentTouchID = 0;
+		try
+		{
+			Notify(from, "OnPress", true);
+			touch.touchBegan = false;
+			touch.dragStarted = true;
+			Notify(from, "OnDragStart", null);
+			touch.pos = ScreenPoint(to);
+			touch.delta = touch.totalDelta = touch.pos - touch.lastPos;
+			Notify(from, "OnDrag", touch.delta);
+			touch.current = to;
+			Notify(to, "OnDragOver", from);
+			Notify(to, "OnDrop", from);
+			Notify(from, "OnDragEnd", null);
+			Notify(from, "OnPress", false);
+		}
+		finally
+		{
+			current = prevCurrent;
+			currentCamera = prevCamera;
+			currentTouch = prevTouch;
+			currentTouchID = prevID;
+		}
+		return true;
+	}
+
 	/// <summary>A touch reaches an object through its collider; an object with none counts as touchable, unless a button on it is switched off.</summary>
 	static bool IsTouchable(GameObject go)
 	{

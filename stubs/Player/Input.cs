@@ -15,6 +15,14 @@ namespace Player
 			if (!UICamera.Tap(go)) Console.WriteLine("the touch does not reach " + path);
 		}
 
+		/// <summary>Presses the first object, drags the touch onto the second and lets go there.</summary>
+		public static void Drag(string from, string to)
+		{
+			GameObject a = GameObject.Find(from), b = GameObject.Find(to);
+			if (a == null || b == null) { Console.WriteLine("no object at " + (a == null ? from : to)); return; }
+			if (!UICamera.Drag(a, b)) Console.WriteLine("the touch does not reach " + from);
+		}
+
 		/// <summary>Types the text into the input field at the path and submits it.</summary>
 		public static void Type(string path, string text)
 		{

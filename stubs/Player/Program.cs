@@ -73,6 +73,13 @@ namespace Player
 					Input.Click(line.Substring(line.IndexOf(' ') + 1).Trim());
 					Run(SettleFrames);
 					return true;
+				case "drag":
+					// Paths with spaces are written in quotes: drag "UI Root/A" "UI Root/B"
+					string[] paths = Paths(line.Substring(4));
+					if (paths.Length != 2) break;
+					Input.Drag(paths[0], paths[1]);
+					Run(SettleFrames);
+					return true;
 				case "type":
 					// A path with spaces is written in quotes: type "UI Root/Box/Input" text
 					string rest = line.Substring(line.IndexOf(' ') + 1).TrimStart();
@@ -83,8 +90,24 @@ namespace Player
 					Run(SettleFrames);
 					return true;
 			}
-			Console.WriteLine("commands: click <path>, type <path> <text> (a path with spaces in quotes), frames <n>, tree, quit");
+			Console.WriteLine("commands: click <path>, type <path> <text>, drag <path> <path> (a path with spaces in quotes), frames <n>, tree, quit");
 			return true;
+		}
+
+		/// <summary>The paths written one after another, each in quotes or a single word.</summary>
+		static string[] Paths(string text)
+		{
+			var paths = new List<string>();
+			text = text.Trim();
+			while (text.Length > 0)
+			{
+				bool quoted = text.StartsWith("\"");
+				int end = quoted ? text.IndexOf('"', 1) : text.IndexOf(' ');
+				if (end < 0) end = text.Length;
+				paths.Add(quoted ? text.Substring(1, end - 1) : text.Substring(0, end));
+				text = text.Substring(Math.Min(text.Length, end + 1)).Trim();
+			}
+			return paths.ToArray();
 		}
 
 		/// <summary>Runs frames at most one a millisecond, so that what the game waits for (the server's replies) arrives in between.</summary>
