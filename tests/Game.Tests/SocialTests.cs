@@ -149,5 +149,95 @@ namespace Game.Tests
 			Assert.Equal(server.State.StartingWeapon[2], weapon.ItemInfo.item_id);
 			Assert.StartsWith("[c]", label(Info + "/SimpleStatus/LabelStr"));
 		}
+	
+		const string Mail = "UI Root/MailBox UI";
+		const string Gift0 = Mail + "/GiftListWindow/List/WrapContent/Cell0";
+		const string Letter0 = Mail + "/LetterListWindow/List/WrapContent/Cell0";
+		const string ReadWrite = Mail + "/ReadWriteWindow";
+
+		/// <summary>Bea writes to Aldo from her own account.</summary>
+		static void write(OtherPlayer from, ServerCharacter to, string text)
+		{
+			SFSObject letter = SFSObject.NewInstance();
+			letter.PutInt("1", to.UserId);
+			letter.PutInt("2", to.Id);
+			letter.PutUtfString("3", text);
+			Assert.Equal(Handlers.SUCCESS, from.Send(Handlers.LETTER_SEND, letter).GetByte("0"));
+		}
+
+		[Fact]
+		public void AGiftIsClaimedAndLettersGoBothWays()
+		{
+			ServerCharacter bea = seedCharacter("bea", "Bea", 2, 2);
+			ServerCharacter aldo = toTown("aldo", "Aldo", setUp: (c, a) =>
+				a.Gifts.Add(new MailGift { Seq = server.State.NextMailSeq(), Contents = "A welcome gift", GiftType = Handlers.GIFT_GOLD, Count = 500 }));
+			using (var other = new OtherPlayer(server, bea))
+			{
+				write(other, aldo, "Hello Aldo");
+
+				// The gift tab lists the gift; claiming it gives its gold.
+				click("UI Root/Town UI/TownWindow/BtnMail");
+				Assert.True(waitUntil(() => active(Gift0) && label(Gift0 + "/LabelDescription") == "A welcome gift"));
+				click(Gift0 + "/BtnReceive");
+				Assert.True(waitUntil(() => !active(Gift0)));
+				Assert.Equal(500, aldo.Gold);
+				Assert.Equal(500, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+
+				// Bea's letter is in the letter tab; Aldo reads it and answers.
+				click(Mail + "/Tab/TabLetter");
+				Assert.True(waitUntil(() => active(Letter0) && label(Letter0 + "/LabelCharName") == "Bea"));
+				Assert.True(active(Letter0 + "/IconNew"));
+				click(Letter0 + "/BtnRead");
+				Assert.True(waitUntil(() => active(ReadWrite) && label(ReadWrite + "/LabelContent") == "Hello Aldo"));
+				Assert.True(waitUntil(() => !active(Letter0 + "/IconNew")));
+				click(ReadWrite + "/BtnReply");
+				type(ReadWrite + "/InputContent", "Hello Bea");
+				click(ReadWrite + "/BtnSend");
+				ISFSArray letters = null;
+				Assert.True(waitUntil(() => (letters = listLetters(other)).Count == 1));
+				Assert.Equal("Aldo", letters.GetSFSObject(0).GetUtfString("4"));
+				Assert.Equal("Hello Bea", letters.GetSFSObject(0).GetUtfString("5"));
+
+				// Read, the letter without a gift can be deleted.
+				click(Letter0 + "/BtnDelete");
+				Assert.True(waitUntil(() => !active(Letter0)));
+				Assert.Empty(aldo.Letters);
+			}
+		}
+
+		static ISFSArray listLetters(OtherPlayer player)
+		{
+			SFSObject page = SFSObject.NewInstance();
+			page.PutShort("1", 1);
+			return player.Send(Handlers.LETTER_LIST, page).GetSFSArray("1");
+		}
+
+		[Fact]
+		public void AnAnswerToAGoneCharacterAndAnEmptyGiftBoxGetTheGamesMessages()
+		{
+			ServerCharacter bea = seedCharacter("bea", "Bea", 2, 2);
+			ServerCharacter aldo = toTown("aldo", "Aldo");
+			using (var other = new OtherPlayer(server, bea))
+			{
+				write(other, aldo, "Farewell");
+			}
+			lock (server.State.Sync)
+			{
+				account("bea").Characters.Remove(bea);
+			}
+			click("UI Root/Town UI/TownWindow/BtnMail");
+			click(Mail + "/GiftListWindow/BtnReceiveAll");
+			Assert.True(waitUntil(() => active("UI Root/TouchNotice UI/DescriptionNotice")));
+			Assert.Equal("There is no mail.", label("UI Root/TouchNotice UI/DescriptionNotice/LabelDescription"));
+
+			click(Mail + "/Tab/TabLetter");
+			Assert.True(waitUntil(() => active(Letter0 + "/BtnRead")));
+			click(Letter0 + "/BtnRead");
+			click(ReadWrite + "/BtnReply");
+			type(ReadWrite + "/InputContent", "Are you there?");
+			click(ReadWrite + "/BtnSend");
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
+			Assert.Equal("[c][FF0000]The request failed.[-]", label(MessageBoxPath + "/LabelDesc"));
+		}
 	}
 }
