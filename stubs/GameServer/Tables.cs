@@ -1,7 +1,8 @@
-// Plain stand-in for the game's SmartFox server: the game's shipped tables (Resources/Data/DB, tab
-// separated, the first line names the columns), read once, for the values replies take from them.
+// Plain stand-in for the game's SmartFox server: the shipped tables its replies read
+// (Resources/Data/DB/<name>.txt, tab-separated, the first line naming the columns), read once each.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine.StandIn;
 
@@ -9,41 +10,61 @@ namespace GameServer
 {
 	public static class Tables
 	{
-		private static readonly Dictionary<string, List<Dictionary<string, string>>> read = new Dictionary<string, List<Dictionary<string, string>>>();
+		private static readonly Dictionary<string, List<Dictionary<string, string>>> tables = new Dictionary<string, List<Dictionary<string, string>>>();
 
-		/// <summary>The rows of the table (e.g. "SkillData"), each by column name.</summary>
+		/// <summary>The rows of a table, each by column name; none when the table is not shipped.</summary>
 		public static List<Dictionary<string, string>> Rows(string table)
 		{
-			lock (read)
+			lock (tables)
 			{
 				List<Dictionary<string, string>> rows;
-				if (read.TryGetValue(table, out rows)) return rows;
+				if (tables.TryGetValue(table, out rows)) return rows;
 				rows = new List<Dictionary<string, string>>();
-				string[] lines = File.ReadAllLines(Path.Combine(Settings.ResourcesFolder, "Data", "DB", table + ".txt"));
-				string[] columns = lines[0].Split('\t');
-				for (int i = 1; i < lines.Length; i++)
+				string file = Path.Combine(Settings.ResourcesFolder, "Data", "DB", table + ".txt");
+				if (File.Exists(file))
 				{
-					if (lines[i].Trim().Length == 0) continue;
-					string[] cells = lines[i].Split('\t');
-					var row = new Dictionary<string, string>();
-					for (int c = 0; c < columns.Length && c < cells.Length; c++) row[columns[c]] = cells[c];
-					rows.Add(row);
+					string[] lines = File.ReadAllLines(file);
+					string[] columns = lines.Length > 0 ? lines[0].Split('\t') : new string[0];
+					for (int i = 1; i < lines.Length; i++)
+					{
+						if (lines[i].Trim().Length == 0) continue;
+						string[] cells = lines[i].Split('\t');
+						var row = new Dictionary<string, string>();
+						for (int c = 0; c < columns.Length; c++) row[columns[c].Trim()] = c < cells.Length ? cells[c].Trim() : string.Empty;
+						rows.Add(row);
+					}
 				}
-				read[table] = rows;
+				tables[table] = rows;
 				return rows;
 			}
 		}
 
-		/// <summary>The row whose column has the value, or null.</summary>
-		public static Dictionary<string, string> Find(string table, string column, object value)
+		/// <summary>The rows whose column has the value.</summary>
+		public static List<Dictionary<string, string>> Where(string table, string column, object value)
 		{
-			return Rows(table).Find(r => r[column] == Convert.ToString(value));
+			string text = Convert.ToString(value, CultureInfo.InvariantCulture);
+			return Rows(table).FindAll(row => row.TryGetValue(column, out string cell) && cell == text);
 		}
 
-		/// <summary>A basis value (BasisData "data" of that id).</summary>
-		public static int Basis(int id)
+		/// <summary>The first row whose column has the value, or null.</summary>
+		public static Dictionary<string, string> Find(string table, string column, object value)
 		{
-			return int.Parse(Find("BasisData", "id", id)["data"]);
+			List<Dictionary<string, string>> rows = Where(table, column, value);
+			return rows.Count > 0 ? rows[0] : null;
+		}
+
+		/// <summary>A cell as a whole number; 0 when it is empty or missing.</summary>
+		public static int Int(this Dictionary<string, string> row, string column)
+		{
+			string cell;
+			return row != null && row.TryGetValue(column, out cell) && int.TryParse(cell, NumberStyles.Integer, CultureInfo.InvariantCulture, out int value) ? value : 0;
+		}
+
+		/// <summary>A setting of BasisData (id), or of BasisDetailData (id, seq) for the settings with details.</summary>
+		public static int Basis(int id, int seq = -1)
+		{
+			return seq < 0 ? Find("BasisData", "id", id).Int("data")
+				: Rows("BasisDetailData").Find(row => row.Int("id") == id && row.Int("seq") == seq).Int("data");
 		}
 	}
 }
