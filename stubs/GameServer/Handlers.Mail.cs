@@ -1,6 +1,6 @@
 // Plain stand-in for the game's SmartFox server: the mailbox. An account keeps its gifts (from the
 // game, or friend points from friends), a character the letters friends wrote to it. Claiming a
-// gift adds its gold, diamonds or friend points; the replies carry DUserMailGift, DCharLetter,
+// gift gives its item, gold, diamonds or friend points; the replies carry DUserMailGift, DCharLetter,
 // DGiftObject and the changed totals as CharUpdateData reads them.
 using System.Collections.Generic;
 using System.Linq;
@@ -27,7 +27,7 @@ namespace GameServer
 		}
 	}
 
-	/// <summary>A gift in an account's mailbox; its kind is E_GiftType (2 gold, 3 diamonds, 4 friend points).</summary>
+	/// <summary>A gift in an account's mailbox; its kind is E_GiftType (1 item, 2 gold, 3 diamonds, 4 friend points).</summary>
 	public class MailGift
 	{
 		public int Seq;
@@ -73,7 +73,8 @@ namespace GameServer
 		public const string LETTER_GIFT_GET = "59";
 		public const string LETTER_READ = "60";
 
-		/// <summary>E_GiftType values a gift can have here.</summary>
+		/// <summary>E_GiftType values a gift can have.</summary>
+		public const byte GIFT_ITEM = 1;
 		public const byte GIFT_GOLD = 2;
 		public const byte GIFT_DIA = 3;
 		public const byte GIFT_FP = 4;
@@ -123,17 +124,22 @@ namespace GameServer
 		{
 			int seq = request.GetInt("1");
 			MailGift gift = session.Account.Gifts.FirstOrDefault(g => g.Seq == seq);
-			if (gift == null || session.Account.Playing == null)
+			ServerCharacter c = session.Account.Playing;
+			if (gift == null || c == null)
 			{
 				return Fail();
 			}
-			SFSObject update = SFSObject.NewInstance();
+			if (gift.GiftType == GIFT_ITEM && !c.HasRoomFor(gift.Gift))
+			{
+				return Result(INVEN_STORAGE_IS_FULL);
+			}
+			var changes = new ItemChanges(c);
 			SFSArray given = SFSArray.NewInstance();
-			claim(session, gift.GiftType, gift.Gift, gift.Count, update, given);
+			claim(session, gift.GiftType, gift.Gift, gift.Count, changes, given);
 			session.Account.Gifts.Remove(gift);
 			SFSObject reply = Success();
 			reply.PutInt("1", seq);
-			reply.PutSFSObject("2", update);
+			reply.PutSFSObject("2", charUpdate(session, changes));
 			reply.PutSFSArray("3", given);
 			return reply;
 		}
@@ -141,21 +147,27 @@ namespace GameServer
 		/// <summary>Claims every gift. Reply "1" the changed totals, "2" what was given; neither when there was none.</summary>
 		public ISFSObject MailGetAll(Session session, ISFSObject request)
 		{
-			if (session.Account.Playing == null)
+			ServerCharacter c = session.Account.Playing;
+			if (c == null)
 			{
 				return Fail();
 			}
-			SFSObject reply = Success();
-			if (session.Account.Gifts.Count > 0)
+			List<MailGift> gifts = session.Account.Gifts;
+			if (!c.HasRoomFor(gifts.Where(g => g.GiftType == GIFT_ITEM).Select(g => g.Gift).ToArray()))
 			{
-				SFSObject update = SFSObject.NewInstance();
+				return Result(INVEN_STORAGE_IS_FULL);
+			}
+			SFSObject reply = Success();
+			if (gifts.Count > 0)
+			{
+				var changes = new ItemChanges(c);
 				SFSArray given = SFSArray.NewInstance();
-				foreach (MailGift gift in session.Account.Gifts)
+				foreach (MailGift gift in gifts)
 				{
-					claim(session, gift.GiftType, gift.Gift, gift.Count, update, given);
+					claim(session, gift.GiftType, gift.Gift, gift.Count, changes, given);
 				}
-				session.Account.Gifts.Clear();
-				reply.PutSFSObject("1", update);
+				gifts.Clear();
+				reply.PutSFSObject("1", charUpdate(session, changes));
 				reply.PutSFSArray("2", given);
 			}
 			return reply;
@@ -242,17 +254,21 @@ namespace GameServer
 			{
 				return Fail();
 			}
-			SFSObject update = SFSObject.NewInstance();
+			if (!me.HasRoomFor(letters.Where(l => l.GiftType == GIFT_ITEM).Select(l => l.Gift).ToArray()))
+			{
+				return Result(INVEN_STORAGE_IS_FULL);
+			}
+			var changes = new ItemChanges(me);
 			SFSArray given = SFSArray.NewInstance();
 			foreach (Letter letter in letters.Where(l => l.GiftType != 0))
 			{
-				claim(session, letter.GiftType, letter.Gift, letter.Count, update, given);
+				claim(session, letter.GiftType, letter.Gift, letter.Count, changes, given);
 				letter.GiftType = 0;
 				letter.Gift = 0;
 				letter.Read = true;
 			}
 			SFSObject reply = Success();
-			reply.PutSFSObject("1", update);
+			reply.PutSFSObject("1", charUpdate(session, changes));
 			reply.PutSFSArray("2", given);
 			return reply;
 		}
@@ -263,35 +279,24 @@ namespace GameServer
 			return me == null ? null : me.Letters.FirstOrDefault(l => l.Seq == seq);
 		}
 
-		/// <summary>
-		/// Gives a gift to the playing character's account: gold to the character, diamonds and
-		/// friend points to the account. The new totals go in update as CharUpdateData reads them
-		/// ("2" gold, "3" diamonds, "7" friend points), the gift in given as DGiftObject.
-		/// </summary>
-		private static void claim(Session session, byte type, int gift, short count, SFSObject update, SFSArray given)
+		/// <summary>Gives a gift to the playing character (Give) and adds it to what was given, as DGiftObject reads it.</summary>
+		private void claim(Session session, byte type, int gift, short count, ItemChanges changes, SFSArray given)
 		{
-			Account account = session.Account;
-			switch (type)
-			{
-				case GIFT_GOLD:
-					account.Playing.Gold += count;
-					update.PutInt("2", account.Playing.Gold);
-					break;
-				case GIFT_DIA:
-					account.Dia += count;
-					update.PutInt("3", account.Dia);
-					break;
-				case GIFT_FP:
-					account.FriendPoint += count;
-					update.PutInt("7", account.FriendPoint);
-					break;
-			}
+			session.Account.Playing.Give(state, session.Account, type, gift, count, changes);
 			SFSObject o = SFSObject.NewInstance();
 			o.PutByte("1", type);
 			o.PutInt("2", gift);
 			o.PutByte("3", 0);
 			o.PutShort("4", count);
 			given.AddSFSObject(o);
+		}
+
+		/// <summary>The totals after claiming (CharUpdate) with "7" the friend points.</summary>
+		private static SFSObject charUpdate(Session session, ItemChanges changes)
+		{
+			SFSObject update = CharUpdate(session.Account.Playing, session.Account, changes);
+			update.PutInt("7", session.Account.FriendPoint);
+			return update;
 		}
 	}
 }
