@@ -176,6 +176,12 @@ namespace Game.Tests
 				return Receive(cmd);
 			}
 
+			/// <summary>Sends a command that has no answer.</summary>
+			public void Post(string cmd, ISFSObject data)
+			{
+				sfs.Send(new ExtensionRequest(cmd, data));
+			}
+
 			/// <summary>The next message of that command the server sends.</summary>
 			public ISFSObject Receive(string cmd)
 			{
