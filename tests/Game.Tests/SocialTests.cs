@@ -239,5 +239,32 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
 			Assert.Equal("[c][FF0000]The request failed.[-]", label(MessageBoxPath + "/LabelDesc"));
 		}
+	
+		[Fact]
+		public void TheLineTabShowsNoLineFriendsWithoutALineAccount()
+		{
+			toTown("aldo", "Aldo");
+			openFriends();
+			click("UI Root/Community UI/Tab/TabLineFriend");
+			const string Line = "UI Root/LineFriend UI";
+			Assert.True(waitUntil(() => active(Line + "/LineFriendListWindow/Line")));
+			Assert.False(active(Manage));
+
+			// The typed-ID login has no LINE account: nothing is asked of LINE or the server, the lists stay empty.
+			Assert.Equal("LINE friends 0", label(Line + "/LineFriendListWindow/Line/LabelDescription"));
+			Assert.False(active(Line + "/LineFriendListWindow/Line/List/WrapContent/Cell0"));
+			click(Line + "/LineFriendTabWindow/Tab/Rank");
+			Assert.True(active(Line + "/LineFriendRankingWindow/Line"));
+			Assert.False(active(Line + "/LineFriendListWindow"));
+			Assert.False(active(Line + "/LineFriendRankingWindow/Line/List/WrapContent/Cell0"));
+
+			// The invitation tab shows the rewards of the basis table.
+			click(Line + "/LineFriendTabWindow/Tab/Invite");
+			Assert.True(active(Line + "/LineFriendInviteWindow/Line"));
+			Assert.False(active(Line + "/LineFriendTabWindow/BuddyPoint"));
+			Assert.Equal("Invite 5 friends", label(Line + "/LineFriendInviteWindow/Line/Rewards/Reward01/LabelCondition"));
+			Assert.Equal("10", label(Line + "/LineFriendInviteWindow/Line/Rewards/Reward01/LabelValue"));
+			Assert.Equal("Invite 40 friends", label(Line + "/LineFriendInviteWindow/Line/Rewards/Reward04/LabelCondition"));
+		}
 	}
 }
