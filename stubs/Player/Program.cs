@@ -79,10 +79,12 @@ namespace Player
 					Run(SettleFrames);
 					return true;
 				case "drag":
-					// drag <path> <dx> <dy> <frames>: a path with spaces is written in quotes
+					// drag <path> <dx> <dy> <frames>, or drag <path> <onto path> to drop it on another object;
+					// a path with spaces is written in quotes
 					string[] drag = Args(line.Substring(line.IndexOf(' ') + 1));
-					if (drag.Length < 4) break;
-					Input.Drag(drag[0], new Vector2(float.Parse(drag[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(drag[2], System.Globalization.CultureInfo.InvariantCulture)), () => Run(int.Parse(drag[3])));
+					if (drag.Length == 2) Input.Drag(drag[0], drag[1]);
+					else if (drag.Length == 4) Input.Drag(drag[0], new Vector2(float.Parse(drag[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(drag[2], System.Globalization.CultureInfo.InvariantCulture)), () => Run(int.Parse(drag[3])));
+					else break;
 					Run(SettleFrames);
 					return true;
 				case "type":
@@ -95,7 +97,7 @@ namespace Player
 					Run(SettleFrames);
 					return true;
 			}
-			Console.WriteLine("commands: click <path>, type <path> <text>, touch <path> (a 3D object), drag <path> <dx> <dy> <frames> (a path with spaces in quotes), frames <n>, tree, quit");
+			Console.WriteLine("commands: click <path>, type <path> <text>, touch <path> (a 3D object), drag <path> <dx> <dy> <frames>, drag <path> <onto path> (a path with spaces in quotes), frames <n>, tree, quit");
 			return true;
 		}
 

@@ -48,9 +48,15 @@ namespace Game.Tests
 		public ISFSObject Request(string cmd, ISFSObject data = null)
 		{
 			Send(cmd, data);
-			ISFSObject reply = null;
-			Assert.True(SpinWait.SpinUntil(() => (reply = Take(cmd)) != null, 5000), "no answer to " + cmd);
-			return reply;
+			return Receive(cmd);
+		}
+
+		/// <summary>Waits for the first message of that command (taken out).</summary>
+		public ISFSObject Receive(string cmd)
+		{
+			ISFSObject message = null;
+			Assert.True(SpinWait.SpinUntil(() => (message = Take(cmd)) != null, 5000), "nothing of " + cmd);
+			return message;
 		}
 
 		public void Send(string cmd, ISFSObject data = null)
