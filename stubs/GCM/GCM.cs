@@ -1,14 +1,12 @@
 // Plain stand-in for the push-notification plugin (GCM): it keeps the callbacks, and a Register
-// is answered as on a device without the push service: the error callback gets
-// SERVICE_NOT_AVAILABLE on the main thread in a later frame. No token and no message ever arrive.
+// is answered in a later frame on the main thread with the device's registration id (the same on
+// every start of this device). No message is ever delivered.
 using System;
 using System.Collections.Generic;
 using UniRx;
 
 public static class GCM
 {
-	const string ServiceNotAvailable = "SERVICE_NOT_AVAILABLE";
-
 	static bool initialized;
 	static Action<string> onError;
 	static Action<Dictionary<string, object>> onMessage;
@@ -29,7 +27,12 @@ public static class GCM
 	public static void Register(params string[] senderIds)
 	{
 		SenderIds = senderIds;
-		string error = initialized ? ServiceNotAvailable : "GCM is not initialized";
-		MainThreadDispatcher.Post(() => onError?.Invoke(error));
+		if (!initialized)
+		{
+			MainThreadDispatcher.Post(() => onError?.Invoke("GCM is not initialized"));
+			return;
+		}
+		string registrationId = "push-" + UnityEngine.SystemInfo.deviceUniqueIdentifier;
+		MainThreadDispatcher.Post(() => onRegistered?.Invoke(registrationId));
 	}
 }

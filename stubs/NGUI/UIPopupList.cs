@@ -1,4 +1,5 @@
-// Replacement for NGUI's UIPopupList: a list of choices with one chosen; choosing one fires onChange. It opens no list of its own.
+// Replacement for NGUI's UIPopupList: a list of choices with one chosen; choosing one fires onChange. A touch opens
+// the list beside it ("Drop-down List", a label per item named by its text); touching an item chooses it and closes it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -48,6 +49,48 @@ public class UIPopupList : UIWidgetContainer
 	{
 		items.Add(text);
 		itemData.Add(data);
+	}
+
+	/// <summary>The open list of choices; null while it is closed.</summary>
+	[NonSerialized] GameObject mChild;
+
+	public bool isOpen { get { return mChild != null; } }
+
+	/// <summary>A touch opens the list, or closes it when it is open.</summary>
+	void OnClick()
+	{
+		if (mChild == null) Show();
+		else Close();
+	}
+
+	/// <summary>Opens the list beside the popup: a label for each item, which chooses that item when touched.</summary>
+	public void Show()
+	{
+		if (mChild != null || items.Count == 0) return;
+		mChild = new GameObject("Drop-down List");
+		mChild.layer = gameObject.layer;
+		mChild.transform.parent = transform.parent != null ? transform.parent : transform;
+		foreach (string item in items)
+		{
+			GameObject go = new GameObject(item);
+			go.layer = mChild.layer;
+			go.transform.parent = mChild.transform;
+			go.AddComponent<UILabel>().text = item;
+			UIEventListener.Get(go).onClick = onItemClick;
+		}
+	}
+
+	public void Close()
+	{
+		if (mChild == null) return;
+		Destroy(mChild);
+		mChild = null;
+	}
+
+	void onItemClick(GameObject go)
+	{
+		value = go.GetComponent<UILabel>().text;
+		Close();
 	}
 
 	protected void TriggerCallbacks()

@@ -60,12 +60,16 @@ public class UIToggle : UIWidgetContainer
 	void OnEnable() { if (!list.Contains(this)) list.Add(this); }
 	void OnDisable() { list.Remove(this); }
 
+	/// <summary>At start the toggle takes its starting state at once and announces it, as NGUI's does (onChange runs, on or off).</summary>
 	void Start()
 	{
 		if (mStarted) return;
-		mIsActive = startsActive;
-		if (activeSprite != null) activeSprite.alpha = mIsActive ? 1f : 0f;
+		mIsActive = !startsActive;
 		mStarted = true;
+		bool instant = instantTween;
+		instantTween = true;
+		Set(startsActive);
+		instantTween = instant;
 	}
 
 	/// <summary>A click flips the toggle (a toggle on in a group stays on unless optionCanBeNone).</summary>

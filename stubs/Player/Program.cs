@@ -27,7 +27,8 @@ namespace Player
 			Console.Write("> ");
 			while ((line = Console.ReadLine()) != null)
 			{
-				if (!Run(line.Trim())) break;
+				// The game may end itself (Application.Quit), as the back key's dialog does.
+				if (!Run(line.Trim()) || Engine.Quitting) break;
 				Console.Write("> ");
 			}
 			Application.Quit();
@@ -74,16 +75,32 @@ namespace Player
 					Run(SettleFrames);
 					return true;
 				case "type":
+				case "choose":
 					// A path with spaces is written in quotes: type "UI Root/Box/Input" text
-					string rest = line.Substring(line.IndexOf(' ') + 1).TrimStart();
-					int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
-					if (end < 0) break;
-					string path = rest.StartsWith("\"") ? rest.Substring(1, end - 1) : rest.Substring(0, end);
-					Input.Type(path, rest.Substring(end + 1).Trim());
+					string path, text;
+					if (!PathAndText(line, out path, out text)) break;
+					if (parts[0] == "type") Input.Type(path, text);
+					else Input.Choose(path, text);
+					Run(SettleFrames);
+					return true;
+				case "back":
+					Input.Back();
 					Run(SettleFrames);
 					return true;
 			}
-			Console.WriteLine("commands: click <path>, type <path> <text> (a path with spaces in quotes), frames <n>, tree, quit");
+			Console.WriteLine("commands: click <path>, type <path> <text>, choose <popup list path> <item> (a path with spaces in quotes), back, frames <n>, tree, quit");
+			return true;
+		}
+
+		/// <summary>The path (in quotes when it has spaces) and the text after it of a command's line.</summary>
+		static bool PathAndText(string line, out string path, out string text)
+		{
+			string rest = line.Substring(line.IndexOf(' ') + 1).TrimStart();
+			int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
+			path = text = null;
+			if (end < 0) return false;
+			path = rest.StartsWith("\"") ? rest.Substring(1, end - 1) : rest.Substring(0, end);
+			text = rest.Substring(end + 1).Trim();
 			return true;
 		}
 

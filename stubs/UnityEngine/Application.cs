@@ -1,5 +1,5 @@
-// Plain stand-in for Unity's Application: a desktop platform, paths under the stand-in's data
-// folder, scene loading through the stand-in's frame loop, Quit and OpenURL.
+// Plain stand-in for Unity's Application: the platform of the settings (a desktop unless set),
+// paths under the stand-in's data folder, scene loading through the stand-in's frame loop, Quit and OpenURL.
 using System.IO;
 using System.Linq;
 using UnityEngine.StandIn;
@@ -33,7 +33,7 @@ namespace UnityEngine
 		public static string dataPath { get { return Folder("app"); } }
 		public static string streamingAssetsPath { get { return Folder("streaming"); } }
 
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static RuntimePlatform platform { get { return Settings.Platform; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;

@@ -209,9 +209,11 @@ namespace UnityEngine.StandIn
 			if (!Object.Alive(obj)) return;
 			if (obj is GameObject go)
 			{
+				// As in Unity, the object's own components go first, then its children: an OnDestroy
+				// still finds the children alive.
 				bool active = go.activeInHierarchy;
-				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
 				foreach (Component c in go.components.ToArray()) DestroyComponent(c, active);
+				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
 				go.destroyed = true;
 				go.transform.SetParentRaw(null);
 				roots.Remove(go);

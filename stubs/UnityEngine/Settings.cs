@@ -1,5 +1,6 @@
 // The stand-in engine's settings: where the data folder (persistentDataPath, PlayerPrefs) and the
-// game's Resources folder are. Environment variables STANDIN_DATA and STANDIN_RESOURCES set them.
+// game's Resources folder are, and the platform it stands in for. Environment variables
+// STANDIN_DATA, STANDIN_RESOURCES and STANDIN_PLATFORM set them.
 using System;
 using System.IO;
 
@@ -32,6 +33,9 @@ namespace UnityEngine.StandIn
 			}
 			set { resourcesFolder = value; }
 		}
+
+		/// <summary>What Application.platform says: STANDIN_PLATFORM (a RuntimePlatform name, e.g. Android), else LinuxPlayer.</summary>
+		public static RuntimePlatform Platform = Enum.TryParse(Environment.GetEnvironmentVariable("STANDIN_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
 
 		static string FindUp(string dir)
 		{

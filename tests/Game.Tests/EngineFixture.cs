@@ -15,6 +15,7 @@ namespace Game.Tests
 		protected EngineTest()
 		{
 			Engine.Reset();
+			ClearQuitFlags();
 			Settings.DataFolder = DataFolder;
 			UnityEngine.Debug.ShowLogs = false;
 			// GAME_TEST_LOG=<file> keeps the game's log lines of the tests in that file.
@@ -25,6 +26,22 @@ namespace Game.Tests
 				Console.SetOut(new StreamWriter(log, true) { AutoFlush = true });
 			}
 			Player.SceneTable.Register();
+		}
+
+		/// <summary>
+		/// A program that quit (Application.Quit) leaves its singletons' quitting flags set; a new
+		/// start has them clear, as a new process would.
+		/// </summary>
+		protected static void ClearQuitFlags()
+		{
+			foreach (Type type in typeof(NonCreateSingleton<>).Assembly.GetTypes())
+			{
+				for (Type b = type.BaseType; b != null; b = b.BaseType)
+				{
+					if (b.IsGenericType && !b.ContainsGenericParameters && (b.GetGenericTypeDefinition() == typeof(NonCreateSingleton<>) || b.GetGenericTypeDefinition() == typeof(Singleton<>)))
+						b.GetField("applicationIsQuitting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+				}
+			}
 		}
 
 		public virtual void Dispose()

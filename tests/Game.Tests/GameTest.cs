@@ -22,6 +22,7 @@ namespace Game.Tests
 		protected const string MessageBoxPath = "UI Root/MessageBox UI";
 		protected const string SelectWindowPath = "UI Root/CharacterSelect UI/CharacterSelectWindow";
 		protected const string CreateWindowPath = "UI Root/CharacterCreate UI/CharacterCreateWindow";
+		protected const string WebViewWindowPath = "UI Root/WebView UI/WebViewWindow";
 
 		protected readonly Server server = new Server();
 
@@ -45,7 +46,13 @@ namespace Game.Tests
 			Player.Program.Start();
 			Assert.True(waitUntil(() => NonCreateSingleton<NetworkManager>.Instance != null));
 			NetworkManager.Instance.LoginServerPort = server.Port;
-			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Title" && TitleUIManager.IsCreated));
+			toLoginButton();
+		}
+
+		/// <summary>The title is loaded and its intro ends: the login button shows, unless a saved login goes on by itself.</summary>
+		protected void toLoginButton()
+		{
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Title" && TitleUIManager.IsCreated && !LoadingManager.IsVisible));
 			// The title's intro ends, then the login button shows. The stand-in's Animation has no
 			// intro clip to play, so where the end is not seen the intro's end hook runs.
 			if (!Engine.StepUntil(() => active(TitleWindowPath + "/BtnLineLogin"), 120))
@@ -53,6 +60,17 @@ namespace Game.Tests
 				TitleUIManager.Instance.GetWindow<TitleWindow>().onAniEnd();
 			}
 			Assert.True(waitUntil(() => active(TitleWindowPath + "/BtnLineLogin")));
+		}
+
+		/// <summary>The program ends (Application.Quit, its settings saved) and starts again on the same device, to the title.</summary>
+		protected void restart()
+		{
+			Application.Quit();
+			Engine.Reset();
+			ClearQuitFlags();
+			Settings.DataFolder = DataFolder;
+			Player.SceneTable.Register();
+			toTitle();
 		}
 
 		protected void acceptTerms()
@@ -63,6 +81,11 @@ namespace Game.Tests
 		/// <summary>The login reaches the game server and loads the data; a touch on the title opens the character scene.</summary>
 		protected void toCharacterScene()
 		{
+			// On a phone the login first shows the notice page; closing it goes on.
+			if (active(WebViewWindowPath))
+			{
+				click(WebViewWindowPath + "/BtnCancel");
+			}
 			Assert.True(waitUntil(() => NetworkManager.Instance.mLoginState == NetworkManager.E_ServerState.Enter));
 			Assert.True(waitUntil(() => active(TitleWindowPath + "/TouchScreen")));
 			click(TitleWindowPath + "/TouchScreen");

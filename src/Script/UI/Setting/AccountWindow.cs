@@ -39,7 +39,7 @@ namespace Script.UI.Setting
 			this.btnCredit = base.GetUIContainer.Get<UIButtonHelper>("btnCredit");
 			this.labelID = base.GetUIContainer.Get<UILabel>("labelID");
 			this.labelCharName = base.GetUIContainer.Get<UILabel>("labelCharName");
-			this.labelDragonica = base.GetUIContainer.Get<UILabel>("labelDragonica");
+			this.labelDragonica = base.GetUIContainer.Get<UILabel>("labelGameName");
 			this.labelVersion = base.GetUIContainer.Get<UILabel>("labelVersion");
 			this.labelContact = base.GetUIContainer.Get<UILabel>("labelContact");
 			EventDelegate.Add(this.btnCharacterChange.onClick, new EventDelegate.Callback(this.onClickedBtnCharacterChange));

@@ -20,7 +20,7 @@ namespace Script.UI.Setting
 		{
 			this.inputName = base.GetUIContainer.Get<UIInput>("inputName");
 			this.btnGo = base.GetUIContainer.Get<UIButtonHelper>("btnGo");
-			this.labelDragonica = base.GetUIContainer.Get<UILabel>("labelDragonica");
+			this.labelDragonica = base.GetUIContainer.Get<UILabel>("labelGameName");
 			this.labelInput = base.GetUIContainer.Get<UILabel>("labelInput");
 			EventDelegate.Add(this.btnGo.onClick, new EventDelegate.Callback(this.onClickedBtnGo));
 		}

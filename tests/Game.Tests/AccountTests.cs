@@ -1,0 +1,106 @@
+using System.Linq;
+using GameServer;
+using Script.Data.Enum;
+using Script.GameSystem.Manager;
+using Script.UI.Setting;
+using Script.UI.Town;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The account, settings and rewards jobs through the game's code, from the program's start:
+	/// settings, log out, the web pages, the daily login bonus, the roulette, VIP, quitting,
+	/// anti-cheat reports and the developer screens.
+	/// </summary>
+	public class AccountTests : GameTest
+	{
+		const string TownWindowPath = "UI Root/Town UI/TownWindow";
+		const string SettingPath = "UI Root/Setting UI/SettingWindow";
+		const string OptionPath = "UI Root/Setting UI/OptionWindow";
+		const string AccountPath = "UI Root/Setting UI/AccountWindow";
+
+		/// <summary>Closes the messages the town's entry left open (the friend list is not served yet).</summary>
+		void dismissMessages()
+		{
+			Engine.Step(Player.Program.SettleFrames);
+			while (active(MessageBoxPath + "/BtnOK")) click(MessageBoxPath + "/BtnOK");
+		}
+
+		[Fact]
+		public void SettingsAreKeptAndInForceAfterARestart()
+		{
+			toTown("optioner", "Opal");
+			dismissMessages();
+			Assert.True(waitUntil(() => account("optioner").PushToken != null));
+
+			click(TownWindowPath + "/BtnSetting");
+			click(SettingPath + "/Tabs/ToggleOption");
+			Assert.True(active(OptionPath));
+			click(OptionPath + "/GraphicLow");
+			click(OptionPath + "/BgmOff");
+			click(OptionPath + "/EffectSoundOff");
+			click(OptionPath + "/MessageOff");
+			Player.Program.Run("choose \"" + OptionPath + "/Language\" 한국어");
+			Assert.Equal("Korean", NGUILocalization.instance.currentLanguage);
+			// Push is given up as the screen closes.
+			click(SettingPath + "/BtnClose");
+			Assert.True(waitUntil(() => account("optioner").PushToken == null));
+
+			restart();
+			Assert.Equal(OptionManager.E_TownGraphicMode.Low, OptionManager.Instance.TownGraphicMode);
+			Assert.Equal(0f, SoundManager.Instance.BGMVolume);
+			Assert.Equal(0f, SoundManager.Instance.EffectVolume);
+			Assert.Equal("Korean", NGUILocalization.instance.currentLanguage);
+			click(TitleWindowPath + "/BtnLineLogin");
+			acceptTerms();
+			type(MessageBoxPath + "/Input", "optioner");
+			click(MessageBoxPath + "/BtnYes");
+			toCharacterScene();
+			Assert.Null(account("optioner").PushToken);
+
+			// The option page shows what was kept; push on again registers the device.
+			click(SelectWindowPath + "/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
+			click(TownWindowPath + "/BtnSetting");
+			click(SettingPath + "/Tabs/ToggleOption");
+			Assert.True(GameObject.Find(OptionPath + "/GraphicLow").GetComponent<UIToggle>().value);
+			Assert.True(GameObject.Find(OptionPath + "/BgmOff").GetComponent<UIToggle>().value);
+			Assert.Equal("한국어", GameObject.Find(OptionPath + "/Language").GetComponent<UIPopupList>().value);
+			click(OptionPath + "/MessageOn");
+			click(SettingPath + "/BtnClose");
+			Assert.True(waitUntil(() => account("optioner").PushToken != null));
+			Assert.Equal(1, account("optioner").PushPlatform);
+		}
+
+		[Fact]
+		public void LogOutGoesBackToTheTitleAndStaysLoggedOut()
+		{
+			// A guest's login goes on by itself at the next start, until it logs out.
+			toTitle();
+			seedCharacter(NonCreateSingleton<LoginManager>.Instance.UUID, "Gus", 1, 1).Tutorial = (int)E_TutorialType.Skip;
+			click(TitleWindowPath + "/BtnLineGuestLogin");
+			click(MessageBoxPath + "/BtnNo");
+			click(MessageBoxPath + "/BtnYes");
+			acceptTerms();
+			toCharacterScene();
+			click(SelectWindowPath + "/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
+			dismissMessages();
+			Assert.Equal(1, PlayerPrefs.GetInt("GUEST_AUTO_LOGIN", 0));
+
+			click(TownWindowPath + "/BtnSetting");
+			click(AccountPath + "/BtnLogOut");
+			click(MessageBoxPath + "/BtnYes");
+			toLoginButton();
+			Assert.Equal(NetworkManager.E_ServerState.None, NetworkManager.Instance.mLoginState);
+			Assert.Empty(server.State.Users);
+
+			restart();
+			Assert.Equal(LoginManager.E_LoginState.None, NonCreateSingleton<LoginManager>.Instance.LoginState);
+			Assert.Equal(NetworkManager.E_ServerState.None, NetworkManager.Instance.mLoginState);
+		}
+	}
+}
