@@ -12,8 +12,8 @@ public class WebViewObject : MonoBehaviour
 	int current = -1;
 	readonly List<string> scripts = new List<string>();
 
-	internal string Url { get { return current >= 0 ? history[current] : null; } }
-	internal bool Visible { get; private set; }
+	public string Url { get { return current >= 0 ? history[current] : null; } }
+	public bool Visible { get; private set; }
 	internal int Left { get; private set; }
 	internal int Bottom { get; private set; }
 	internal int Right { get; private set; }

@@ -4,6 +4,7 @@ using Script.Data.Enum;
 using Script.GameSystem.Manager;
 using Script.UI.Setting;
 using Script.UI.Town;
+using Script.UI.Webview;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -21,6 +22,20 @@ namespace Game.Tests
 		const string SettingPath = "UI Root/Setting UI/SettingWindow";
 		const string OptionPath = "UI Root/Setting UI/OptionWindow";
 		const string AccountPath = "UI Root/Setting UI/AccountWindow";
+
+		readonly RuntimePlatform platform = Settings.Platform;
+
+		public override void Dispose()
+		{
+			base.Dispose();
+			Settings.Platform = platform;
+		}
+
+		/// <summary>The web view on the page the web window shows.</summary>
+		static WebViewObject webView()
+		{
+			return GameObject.Find(WebViewWindowPath).GetComponent<WebViewObject>();
+		}
 
 		/// <summary>Closes the messages the town's entry left open (the friend list is not served yet).</summary>
 		void dismissMessages()
@@ -101,6 +116,45 @@ namespace Game.Tests
 			restart();
 			Assert.Equal(LoginManager.E_LoginState.None, NonCreateSingleton<LoginManager>.Instance.LoginState);
 			Assert.Equal(NetworkManager.E_ServerState.None, NetworkManager.Instance.mLoginState);
+		}
+
+		[Fact]
+		public void TheNoticeSupportIntroAndCreditPagesOpen()
+		{
+			// On the phone the login shows the notice page first; closing it goes on to the server.
+			Settings.Platform = RuntimePlatform.Android;
+			ServerCharacter character = seedCharacter("reader", "Rea", 2, 2);
+			character.Tutorial = (int)E_TutorialType.Skip;
+			toTitle();
+			click(TitleWindowPath + "/BtnLineLogin");
+			acceptTerms();
+			type(MessageBoxPath + "/Input", "reader");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(active(WebViewWindowPath));
+			Assert.Equal("http://notice.example/notice/?lang=en", webView().Url);
+			Assert.True(webView().Visible);
+			Assert.Equal(NetworkManager.E_ServerState.None, NetworkManager.Instance.mLoginState);
+			toCharacterScene();
+			Assert.Equal(0, account("reader").PushPlatform);
+			click(SelectWindowPath + "/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
+			dismissMessages();
+
+			click(TownWindowPath + "/BtnSetting");
+			click(AccountPath + "/BtnNotice");
+			Assert.StartsWith("http://notice.example/notice/?id=", webView().Url);
+			Assert.EndsWith("&lang=en", webView().Url);
+			click(WebViewWindowPath + "/BtnCancel");
+			Assert.False(WebViewUIManager.IsCreated);
+			click(AccountPath + "/BtnContact");
+			Assert.StartsWith("http://events.example/", webView().Url);
+			click(WebViewWindowPath + "/BtnCancel");
+			// The intro and credits open in the phone's browser, at the addresses of the language file.
+			click(AccountPath + "/BtnIntro");
+			Assert.Equal(NGUILocalization.instance.Get(E_LocalizeKey.A1140), Application.LastOpenedURL);
+			click(AccountPath + "/BtnCredit");
+			Assert.Equal(NGUILocalization.instance.Get(E_LocalizeKey.A1179), Application.LastOpenedURL);
+			Assert.StartsWith("http://", Application.LastOpenedURL);
 		}
 	}
 }
