@@ -2,6 +2,7 @@ using System.Linq;
 using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
+using Script.UI.LoginEvent;
 using Script.UI.Setting;
 using Script.UI.Town;
 using Script.UI.Webview;
@@ -155,6 +156,64 @@ namespace Game.Tests
 			click(AccountPath + "/BtnCredit");
 			Assert.Equal(NGUILocalization.instance.Get(E_LocalizeKey.A1179), Application.LastOpenedURL);
 			Assert.StartsWith("http://", Application.LastOpenedURL);
+		}
+
+		const string LoginEventPath = "UI Root/LoginEvent UI";
+
+		[Fact]
+		public void TheDaysLoginBonusShowsAndReachesTheCharacter()
+		{
+			ServerCharacter character = toTown("bonus", "Bo");
+
+			// The bonus table's first day: 1000 gold, already in the character's gold on entering.
+			Assert.True(waitUntil(() => active(LoginEventPath + "/LoginRewardWindow")));
+			Assert.True(active(LoginEventPath + "/LoginEventWindow"));
+			Assert.Equal("Days logged in: 1", label(LoginEventPath + "/LoginEventWindow/LabelLoginCount"));
+			Assert.Equal("Event: 1/1 - 1/31", label(LoginEventPath + "/LoginEventWindow/LabelEventPeriod"));
+			Assert.True(active(LoginEventPath + "/LoginEventWindow/ItemList/Day01/Check"));
+			Assert.False(active(LoginEventPath + "/LoginEventWindow/ItemList/Day02/Check"));
+			Assert.Equal("Here is your day 1 login reward.", label(LoginEventPath + "/LoginRewardWindow/LabelDescription"));
+			Assert.Equal(1000, character.Gold);
+			Assert.Equal(1000, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+			click(LoginEventPath + "/LoginRewardWindow/BtnClose");
+			click(LoginEventPath + "/LoginEventWindow/BtnClose");
+			Assert.False(LoginEventUIManager.IsCreated);
+		}
+
+		/// <summary>From the town back to the character list (settings, change character) and in again with the character.</summary>
+		void reenterTown()
+		{
+			click(TownWindowPath + "/BtnSetting");
+			click(AccountPath + "/BtnCharacterChange");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Char_Create" && !LoadingManager.IsVisible && active(SelectWindowPath + "/BtnStart")));
+			click(SelectWindowPath + "/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible));
+			Engine.Step(Player.Program.SettleFrames);
+		}
+
+		[Fact]
+		public void TheBonusComesOnceADayAndTheNextDayBringsTheNextOne()
+		{
+			System.DateTime today = new System.DateTime(2024, 1, 10, 9, 0, 0);
+			server.State.Clock = () => today;
+			ServerCharacter character = toTown("daily", "Dai");
+			Assert.True(waitUntil(() => active(LoginEventPath + "/LoginRewardWindow")));
+			click(LoginEventPath + "/LoginEventWindow/BtnClose");
+			dismissMessages();
+
+			reenterTown();
+			Assert.False(LoginEventUIManager.IsCreated);
+			Assert.Equal(1000, character.Gold);
+			Assert.Equal(1, character.BonusDays);
+
+			// The second day of the table: 10 diamonds.
+			today = today.AddDays(1);
+			reenterTown();
+			Assert.True(waitUntil(() => active(LoginEventPath + "/LoginRewardWindow")));
+			Assert.Equal("Days logged in: 2", label(LoginEventPath + "/LoginEventWindow/LabelLoginCount"));
+			Assert.Equal(10, account("daily").Dia);
+			Assert.Equal(1000, character.Gold);
 		}
 	}
 }
