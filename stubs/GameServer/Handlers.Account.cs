@@ -90,7 +90,8 @@ namespace GameServer
 
 		/// <summary>
 		/// A gift (the tables' gift_type, gift, item_count) to the account or its character: an
-		/// item into the bag, gold, diamonds, friend points; the other kinds are not kept here.
+		/// item (gift: its code, item_count of it) into the bag; gold, diamonds, friend points (gift:
+		/// the amount); the other kinds are not kept here.
 		/// </summary>
 		private void giveGift(Account account, ServerCharacter character, int giftType, int gift, int count)
 		{
@@ -100,13 +101,13 @@ namespace GameServer
 					if (character != null) character.Items.Add(new ServerItem { ItemNo = state.NextItemNo(), ItemId = gift, Size = (short)count });
 					break;
 				case 2:
-					if (character != null) character.Gold += count;
+					if (character != null) character.Gold += gift;
 					break;
 				case 3:
-					account.Dia += count;
+					account.Dia += gift;
 					break;
 				case 4:
-					account.FriendPoint += count;
+					account.FriendPoint += gift;
 					break;
 			}
 		}

@@ -97,10 +97,13 @@ namespace Player
 				("CreateScene", new[] { "CreateScene" }),
 				(MainCamera, new[] { "Camera", "AudioListener" })),
 			// The town: the player is put on the PlayerPosition marker and followed by the camera;
-			// LoadingManager.LoadTown opens the town screen.
+			// LoadingManager.LoadTown opens the town screen. The roulette machine stands there.
 			new SceneDef("Town",
 				("PlayerPosition", new string[0]),
-				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" })),
+				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }))
+			{
+				Views = new[] { "Scenes/Town/Roulette" },
+			},
 			new SceneDef("Ch01_S00"),
 			// The database test screen (started with --scene MyDemo): its buttons use the database
 			// manager of the scene as well as their own connection.

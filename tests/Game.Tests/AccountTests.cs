@@ -160,12 +160,30 @@ namespace Game.Tests
 
 		const string LoginEventPath = "UI Root/LoginEvent UI";
 
+		/// <summary>From the town back to the character list (settings, change character) and in again with the character.</summary>
+		void reenterTown()
+		{
+			click(TownWindowPath + "/BtnSetting");
+			click(AccountPath + "/BtnCharacterChange");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Char_Create" && !LoadingManager.IsVisible && active(SelectWindowPath + "/BtnStart")));
+			click(SelectWindowPath + "/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible));
+			Engine.Step(Player.Program.SettleFrames);
+		}
+
 		[Fact]
 		public void TheDaysLoginBonusShowsAndReachesTheCharacter()
 		{
+			System.DateTime today = new System.DateTime(2024, 1, 10, 9, 0, 0);
+			server.State.Clock = () => today;
 			ServerCharacter character = toTown("bonus", "Bo");
+			dismissMessages();
 
-			// The bonus table's first day: 1000 gold, already in the character's gold on entering.
+			// The next day's first entry: the bonus table's first day, 1000 gold, already in the
+			// character's gold on entering.
+			today = today.AddDays(1);
+			reenterTown();
 			Assert.True(waitUntil(() => active(LoginEventPath + "/LoginRewardWindow")));
 			Assert.True(active(LoginEventPath + "/LoginEventWindow"));
 			Assert.Equal("Days logged in: 1", label(LoginEventPath + "/LoginEventWindow/LabelLoginCount"));
@@ -180,31 +198,22 @@ namespace Game.Tests
 			Assert.False(LoginEventUIManager.IsCreated);
 		}
 
-		/// <summary>From the town back to the character list (settings, change character) and in again with the character.</summary>
-		void reenterTown()
-		{
-			click(TownWindowPath + "/BtnSetting");
-			click(AccountPath + "/BtnCharacterChange");
-			click(MessageBoxPath + "/BtnYes");
-			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Char_Create" && !LoadingManager.IsVisible && active(SelectWindowPath + "/BtnStart")));
-			click(SelectWindowPath + "/BtnStart");
-			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible));
-			Engine.Step(Player.Program.SettleFrames);
-		}
-
 		[Fact]
 		public void TheBonusComesOnceADayAndTheNextDayBringsTheNextOne()
 		{
 			System.DateTime today = new System.DateTime(2024, 1, 10, 9, 0, 0);
 			server.State.Clock = () => today;
 			ServerCharacter character = toTown("daily", "Dai");
-			Assert.True(waitUntil(() => active(LoginEventPath + "/LoginRewardWindow")));
-			click(LoginEventPath + "/LoginEventWindow/BtnClose");
 			dismissMessages();
+			lock (server.State.Sync)
+			{
+				// Today it had the first day of the month's bonus.
+				character.BonusYYMM = 2401;
+				character.BonusDays = 1;
+			}
 
 			reenterTown();
 			Assert.False(LoginEventUIManager.IsCreated);
-			Assert.Equal(1000, character.Gold);
 			Assert.Equal(1, character.BonusDays);
 
 			// The second day of the table: 10 diamonds.
@@ -213,7 +222,6 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => active(LoginEventPath + "/LoginRewardWindow")));
 			Assert.Equal("Days logged in: 2", label(LoginEventPath + "/LoginEventWindow/LabelLoginCount"));
 			Assert.Equal(10, account("daily").Dia);
-			Assert.Equal(1000, character.Gold);
 		}
 	}
 }

@@ -110,7 +110,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, vip.GetVIPGradeDataList().Select(g => g.VIPLevel));
 			Assert.Equal(3000, vip.GetVIPGradeData(3).need_exp);
 			// Empty reward slots are left out: level 3 gives three gifts, level 2 two.
-			Assert.Equal(new[] { 0, 280001, 900026 }, vip.GetVIPRewardData(3).GiftList.Select(g => g.gift));
+			Assert.Equal(new[] { 4000, 280001, 900026 }, vip.GetVIPRewardData(3).GiftList.Select(g => g.gift));
 			Assert.Equal(2, vip.GetVIPRewardData(2).GiftList.Count);
 			Assert.Equal(10, vip.GetVIPBenefitsData(1).BenefitsDic[VIPBenefitsType.GetByKey(3)]);
 			// Level 0 has a grade but no benefits; 99 has neither.

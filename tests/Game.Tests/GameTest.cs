@@ -128,7 +128,7 @@ namespace Game.Tests
 			return character;
 		}
 
-		/// <summary>An account with one character made two days ago (old enough to be deleted).</summary>
+		/// <summary>An account with one character made two days ago (old enough to be deleted) that has had today's login bonus.</summary>
 		protected ServerCharacter seedCharacter(string accountName, string name, byte job, byte gender)
 		{
 			lock (server.State.Sync)
@@ -147,6 +147,7 @@ namespace Game.Tests
 					HairColor = server.State.StartingHairColor(gender),
 					InventoryCount = server.State.StartingInventoryCount,
 					InsertTime = server.State.NowMillis() - (long)TimeSpan.FromDays(2).TotalMilliseconds,
+					BonusDay = server.State.Clock().Date,
 				};
 				character.Items.Add(new ServerItem { ItemNo = server.State.NextItemNo(), ItemId = server.State.StartingWeapon[job], Pos = 4 });
 				owner.Characters.Add(character);
