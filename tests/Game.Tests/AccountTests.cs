@@ -3,6 +3,7 @@ using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
 using Script.UI.LoginEvent;
+using Script.UI.Roulette;
 using Script.UI.Setting;
 using Script.UI.Town;
 using Script.UI.Webview;
@@ -222,6 +223,64 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => active(LoginEventPath + "/LoginRewardWindow")));
 			Assert.Equal("Days logged in: 2", label(LoginEventPath + "/LoginEventWindow/LabelLoginCount"));
 			Assert.Equal(10, account("daily").Dia);
+		}
+
+		const string RoulettePath = "UI Root/Roulette UI";
+
+		/// <summary>In the town with friend points to spend; the roulette machine's touch opens its screen.</summary>
+		ServerCharacter toRoulette(string name, int friendPoints)
+		{
+			lock (server.State.Sync)
+			{
+				account(name).FriendPoint = friendPoints;
+			}
+			ServerCharacter character = toTown(name, name);
+			dismissMessages();
+			click("Roulette");
+			Assert.True(active(RoulettePath + "/RouletteWindow"));
+			Assert.True(active("Roulette/BtnStart"));
+			return character;
+		}
+
+		[Fact]
+		public void TheRouletteGivesTheSlotsPrize()
+		{
+			// The server's pick: the table's eighth slot, an item that everyone is told of.
+			server.State.RouletteSpin = count => 7;
+			ServerCharacter character = toRoulette("spinner", 150);
+			Assert.False(TownUIManager.IsVisible);
+			Assert.Equal("100", label("Roulette/BtnStart/LabelCost"));
+
+			click("Roulette/BtnStart");
+			Assert.True(waitUntil(() => active(RoulettePath + "/ResultWindow")));
+			Assert.Contains(character.Items, i => i.ItemId == 900026);
+			Assert.Equal(50, account("spinner").FriendPoint);
+			Assert.Equal(50, SaveDataManager.Instance.SaveData.FriendPoint);
+			Assert.Equal(1, DailyCheckManager.Instance.RouletteFPCount);
+			Assert.True(active(RoulettePath + "/ResultWindow/Item"));
+			click(RoulettePath + "/ResultWindow/BtnOK");
+			click(RoulettePath + "/RouletteWindow/BtnClose");
+			Assert.False(RouletteUIManager.IsCreated);
+			Assert.True(TownUIManager.IsVisible);
+		}
+
+		[Fact]
+		public void NoSpinIsLeftWithoutFriendPointsOrDiamonds()
+		{
+			// Friend points for one spin: the next costs more, so it asks for diamonds, which the
+			// player has none of; the server is not asked.
+			toRoulette("loser", 100);
+			click("Roulette/BtnStart");
+			Assert.True(waitUntil(() => active(RoulettePath + "/ResultWindow")));
+			click(RoulettePath + "/ResultWindow/BtnOK");
+			Assert.Equal("10", label("Roulette/BtnStart/LabelCost"));
+			Assert.True(active(RoulettePath + "/RouletteWindow/Arrow"));
+
+			click("Roulette/BtnStart");
+			Assert.True(active(MessageBoxPath + "/BtnYes"));
+			click(MessageBoxPath + "/BtnNo");
+			Assert.Equal(1, account("loser").RouletteFPCount);
+			Assert.Equal(0, account("loser").RouletteDiaCount);
 		}
 	}
 }
