@@ -1,6 +1,6 @@
 // Plain stand-in for the game's SmartFox server: the account's own messages. The device's push
 // registration (PUSH_REGISTERED, PUSH_UNREGISTERED), the client's reports sent as the session ping
-// ("270"), and the VIP level and exp, pushed at log-in and when exp is gained (RESULT_VIP_UPDATE),
+// ("270"), and the VIP level and exp, pushed on entering the game and when exp is gained (RESULT_VIP_UPDATE),
 // with each level's rewards from the VIP grade table (VipGradeData).
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;

@@ -45,14 +45,13 @@ namespace GameServer
 		/// <summary>
 		/// The account: "1" user id, "2" diamonds, "3" friend points, "4" character slots open,
 		/// "5" storage slots, "6" friend point gifts sent today. A new account is set up here; the
-		/// account's day and VIP state are pushed before the reply.
+		/// account's day is pushed before the reply.
 		/// </summary>
 		public ISFSObject UserInfo(Session session, ISFSObject request)
 		{
 			Account account = session.Account;
 			account.SetUp(state);
 			pushUserDaily(session);
-			pushVip(session);
 			SFSObject reply = Success();
 			reply.PutInt("1", account.UserId);
 			reply.PutInt("2", account.Dia);
@@ -174,7 +173,7 @@ namespace GameServer
 		/// Request "1" character id. Reply "1" the character (DCharInfo), "2" its items (DCharItem),
 		/// "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials finished). The
 		/// session plays that character from now on; its first entry of the day gets the login
-		/// bonus first.
+		/// bonus first, and the account's VIP state is pushed.
 		/// </summary>
 		public ISFSObject JoinGameMap(Session session, ISFSObject request)
 		{
@@ -185,6 +184,7 @@ namespace GameServer
 			}
 			session.Account.Playing = character;
 			loginBonus(session, character);
+			pushVip(session);
 			SFSObject reply = Success();
 			reply.PutSFSObject("1", charInfo(character));
 			SFSArray items = SFSArray.NewInstance();

@@ -6,6 +6,8 @@ using Script.UI.LoginEvent;
 using Script.UI.Roulette;
 using Script.UI.Setting;
 using Script.UI.Town;
+using Script.UI.VIP;
+using Script.UI.VIPLevelUp;
 using Script.UI.Webview;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -281,6 +283,51 @@ namespace Game.Tests
 			click(MessageBoxPath + "/BtnNo");
 			Assert.Equal(1, account("loser").RouletteFPCount);
 			Assert.Equal(0, account("loser").RouletteDiaCount);
+		}
+
+		const string VIPPath = "UI Root/VIP UI/MyVIPWindow";
+		const string VIPLevelUpPath = "UI Root/VIPLevelUp UI";
+
+		[Fact]
+		public void TheVIPScreenShowsTheLevelsBenefitsAndRewardsAndALevelGainedIsCelebrated()
+		{
+			lock (server.State.Sync)
+			{
+				account("patron").VipExp = 50;
+			}
+			ServerCharacter character = toTown("patron", "Pat");
+			dismissMessages();
+
+			click(TownWindowPath + "/BtnVIP");
+			Assert.True(active(VIPPath));
+			Assert.Equal("VIP0", label(VIPPath + "/MyVIPInfo/LabelVIPLevel"));
+			Assert.Equal("50/100", label(VIPPath + "/MyVIPInfo/LabelPercent"));
+			Assert.Contains("No benefits", label(VIPPath + "/BenefitsInfo/NowBenefits/Line1"));
+			// The next level's benefits and rewards, from the VIP tables.
+			click(VIPPath + "/BtnRight");
+			Assert.Equal("VIP 1", label(VIPPath + "/BenefitsInfo/NowBenefits/LabelVIPLevel"));
+			Assert.Contains("Stage clear cards +1", label(VIPPath + "/BenefitsInfo/NowBenefits/Line1"));
+			Assert.Contains("Max action points +10", label(VIPPath + "/BenefitsInfo/NowBenefits/Line2"));
+			Assert.True(active(VIPPath + "/VIPRewardInfo/Item2"));
+			Assert.False(active(VIPPath + "/VIPRewardInfo/Item3"));
+
+			// Exp gained on the server: the new level is celebrated, then its benefits and rewards
+			// show; the character has the level's rewards.
+			lock (server.State.Sync)
+			{
+				server.Handlers.GiveVipExp(account("patron"), 60);
+			}
+			Assert.True(waitUntil(() => active(VIPLevelUpPath + "/VIPLevelUpProductionWindow")));
+			Assert.Equal("You reached VIP 1!", label(VIPLevelUpPath + "/VIPLevelUpProductionWindow/LabelDescription"));
+			Assert.Equal("VIP1", label(VIPPath + "/MyVIPInfo/LabelVIPLevel"));
+			click(VIPLevelUpPath + "/VIPLevelUpProductionWindow/BtnOK");
+			Assert.True(active(VIPLevelUpPath + "/VIPLevelUpWindow"));
+			click(VIPLevelUpPath + "/VIPLevelUpWindow/BtnClose");
+			Assert.False(VIPLevelUpUIManager.IsCreated);
+			Assert.Equal(2000, character.Gold);
+			Assert.Contains(character.Items, i => i.ItemId == 280001 && i.Size == 10);
+			click("UI Root/VIP UI/VIPWindow/BtnClose");
+			Assert.False(VIPUIManager.IsCreated);
 		}
 	}
 }
