@@ -44,12 +44,14 @@ namespace GameServer
 
 		/// <summary>
 		/// The account: "1" user id, "2" diamonds, "3" friend points, "4" character slots open,
-		/// "5" storage slots, "6" friend point gifts sent today. A new account is set up here.
+		/// "5" storage slots, "6" friend point gifts sent today. A new account is set up here; the
+		/// account's day is pushed before the reply.
 		/// </summary>
 		public ISFSObject UserInfo(Session session, ISFSObject request)
 		{
 			Account account = session.Account;
 			account.SetUp(state);
+			pushUserDaily(session);
 			SFSObject reply = Success();
 			reply.PutInt("1", account.UserId);
 			reply.PutInt("2", account.Dia);
@@ -171,7 +173,8 @@ namespace GameServer
 		/// Request "1" character id. Reply "1" the character (DCharInfo), "2" its items (DCharItem),
 		/// "3" its skill levels, "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials
 		/// finished), "9" and "10" whether the sale booth and the event shop are open. The session plays
-		/// that character from now on; the account's daily counts are pushed.
+		/// that character from now on; its first entry of the day gets the login bonus first, and the
+		/// account's VIP state is pushed.
 		/// </summary>
 		public ISFSObject JoinGameMap(Session session, ISFSObject request)
 		{
@@ -181,6 +184,8 @@ namespace GameServer
 				return Fail();
 			}
 			session.Account.Playing = character;
+			loginBonus(session, character);
+			pushVip(session);
 			SFSObject reply = Success();
 			reply.PutSFSObject("1", charInfo(character));
 			SFSArray items = SFSArray.NewInstance();
@@ -194,7 +199,6 @@ namespace GameServer
 			SFSObject ext = SFSObject.NewInstance();
 			ext.PutInt("3", character.Tutorial);
 			reply.PutSFSObject("5", ext);
-			pushDailyCalc(session);
 			reply.PutByte("9", state.SaleBoothOpen ? (byte)1 : (byte)0);
 			reply.PutByte("10", state.SaleEventOpen ? (byte)1 : (byte)0);
 			return reply;

@@ -16,9 +16,6 @@ namespace GameServer
 		/// <summary>Friend requests waiting for their answer.</summary>
 		public readonly List<FriendRequest> FriendRequests = new List<FriendRequest>();
 
-		/// <summary>Friends a character can delete a day (RESULT_USER_DAILY_CALC "2").</summary>
-		public byte DailyFriendDeletes = 5;
-
 		/// <summary>Friend points one gift gives, and the hours before the same friend can get the next.</summary>
 		public int FriendPointGift = 10;
 		public int FriendPointHours = 24;
@@ -48,12 +45,6 @@ namespace GameServer
 		public ServerCharacter To;
 	}
 
-	public partial class Account
-	{
-		/// <summary>Friends still to delete today; set by the daily calculation on entering the game.</summary>
-		public byte FriendDeletesLeft;
-	}
-
 	public partial class ServerCharacter
 	{
 		public readonly List<ServerCharacter> Friends = new List<ServerCharacter>();
@@ -73,7 +64,6 @@ namespace GameServer
 		public const string FRIEND_LIST = "33";
 		public const string FRIEND_DELETE = "34";
 		public const string FRIEND_RANDOM = "35";
-		public const string RESULT_USER_DAILY_CALC = "68";
 		public const string REQUEST_NORMAL_CHAR_INFO = "136";
 		public const string FRIEND_POINT_SEND = "223";
 
@@ -305,22 +295,6 @@ namespace GameServer
 			SFSObject reply = Success();
 			reply.PutLong("1", unlock);
 			return reply;
-		}
-
-		/// <summary>
-		/// The account's daily counts, pushed as the character enters the game: "1" LINE invites
-		/// left, "2" friend deletes left, "3", "4" roulette uses, "6" first diamond purchase (none here).
-		/// </summary>
-		private void pushDailyCalc(Session session)
-		{
-			session.Account.FriendDeletesLeft = state.DailyFriendDeletes;
-			SFSObject push = Success();
-			push.PutByte("1", 0);
-			push.PutByte("2", session.Account.FriendDeletesLeft);
-			push.PutShort("3", 0);
-			push.PutShort("4", 0);
-			push.PutByte("6", 0);
-			session.SendExtension(RESULT_USER_DAILY_CALC, push);
 		}
 
 		/// <summary>As DFriendInfo reads it: "0" request seq, "1" account number ... "10" when friend points can next go to it.</summary>
