@@ -382,6 +382,7 @@ public abstract class AI : TargetAbleBase
         if (advancedMovement == null) advancedMovement = GetComponent<AdvancedMovement>();
         if (enemyAnimation == null) enemyAnimation = GetComponent<EnemyAnimation>();
         if (home == null && myTransform.parent != null) home = myTransform.parent;
+        target = home;
 
         StopCoroutine("blowUp");
         StopCoroutine("knockDown");

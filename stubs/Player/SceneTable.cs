@@ -102,6 +102,8 @@ namespace Player
 				("PlayerPosition", new string[0]),
 				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" })),
 			new SceneDef("Ch01_S00"),
+			Stage("Ch01_S01"), Stage("Ch01_S02"), Stage("Ch01_S03"),
+			Stage("Ch02_S01"), Stage("Ch02_S02"), Stage("Ch02_S03"),
 			// The database test screen (started with --scene MyDemo): its buttons use the database
 			// manager of the scene as well as their own connection.
 			new SceneDef("MyDemo",
@@ -113,6 +115,21 @@ namespace Player
 
 		/// <summary>The scenes' camera objects, tagged MainCamera as their scene is built.</summary>
 		const string MainCamera = "Main Camera";
+
+		/// <summary>
+		/// A stage scene (ChNN_SNN, the name StageManager builds from the quest): the player's marker,
+		/// the following camera and the enemy manager; its monsters and portal are the stage's view.
+		/// </summary>
+		static SceneDef Stage(string name)
+		{
+			return new SceneDef(name,
+				("PlayerPosition", new string[0]),
+				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }),
+				("EnemyManager", new[] { "EnemyManager" }))
+			{
+				Views = new[] { "Scenes/Stage/" + name },
+			};
+		}
 
 		/// <summary>Puts the table into the stand-in engine.</summary>
 		public static void Register()
