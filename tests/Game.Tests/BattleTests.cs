@@ -13,7 +13,7 @@ namespace Game.Tests
 		[Fact]
 		public void Explore()
 		{
-			ServerCharacter c = toTown("battler", "Bea"); c.ActionPoint = 30; c.BattlePoint = 5;
+			ServerCharacter c = toTown("battler", "Bea", setUp: ch => { ch.ActionPoint = 30; ch.BattlePoint = 5; ch.Level = 10; });
 			StageManager.Instance.StartMission(10101, E_StageBuffType.None);
 			waitUntil(() => LoadingManager.loadedLevelName == "Ch01_S01" && !LoadingManager.IsVisible);
 			Engine.Step(60);
@@ -25,7 +25,7 @@ namespace Game.Tests
 				if (EnemyManager.Instance != null) foreach (var e in EnemyManager.Instance.EnableEnemyList) System.Console.WriteLine("  E " + e.m_GameObject.name + " " + e.m_Transform.position + " hp " + e.m_EnemyHealth.CurrentHP);
 				if (EnemyManager.Instance == null || EnemyManager.Instance.GetEnemyCount == 0) break;
 			}
-			for (int i = 0; i < 20 && !active("UI Root/StageResult UI/StageRewardWindow/Widget/Cards/Card0/Back"); i++) Engine.Step(30);
+			waitUntil(() => active("UI Root/StageResult UI/StageRewardWindow/Widget/Cards/Card0/Back") && GameObject.Find("UI Root/StageResult UI/StageRewardWindow/Widget/Cards/Card0/Back").GetComponent<Collider2D>().enabled);
 			click("UI Root/StageResult UI/StageRewardWindow/Widget/Cards/Card0/Back");
 			Engine.Step(200);
 			System.Console.WriteLine("VIEW " + active("UI Root/StageResult UI/StageRewardWindow/Widget/BtnViewResult"));

@@ -98,12 +98,14 @@ namespace Game.Tests
 
 		/// <summary>
 		/// A character that skipped the tutorials enters the town with the user's steps: log in,
-		/// start with the character; the town is loaded and its screen open.
+		/// start with the character; the town is loaded and its screen open. setUp changes the
+		/// character on the server before the login.
 		/// </summary>
-		protected ServerCharacter toTown(string accountName, string name, byte job = 1, byte gender = 1)
+		protected ServerCharacter toTown(string accountName, string name, byte job = 1, byte gender = 1, Action<ServerCharacter> setUp = null)
 		{
 			ServerCharacter character = seedCharacter(accountName, name, job, gender);
 			character.Tutorial = (int)E_TutorialType.Skip;
+			if (setUp != null) setUp(character);
 			loginAs(accountName);
 			click(SelectWindowPath + "/BtnStart");
 			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
