@@ -13,7 +13,7 @@ namespace Game.Tests
 		[Fact]
 		public void Explore()
 		{
-			ServerCharacter c = toTown("battler", "Bea", setUp: ch => { ch.ActionPoint = 30; ch.BattlePoint = 5; ch.Level = 10; });
+			ServerCharacter c = toTown("battler", "Bea", setUp: ch => { ch.ActionPoint = 30; ch.BattlePoint = 5; });
 			StageManager.Instance.StartMission(10101, E_StageBuffType.None);
 			waitUntil(() => LoadingManager.loadedLevelName == "Ch01_S01" && !LoadingManager.IsVisible);
 			Engine.Step(60);
