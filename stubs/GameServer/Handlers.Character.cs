@@ -248,9 +248,9 @@ namespace GameServer
 			o.PutShort("11", c.SkillPointBuyCount);
 			o.PutInt("12", 0);
 			o.PutInt("13", c.ActionPoint);
-			o.PutLong("14", now);
+			o.PutLong("14", c.ActionPointTime);
 			o.PutInt("15", c.BattlePoint);
-			o.PutLong("16", now);
+			o.PutLong("16", c.BattlePointTime);
 			o.PutInt("17", c.Face);
 			o.PutInt("18", c.Hair);
 			o.PutByte("19", c.HairColor);

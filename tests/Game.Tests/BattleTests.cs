@@ -1,38 +1,158 @@
-using System.Linq;
+using System;
 using GameServer;
-using Script.GameSystem.Manager;
 using Script.Data.Enum;
+using Script.GameSystem.Manager;
+using Script.UI.Base;
+using Script.UI.LevelUp;
+using Script.UI.MissionAssist;
+using Script.UI.StageResult;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests
 {
+	/// <summary>The stages and the fight through the game's code, from the program's start.</summary>
 	public class BattleTests : GameTest
 	{
+		const string Controls = "UI Root/Control UI/ControlWindow/Widget";
+		const string BtnAttack = Controls + "/BtnBattle/BtnA";
+		const string BattleUI = "UI Root/Battle UI";
+		const string ResultUI = "UI Root/StageResult UI";
+		const string Cards = ResultUI + "/StageRewardWindow/Widget/Cards";
+		const string ClearWindow = ResultUI + "/StageClearWindow/Widget";
+
 		[Fact]
-		public void Explore()
+		public void TheFirstStoryStageIsFoughtToItsRewardsAndBackToTheTown()
 		{
-			ServerCharacter c = toTown("battler", "Bea", setUp: ch => { ch.ActionPoint = 30; ch.BattlePoint = 5; });
-			StageManager.Instance.StartMission(10101, E_StageBuffType.None);
-			waitUntil(() => LoadingManager.loadedLevelName == "Ch01_S01" && !LoadingManager.IsVisible);
-			Engine.Step(60);
-			System.Console.WriteLine("PLAYER " + CharacterManager.Instance.PlayerTransform.position + " enemies " + EnemyManager.Instance.GetEnemyCount);
-			for (int i = 0; i < 200; i++)
+			ServerCharacter character = toStage("stager", "Sten", c => c.Exp = 60);
+
+			// The player's attacks take the monsters down; the boss last ends the stage.
+			fightUntil(() => touchable(Cards + "/Card0/Back"));
+			click(Cards + "/Card0/Back");
+			Assert.True(waitUntil(() => active(ResultUI + "/StageRewardWindow/Widget/BtnViewResult")));
+			click(ResultUI + "/StageRewardWindow/Widget/BtnViewResult");
+			Assert.True(waitUntil(() => active(ClearWindow + "/StageClear")));
+
+			// The clear pays the quest's experience: 60 + 50 of 100 is a level up, shown once the
+			// experience bar has filled.
+			Assert.True(waitUntil(() => UIManagerSingleton<LevelUpUIManager>.IsCreated));
+			click("UI Root/LevelUp UI/LevelUpWindow/Widget/Buttons/BtnClose");
+			lock (server.State.Sync)
 			{
-				Player.Program.Run("click UI Root/Control UI/ControlWindow/Widget/BtnBattle/BtnA");
-				System.Console.WriteLine("PLAYER " + CharacterManager.Instance.PlayerTransform.position + " hp " + CharacterManager.Instance.m_PlayerHealth.CurHealth + " enemies " + (EnemyManager.Instance == null ? -1 : EnemyManager.Instance.GetEnemyCount) + " scene " + LoadingManager.loadedLevelName);
-				if (EnemyManager.Instance != null) foreach (var e in EnemyManager.Instance.EnableEnemyList) System.Console.WriteLine("  E " + e.m_GameObject.name + " " + e.m_Transform.position + " hp " + e.m_EnemyHealth.CurrentHP);
-				if (EnemyManager.Instance == null || EnemyManager.Instance.GetEnemyCount == 0) break;
+				Assert.Equal(2, character.Level);
+				Assert.Equal(10, character.Exp);
+				Assert.Equal(30 - 5, character.ActionPoint);
+				Assert.True(character.Gold >= 100);
+				Assert.Null(character.Stage);
 			}
-			waitUntil(() => active("UI Root/StageResult UI/StageRewardWindow/Widget/Cards/Card0/Back") && GameObject.Find("UI Root/StageResult UI/StageRewardWindow/Widget/Cards/Card0/Back").GetComponent<Collider2D>().enabled);
-			click("UI Root/StageResult UI/StageRewardWindow/Widget/Cards/Card0/Back");
-			Engine.Step(200);
-			System.Console.WriteLine("VIEW " + active("UI Root/StageResult UI/StageRewardWindow/Widget/BtnViewResult"));
-			click("UI Root/StageResult UI/StageRewardWindow/Widget/BtnViewResult");
-			Engine.Step(200);
-			foreach (var e in Engine.Errors) System.Console.WriteLine("ERR " + e);
-			Player.Program.Run("tree");
+
+			click(ClearWindow + "/Buttons/Town/BtnGoTown");
+			Assert.True(waitUntil(() => LoadingManager.LevelIsTown && !LoadingManager.IsVisible));
+			Assert.False(UIManagerSingleton<StageResultUIManager>.IsCreated);
+			Assert.True(active("UI Root/Town UI/TownWindow/BtnWorldMap"));
+		}
+
+		[Fact]
+		public void PausingOffersTheBattleOptionsAndGivingUpLeadsToAdviceInTheTown()
+		{
+			toStage("pauser", "Pia");
+
+			click(BattleUI + "/BattleSettingWindow/Widget/BtnSetting");
+			Assert.True(active(BattleUI + "/BattlePauseWindow"));
+			Assert.True(StageManager.Instance.TimePause);
+			click(BattleUI + "/BattlePauseWindow/Widget/BtnContinue");
+			Assert.False(active(BattleUI + "/BattlePauseWindow"));
+			Assert.False(StageManager.Instance.TimePause);
+
+			// The camera toggle sets the quarter view the other way round.
+			bool quarterView = OptionManager.Instance.IsQuarterView;
+			click(BattleUI + "/BattleSettingWindow/Widget/Container/ToggleCamera");
+			Assert.Equal(!quarterView, OptionManager.Instance.IsQuarterView);
+
+			click(BattleUI + "/BattleSettingWindow/Widget/BtnSetting");
+			click(BattleUI + "/BattlePauseWindow/Widget/BtnQuit");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(active(ClearWindow + "/StageFailed"));
+			click(ClearWindow + "/Buttons/Town/BtnGoTown");
+
+			// Back in the town the advice after giving up shows.
+			Assert.True(waitUntil(() => LoadingManager.LevelIsTown && UIManagerSingleton<MissionAssistUIManager>.IsCreated));
+			click("UI Root/MissionAssist UI/Widget/BtnClose");
+			Assert.False(UIManagerSingleton<MissionAssistUIManager>.IsCreated);
+		}
+
+		[Fact]
+		public void ADeadPlayerRevivesForDiamondsWithAFullFeverGauge()
+		{
+			// The hard first stage's monsters hit hard enough to take a new character down.
+			toStage("reviver", "Rex", c => account("reviver").Dia = 25, 10201);
+			Assert.True(waitUntil(() => active(ResultUI + "/StageFailedWindow")));
+			Assert.True(CharacterManager.Instance.m_PlayerHealth.IsDie);
+
+			click(ResultUI + "/StageFailedWindow/Widget/BtnRevival");
+			Assert.True(waitUntil(() => !UIManagerSingleton<StageResultUIManager>.IsCreated));
+			Assert.False(CharacterManager.Instance.m_PlayerHealth.IsDie);
+			lock (server.State.Sync)
+			{
+				Assert.Equal(5, account("reviver").Dia);
+			}
+
+			// The hero's return fills the fever gauge; its button starts the fever.
+			string fever = BattleUI + "/BattlePotionWindow/Widget/Potion/Fever";
+			Assert.True(waitUntil(() => active(fever + "/Border/IconFever")));
+			click(fever);
+			Assert.True(waitUntil(() => active(fever) && !GameObject.Find(fever).GetComponent<UIButton>().isEnabled));
+		}
+
+		[Fact]
+		public void ARevivalWithoutDiamondsIsRefusedAndOffersTheShop()
+		{
+			toStage("poorhero", "Pim", questId: 10201);
+			Assert.True(waitUntil(() => active(ResultUI + "/StageFailedWindow")));
+
+			click(ResultUI + "/StageFailedWindow/Widget/BtnRevival");
+			Assert.True(active(MessageBoxPath));
+			Assert.True(CharacterManager.Instance.m_PlayerHealth.IsDie);
+			Assert.True(active(ResultUI + "/StageFailedWindow"));
+		}
+
+		// ---- steps ----
+
+		/// <summary>
+		/// A character with points to spend enters the town and starts the first story stage; the stage
+		/// is loaded and its start animation over.
+		/// </summary>
+		ServerCharacter toStage(string accountName, string name, Action<ServerCharacter> setUp = null, int questId = 10101)
+		{
+			ServerCharacter character = toTown(accountName, name, setUp: c =>
+			{
+				c.ActionPoint = 30;
+				c.BattlePoint = 5;
+				if (setUp != null) setUp(c);
+			});
+			StageManager.Instance.StartMission(questId, E_StageBuffType.None);
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName.StartsWith("Ch") && !LoadingManager.IsVisible && !StageManager.Instance.TimePause));
+			return character;
+		}
+
+		/// <summary>Presses the attack button until the condition holds (at most 100 presses).</summary>
+		static void fightUntil(Func<bool> condition)
+		{
+			for (int i = 0; i < 100 && !condition(); i++)
+			{
+				if (active(BtnAttack)) Player.Program.Run("click " + BtnAttack);
+				else Engine.Step(Player.Program.SettleFrames);
+			}
+			Assert.True(condition());
+		}
+
+		/// <summary>Active and its collider on, so a touch reaches it.</summary>
+		static bool touchable(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			Collider2D col = go == null ? null : go.GetComponent<Collider2D>();
+			return go != null && go.activeInHierarchy && (col == null || col.enabled);
 		}
 	}
 }
