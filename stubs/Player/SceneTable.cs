@@ -61,7 +61,6 @@ namespace Player
 					"MultiTownManager",
 					"MultiDungeonManager",
 					"Script.GameSystem.Manager.InventoryManager",
-					"Script.GameSystem.Manager.SkillManager",
 					"Script.GameSystem.Manager.QuestManager",
 					"Script.GameSystem.Manager.FriendManager",
 					"Script.GameSystem.Manager.GuildManager",
@@ -83,7 +82,8 @@ namespace Player
 				}),
 				("AndroidBackKey", new[] { "AndroidBackKey" }))
 			{
-				// The combo manager with each job's combos, as set on it in the scene.
+				// The combo manager with each job's combos and the skill manager with each skill's
+				// settings, as set on them in the scene.
 				Views = new[] { "Scenes/ManagerLoading/ChainComboManager" },
 			},
 			// LogoManager opens the title screen and closes it when the scene goes; the title's music

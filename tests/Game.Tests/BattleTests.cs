@@ -117,6 +117,37 @@ namespace Game.Tests
 			Assert.True(active(ResultUI + "/StageFailedWindow"));
 		}
 
+		[Fact]
+		public void TheFightHitsTheMonstersAndThePlayerDrinksAPotion()
+		{
+			ServerCharacter character = toStage("fighter", "Fay", c =>
+			{
+				c.Items.Add(new ServerItem { ItemNo = server.State.NextItemNo(), ItemId = 280001, Size = 3, Pos = 11 });
+				c.SkillSlots[0] = 10601;
+				c.SkillLevels[10601] = new byte[] { 1, 1, 1 };
+			});
+			PlayerHealth health = CharacterManager.Instance.m_PlayerHealth;
+
+			// The monsters come and hit; a potion heals and is used up.
+			Assert.True(waitUntil(() => health.CurHealth < health.MaxHealth));
+			int hp = health.CurHealth;
+			click(BattleUI + "/BattlePotionWindow/Widget/Potion/HP");
+			Assert.True(health.CurHealth > hp);
+			Assert.True(waitUntil(() => InventoryManager.Instance.GetEquipItem(ItemPos.HP).size == 2));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(2, character.Items.Find(i => i.Pos == 11).Size);
+			}
+
+			// Attacks take monster health down; the skill strikes and cools down; the magic key and
+			// the dash go on with the combo.
+			fightUntil(() => EnemyManager.Instance.EnableEnemyList.Exists(e => e.m_EnemyHealth.CurrentHP < e.m_EnemyHealth.MaxHP));
+			click(BattleUI + "/BattleSkillWindow/Widget/Skill/Skill01");
+			Assert.True(waitUntil(() => GameObject.Find(BattleUI + "/BattleSkillWindow/Widget/Skill/Skill01/CoolTime").GetComponent<UISprite>().fillAmount > 0));
+			click(Controls + "/BtnBattle/BtnM");
+			click(Controls + "/BtnBattle/BtnD");
+		}
+
 		// ---- steps ----
 
 		/// <summary>
