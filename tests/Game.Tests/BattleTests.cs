@@ -156,7 +156,7 @@ namespace Game.Tests
 		/// </summary>
 		ServerCharacter toStage(string accountName, string name, Action<ServerCharacter> setUp = null, int questId = 10101)
 		{
-			ServerCharacter character = toTown(accountName, name, setUp: c =>
+			ServerCharacter character = toTown(accountName, name, setup: c =>
 			{
 				c.ActionPoint = 30;
 				c.BattlePoint = 5;
