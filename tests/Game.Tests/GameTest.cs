@@ -1,15 +1,10 @@
 using System;
-using System.Linq;
 using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
 using Script.UI.Character;
 using Script.UI.Title;
 using Script.UI.Town;
-using Sfs2X;
-using Sfs2X.Core;
-using Sfs2X.Entities.Data;
-using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -27,6 +22,7 @@ namespace Game.Tests
 		protected const string MessageBoxPath = "UI Root/MessageBox UI";
 		protected const string SelectWindowPath = "UI Root/CharacterSelect UI/CharacterSelectWindow";
 		protected const string CreateWindowPath = "UI Root/CharacterCreate UI/CharacterCreateWindow";
+		protected const string WebViewWindowPath = "UI Root/WebView UI/WebViewWindow";
 
 		protected readonly Server server = new Server();
 
@@ -50,7 +46,13 @@ namespace Game.Tests
 			Player.Program.Start();
 			Assert.True(waitUntil(() => NonCreateSingleton<NetworkManager>.Instance != null));
 			NetworkManager.Instance.LoginServerPort = server.Port;
-			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Title" && TitleUIManager.IsCreated));
+			toLoginButton();
+		}
+
+		/// <summary>The title is loaded and its intro ends: the login button shows, unless a saved login goes on by itself.</summary>
+		protected void toLoginButton()
+		{
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Title" && TitleUIManager.IsCreated && !LoadingManager.IsVisible));
 			// The title's intro ends, then the login button shows. The stand-in's Animation has no
 			// intro clip to play, so where the end is not seen the intro's end hook runs.
 			if (!Engine.StepUntil(() => active(TitleWindowPath + "/BtnLineLogin"), 120))
@@ -58,6 +60,17 @@ namespace Game.Tests
 				TitleUIManager.Instance.GetWindow<TitleWindow>().onAniEnd();
 			}
 			Assert.True(waitUntil(() => active(TitleWindowPath + "/BtnLineLogin")));
+		}
+
+		/// <summary>The program ends (Application.Quit, its settings saved) and starts again on the same device, to the title.</summary>
+		protected void restart()
+		{
+			Application.Quit();
+			Engine.Reset();
+			ClearQuitFlags();
+			Settings.DataFolder = DataFolder;
+			Player.SceneTable.Register();
+			toTitle();
 		}
 
 		protected void acceptTerms()
@@ -68,6 +81,11 @@ namespace Game.Tests
 		/// <summary>The login reaches the game server and loads the data; a touch on the title opens the character scene.</summary>
 		protected void toCharacterScene()
 		{
+			// On a phone the login first shows the notice page; closing it goes on.
+			if (active(WebViewWindowPath))
+			{
+				click(WebViewWindowPath + "/BtnCancel");
+			}
 			Assert.True(waitUntil(() => NetworkManager.Instance.mLoginState == NetworkManager.E_ServerState.Enter));
 			Assert.True(waitUntil(() => active(TitleWindowPath + "/TouchScreen")));
 			click(TitleWindowPath + "/TouchScreen");
@@ -97,21 +115,22 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A character that skipped the tutorials (and has what setUp gives it) enters the town with
-		/// the user's steps: log in, start with the character; the town is loaded and its screen open.
+		/// A character that skipped the tutorials enters the town with the user's steps: log in,
+		/// start with the character; the town is loaded and its screen open. setup gives the
+		/// character what it holds before it enters.
 		/// </summary>
-		protected ServerCharacter toTown(string accountName, string name, byte job = 1, byte gender = 1, Action<ServerCharacter> setUp = null)
+		protected ServerCharacter toTown(string accountName, string name, byte job = 1, byte gender = 1, Action<ServerCharacter> setup = null)
 		{
 			ServerCharacter character = seedCharacter(accountName, name, job, gender);
 			character.Tutorial = (int)E_TutorialType.Skip;
-			if (setUp != null) setUp(character);
+			if (setup != null) lock (server.State.Sync) setup(character);
 			loginAs(accountName);
 			click(SelectWindowPath + "/BtnStart");
 			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
 			return character;
 		}
 
-		/// <summary>An account with one character made two days ago (old enough to be deleted).</summary>
+		/// <summary>An account with one character made two days ago (old enough to be deleted) that has had today's login bonus.</summary>
 		protected ServerCharacter seedCharacter(string accountName, string name, byte job, byte gender)
 		{
 			lock (server.State.Sync)
@@ -130,64 +149,11 @@ namespace Game.Tests
 					HairColor = server.State.StartingHairColor(gender),
 					InventoryCount = server.State.StartingInventoryCount,
 					InsertTime = server.State.NowMillis() - (long)TimeSpan.FromDays(2).TotalMilliseconds,
+					BonusDay = server.State.Clock().Date,
 				};
 				character.Items.Add(new ServerItem { ItemNo = server.State.NextItemNo(), ItemId = server.State.StartingWeapon[job], Pos = 4 });
 				owner.Characters.Add(character);
 				return character;
-			}
-		}
-
-		/// <summary>
-		/// A second person: a plain client logged in to the server as the account, playing the
-		/// character, that sends what the other game would send and waits for the answers.
-		/// </summary>
-		protected sealed class OtherPlayer : IDisposable
-		{
-			private readonly SmartFox sfs = new SmartFox { ThreadSafeMode = false };
-			private readonly System.Collections.Concurrent.BlockingCollection<(string cmd, ISFSObject data)> received =
-				new System.Collections.Concurrent.BlockingCollection<(string, ISFSObject)>();
-
-			public OtherPlayer(Server server, ServerCharacter character)
-			{
-				var ready = new System.Threading.ManualResetEventSlim();
-				sfs.AddEventListener(SFSEvent.CONNECTION, e => ready.Set());
-				sfs.AddEventListener(SFSEvent.LOGIN, e => ready.Set());
-				sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, e => received.Add(((string)e.Params["cmd"], (ISFSObject)e.Params["params"])));
-				sfs.Connect("127.0.0.1", server.Port);
-				Assert.True(ready.Wait(TimeSpan.FromSeconds(10)));
-				ready.Reset();
-				string name;
-				lock (server.State.Sync)
-				{
-					name = server.State.Accounts.Values.First(a => a.Characters.Contains(character)).Name;
-				}
-				sfs.Send(new LoginRequest(name));
-				Assert.True(ready.Wait(TimeSpan.FromSeconds(10)));
-				SFSObject join = SFSObject.NewInstance();
-				join.PutInt("1", character.Id);
-				Send(Handlers.JOIN_GAME_MAP, join);
-			}
-
-			/// <summary>Sends the command and returns its answer (messages pushed meanwhile are passed over).</summary>
-			public ISFSObject Send(string cmd, ISFSObject data = null)
-			{
-				sfs.Send(new ExtensionRequest(cmd, data ?? SFSObject.NewInstance()));
-				return Receive(cmd);
-			}
-
-			/// <summary>The next message of that command the server sends.</summary>
-			public ISFSObject Receive(string cmd)
-			{
-				while (received.TryTake(out var message, TimeSpan.FromSeconds(10)))
-				{
-					if (message.cmd == cmd) return message.data;
-				}
-				throw new TimeoutException("no answer to " + cmd);
-			}
-
-			public void Dispose()
-			{
-				sfs.Disconnect();
 			}
 		}
 

@@ -107,7 +107,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheLastMissionsRewardTakenHidesTheButtonAndIsNotGivenTwice()
 		{
-			ServerCharacter character = toTown("missioner", "Mina", setUp: c =>
+			ServerCharacter character = toTown("missioner", "Mina", setup: c =>
 			{
 				foreach (int quest in new[] { 10101, 10102, 10103 }) c.ClearQuest(quest, 3);
 				c.MainMissionsRewarded.UnionWith(new[] { 1, 2 });
@@ -179,7 +179,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnAchievementNotReachedOrAlreadyRewardedIsRefused()
 		{
-			toTown("achiever", "Ava", setUp: c => { foreach (int quest in new[] { 10101, 10102, 10103 }) c.ClearQuest(quest, 3); });
+			toTown("achiever", "Ava", setup: c => { foreach (int quest in new[] { 10101, 10102, 10103 }) c.ClearQuest(quest, 3); });
 			Assert.True(active(TownWindowPath + "/Quick/btnAchievement/IconNew"));
 			click(TownWindowPath + "/Quick/btnAchievement");
 			Assert.True(waitUntil(() => bar("Clear 3 stages today") != null));
