@@ -228,7 +228,7 @@ namespace Game.Tests
 			click("UI Root/Town UI/TownWindow/BtnMail");
 			click(Mail + "/GiftListWindow/BtnReceiveAll");
 			Assert.True(waitUntil(() => active("UI Root/TouchNotice UI/DescriptionNotice")));
-			Assert.Equal("There is no mail.", label("UI Root/TouchNotice UI/DescriptionNotice/LabelDescription"));
+			Assert.Equal("There is nothing here.", label("UI Root/TouchNotice UI/DescriptionNotice/LabelDescription"));
 
 			click(Mail + "/Tab/TabLetter");
 			Assert.True(waitUntil(() => active(Letter0 + "/BtnRead")));
