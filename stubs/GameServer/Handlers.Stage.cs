@@ -120,9 +120,9 @@ namespace GameServer
 		/// <summary>
 		/// Request "1" quest id, "2" gold picked up, "3".."5" the missions, "6" the stars. The stage pays
 		/// its experience, its gold with the gold picked up (at most the stage's) and the rewards of the
-		/// cards picked. Reply "1" the character's update (CharUpdateData, with its level and
-		/// experience), "2" the card rewards, "5" the experience and "6" the gold gained. FAIL when no
-		/// stage of that quest was played.
+		/// cards picked; the clear and the experience count for its progress (Progress). Reply "1" the
+		/// character's update (CharUpdateData, with its level and experience), "2" the card rewards, "5"
+		/// the experience and "6" the gold gained. FAIL when no stage of that quest was played.
 		/// </summary>
 		public ISFSObject QuestEnd(Session session, ISFSObject request)
 		{
@@ -146,7 +146,7 @@ namespace GameServer
 			int gold = quest.Int("gold") + Math.Min(Math.Max(request.GetInt("2"), 0), stage.MaxGold);
 			int exp = quest.Int("exppoint");
 			character.Gold += gold;
-			addExp(character, exp);
+			Progress(session, c => { c.ClearQuest(stage.QuestId, request.GetByte("6")); addExp(c, exp); });
 
 			SFSObject update = CharUpdate(character, session.Account, changes);
 			update.PutShort("4", character.Level);
