@@ -126,7 +126,7 @@ public class EnemyManager : NonCreateSingleton<EnemyManager>
 	}
 
 	/// <summary>
-	/// Takes the enemy out; when no living enemy is left, the all-died event is raised.
+	/// Takes the enemy out; when no monster is left, the all-died event is raised.
 	/// </summary>
 	public void RemoveEnemy(GameObject enemy)
 	{
@@ -141,7 +141,8 @@ public class EnemyManager : NonCreateSingleton<EnemyManager>
 		if (OnRemoveEnemy != null && target != null)
 			OnRemoveEnemy(target);
 
-		if (isMonster && IsAllEnemyDie && onAllEnemyDied != null)
+		// Enemies killed together are taken out one by one: the event waits for the last of them.
+		if (isMonster && !enemyList.Exists(d => d.m_AI != null) && onAllEnemyDied != null)
 			onAllEnemyDied();
 	}
 

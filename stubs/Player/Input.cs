@@ -15,7 +15,7 @@ namespace Player
 			if (!UICamera.Tap(go)) Console.WriteLine("the touch does not reach " + path);
 		}
 
-		/// <summary>Presses the object at the path, drags the touch by the delta, holds it while hold runs, then lets go.</summary>
+		/// <summary>Presses the object at the path, drags the finger by (dx, dy) pixels, holds it while the frames run and lets go.</summary>
 		public static void Drag(string path, Vector2 delta, Action hold)
 		{
 			GameObject go = GameObject.Find(path);
