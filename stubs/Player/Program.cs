@@ -73,6 +73,11 @@ namespace Player
 					Input.Click(line.Substring(line.IndexOf(' ') + 1).Trim());
 					Run(SettleFrames);
 					return true;
+				case "touch":
+					if (parts.Length < 2) break;
+					Input.Touch(line.Substring(line.IndexOf(' ') + 1).Trim().Trim('"'));
+					Run(SettleFrames);
+					return true;
 				case "drag":
 					// drag <path> <dx> <dy> <frames>: a path with spaces is written in quotes
 					string[] drag = Args(line.Substring(line.IndexOf(' ') + 1));
@@ -90,7 +95,7 @@ namespace Player
 					Run(SettleFrames);
 					return true;
 			}
-			Console.WriteLine("commands: click <path>, type <path> <text>, drag <path> <dx> <dy> <frames> (a path with spaces in quotes), frames <n>, tree, quit");
+			Console.WriteLine("commands: click <path>, type <path> <text>, touch <path> (a 3D object), drag <path> <dx> <dy> <frames> (a path with spaces in quotes), frames <n>, tree, quit");
 			return true;
 		}
 

@@ -44,12 +44,12 @@ namespace Game.Tests
 			// On her account Bea finds the request and accepts it.
 			using (var other = new OtherPlayer(server, bea))
 			{
-				ISFSArray requests = other.Send(Handlers.FRIEND_REQUEST_LIST).GetSFSArray("1");
+				ISFSArray requests = other.Request(Handlers.FRIEND_REQUEST_LIST).GetSFSArray("1");
 				Assert.Equal("Aldo", requests.GetSFSObject(0).GetUtfString("3"));
 				SFSObject accept = SFSObject.NewInstance();
 				accept.PutInt("1", requests.GetSFSObject(0).GetInt("0"));
 				accept.PutByte("2", 1);
-				Assert.Equal(Handlers.SUCCESS, other.Send(Handlers.FRIEND_REQUEST_PROC, accept).GetByte("0"));
+				Assert.Equal(Handlers.SUCCESS, other.Request(Handlers.FRIEND_REQUEST_PROC, accept).GetByte("0"));
 
 				// Opened again, Aldo's list holds Bea, online.
 				click("UI Root/Community UI/BtnClose");
@@ -111,9 +111,9 @@ namespace Game.Tests
 			{
 				SFSObject ask = SFSObject.NewInstance();
 				ask.PutUtfString("3", "Aldo");
-				Assert.Equal(Handlers.SUCCESS, other.Send(Handlers.FRIEND_REQUEST, ask).GetByte("0"));
+				Assert.Equal(Handlers.SUCCESS, other.Request(Handlers.FRIEND_REQUEST, ask).GetByte("0"));
 				// Asking twice waits for the first answer.
-				Assert.Equal(Handlers.ALREADY_EXISTS, other.Send(Handlers.FRIEND_REQUEST, ask).GetByte("0"));
+				Assert.Equal(Handlers.ALREADY_EXISTS, other.Request(Handlers.FRIEND_REQUEST, ask).GetByte("0"));
 			}
 			openFriends();
 			click(Tabs + "/ToggleRequest");
