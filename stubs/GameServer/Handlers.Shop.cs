@@ -27,7 +27,7 @@ namespace GameServer
 		public const byte VERSION_MISMATCH = 84;
 
 		/// <summary>E_GiftType keys and E_CoinType keys the shops read.</summary>
-		private const int GIFT_ITEM = 1, GIFT_AP = 6;
+		private const int GIFT_AP = 6;
 		private const int COIN_GOLD = 1, COIN_DIA = 2;
 
 		/// <summary>The shop table's kinds of goods (E_ShopType) with a rule of their own.</summary>
