@@ -62,7 +62,6 @@ namespace Player
 					"MultiTownManager {\"IsActive\": true}",
 					"MultiDungeonManager",
 					"Script.GameSystem.Manager.InventoryManager",
-					"Script.GameSystem.Manager.SkillManager",
 					"Script.GameSystem.Manager.QuestManager",
 					"Script.GameSystem.Manager.FriendManager",
 					"Script.GameSystem.Manager.GuildManager",
@@ -84,7 +83,8 @@ namespace Player
 				}),
 				("AndroidBackKey", new[] { "AndroidBackKey" }))
 			{
-				// The combo manager with each job's combos, as set on it in the scene.
+				// The combo manager with each job's combos and the skill manager with each skill's
+				// settings, as set on them in the scene.
 				Views = new[] { "Scenes/ManagerLoading/ChainComboManager" },
 			},
 			// LogoManager opens the title screen and closes it when the scene goes; the title's music
@@ -98,11 +98,16 @@ namespace Player
 				("CreateScene", new[] { "CreateScene" }),
 				(MainCamera, new[] { "Camera", "AudioListener" })),
 			// The town: the player is put on the PlayerPosition marker and followed by the camera;
-			// LoadingManager.LoadTown opens the town screen.
+			// LoadingManager.LoadTown opens the town screen. The roulette machine stands there.
 			new SceneDef("Town",
 				("PlayerPosition", new string[0]),
-				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" })),
+				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }))
+			{
+				Views = new[] { "Scenes/Town/Roulette" },
+			},
 			new SceneDef("Ch01_S00"),
+			Stage("Ch01_S01"), Stage("Ch01_S02"), Stage("Ch01_S03"),
+			Stage("Ch02_S01"), Stage("Ch02_S02"), Stage("Ch02_S03"),
 			// The database test screen (started with --scene MyDemo): its buttons use the database
 			// manager of the scene as well as their own connection.
 			new SceneDef("MyDemo",
@@ -114,6 +119,21 @@ namespace Player
 
 		/// <summary>The scenes' camera objects, tagged MainCamera as their scene is built.</summary>
 		const string MainCamera = "Main Camera";
+
+		/// <summary>
+		/// A stage scene (ChNN_SNN, the name StageManager builds from the quest): the player's marker,
+		/// the following camera and the enemy manager; its monsters and portal are the stage's view.
+		/// </summary>
+		static SceneDef Stage(string name)
+		{
+			return new SceneDef(name,
+				("PlayerPosition", new string[0]),
+				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }),
+				("EnemyManager", new[] { "EnemyManager" }))
+			{
+				Views = new[] { "Scenes/Stage/" + name },
+			};
+		}
 
 		/// <summary>Puts the table into the stand-in engine.</summary>
 		public static void Register()
