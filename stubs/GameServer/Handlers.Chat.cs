@@ -37,8 +37,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Request "1" a channel number, 0 for any with space. Reply "1" the channel joined (0 when
-		/// there is no such channel or it is full: the character stays where it was), "2" the notice.
+		/// Request "1" a channel number, 0 for any with space. The character leaves its channel;
+		/// reply "1" the channel joined (0 when there is no such channel or it is full: then it is in
+		/// none), "2" the notice.
 		/// </summary>
 		public ISFSObject JoinChannelChat(Session session, ISFSObject request)
 		{
@@ -48,12 +49,12 @@ namespace GameServer
 			{
 				channel = 0;
 			}
-			else if (!chatRoom(channel).Members.Contains(session))
+			foreach (ServerRoom old in session.Rooms.Where(r => r.GroupId == CHAT_GROUP && r.Name != "chat" + channel).ToArray())
 			{
-				foreach (ServerRoom old in session.Rooms.Where(r => r.GroupId == CHAT_GROUP).ToArray())
-				{
-					session.Server.LeaveRoom(session, old);
-				}
+				session.Server.LeaveRoom(session, old);
+			}
+			if (channel != 0 && !chatRoom(channel).Members.Contains(session))
+			{
 				session.Server.JoinRoom(session, chatRoom(channel));
 			}
 			SFSObject reply = Success();

@@ -269,13 +269,13 @@ namespace GameServer
 			o.PutFloat("z", place.Z);
 			o.PutFloat("D", place.Dir);
 			o.PutByte("e", place.EnterType);
-			o.PutUtfString("g", string.Empty);
+			o.PutUtfString("g", c.GuildName ?? string.Empty);
 			o.PutUtfString("i", string.Empty);
 			o.PutIntArray("app", new int[] { c.Id, c.Job, c.Gender, 0, 0, 0, c.Level, c.Face, c.Hair, c.HairColor, 0, 0, 0, 0 });
 			SFSArray items = SFSArray.NewInstance();
-			foreach (ServerItem item in c.Items.Where(i => i.Pos != 0))
+			foreach (ServerItem item in c.Items.Where(i => i.IsWorn))
 			{
-				items.AddSFSObject(charItem(c, item));
+				items.AddSFSObject(ItemObject(c, item));
 			}
 			o.PutSFSArray("items", items);
 			return o;

@@ -1,6 +1,6 @@
 // The device's input for the player: a click reaches the object the way a touch does, typed text
-// goes into the object's input field, a drag holds a finger on an object and moves it, and a touch
-// on a 3D object taps the screen where the main camera sees it.
+// goes into the object's input field, and a touch on a 3D object taps the screen where the main
+// camera sees it.
 using System;
 using UnityEngine;
 
@@ -16,17 +16,7 @@ namespace Player
 			if (!UICamera.Tap(go)) Console.WriteLine("the touch does not reach " + path);
 		}
 
-		/// <summary>Types the text into the input field at the path and submits it.</summary>
-		public static void Type(string path, string text)
-		{
-			GameObject go = GameObject.Find(path);
-			UIInput input = go == null ? null : go.GetComponent<UIInput>();
-			if (input == null) { Console.WriteLine("no input field at " + path); return; }
-			input.value = input.Validate(text);
-			input.Submit();
-		}
-
-		/// <summary>Presses the object at the path, drags the finger by (dx, dy) pixels, holds it while the frames run and lets go.</summary>
+		/// <summary>Presses the object at the path, drags the touch by the delta, holds it while hold runs, then lets go.</summary>
 		public static void Drag(string path, Vector2 delta, Action hold)
 		{
 			GameObject go = GameObject.Find(path);
@@ -37,12 +27,28 @@ namespace Player
 			UICamera.Notify(go, "OnPress", false);
 		}
 
+		/// <summary>Types the text into the input field at the path and submits it.</summary>
+		public static void Type(string path, string text)
+		{
+			GameObject go = GameObject.Find(path);
+			UIInput input = go == null ? null : go.GetComponent<UIInput>();
+			if (input == null) { Console.WriteLine("no input field at " + path); return; }
+			input.value = input.Validate(text);
+			input.Submit();
+		}
+
 		/// <summary>Touches the 3D object at the path: a tap on the screen at the middle of its collider (or its place), as the main camera sees it.</summary>
 		public static void Touch(string path)
 		{
 			GameObject go = GameObject.Find(path);
+			if (go == null) { Console.WriteLine("no object to touch at " + path); return; }
+			Touch(go);
+		}
+
+		public static void Touch(GameObject go)
+		{
 			Camera camera = Camera.main;
-			if (go == null || camera == null) { Console.WriteLine("no object or no camera to touch " + path); return; }
+			if (camera == null) { Console.WriteLine("no camera sees " + go.name); return; }
 			Collider collider = go.GetComponent<Collider>();
 			Vector3 point = camera.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
 			UnityEngine.StandIn.Touches.Tap(new Vector2(point.x, point.y));

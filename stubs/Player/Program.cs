@@ -73,16 +73,12 @@ namespace Player
 					Input.Click(line.Substring(line.IndexOf(' ') + 1).Trim());
 					Run(SettleFrames);
 					return true;
-				case "touch":
-					if (parts.Length < 2) break;
-					Input.Touch(line.Substring(line.IndexOf(' ') + 1).Trim().Trim('"'));
-					Run(SettleFrames);
-					return true;
 				case "drag":
-					// drag <path> <dx> <dy> <frames>: a path with spaces is written in quotes
-					string[] drag = Args(line.Substring(line.IndexOf(' ') + 1));
-					if (drag.Length < 4) break;
-					Input.Drag(drag[0], new Vector2(float.Parse(drag[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(drag[2], System.Globalization.CultureInfo.InvariantCulture)), () => Run(int.Parse(drag[3])));
+					// drag <object path> <dx> <dy> <frames>: a touch presses the object, drags by (dx, dy) and is held for the frames
+					string[] args = line.Substring(4).Trim().Split(' ');
+					if (args.Length < 4) break;
+					string dragPath = string.Join(" ", args, 0, args.Length - 3);
+					Input.Drag(dragPath, new Vector2(float.Parse(args[args.Length - 3]), float.Parse(args[args.Length - 2])), () => Run(int.Parse(args[args.Length - 1])));
 					Run(SettleFrames);
 					return true;
 				case "type":
@@ -94,8 +90,13 @@ namespace Player
 					Input.Type(path, rest.Substring(end + 1).Trim());
 					Run(SettleFrames);
 					return true;
+				case "touch":
+					if (parts.Length < 2) break;
+					Input.Touch(line.Substring(line.IndexOf(' ') + 1).Trim().Trim('"'));
+					Run(SettleFrames);
+					return true;
 			}
-			Console.WriteLine("commands: click <path>, type <path> <text>, touch <path> (a 3D object), drag <path> <dx> <dy> <frames> (a path with spaces in quotes), frames <n>, tree, quit");
+			Console.WriteLine("commands: click <path>, type <path> <text> (a path with spaces in quotes), drag <path> <dx> <dy> <frames>, touch <path> (a 3D object), frames <n>, tree, quit");
 			return true;
 		}
 
@@ -107,21 +108,6 @@ namespace Player
 				Engine.Step();
 				System.Threading.Thread.Sleep(1);
 			}
-		}
-
-		/// <summary>The words of the line; a quoted one may hold spaces.</summary>
-		static string[] Args(string line)
-		{
-			var args = new List<string>();
-			string rest = line.Trim();
-			while (rest.Length > 0)
-			{
-				int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
-				if (end < 0) end = rest.Length;
-				args.Add(rest.StartsWith("\"") ? rest.Substring(1, end - 1) : rest.Substring(0, end));
-				rest = end + 1 < rest.Length ? rest.Substring(end + 1).TrimStart() : "";
-			}
-			return args.ToArray();
 		}
 
 		static void Print(Transform t, int depth)

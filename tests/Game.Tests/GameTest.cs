@@ -174,6 +174,22 @@ namespace Game.Tests
 				return Receive(cmd);
 			}
 
+			/// <summary>Sends a message the server answers none to (a move, a chat line).</summary>
+			public void Post(string cmd, ISFSObject data = null)
+			{
+				sfs.Send(new ExtensionRequest(cmd, data ?? SFSObject.NewInstance()));
+			}
+
+			/// <summary>Without waiting: the first message of that command come so far that matches, or null (those before it are passed over).</summary>
+			public ISFSObject Take(string cmd, Func<ISFSObject, bool> match = null)
+			{
+				while (received.TryTake(out var message))
+				{
+					if (message.cmd == cmd && (match == null || match(message.data))) return message.data;
+				}
+				return null;
+			}
+
 			/// <summary>The next message of that command the server sends.</summary>
 			public ISFSObject Receive(string cmd)
 			{

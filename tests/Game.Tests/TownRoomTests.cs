@@ -1,90 +1,25 @@
-using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Linq;
 using GameServer;
 using Multi.Object;
 using Script.GameSystem.Manager;
-using Sfs2X;
-using Sfs2X.Core;
 using Sfs2X.Entities.Data;
-using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>
-	/// The second person in the town: a plain client that logs in to the same server and sends what
-	/// the other game would send (it starts with its character, joins a town room, moves, chats).
-	/// </summary>
-	internal sealed class OtherPlayer : IDisposable
-	{
-		readonly SmartFox sfs = new SmartFox { ThreadSafeMode = false };
-		readonly List<(string cmd, ISFSObject data)> received = new List<(string, ISFSObject)>();
-		volatile bool loggedIn;
-
-		public readonly ServerCharacter Character;
-
-		public OtherPlayer(Server server, ServerCharacter character, string accountName)
-		{
-			Character = character;
-			sfs.AddEventListener(SFSEvent.CONNECTION, e => sfs.Send(new LoginRequest(accountName, string.Empty, "game")));
-			sfs.AddEventListener(SFSEvent.LOGIN, e => loggedIn = true);
-			sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, e => { lock (received) received.Add(((string)e.Params["cmd"], (ISFSObject)e.Params["params"])); });
-			sfs.Connect("127.0.0.1", server.Port);
-			Assert.True(SpinWait.SpinUntil(() => loggedIn, 5000));
-			SFSObject join = SFSObject.NewInstance();
-			join.PutInt("1", character.Id);
-			Assert.Equal(1, Request(Handlers.JOIN_GAME_MAP, join).GetByte("0"));
-		}
-
-		/// <summary>Sends a message and waits for the server's answer to it.</summary>
-		public ISFSObject Request(string cmd, ISFSObject data = null)
-		{
-			Send(cmd, data);
-			ISFSObject reply = null;
-			Assert.True(SpinWait.SpinUntil(() => (reply = Take(cmd)) != null, 5000), "no answer to " + cmd);
-			return reply;
-		}
-
-		public void Send(string cmd, ISFSObject data = null)
-		{
-			sfs.Send(new ExtensionRequest(cmd, data ?? SFSObject.NewInstance()));
-		}
-
-		/// <summary>The first message of that command come so far (taken out), or null.</summary>
-		public ISFSObject Take(string cmd, Func<ISFSObject, bool> match = null)
-		{
-			lock (received)
-			{
-				int i = received.FindIndex(m => m.cmd == cmd && (match == null || match(m.data)));
-				if (i < 0) return null;
-				ISFSObject data = received[i].data;
-				received.RemoveAt(i);
-				return data;
-			}
-		}
-
-		public void Dispose()
-		{
-			sfs.Disconnect();
-		}
-	}
-
-	/// <summary>Entering the town and seeing the other players there, and acting on one.</summary>
-	public class TownRoomTests : GameTest
+	/// <summary>The steps of a test with two people in the town: the other one, how this game shows it, a touch on a character.</summary>
+	public abstract class TownRoomTest : GameTest
 	{
 		protected const string ChatPath = "UI Root/Chat UI";
 		protected const string MenuPath = "UI Root/Town UI/CharacterMenuWindow/Widget";
 
-		/// <summary>The second person, with a character of its own, starting in the town's room.</summary>
-		internal OtherPlayer otherInTown(string name)
+		/// <summary>The second person, with a character of its own, in the town's room.</summary>
+		protected OtherPlayer otherInTown(string name, out ServerCharacter character)
 		{
-			ServerCharacter character = seedCharacter(name.ToLowerInvariant(), name, 2, 2);
-			var other = new OtherPlayer(server, character, name.ToLowerInvariant());
-			Assert.Equal(1, other.Request(Handlers.REQUEST_JOIN_TOWN_ROOM).GetByte("0"));
+			character = seedCharacter(name.ToLowerInvariant(), name, 2, 2);
+			var other = new OtherPlayer(server, character);
+			Assert.Equal(1, other.Send(Handlers.REQUEST_JOIN_TOWN_ROOM).GetByte("0"));
 			return other;
 		}
 
@@ -95,25 +30,36 @@ namespace Game.Tests
 			return shown != null && shown.FriendData != null ? shown : null;
 		}
 
+		/// <summary>A touch on a 3D object where the main camera sees it, as the player's command does.</summary>
+		protected static void touch(GameObject go)
+		{
+			Player.Input.Touch(go);
+			Engine.Step(Player.Program.SettleFrames);
+		}
+	}
+
+	/// <summary>Entering the town and seeing the other players there, and acting on one.</summary>
+	public class TownRoomTests : TownRoomTest
+	{
 		[Fact]
 		public void TwoPlayersInTheTownSeeEachOtherArriveMoveAndLeave()
 		{
 			ServerCharacter tess = toTown("towner", "Tess");
 			Assert.True(waitUntil(() => MultiTownManager.Instance.IsConnected));
 
-			using (OtherPlayer bob = otherInTown("Bob"))
+			using (OtherPlayer bob = otherInTown("Bob", out ServerCharacter bobs))
 			{
 				// Bob arrives: this town shows his character with his name.
-				Assert.True(waitUntil(() => shown(bob.Character) != null));
-				Assert.Equal("Bob", shown(bob.Character).FriendData.CharacterName);
+				Assert.True(waitUntil(() => shown(bobs) != null));
+				Assert.Equal("Bob", shown(bobs).FriendData.CharacterName);
 
 				// Bob walks; his character here walks to where he went.
 				SFSObject move = SFSObject.NewInstance();
-				move.PutInt("1", bob.Character.Id);
+				move.PutInt("1", bobs.Id);
 				move.PutShortArray("2", new short[] { 1000, 0, 1000, 2000, 0, 2000 });
 				move.PutByte("3", 0);
-				bob.Send(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, move);
-				Transform bobHere = shown(bob.Character).FriendData.transform;
+				bob.Post(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, move);
+				Transform bobHere = shown(bobs).FriendData.transform;
 				Assert.True(waitUntil(() => Vector3.Distance(bobHere.position, new Vector3(2f, 0f, 2f)) < 0.1f));
 
 				// Tess walks with the stick; Bob is told where she goes.
@@ -123,8 +69,46 @@ namespace Game.Tests
 				Assert.True(waitUntil(() => bob.Take(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, m => m.GetInt("1") == tess.Id) != null));
 
 				// Bob leaves the town; his character goes from here.
-				bob.Request(Handlers.REQUEST_OUT_TOWN_ROOM);
-				Assert.True(waitUntil(() => MultiTownManager.Instance.GetMultiCharacterData(bob.Character.Id) == null));
+				bob.Send(Handlers.REQUEST_OUT_TOWN_ROOM);
+				Assert.True(waitUntil(() => MultiTownManager.Instance.GetMultiCharacterData(bobs.Id) == null));
+			}
+		}
+
+		[Fact]
+		public void TouchingAnotherPlayerOpensItsMenuToWhisperAddAFriendOrSendAnEmoticon()
+		{
+			toTown("towner", "Tess");
+			Assert.True(waitUntil(() => MultiTownManager.Instance.IsConnected));
+			using (OtherPlayer bob = otherInTown("Bob", out ServerCharacter bobs))
+			{
+				// Bob stands a little away and his model is made; a touch on him opens his card.
+				SFSObject move = SFSObject.NewInstance();
+				move.PutInt("1", bobs.Id);
+				move.PutShortArray("2", new short[] { 2000, 0, 2000 });
+				move.PutByte("3", 0);
+				bob.Post(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, move);
+				Assert.True(waitUntil(() => shown(bobs) != null && shown(bobs).FriendData.transform.position.x > 1.9f
+					&& shown(bobs).FriendData.GetComponentInChildren<Animation>() != null));
+				touch(shown(bobs).FriendData.gameObject);
+				Assert.True(active(MenuPath + "/OtherPlayer"));
+				Assert.Equal("Bob", label(MenuPath + "/OtherPlayer/LabelCharName"));
+
+				// A friend request goes to Bob.
+				click(MenuPath + "/OtherPlayer/Buttons/BtnFriendAdd");
+				Assert.False(active(MenuPath));
+				lock (server.State.Sync) Assert.Contains(server.State.FriendRequests, r => r.To == bobs);
+
+				// The whisper opens the chat with his name to write to.
+				touch(shown(bobs).FriendData.gameObject);
+				click(MenuPath + "/OtherPlayer/Buttons/BtnWhisper");
+				Assert.True(Script.UI.Chat.ChatUIManager.IsVisible);
+				Assert.Equal("Bob", GameObject.Find(ChatPath + "/ChatInputWindow/InputCharName").GetComponent<UIInput>().value);
+
+				// A touch on her own character shows the emoticons; the one chosen reaches Bob.
+				touch(CharacterManager.Instance.Player);
+				Assert.True(active(MenuPath + "/Player"));
+				click(MenuPath + "/Player/emoticon/Emoticon03");
+				Assert.True(waitUntil(() => bob.Take(Handlers.REQUEST_TOWN_ROOM_ALLSEND, m => m.GetByte("2") == (byte)ClientRoomMessage.CLIENT2CLIENT_CHARACTER_EMOTICON_INFO) is ISFSObject sent && sent.GetInt("3") == (int)MultiTownManager.E_Emoticon.Thankyou));
 			}
 		}
 	}
