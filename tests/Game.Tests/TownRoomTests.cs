@@ -30,6 +30,14 @@ namespace Game.Tests
 			return shown != null && shown.FriendData != null ? shown : null;
 		}
 
+		/// <summary>Whether a move message's last step is at the place (its steps are x, y, z in thousandths).</summary>
+		protected static bool reachedBy(ISFSObject move, Vector3 place)
+		{
+			short[] steps = move.GetShortArray("2");
+			int last = steps.Length - 3;
+			return Vector3.Distance(new Vector3(steps[last], steps[last + 1], steps[last + 2]) / 1000f, place) < 0.01f;
+		}
+
 		/// <summary>A touch on a 3D object where the main camera sees it, as the player's command does.</summary>
 		protected static void touch(GameObject go)
 		{
@@ -65,8 +73,10 @@ namespace Game.Tests
 				// Tess walks with the stick; Bob is told where she goes.
 				Vector3 start = CharacterManager.Instance.PlayerTransform.position;
 				Player.Input.Drag("UI Root/Control UI/ControlWindow/Widget/Joystick", new Vector2(0f, 100f), () => Engine.Step(30));
-				Assert.NotEqual(start, CharacterManager.Instance.PlayerTransform.position);
-				Assert.True(waitUntil(() => bob.Take(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, m => m.GetInt("1") == tess.Id) != null));
+				Engine.Step(2);
+				Assert.True(Vector3.Distance(start, CharacterManager.Instance.PlayerTransform.position) > 1f);
+				Vector3 end = CharacterManager.Instance.PlayerTransform.position;
+				Assert.True(waitUntil(() => bob.Take(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, m => m.GetInt("1") == tess.Id && reachedBy(m, end)) != null));
 
 				// Bob leaves the town; his character goes from here.
 				bob.Send(Handlers.REQUEST_OUT_TOWN_ROOM);
