@@ -140,6 +140,7 @@ namespace GameServer
 				item.Pos = to;
 				toChanges.Update(item);
 			}
+			if (from > ItemRow.STORAGE || to > ItemRow.STORAGE) TownLooksChanged(session);
 			SFSObject reply = Success();
 			reply.PutSFSArray("1", fromChanges.ToArray());
 			reply.PutSFSArray("2", toChanges.ToArray());

@@ -1,7 +1,7 @@
 // Plain stand-in for the game's SmartFox server: the town rooms. A character entering the town joins
 // a town room (channel) and gets the members already there; the others are told who came, where
-// each one moves, what each one sends the room (dash, place, attacks, emoticons) and who left. A
-// member is shown as MultiTownManager.GetMultiCharacterData reads it.
+// each one moves, what each one sends the room (dash, place, attacks, emoticons), what it now wears
+// and who left. A member is shown as MultiTownManager.GetMultiCharacterData reads it.
 using System.Collections.Generic;
 using System.Linq;
 using Sfs2X.Entities.Data;
@@ -37,6 +37,7 @@ namespace GameServer
 		public const string REQUEST_TOWN_ROOM_ENTER = "126";
 		public const string REQUEST_OUT_TOWN_ROOM = "128";
 		public const string RESULT_ENTER_TYPE = "129";
+		public const string RESULT_CHANGE_CHAR_EQUIP = "130";
 		public const string REQUEST_CHANGE_TOWN_ROOM_WITHNAME = "134";
 
 		/// <summary>ResultCode keys of the town rooms.</summary>
@@ -174,6 +175,16 @@ namespace GameServer
 			session.SendExtension(REQUEST_CHANGE_TOWN_ROOM_WITHNAME, reply);
 			session.SendExtension(REQUEST_JOIN_TOWN_ROOM, joinTown(session, room));
 			return null;
+		}
+
+		/// <summary>What a member wears changed: the others in its town room get RESULT_CHANGE_CHAR_EQUIP with the member as it is now.</summary>
+		public void TownLooksChanged(Session session)
+		{
+			TownMember me;
+			if (state.TownMembers.TryGetValue(session, out me))
+			{
+				sendToOthers(session, me.Room, RESULT_CHANGE_CHAR_EQUIP, member(session));
+			}
 		}
 
 		/// <summary>The town room of that name, made on its first use.</summary>

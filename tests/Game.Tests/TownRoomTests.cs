@@ -78,6 +78,15 @@ namespace Game.Tests
 				Vector3 end = CharacterManager.Instance.PlayerTransform.position;
 				Assert.True(waitUntil(() => bob.Take(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, m => m.GetInt("1") == tess.Id && reachedBy(m, end)) != null));
 
+				// Bob takes his weapon off; his character here is made again without it.
+				SFSObject takeOff = SFSObject.NewInstance();
+				takeOff.PutByte("1", 4);
+				takeOff.PutByte("2", 0);
+				takeOff.PutLong("3", bobs.Items.Find(i => i.Pos == 4).ItemNo);
+				takeOff.PutShort("4", 1);
+				Assert.Equal(1, bob.Send(Handlers.ITEM_MOVE, takeOff).GetByte("0"));
+				Assert.True(waitUntil(() => shown(bobs).CharBattleInfo.char_items.Count == 0));
+
 				// Bob leaves the town; his character goes from here.
 				bob.Send(Handlers.REQUEST_OUT_TOWN_ROOM);
 				Assert.True(waitUntil(() => MultiTownManager.Instance.GetMultiCharacterData(bobs.Id) == null));
