@@ -94,6 +94,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WhenEveryTownIsFullTheGameSaysSoAndShowsNobody()
+		{
+			lock (server.State.Sync) server.State.TownRoomCapacity = 0;
+			toTown("towner", "Tess");
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/LabelDesc")));
+			Assert.Contains(NGUILocalization.instance.Get(Script.Data.Enum.E_LocalizeKey.A55), label(MessageBoxPath + "/LabelDesc"));
+			Assert.False(MultiTownManager.Instance.IsConnected);
+		}
+
+		[Fact]
 		public void TouchingAnotherPlayerOpensItsMenuToWhisperAddAFriendOrSendAnEmoticon()
 		{
 			toTown("towner", "Tess");
