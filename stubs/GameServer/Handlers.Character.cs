@@ -44,12 +44,14 @@ namespace GameServer
 
 		/// <summary>
 		/// The account: "1" user id, "2" diamonds, "3" friend points, "4" character slots open,
-		/// "5" storage slots, "6" friend point gifts sent today. A new account is set up here.
+		/// "5" storage slots, "6" friend point gifts sent today. A new account is set up here; the
+		/// account's day is pushed before the reply.
 		/// </summary>
 		public ISFSObject UserInfo(Session session, ISFSObject request)
 		{
 			Account account = session.Account;
 			account.SetUp(state);
+			pushUserDaily(session);
 			SFSObject reply = Success();
 			reply.PutInt("1", account.UserId);
 			reply.PutInt("2", account.Dia);
@@ -169,8 +171,10 @@ namespace GameServer
 
 		/// <summary>
 		/// Request "1" character id. Reply "1" the character (DCharInfo), "2" its items (DCharItem),
-		/// "3" its skill levels, "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials finished). The
-		/// session plays that character from now on; the account's daily counts are pushed.
+		/// "3" its skill levels, "4" no new achievement, "5" its extra info (DCharExtInfo: "3" tutorials
+		/// finished), "9" and "10" whether the sale booth and the event shop are open. The session plays
+		/// that character from now on; its first entry of the day gets the login bonus first, and the
+		/// account's VIP state is pushed.
 		/// </summary>
 		public ISFSObject JoinGameMap(Session session, ISFSObject request)
 		{
@@ -180,6 +184,8 @@ namespace GameServer
 				return Fail();
 			}
 			session.Account.Playing = character;
+			loginBonus(session, character);
+			pushVip(session);
 			SFSObject reply = Success();
 			reply.PutSFSObject("1", charInfo(character));
 			SFSArray items = SFSArray.NewInstance();
@@ -193,7 +199,8 @@ namespace GameServer
 			SFSObject ext = SFSObject.NewInstance();
 			ext.PutInt("3", character.Tutorial);
 			reply.PutSFSObject("5", ext);
-			pushDailyCalc(session);
+			reply.PutByte("9", state.SaleBoothOpen ? (byte)1 : (byte)0);
+			reply.PutByte("10", state.SaleEventOpen ? (byte)1 : (byte)0);
 			return reply;
 		}
 
@@ -248,9 +255,9 @@ namespace GameServer
 			o.PutShort("11", c.SkillPointBuyCount);
 			o.PutInt("12", 0);
 			o.PutInt("13", c.ActionPoint);
-			o.PutLong("14", now);
+			o.PutLong("14", c.ActionPointTime);
 			o.PutInt("15", c.BattlePoint);
-			o.PutLong("16", now);
+			o.PutLong("16", c.BattlePointTime);
 			o.PutInt("17", c.Face);
 			o.PutInt("18", c.Hair);
 			o.PutByte("19", c.HairColor);
@@ -260,9 +267,9 @@ namespace GameServer
 			o.PutInt("23", c.SkillSlots[3]);
 			o.PutInt("24", c.GuildId);
 			o.PutUtfString("25", c.GuildName ?? string.Empty);
-			o.PutShort("26", 0);
-			o.PutInt("27", 0);
-			o.PutLong("28", 0);
+			o.PutShort("26", c.SeasonNo);
+			o.PutInt("27", c.SeasonSetId);
+			o.PutLong("28", c.SeasonExpire);
 			o.PutInt("29", 0);
 			o.PutShort("30", 0);
 			o.PutByte("31", 0);

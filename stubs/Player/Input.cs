@@ -1,6 +1,7 @@
 // The device's input for the player: a click reaches the object the way a touch does, typed text
-// goes into the object's input field, and a touch on a 3D object taps the screen where the main
-// camera sees it.
+// goes into the object's input field, a drag holds a finger on an object and moves it, a touch on a
+// 3D object taps the screen where the main camera sees it, a popup list's item is chosen with two
+// touches, and the device's back key is the Escape key.
 using System;
 using UnityEngine;
 
@@ -16,15 +17,12 @@ namespace Player
 			if (!UICamera.Tap(go)) Console.WriteLine("the touch does not reach " + path);
 		}
 
-		/// <summary>Presses the object at the path, drags the touch by the delta, holds it while hold runs, then lets go.</summary>
-		public static void Drag(string path, Vector2 delta, Action hold)
+		/// <summary>Presses the first object, drags the touch onto the second and lets go there.</summary>
+		public static void Drag(string from, string to)
 		{
-			GameObject go = GameObject.Find(path);
-			if (go == null || !go.activeInHierarchy) { Console.WriteLine("the touch does not reach " + path); return; }
-			UICamera.Notify(go, "OnPress", true);
-			UICamera.Notify(go, "OnDrag", delta);
-			hold();
-			UICamera.Notify(go, "OnPress", false);
+			GameObject a = GameObject.Find(from), b = GameObject.Find(to);
+			if (a == null || b == null) { Console.WriteLine("no object at " + (a == null ? from : to)); return; }
+			if (!UICamera.Drag(a, b)) Console.WriteLine("the touch does not reach " + from);
 		}
 
 		/// <summary>Types the text into the input field at the path and submits it.</summary>
@@ -37,21 +35,44 @@ namespace Player
 			input.Submit();
 		}
 
+		/// <summary>Presses the object at the path, drags the finger by (dx, dy) pixels, holds it while the frames run and lets go.</summary>
+		public static void Drag(string path, Vector2 delta, Action hold)
+		{
+			GameObject go = GameObject.Find(path);
+			if (go == null || !go.activeInHierarchy) { Console.WriteLine("the touch does not reach " + path); return; }
+			UICamera.Notify(go, "OnPress", true);
+			UICamera.Notify(go, "OnDrag", delta);
+			hold();
+			UICamera.Notify(go, "OnPress", false);
+		}
+
 		/// <summary>Touches the 3D object at the path: a tap on the screen at the middle of its collider (or its place), as the main camera sees it.</summary>
 		public static void Touch(string path)
 		{
 			GameObject go = GameObject.Find(path);
-			if (go == null) { Console.WriteLine("no object to touch at " + path); return; }
-			Touch(go);
-		}
-
-		public static void Touch(GameObject go)
-		{
 			Camera camera = Camera.main;
-			if (camera == null) { Console.WriteLine("no camera sees " + go.name); return; }
+			if (go == null || camera == null) { Console.WriteLine("no object or no camera to touch " + path); return; }
 			Collider collider = go.GetComponent<Collider>();
 			Vector3 point = camera.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
 			UnityEngine.StandIn.Touches.Tap(new Vector2(point.x, point.y));
+		}
+
+		/// <summary>Opens the popup list at the path with a touch and touches the item of that text in the list it shows.</summary>
+		public static void Choose(string path, string item)
+		{
+			GameObject go = GameObject.Find(path);
+			UIPopupList popup = go == null ? null : go.GetComponent<UIPopupList>();
+			if (popup == null) { Console.WriteLine("no popup list at " + path); return; }
+			if (!popup.isOpen) Click(path);
+			Transform choice = popup.isOpen ? (go.transform.parent ?? go.transform).Find("Drop-down List/" + item) : null;
+			if (choice == null) { Console.WriteLine("the list of " + path + " has no " + item); return; }
+			UICamera.Tap(choice.gameObject);
+		}
+
+		/// <summary>Presses the device's back key (Escape): it is down in the next frame.</summary>
+		public static void Back()
+		{
+			UnityEngine.StandIn.Keys.Press(KeyCode.Escape);
 		}
 	}
 }

@@ -36,7 +36,7 @@ namespace Game.Tests
 			bobs = other;
 			SFSObject channel = SFSObject.NewInstance();
 			channel.PutInt("1", 0);
-			Assert.Equal(ChattingManager.Instance.channelNo, bob.Send(Handlers.REQUEST_JOIN_CHANNEL_CHAT, channel).GetInt("1"));
+			Assert.Equal(ChattingManager.Instance.channelNo, bob.Request(Handlers.REQUEST_JOIN_CHANNEL_CHAT, channel).GetInt("1"));
 			Assert.True(waitUntil(() => shown(other) != null));
 			return bob;
 		}
@@ -56,7 +56,7 @@ namespace Game.Tests
 				answer.PutInt("1", bobs.Id);
 				answer.PutUtfString("2", "Bob");
 				answer.PutUtfString("3", "hi Tess");
-				bob.Post(Handlers.REQUEST_TOWN_ROOM_CHAT, answer);
+				bob.Send(Handlers.REQUEST_TOWN_ROOM_CHAT, answer);
 				Assert.True(waitUntil(() => showsLine("hi Tess")));
 				Assert.Equal("[ffffff]hi Tess[-]", shown(bobs).FriendData.transform.FindChild("ChatBox").GetComponentInChildren<tk2dTextMesh>().text);
 
@@ -81,7 +81,7 @@ namespace Game.Tests
 				back.PutUtfString("1", "got it");
 				back.PutInt("2", 0);
 				back.PutUtfString("3", "Tess");
-				bob.Post(Handlers.REQUEST_CHAT_WHISPER_MSG, back);
+				bob.Send(Handlers.REQUEST_CHAT_WHISPER_MSG, back);
 				Assert.True(waitUntil(() => showsLine("[From.Bob]")));
 
 				type(NamePath, "Nobody");

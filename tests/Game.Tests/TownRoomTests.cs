@@ -13,13 +13,15 @@ namespace Game.Tests
 	{
 		protected const string ChatPath = "UI Root/Chat UI";
 		protected const string MenuPath = "UI Root/Town UI/CharacterMenuWindow/Widget";
+		/// <summary>The other player's character in this town (there is one other here).</summary>
+		protected const string OtherPlayerPath = "Multi Player(Clone)";
 
 		/// <summary>The second person, with a character of its own, in the town's room.</summary>
-		protected OtherPlayer otherInTown(string name, out ServerCharacter character)
+		internal OtherPlayer otherInTown(string name, out ServerCharacter character)
 		{
 			character = seedCharacter(name.ToLowerInvariant(), name, 2, 2);
 			var other = new OtherPlayer(server, character);
-			Assert.Equal(1, other.Send(Handlers.REQUEST_JOIN_TOWN_ROOM).GetByte("0"));
+			Assert.Equal(1, other.Request(Handlers.REQUEST_JOIN_TOWN_ROOM).GetByte("0"));
 			return other;
 		}
 
@@ -38,11 +40,11 @@ namespace Game.Tests
 			return Vector3.Distance(new Vector3(steps[last], steps[last + 1], steps[last + 2]) / 1000f, place) < 0.01f;
 		}
 
-		/// <summary>A touch on a 3D object where the main camera sees it, as the player's command does.</summary>
-		protected static void touch(GameObject go)
+		/// <summary>A touch on a 3D object where the main camera sees it, as the player's command does (frames run after it).</summary>
+		protected static void touch(string path)
 		{
-			Player.Input.Touch(go);
-			Engine.Step(Player.Program.SettleFrames);
+			Assert.NotNull(GameObject.Find(path));
+			Player.Program.Run("touch " + path);
 		}
 	}
 
@@ -66,7 +68,7 @@ namespace Game.Tests
 				move.PutInt("1", bobs.Id);
 				move.PutShortArray("2", new short[] { 1000, 0, 1000, 2000, 0, 2000 });
 				move.PutByte("3", 0);
-				bob.Post(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, move);
+				bob.Send(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, move);
 				Transform bobHere = shown(bobs).FriendData.transform;
 				Assert.True(waitUntil(() => Vector3.Distance(bobHere.position, new Vector3(2f, 0f, 2f)) < 0.1f));
 
@@ -84,11 +86,11 @@ namespace Game.Tests
 				takeOff.PutByte("2", 0);
 				takeOff.PutLong("3", bobs.Items.Find(i => i.Pos == 4).ItemNo);
 				takeOff.PutShort("4", 1);
-				Assert.Equal(1, bob.Send(Handlers.ITEM_MOVE, takeOff).GetByte("0"));
+				Assert.Equal(1, bob.Request(Handlers.ITEM_MOVE, takeOff).GetByte("0"));
 				Assert.True(waitUntil(() => shown(bobs).CharBattleInfo.char_items.Count == 0));
 
 				// Bob leaves the town; his character goes from here.
-				bob.Send(Handlers.REQUEST_OUT_TOWN_ROOM);
+				bob.Request(Handlers.REQUEST_OUT_TOWN_ROOM);
 				Assert.True(waitUntil(() => MultiTownManager.Instance.GetMultiCharacterData(bobs.Id) == null));
 			}
 		}
@@ -115,10 +117,10 @@ namespace Game.Tests
 				move.PutInt("1", bobs.Id);
 				move.PutShortArray("2", new short[] { 2000, 0, 2000 });
 				move.PutByte("3", 0);
-				bob.Post(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, move);
+				bob.Send(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, move);
 				Assert.True(waitUntil(() => shown(bobs) != null && shown(bobs).FriendData.transform.position.x > 1.9f
 					&& shown(bobs).FriendData.GetComponentInChildren<Animation>() != null));
-				touch(shown(bobs).FriendData.gameObject);
+				touch(OtherPlayerPath);
 				Assert.True(active(MenuPath + "/OtherPlayer"));
 				Assert.Equal("Bob", label(MenuPath + "/OtherPlayer/LabelCharName"));
 
@@ -128,13 +130,13 @@ namespace Game.Tests
 				lock (server.State.Sync) Assert.Contains(server.State.FriendRequests, r => r.To == bobs);
 
 				// The whisper opens the chat with his name to write to.
-				touch(shown(bobs).FriendData.gameObject);
+				touch(OtherPlayerPath);
 				click(MenuPath + "/OtherPlayer/Buttons/BtnWhisper");
 				Assert.True(Script.UI.Chat.ChatUIManager.IsVisible);
 				Assert.Equal("Bob", GameObject.Find(ChatPath + "/ChatInputWindow/InputCharName").GetComponent<UIInput>().value);
 
 				// A touch on her own character shows the emoticons; the one chosen reaches Bob.
-				touch(CharacterManager.Instance.Player);
+				touch(CharacterManager.Instance.Player.name);
 				Assert.True(active(MenuPath + "/Player"));
 				click(MenuPath + "/Player/emoticon/Emoticon03");
 				Assert.True(waitUntil(() => bob.Take(Handlers.REQUEST_TOWN_ROOM_ALLSEND, m => m.GetByte("2") == (byte)ClientRoomMessage.CLIENT2CLIENT_CHARACTER_EMOTICON_INFO) is ISFSObject sent && sent.GetInt("3") == (int)MultiTownManager.E_Emoticon.Thankyou));
