@@ -219,6 +219,7 @@ namespace GameServer
 			var changes = new ItemChanges(character);
 			character.TakeItem(scroll, 1, changes);
 			state.RollValues(item);
+			state.RollOptions(item);
 			changes.Update(item);
 			SFSObject reply = Success();
 			reply.PutSFSArray("1", changes.ToArray());

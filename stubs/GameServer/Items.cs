@@ -28,6 +28,8 @@ namespace GameServer
 		}
 
 		public int Id { get { return row.Int("item_id"); } }
+		/// <summary>Items of one kind in their grades share a group.</summary>
+		public int GroupId { get { return row.Int("group_id"); } }
 		/// <summary>The client's ItemType key (1..9 weapons, 10 armour, 15/16 potions, 17..20 costumes, 21 pet, 25 box, 26 consumable ...).</summary>
 		public int Type { get { return row.Int("item_type"); } }
 		public int Job { get { return row.Int("item_job"); } }
@@ -54,6 +56,13 @@ namespace GameServer
 		public bool IsCostume { get { return Type >= 17 && Type <= 20; } }
 
 		public bool IsPet { get { return Type == 21; } }
+
+		/// <summary>The item of the same group one grade up (DCharItem.UpgradeNextGrade: D to C ... A to S), or null.</summary>
+		public ItemRow NextGrade()
+		{
+			Dictionary<string, string> next = Tables.Rows("ItemData").Find(r => r.Int("group_id") == GroupId && r.Int("item_grade") == Grade + 10);
+			return GradeGroup >= 1 && GradeGroup <= 4 && next != null ? new ItemRow(next) : null;
+		}
 
 		/// <summary>The bag an unworn item of this kind lies in: costumes and pets have their own.</summary>
 		public byte BagPos { get { return IsCostume ? COSTUME_BAG : IsPet ? PET_BAG : BAG; } }
@@ -130,10 +139,28 @@ namespace GameServer
 			item.BaseValue1 = (short)Random.Next(row.Value1Min, row.Value1Max + 1);
 			item.BaseValue2 = (short)Random.Next(row.Value2Min, row.Value2Max + 1);
 		}
+
+		/// <summary>
+		/// Gives a seal-type item new options at value 0 (unsealing, changing options): one for grade
+		/// B, two for A, three for S, each a different row of ItemOptionGrantData.
+		/// </summary>
+		public void RollOptions(ServerItem item)
+		{
+			List<Dictionary<string, string>> grants = new List<Dictionary<string, string>>(Tables.Rows("ItemOptionGrantData"));
+			int count = Math.Min(item.Row.GradeGroup - 2, grants.Count);
+			for (int i = 0; i < 3; i++)
+			{
+				int pick = i < count ? Random.Next(grants.Count) : -1;
+				item.Options[i] = pick < 0 ? (short)0 : (short)grants[pick].Int("item_option_index");
+				item.OptionValues[i] = 0;
+				if (pick >= 0) grants.RemoveAt(pick);
+			}
+		}
 	}
 
 	public partial class ServerCharacter
 	{
+		/// <summary>An item of the character's, lying or worn, or null.</summary>
 		public ServerItem Item(long itemNo)
 		{
 			return Items.Find(i => i.ItemNo == itemNo);

@@ -60,12 +60,16 @@ public class UIToggle : UIWidgetContainer
 	void OnEnable() { if (!list.Contains(this)) list.Add(this); }
 	void OnDisable() { list.Remove(this); }
 
+	/// <summary>As NGUI does, the toggle starts from the other state and is set to its starting one, so onChange runs once.</summary>
 	void Start()
 	{
 		if (mStarted) return;
-		mIsActive = startsActive;
-		if (activeSprite != null) activeSprite.alpha = mIsActive ? 1f : 0f;
+		mIsActive = !startsActive;
 		mStarted = true;
+		bool instant = instantTween;
+		instantTween = true;
+		Set(startsActive);
+		instantTween = instant;
 	}
 
 	/// <summary>A click flips the toggle (a toggle on in a group stays on unless optionCanBeNone).</summary>

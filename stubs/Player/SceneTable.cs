@@ -97,10 +97,15 @@ namespace Player
 				("CreateScene", new[] { "CreateScene" }),
 				(MainCamera, new[] { "Camera", "AudioListener" })),
 			// The town: the player is put on the PlayerPosition marker and followed by the camera;
-			// LoadingManager.LoadTown opens the town screen.
+			// LoadingManager.LoadTown opens the town screen. The follow marker leads the player to the
+			// NPC picked; the workshop NPCs (upgrade, costume and pet) open the workshop when reached.
 			new SceneDef("Town",
 				("PlayerPosition", new string[0]),
-				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" })),
+				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }),
+				("FollowObject", new[] { "Script.GameSystem.Autotargeting.FollowObject" }))
+			{
+				Views = new[] { "Scenes/Town/Workshop", "Scenes/Town/Atelier" },
+			},
 			new SceneDef("Ch01_S00"),
 			// The database test screen (started with --scene MyDemo): its buttons use the database
 			// manager of the scene as well as their own connection.

@@ -42,17 +42,24 @@ namespace Game.Tests
 			Engine.Step(Player.Program.SettleFrames);
 		}
 
-		/// <summary>The bag slot that shows the item.</summary>
-		string slotOf(ServerItem item)
+		/// <summary>The slot of a list (the bag's by default) that shows the item.</summary>
+		string slotOf(ServerItem item, string list = Slots)
 		{
-			Transform wrap = GameObject.Find(Slots).transform;
-			foreach (Transform cell in wrap)
+			Assert.True(waitUntil(() => GameObject.Find(list) != null));
+			foreach (Transform cell in GameObject.Find(list).transform)
 			{
 				var slot = cell.GetComponent<Script.UI.Common.UIItemSlot>();
-				if (slot.ItemInfo != null && slot.ItemInfo.item_no == item.ItemNo) return Slots + "/" + cell.name;
+				if (slot.ItemInfo != null && slot.ItemInfo.item_no == item.ItemNo && cell.gameObject.activeInHierarchy) return list + "/" + cell.name;
 			}
 			Assert.Fail("no slot shows item " + item.ItemId);
 			return null;
+		}
+
+		/// <summary>The player walks to the workshop NPC, which opens the workshop.</summary>
+		void reachWorkshop(string panel)
+		{
+			Assert.True(waitUntil(() => active(panel)));
+			Engine.Step(Player.Program.SettleFrames);
 		}
 
 		[Fact]
@@ -179,6 +186,55 @@ namespace Game.Tests
 				Assert.Null(tom.Stack(900028, 0));
 				Assert.Null(tom.Stack(900026, 0));
 				Assert.True(tom.Gold == 1000 || tom.Stack(280001, 0) != null || tom.Stack(240001, 0) != null);
+			}
+		}
+
+		const string Workshop = "UI Root/ContentsShop UI";
+		const string Materials = Workshop + "/ContentsShopMaterialWindow/Base/BasePos/Material/Content/Scroll/Wrap";
+
+		[Fact]
+		public void UpgradingFeedsAnItemAndAtTenItGoesUpAGrade()
+		{
+			ServerItem worn = null, material = null, topped = null;
+			ServerCharacter una = toTown("upgrader", "Upa", setup: c =>
+			{
+				c.Gold = 10000;
+				worn = c.Items.Single();
+				material = give(c, 106002);
+				material.Upgrade = 4;
+				topped = give(c, 106001);
+				topped.Upgrade = 10;
+				give(c, 900003);
+			});
+			openInventory();
+			click(Inventory + "/CharacterInfoWindow/SlotBag/WEAPON");
+			click(Inventory + "/EquipItemInfoWindow/BtnUpgrade");
+			reachWorkshop("UI Root/UpgradeShop UI/UpgradeShopWindow");
+			const string Upgrade = "UI Root/UpgradeShop UI/UpgradeShopWindow";
+
+			click(slotOf(material, Materials));
+			click(Upgrade + "/BtnLucky");
+			click("UI Root/UpgradeShop UI/LuckyStoneWindow/BtnPlus");
+			click("UI Root/UpgradeShop UI/LuckyStoneWindow/BtnOK");
+			Assert.Equal("1", label(Upgrade + "/LabelLuckyCount"));
+			click(Upgrade + "/BtnUpgrade");
+			Assert.True(waitUntil(() => InventoryManager.Instance.GetEquipItem(ItemPos.WEAPON).upgrade >= 1));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(10000 - 121, una.Gold);
+				Assert.Null(una.Item(material.ItemNo));
+				Assert.Null(una.Stack(900003, 0));
+			}
+
+			// The item at 10 goes up a grade: picked in the list after the fed one is put back.
+			click(Upgrade + "/MainItem");
+			click(slotOf(topped, Materials));
+			click(Upgrade + "/BtnUpgrade");
+			Assert.True(waitUntil(() => InventoryManager.Instance.ItemList.Exists(i => i.item_id == 106002 && !i.item_pos.IsCurEquipped)));
+			lock (server.State.Sync)
+			{
+				Assert.Null(una.Item(topped.ItemNo));
+				Assert.Equal(10000 - 121 - 11 * 20 * 11, una.Gold);
 			}
 		}
 	}
