@@ -237,5 +237,128 @@ namespace Game.Tests
 				Assert.Equal(10000 - 121 - 11 * 20 * 11, una.Gold);
 			}
 		}
+
+		/// <summary>A knight's blade of grade B, unsealed.</summary>
+		ServerItem blade(ServerCharacter c)
+		{
+			ServerItem item = give(c, 106003);
+			server.State.RollValues(item);
+			return item;
+		}
+
+		[Fact]
+		public void DecomposingAnItemGivesSoulsOfItsGrade()
+		{
+			ServerItem sword = null;
+			ServerCharacter dee = toTown("decomposer", "Dee", setup: c => sword = blade(c));
+			openInventory();
+			click(slotOf(sword));
+			click(Inventory + "/HaveItemInfoWindow/BtnApart");
+			reachWorkshop("UI Root/DecomposeShop UI/DecomposeShopWindow");
+
+			click(slotOf(sword, Materials));
+			click("UI Root/DecomposeShop UI/DecomposeShopWindow/BtnDecompose");
+
+			Assert.True(waitUntil(() => active("UI Root/ContentsResult UI/ResultWindow")));
+			lock (server.State.Sync)
+			{
+				Assert.Null(dee.Item(sword.ItemNo));
+				Assert.Equal(5, dee.Stack(900004, 0).Size);
+			}
+		}
+
+		[Fact]
+		public void SoulsRaiseAnOptionAndGoldChangesTheOptions()
+		{
+			ServerItem sword = null;
+			ServerCharacter ena = toTown("enchanter", "Ena", setup: c => { c.Gold = 1500; sword = blade(c); sword.Options[0] = 1; give(c, 900004, 3); });
+			openInventory();
+			click(slotOf(sword));
+			click(Inventory + "/HaveItemInfoWindow/BtnUpgrade");
+			reachWorkshop("UI Root/UpgradeShop UI/UpgradeShopWindow");
+			click(Workshop + "/ContentsShopTabWindow/Toggle/Enchant");
+			reachWorkshop("UI Root/EnchantShop UI/EnchantShopWindow");
+			const string Enchant = "UI Root/EnchantShop UI/EnchantShopWindow";
+
+			click(slotOf(sword, Materials));
+			click(Enchant + "/Enchantor1/BtnEnchant");
+			Assert.True(waitUntil(() => label(Enchant + "/Enchantor1/LabelValue") == "1"));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(1, ena.Item(sword.ItemNo).OptionValues[0]);
+				Assert.Equal(2, ena.Stack(900004, 0).Size);
+			}
+
+			click("UI Root/EnchantShop UI/EnchantShopTabWindow/Toggle/Change");
+			click(Enchant + "/Enchantor1/BtnEnchant");
+			answerYes();
+			Assert.True(waitUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold == 500));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(500, ena.Gold);
+				Assert.Equal(0, ena.Item(sword.ItemNo).OptionValues[0]);
+			}
+		}
+
+		[Fact]
+		public void TwoCostumesComposeIntoOne()
+		{
+			ServerItem first = null, second = null;
+			ServerCharacter cal = toTown("composer", "Cal", setup: c => { first = give(c, 400117); second = give(c, 400117); });
+			openInventory();
+			click(Inventory + "/InventoryWindow/Tabs/Costume");
+			click(slotOf(first));
+			click(Inventory + "/HaveItemInfoWindow/BtnUpgrade");
+			reachWorkshop("UI Root/CostumeComposeShop UI/CostumeComposeShopWindow");
+
+			click(slotOf(second, Materials));
+			click("UI Root/CostumeComposeShop UI/CostumeComposeShopWindow/BtnCompose");
+
+			Assert.True(waitUntil(() => active("UI Root/ContentsResult UI/ResultWindow")));
+			lock (server.State.Sync)
+			{
+				Assert.Null(cal.Item(first.ItemNo));
+				Assert.Null(cal.Item(second.ItemNo));
+				Assert.Equal(400117, cal.Items.Single(i => i.Pos == 1).ItemId);
+			}
+		}
+
+		[Fact]
+		public void FoodGrowsAPetAndAGrownPetEvolves()
+		{
+			ServerItem young = null, grown = null;
+			ServerCharacter pia = toTown("breeder", "Pia", setup: c =>
+			{
+				c.Gold = 2500;
+				young = give(c, 290001);
+				grown = give(c, 290001);
+				grown.BaseValue1 = 10;
+				give(c, 900009, 5);
+				give(c, 900010);
+			});
+			openInventory();
+			click(Inventory + "/InventoryWindow/Tabs/Pet");
+			click(slotOf(young));
+			click(Inventory + "/HaveItemInfoWindow/BtnUpgrade");
+			reachWorkshop("UI Root/PetGrowthShop UI/PetGrowthShopWindow");
+			const string Pet = "UI Root/PetGrowthShop UI/PetGrowthShopWindow";
+
+			click(Pet + "/PetGrowthInfo/Food03/BtnPlus");
+			for (int i = 0; i < 5; i++) click("UI Root/PetGrowthShop UI/PetFoodWindow/BtnPlus");
+			click("UI Root/PetGrowthShop UI/PetFoodWindow/BtnOK");
+			click(Pet + "/PetGrowthInfo/BtnGrowth");
+			Assert.True(waitUntil(() => active("UI Root/ContentsResult UI/ResultWindow")));
+			Assert.Equal(2, InventoryManager.Instance.GetItem(ItemPos.PET_INVEN, young.ItemNo).base_value1);
+			lock (server.State.Sync) Assert.Null(pia.Stack(900009, 0));
+
+			click(slotOf(grown, Materials));
+			click(Pet + "/PetEvolutionInfo/BtnEvolution");
+			Assert.True(waitUntil(() => InventoryManager.Instance.PetItemList.Exists(i => i.item_id == 290002)));
+			lock (server.State.Sync)
+			{
+				Assert.Null(pia.Item(grown.ItemNo));
+				Assert.Equal(500, pia.Gold);
+			}
+		}
 	}
 }

@@ -123,10 +123,6 @@ namespace Script.UI.DecomposeShop
             // direct uses in InitWindow and InitDecomposeAbleList.
             MaterialWindow.SetOnClickEvent(onClickMaterialItem);
 
-            // The result UI is created up front, because onClickDecompose and resultProduction use
-            // its instance and window right away.
-            UIManagerSingleton<ContentsResultUIManager>.CreateUI();
-
             InventoryManager IM = InventoryManager.Instance;
 
             IM.onContentsShopServerReceive += this.ReceiveProtocol;
@@ -319,7 +315,10 @@ namespace Script.UI.DecomposeShop
                 return;
             }
             // The soul counts are stored before sending, so the result window can compare them
-            // with the counts after the reply.
+            // with the counts after the reply. The result UI is made here, as the other panels do:
+            // opening a panel closes the one made earlier.
+            if (!ContentsResultUIManager.IsCreated)
+                UIManagerSingleton<ContentsResultUIManager>.CreateUI();
             UIManagerSingleton<ContentsResultUIManager>.Instance.mResultWindow.SaveSoulCount();
             InventoryManager.Instance.SendItemDismantle(materialWindow.GetCheckedItemList());
         }
