@@ -242,7 +242,8 @@ namespace GameServer
 			ServerItem box = character.Stack(BasisItem(TREASURE_BOX), ItemRow.BAG);
 			if (box == null) return Result(NOT_ENOUGHT_COUNT);
 			Dictionary<string, string> drop = drops[state.Random.Next(drops.Count)];
-			if (drop.Int("gift_type") == 1 && !character.HasRoomFor(drop.Int("gift"))) return Result(INVEN_STORAGE_IS_FULL);
+			int freed = (box.Size == 1 ? 1 : 0) + (key.Size == 1 ? 1 : 0);
+			if (drop.Int("gift_type") == 1 && !character.HasRoomAfter(freed, drop.Int("gift"))) return Result(INVEN_STORAGE_IS_FULL);
 			var changes = new ItemChanges(character);
 			character.TakeItem(box, 1, changes);
 			character.TakeItem(key, 1, changes);

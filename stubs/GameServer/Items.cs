@@ -181,6 +181,12 @@ namespace GameServer
 		/// <summary>Whether the items fit: each one that opens a new bag slot needs a free one.</summary>
 		public bool HasRoomFor(params int[] itemIds)
 		{
+			return HasRoomAfter(0, itemIds);
+		}
+
+		/// <summary>Whether the items fit once the given number of bag slots is freed (stacks used up on the way).</summary>
+		public bool HasRoomAfter(int freedSlots, params int[] itemIds)
+		{
 			int slots = 0;
 			var joined = new HashSet<int>();
 			foreach (int itemId in itemIds)
@@ -190,7 +196,7 @@ namespace GameServer
 				if (row.IsJoinable && (Stack(itemId, ItemRow.BAG) != null || !joined.Add(itemId))) continue;
 				slots++;
 			}
-			return BagCount + slots <= InventoryCount;
+			return BagCount - freedSlots + slots <= InventoryCount;
 		}
 
 		/// <summary>Gives an item: a stackable one joins its stack in the bag; the bag's room is the caller's check.</summary>

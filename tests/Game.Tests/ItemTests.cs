@@ -360,5 +360,66 @@ namespace Game.Tests
 				Assert.Equal(500, pia.Gold);
 			}
 		}
+
+		/// <summary>The text of the message box on top.</summary>
+		string lastMessage()
+		{
+			string text = null;
+			foreach (Transform box in GameObject.Find("UI Root").transform)
+			{
+				if (box.name == "MessageBox UI") text = box.Find("LabelDesc").GetComponent<UILabel>().text;
+			}
+			return text;
+		}
+
+		[Fact]
+		public void AnUpgradeWithoutTheGoldIsRefusedByTheServerAndByTheScreen()
+		{
+			ServerItem first = null, second = null;
+			ServerCharacter ann = toTown("pauper", "Ann", setup: c => { c.Gold = 200; first = give(c, 106001); second = give(c, 106001); });
+			// The gold went elsewhere since the screen last heard of it.
+			lock (server.State.Sync) ann.Gold = 100;
+			openInventory();
+			click(Inventory + "/CharacterInfoWindow/SlotBag/WEAPON");
+			click(Inventory + "/EquipItemInfoWindow/BtnUpgrade");
+			reachWorkshop("UI Root/UpgradeShop UI/UpgradeShopWindow");
+			const string Upgrade = "UI Root/UpgradeShop UI/UpgradeShopWindow";
+
+			click(slotOf(first, Materials));
+			click(Upgrade + "/BtnUpgrade");
+			Assert.True(waitUntil(() => lastMessage() == "Not enough gold."));
+			Assert.False(active("UI Root/ContentsResult UI/BlockWindow"));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(100, ann.Gold);
+				Assert.NotNull(ann.Item(first.ItemNo));
+				Assert.Equal(0, ann.Items.Single(i => i.Pos == 4).Upgrade);
+			}
+
+			// Two materials cost more than the screen's gold: it offers gold instead of asking the server.
+			click(slotOf(second, Materials));
+			click(Upgrade + "/BtnUpgrade");
+			Assert.Equal("Not enough gold. Get more?", lastMessage());
+			lock (server.State.Sync) Assert.NotNull(ann.Item(second.ItemNo));
+		}
+
+		[Fact]
+		public void AFullBagKeepsTheTreasureBoxShut()
+		{
+			ServerItem box = null;
+			ServerCharacter fay = toTown("hoarder", "Fay", setup: c => { c.InventoryCount = 3; box = give(c, 900028, 2); give(c, 900024, 2); give(c, 106002); });
+			openInventory();
+			click(slotOf(box));
+			click(Inventory + "/ConsumableItemSellWindow/Buttons/BtnEquip");
+			click("UI Root/SelectKey UI/SelectKeyWindow/Grid/Key1");
+
+			Assert.True(waitUntil(() => lastMessage() == "The bag is full."));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(2, fay.Stack(900028, 0).Size);
+				Assert.Equal(2, fay.Stack(900024, 0).Size);
+				Assert.Null(fay.Stack(240001, 0));
+			}
+		}
 	}
 }
