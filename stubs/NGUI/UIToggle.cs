@@ -1,4 +1,4 @@
-// Replacement for NGUI's UIToggle: an on/off switch, optionally one of a group where only one is on; fires onChange when it flips.
+// Replacement for NGUI's UIToggle: an on/off switch, optionally one of a group where only one is on; fires onChange when it flips and when it starts.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -60,7 +60,7 @@ public class UIToggle : UIWidgetContainer
 	void OnEnable() { if (!list.Contains(this)) list.Add(this); }
 	void OnDisable() { list.Remove(this); }
 
-	/// <summary>As NGUI does, the toggle starts from the other state and is set to its starting one, so onChange runs once.</summary>
+	/// <summary>As NGUI does, starting sets the start value with onChange (from the other state, so it always fires).</summary>
 	void Start()
 	{
 		if (mStarted) return;

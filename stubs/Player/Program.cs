@@ -27,7 +27,8 @@ namespace Player
 			Console.Write("> ");
 			while ((line = Console.ReadLine()) != null)
 			{
-				if (!Run(line.Trim())) break;
+				// The game may end itself (Application.Quit), as the back key's dialog does.
+				if (!Run(line.Trim()) || Engine.Quitting) break;
 				Console.Write("> ");
 			}
 			Application.Quit();
@@ -73,17 +74,47 @@ namespace Player
 					Input.Click(line.Substring(line.IndexOf(' ') + 1).Trim());
 					Run(SettleFrames);
 					return true;
+				case "touch":
+					if (parts.Length < 2) break;
+					Input.Touch(line.Substring(line.IndexOf(' ') + 1).Trim().Trim('"'));
+					Run(SettleFrames);
+					return true;
+				case "drag":
+					// drag <path> <dx> <dy> <frames>, or drag <path> <onto path> to drop it on another object;
+					// a path with spaces is written in quotes
+					string[] drag = Args(line.Substring(line.IndexOf(' ') + 1));
+					if (drag.Length == 2) Input.Drag(drag[0], drag[1]);
+					else if (drag.Length == 4) Input.Drag(drag[0], new Vector2(float.Parse(drag[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(drag[2], System.Globalization.CultureInfo.InvariantCulture)), () => Run(int.Parse(drag[3])));
+					else break;
+					Run(SettleFrames);
+					return true;
 				case "type":
+				case "choose":
 					// A path with spaces is written in quotes: type "UI Root/Box/Input" text
-					string rest = line.Substring(line.IndexOf(' ') + 1).TrimStart();
-					int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
-					if (end < 0) break;
-					string path = rest.StartsWith("\"") ? rest.Substring(1, end - 1) : rest.Substring(0, end);
-					Input.Type(path, rest.Substring(end + 1).Trim());
+					string path, text;
+					if (!PathAndText(line, out path, out text)) break;
+					if (parts[0] == "type") Input.Type(path, text);
+					else Input.Choose(path, text);
+					Run(SettleFrames);
+					return true;
+				case "back":
+					Input.Back();
 					Run(SettleFrames);
 					return true;
 			}
-			Console.WriteLine("commands: click <path>, type <path> <text> (a path with spaces in quotes), frames <n>, tree, quit");
+			Console.WriteLine("commands: click <path>, type <path> <text>, touch <path> (a 3D object), choose <popup list path> <item>, drag <path> <dx> <dy> <frames>, drag <path> <onto path> (a path with spaces in quotes), back, frames <n>, tree, quit");
+			return true;
+		}
+
+		/// <summary>The path (in quotes when it has spaces) and the text after it of a command's line.</summary>
+		static bool PathAndText(string line, out string path, out string text)
+		{
+			string rest = line.Substring(line.IndexOf(' ') + 1).TrimStart();
+			int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
+			path = text = null;
+			if (end < 0) return false;
+			path = rest.StartsWith("\"") ? rest.Substring(1, end - 1) : rest.Substring(0, end);
+			text = rest.Substring(end + 1).Trim();
 			return true;
 		}
 
@@ -95,6 +126,21 @@ namespace Player
 				Engine.Step();
 				System.Threading.Thread.Sleep(1);
 			}
+		}
+
+		/// <summary>The words of the line; a quoted one may hold spaces.</summary>
+		static string[] Args(string line)
+		{
+			var args = new List<string>();
+			string rest = line.Trim();
+			while (rest.Length > 0)
+			{
+				int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
+				if (end < 0) end = rest.Length;
+				args.Add(rest.StartsWith("\"") ? rest.Substring(1, end - 1) : rest.Substring(0, end));
+				rest = end + 1 < rest.Length ? rest.Substring(end + 1).TrimStart() : "";
+			}
+			return args.ToArray();
 		}
 
 		static void Print(Transform t, int depth)

@@ -387,7 +387,7 @@ namespace Game.Tests
 
 			click(slotOf(first, Materials));
 			click(Upgrade + "/BtnUpgrade");
-			Assert.True(waitUntil(() => lastMessage() == "Not enough gold."));
+			Assert.True(waitUntil(() => lastMessage() == "You do not have enough gold."));
 			Assert.False(active("UI Root/ContentsResult UI/BlockWindow"));
 			lock (server.State.Sync)
 			{
@@ -399,7 +399,7 @@ namespace Game.Tests
 			// Two materials cost more than the screen's gold: it offers gold instead of asking the server.
 			click(slotOf(second, Materials));
 			click(Upgrade + "/BtnUpgrade");
-			Assert.Equal("Not enough gold. Get more?", lastMessage());
+			Assert.Equal("Not enough Gold. Go to the shop?", lastMessage());
 			lock (server.State.Sync) Assert.NotNull(ann.Item(second.ItemNo));
 		}
 

@@ -1,0 +1,333 @@
+using System.Linq;
+using GameServer;
+using Script.Data.Enum;
+using Script.GameSystem.Manager;
+using Script.UI.LoginEvent;
+using Script.UI.Roulette;
+using Script.UI.Setting;
+using Script.UI.Town;
+using Script.UI.VIP;
+using Script.UI.VIPLevelUp;
+using Script.UI.Webview;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The account, settings and rewards jobs through the game's code, from the program's start:
+	/// settings, log out, the web pages, the daily login bonus, the roulette, VIP, quitting,
+	/// anti-cheat reports and the developer screens.
+	/// </summary>
+	public class AccountTests : GameTest
+	{
+		const string TownWindowPath = "UI Root/Town UI/TownWindow";
+		const string SettingPath = "UI Root/Setting UI/SettingWindow";
+		const string OptionPath = "UI Root/Setting UI/OptionWindow";
+		const string AccountPath = "UI Root/Setting UI/AccountWindow";
+
+		readonly RuntimePlatform platform = Settings.Platform;
+
+		public override void Dispose()
+		{
+			base.Dispose();
+			Settings.Platform = platform;
+		}
+
+		/// <summary>The web view on the page the web window shows.</summary>
+		static WebViewObject webView()
+		{
+			return GameObject.Find(WebViewWindowPath).GetComponent<WebViewObject>();
+		}
+
+		/// <summary>Closes the messages the town's entry left open (the friend list is not served yet).</summary>
+		void dismissMessages()
+		{
+			Engine.Step(Player.Program.SettleFrames);
+			while (active(MessageBoxPath + "/BtnOK")) click(MessageBoxPath + "/BtnOK");
+		}
+
+		[Fact]
+		public void SettingsAreKeptAndInForceAfterARestart()
+		{
+			toTown("optioner", "Opal");
+			dismissMessages();
+			Assert.True(waitUntil(() => account("optioner").PushToken != null));
+
+			click(TownWindowPath + "/BtnSetting");
+			click(SettingPath + "/Tabs/ToggleOption");
+			Assert.True(active(OptionPath));
+			click(OptionPath + "/GraphicLow");
+			click(OptionPath + "/BgmOff");
+			click(OptionPath + "/EffectSoundOff");
+			click(OptionPath + "/MessageOff");
+			Player.Program.Run("choose \"" + OptionPath + "/Language\" 한국어");
+			Assert.Equal("Korean", NGUILocalization.instance.currentLanguage);
+			// Push is given up as the screen closes.
+			click(SettingPath + "/BtnClose");
+			Assert.True(waitUntil(() => account("optioner").PushToken == null));
+
+			restart();
+			Assert.Equal(OptionManager.E_TownGraphicMode.Low, OptionManager.Instance.TownGraphicMode);
+			Assert.Equal(0f, SoundManager.Instance.BGMVolume);
+			Assert.Equal(0f, SoundManager.Instance.EffectVolume);
+			Assert.Equal("Korean", NGUILocalization.instance.currentLanguage);
+			click(TitleWindowPath + "/BtnLineLogin");
+			acceptTerms();
+			type(MessageBoxPath + "/Input", "optioner");
+			click(MessageBoxPath + "/BtnYes");
+			toCharacterScene();
+			Assert.Null(account("optioner").PushToken);
+
+			// The option page shows what was kept; push on again registers the device.
+			click(SelectWindowPath + "/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
+			click(TownWindowPath + "/BtnSetting");
+			click(SettingPath + "/Tabs/ToggleOption");
+			Assert.True(GameObject.Find(OptionPath + "/GraphicLow").GetComponent<UIToggle>().value);
+			Assert.True(GameObject.Find(OptionPath + "/BgmOff").GetComponent<UIToggle>().value);
+			Assert.Equal("한국어", GameObject.Find(OptionPath + "/Language").GetComponent<UIPopupList>().value);
+			click(OptionPath + "/MessageOn");
+			click(SettingPath + "/BtnClose");
+			Assert.True(waitUntil(() => account("optioner").PushToken != null));
+			Assert.Equal(1, account("optioner").PushPlatform);
+		}
+
+		[Fact]
+		public void LogOutGoesBackToTheTitleAndStaysLoggedOut()
+		{
+			// A guest's login goes on by itself at the next start, until it logs out.
+			toTitle();
+			seedCharacter(NonCreateSingleton<LoginManager>.Instance.UUID, "Gus", 1, 1).Tutorial = (int)E_TutorialType.Skip;
+			click(TitleWindowPath + "/BtnLineGuestLogin");
+			click(MessageBoxPath + "/BtnNo");
+			click(MessageBoxPath + "/BtnYes");
+			acceptTerms();
+			toCharacterScene();
+			click(SelectWindowPath + "/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
+			dismissMessages();
+			Assert.Equal(1, PlayerPrefs.GetInt("GUEST_AUTO_LOGIN", 0));
+
+			click(TownWindowPath + "/BtnSetting");
+			click(AccountPath + "/BtnLogOut");
+			click(MessageBoxPath + "/BtnYes");
+			toLoginButton();
+			Assert.Equal(NetworkManager.E_ServerState.None, NetworkManager.Instance.mLoginState);
+			Assert.Empty(server.State.Users);
+
+			restart();
+			Assert.Equal(LoginManager.E_LoginState.None, NonCreateSingleton<LoginManager>.Instance.LoginState);
+			Assert.Equal(NetworkManager.E_ServerState.None, NetworkManager.Instance.mLoginState);
+		}
+
+		[Fact]
+		public void TheNoticeSupportIntroAndCreditPagesOpen()
+		{
+			// On the phone the login shows the notice page first; closing it goes on to the server.
+			Settings.Platform = RuntimePlatform.Android;
+			ServerCharacter character = seedCharacter("reader", "Rea", 2, 2);
+			character.Tutorial = (int)E_TutorialType.Skip;
+			toTitle();
+			click(TitleWindowPath + "/BtnLineLogin");
+			acceptTerms();
+			type(MessageBoxPath + "/Input", "reader");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(active(WebViewWindowPath));
+			Assert.Equal("http://notice.example/notice/?lang=en", webView().Url);
+			Assert.True(webView().Visible);
+			Assert.Equal(NetworkManager.E_ServerState.None, NetworkManager.Instance.mLoginState);
+			toCharacterScene();
+			Assert.Equal(0, account("reader").PushPlatform);
+			click(SelectWindowPath + "/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
+			dismissMessages();
+
+			click(TownWindowPath + "/BtnSetting");
+			click(AccountPath + "/BtnNotice");
+			Assert.StartsWith("http://notice.example/notice/?id=", webView().Url);
+			Assert.EndsWith("&lang=en", webView().Url);
+			click(WebViewWindowPath + "/BtnCancel");
+			Assert.False(WebViewUIManager.IsCreated);
+			click(AccountPath + "/BtnContact");
+			Assert.StartsWith("http://events.example/", webView().Url);
+			click(WebViewWindowPath + "/BtnCancel");
+			// The intro and credits open in the phone's browser, at the addresses of the language file.
+			click(AccountPath + "/BtnIntro");
+			Assert.Equal(NGUILocalization.instance.Get(E_LocalizeKey.A1140), Application.LastOpenedURL);
+			click(AccountPath + "/BtnCredit");
+			Assert.Equal(NGUILocalization.instance.Get(E_LocalizeKey.A1179), Application.LastOpenedURL);
+			Assert.StartsWith("http://", Application.LastOpenedURL);
+		}
+
+		const string LoginEventPath = "UI Root/LoginEvent UI";
+
+		/// <summary>From the town back to the character list (settings, change character) and in again with the character.</summary>
+		void reenterTown()
+		{
+			click(TownWindowPath + "/BtnSetting");
+			click(AccountPath + "/BtnCharacterChange");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Char_Create" && !LoadingManager.IsVisible && active(SelectWindowPath + "/BtnStart")));
+			click(SelectWindowPath + "/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible));
+			Engine.Step(Player.Program.SettleFrames);
+		}
+
+		[Fact]
+		public void TheDaysLoginBonusShowsAndReachesTheCharacter()
+		{
+			System.DateTime today = new System.DateTime(2024, 1, 10, 9, 0, 0);
+			server.State.Clock = () => today;
+			ServerCharacter character = toTown("bonus", "Bo");
+			dismissMessages();
+
+			// The next day's first entry: the bonus table's first day, 1000 gold, already in the
+			// character's gold on entering.
+			today = today.AddDays(1);
+			reenterTown();
+			Assert.True(waitUntil(() => active(LoginEventPath + "/LoginRewardWindow")));
+			Assert.True(active(LoginEventPath + "/LoginEventWindow"));
+			Assert.Equal("Days logged in: 1", label(LoginEventPath + "/LoginEventWindow/LabelLoginCount"));
+			Assert.Equal("Event: 1/1 - 1/31", label(LoginEventPath + "/LoginEventWindow/LabelEventPeriod"));
+			Assert.True(active(LoginEventPath + "/LoginEventWindow/ItemList/Day01/Check"));
+			Assert.False(active(LoginEventPath + "/LoginEventWindow/ItemList/Day02/Check"));
+			Assert.Equal("Here is your day 1 login reward.", label(LoginEventPath + "/LoginRewardWindow/LabelDescription"));
+			Assert.Equal(1000, character.Gold);
+			Assert.Equal(1000, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+			click(LoginEventPath + "/LoginRewardWindow/BtnClose");
+			click(LoginEventPath + "/LoginEventWindow/BtnClose");
+			Assert.False(LoginEventUIManager.IsCreated);
+		}
+
+		[Fact]
+		public void TheBonusComesOnceADayAndTheNextDayBringsTheNextOne()
+		{
+			System.DateTime today = new System.DateTime(2024, 1, 10, 9, 0, 0);
+			server.State.Clock = () => today;
+			ServerCharacter character = toTown("daily", "Dai");
+			dismissMessages();
+			lock (server.State.Sync)
+			{
+				// Today it had the first day of the month's bonus.
+				character.BonusYYMM = 2401;
+				character.BonusDays = 1;
+			}
+
+			reenterTown();
+			Assert.False(LoginEventUIManager.IsCreated);
+			Assert.Equal(1, character.BonusDays);
+
+			// The second day of the table: 10 diamonds.
+			today = today.AddDays(1);
+			reenterTown();
+			Assert.True(waitUntil(() => active(LoginEventPath + "/LoginRewardWindow")));
+			Assert.Equal("Days logged in: 2", label(LoginEventPath + "/LoginEventWindow/LabelLoginCount"));
+			Assert.Equal(10, account("daily").Dia);
+		}
+
+		const string RoulettePath = "UI Root/Roulette UI";
+
+		/// <summary>In the town with friend points to spend; the roulette machine's touch opens its screen.</summary>
+		ServerCharacter toRoulette(string name, int friendPoints)
+		{
+			lock (server.State.Sync)
+			{
+				account(name).FriendPoint = friendPoints;
+			}
+			ServerCharacter character = toTown(name, name);
+			dismissMessages();
+			click("Roulette");
+			Assert.True(active(RoulettePath + "/RouletteWindow"));
+			Assert.True(active("Roulette/BtnStart"));
+			return character;
+		}
+
+		[Fact]
+		public void TheRouletteGivesTheSlotsPrize()
+		{
+			// The server's pick: the table's eighth slot, an item that everyone is told of.
+			server.State.RouletteSpin = count => 7;
+			ServerCharacter character = toRoulette("spinner", 150);
+			Assert.False(TownUIManager.IsVisible);
+			Assert.Equal("100", label("Roulette/BtnStart/LabelCost"));
+
+			click("Roulette/BtnStart");
+			Assert.True(waitUntil(() => active(RoulettePath + "/ResultWindow")));
+			Assert.Contains(character.Items, i => i.ItemId == 900026);
+			Assert.Equal(50, account("spinner").FriendPoint);
+			Assert.Equal(50, SaveDataManager.Instance.SaveData.FriendPoint);
+			Assert.Equal(1, DailyCheckManager.Instance.RouletteFPCount);
+			Assert.True(active(RoulettePath + "/ResultWindow/Item"));
+			click(RoulettePath + "/ResultWindow/BtnOK");
+			click(RoulettePath + "/RouletteWindow/BtnClose");
+			Assert.False(RouletteUIManager.IsCreated);
+			Assert.True(TownUIManager.IsVisible);
+		}
+
+		[Fact]
+		public void NoSpinIsLeftWithoutFriendPointsOrDiamonds()
+		{
+			// Friend points for one spin: the next costs more, so it asks for diamonds, which the
+			// player has none of; the server is not asked.
+			toRoulette("loser", 100);
+			click("Roulette/BtnStart");
+			Assert.True(waitUntil(() => active(RoulettePath + "/ResultWindow")));
+			click(RoulettePath + "/ResultWindow/BtnOK");
+			Assert.Equal("10", label("Roulette/BtnStart/LabelCost"));
+			Assert.True(active(RoulettePath + "/RouletteWindow/Arrow"));
+
+			click("Roulette/BtnStart");
+			Assert.True(active(MessageBoxPath + "/BtnYes"));
+			click(MessageBoxPath + "/BtnNo");
+			Assert.Equal(1, account("loser").RouletteFPCount);
+			Assert.Equal(0, account("loser").RouletteDiaCount);
+		}
+
+		const string VIPPath = "UI Root/VIP UI/MyVIPWindow";
+		const string VIPLevelUpPath = "UI Root/VIPLevelUp UI";
+
+		[Fact]
+		public void TheVIPScreenShowsTheLevelsBenefitsAndRewardsAndALevelGainedIsCelebrated()
+		{
+			lock (server.State.Sync)
+			{
+				account("patron").VipExp = 50;
+			}
+			ServerCharacter character = toTown("patron", "Pat");
+			dismissMessages();
+
+			click(TownWindowPath + "/BtnVIP");
+			Assert.True(active(VIPPath));
+			Assert.Equal("VIP0", label(VIPPath + "/MyVIPInfo/LabelVIPLevel"));
+			Assert.Equal("50/100", label(VIPPath + "/MyVIPInfo/LabelPercent"));
+			Assert.Contains("No benefits", label(VIPPath + "/BenefitsInfo/NowBenefits/Line1"));
+			// The next level's benefits and rewards, from the VIP tables.
+			click(VIPPath + "/BtnRight");
+			Assert.Equal("VIP 1", label(VIPPath + "/BenefitsInfo/NowBenefits/LabelVIPLevel"));
+			Assert.Contains("Stage clear cards +1", label(VIPPath + "/BenefitsInfo/NowBenefits/Line1"));
+			Assert.Contains("Max action points +10", label(VIPPath + "/BenefitsInfo/NowBenefits/Line2"));
+			Assert.True(active(VIPPath + "/VIPRewardInfo/Item2"));
+			Assert.False(active(VIPPath + "/VIPRewardInfo/Item3"));
+
+			// Exp gained on the server: the new level is celebrated, then its benefits and rewards
+			// show; the character has the level's rewards.
+			lock (server.State.Sync)
+			{
+				server.Handlers.GiveVipExp(account("patron"), 60);
+			}
+			Assert.True(waitUntil(() => active(VIPLevelUpPath + "/VIPLevelUpProductionWindow")));
+			Assert.Equal("You reached VIP 1!", label(VIPLevelUpPath + "/VIPLevelUpProductionWindow/LabelDescription"));
+			Assert.Equal("VIP1", label(VIPPath + "/MyVIPInfo/LabelVIPLevel"));
+			click(VIPLevelUpPath + "/VIPLevelUpProductionWindow/BtnOK");
+			Assert.True(active(VIPLevelUpPath + "/VIPLevelUpWindow"));
+			click(VIPLevelUpPath + "/VIPLevelUpWindow/BtnClose");
+			Assert.False(VIPLevelUpUIManager.IsCreated);
+			Assert.Equal(2000, character.Gold);
+			Assert.Contains(character.Items, i => i.ItemId == 280001 && i.Size == 10);
+			click("UI Root/VIP UI/VIPWindow/BtnClose");
+			Assert.False(VIPUIManager.IsCreated);
+		}
+	}
+}
