@@ -98,12 +98,15 @@ namespace Player
 				("CreateScene", new[] { "CreateScene" }),
 				(MainCamera, new[] { "Camera", "AudioListener" })),
 			// The town: the player is put on the PlayerPosition marker and followed by the camera;
-			// LoadingManager.LoadTown opens the town screen. The roulette machine stands there.
+			// LoadingManager.LoadTown opens the town screen. The roulette machine stands there. The
+			// follow marker leads the player to the NPC picked; the workshop NPCs (upgrade, costume
+			// and pet) open the workshop when reached.
 			new SceneDef("Town",
 				("PlayerPosition", new string[0]),
-				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }))
+				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }),
+				("FollowObject", new[] { "Script.GameSystem.Autotargeting.FollowObject" }))
 			{
-				Views = new[] { "Scenes/Town/Roulette" },
+				Views = new[] { "Scenes/Town/Roulette", "Scenes/Town/Workshop", "Scenes/Town/Atelier" },
 			},
 			new SceneDef("Ch01_S00"),
 			Stage("Ch01_S01"), Stage("Ch01_S02"), Stage("Ch01_S03"),

@@ -42,17 +42,24 @@ namespace Game.Tests
 			Engine.Step(Player.Program.SettleFrames);
 		}
 
-		/// <summary>The bag slot that shows the item.</summary>
-		string slotOf(ServerItem item)
+		/// <summary>The slot of a list (the bag's by default) that shows the item.</summary>
+		string slotOf(ServerItem item, string list = Slots)
 		{
-			Transform wrap = GameObject.Find(Slots).transform;
-			foreach (Transform cell in wrap)
+			Assert.True(waitUntil(() => GameObject.Find(list) != null));
+			foreach (Transform cell in GameObject.Find(list).transform)
 			{
 				var slot = cell.GetComponent<Script.UI.Common.UIItemSlot>();
-				if (slot.ItemInfo != null && slot.ItemInfo.item_no == item.ItemNo) return Slots + "/" + cell.name;
+				if (slot.ItemInfo != null && slot.ItemInfo.item_no == item.ItemNo && cell.gameObject.activeInHierarchy) return list + "/" + cell.name;
 			}
 			Assert.Fail("no slot shows item " + item.ItemId);
 			return null;
+		}
+
+		/// <summary>The player walks to the workshop NPC, which opens the workshop.</summary>
+		void reachWorkshop(string panel)
+		{
+			Assert.True(waitUntil(() => active(panel)));
+			Engine.Step(Player.Program.SettleFrames);
 		}
 
 		[Fact]
@@ -179,6 +186,239 @@ namespace Game.Tests
 				Assert.Null(tom.Stack(900028, 0));
 				Assert.Null(tom.Stack(900026, 0));
 				Assert.True(tom.Gold == 1000 || tom.Stack(280001, 0) != null || tom.Stack(240001, 0) != null);
+			}
+		}
+
+		const string Workshop = "UI Root/ContentsShop UI";
+		const string Materials = Workshop + "/ContentsShopMaterialWindow/Base/BasePos/Material/Content/Scroll/Wrap";
+
+		[Fact]
+		public void UpgradingFeedsAnItemAndAtTenItGoesUpAGrade()
+		{
+			ServerItem worn = null, material = null, topped = null;
+			ServerCharacter una = toTown("upgrader", "Upa", setup: c =>
+			{
+				c.Gold = 10000;
+				worn = c.Items.Single();
+				material = give(c, 106002);
+				material.Upgrade = 4;
+				topped = give(c, 106001);
+				topped.Upgrade = 10;
+				give(c, 900003);
+			});
+			openInventory();
+			click(Inventory + "/CharacterInfoWindow/SlotBag/WEAPON");
+			click(Inventory + "/EquipItemInfoWindow/BtnUpgrade");
+			reachWorkshop("UI Root/UpgradeShop UI/UpgradeShopWindow");
+			const string Upgrade = "UI Root/UpgradeShop UI/UpgradeShopWindow";
+
+			click(slotOf(material, Materials));
+			click(Upgrade + "/BtnLucky");
+			click("UI Root/UpgradeShop UI/LuckyStoneWindow/BtnPlus");
+			click("UI Root/UpgradeShop UI/LuckyStoneWindow/BtnOK");
+			Assert.Equal("1", label(Upgrade + "/LabelLuckyCount"));
+			click(Upgrade + "/BtnUpgrade");
+			Assert.True(waitUntil(() => InventoryManager.Instance.GetEquipItem(ItemPos.WEAPON).upgrade >= 1));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(10000 - 121, una.Gold);
+				Assert.Null(una.Item(material.ItemNo));
+				Assert.Null(una.Stack(900003, 0));
+			}
+
+			// The item at 10 goes up a grade: picked in the list after the fed one is put back.
+			click(Upgrade + "/MainItem");
+			click(slotOf(topped, Materials));
+			click(Upgrade + "/BtnUpgrade");
+			Assert.True(waitUntil(() => InventoryManager.Instance.ItemList.Exists(i => i.item_id == 106002 && !i.item_pos.IsCurEquipped)));
+			lock (server.State.Sync)
+			{
+				Assert.Null(una.Item(topped.ItemNo));
+				Assert.Equal(10000 - 121 - 11 * 20 * 11, una.Gold);
+			}
+		}
+
+		/// <summary>A knight's blade of grade B, unsealed.</summary>
+		ServerItem blade(ServerCharacter c)
+		{
+			ServerItem item = give(c, 106003);
+			server.State.RollValues(item);
+			return item;
+		}
+
+		[Fact]
+		public void DecomposingAnItemGivesSoulsOfItsGrade()
+		{
+			ServerItem sword = null;
+			ServerCharacter dee = toTown("decomposer", "Dee", setup: c => sword = blade(c));
+			openInventory();
+			click(slotOf(sword));
+			click(Inventory + "/HaveItemInfoWindow/BtnApart");
+			reachWorkshop("UI Root/DecomposeShop UI/DecomposeShopWindow");
+
+			click(slotOf(sword, Materials));
+			click("UI Root/DecomposeShop UI/DecomposeShopWindow/BtnDecompose");
+
+			Assert.True(waitUntil(() => active("UI Root/ContentsResult UI/ResultWindow")));
+			lock (server.State.Sync)
+			{
+				Assert.Null(dee.Item(sword.ItemNo));
+				Assert.Equal(5, dee.Stack(900004, 0).Size);
+			}
+		}
+
+		[Fact]
+		public void SoulsRaiseAnOptionAndGoldChangesTheOptions()
+		{
+			ServerItem sword = null;
+			ServerCharacter ena = toTown("enchanter", "Ena", setup: c => { c.Gold = 1500; sword = blade(c); sword.Options[0] = 1; give(c, 900004, 3); });
+			openInventory();
+			click(slotOf(sword));
+			click(Inventory + "/HaveItemInfoWindow/BtnUpgrade");
+			reachWorkshop("UI Root/UpgradeShop UI/UpgradeShopWindow");
+			click(Workshop + "/ContentsShopTabWindow/Toggle/Enchant");
+			reachWorkshop("UI Root/EnchantShop UI/EnchantShopWindow");
+			const string Enchant = "UI Root/EnchantShop UI/EnchantShopWindow";
+
+			click(slotOf(sword, Materials));
+			click(Enchant + "/Enchantor1/BtnEnchant");
+			Assert.True(waitUntil(() => label(Enchant + "/Enchantor1/LabelValue") == "1"));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(1, ena.Item(sword.ItemNo).OptionValues[0]);
+				Assert.Equal(2, ena.Stack(900004, 0).Size);
+			}
+
+			click("UI Root/EnchantShop UI/EnchantShopTabWindow/Toggle/Change");
+			click(Enchant + "/Enchantor1/BtnEnchant");
+			answerYes();
+			Assert.True(waitUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold == 500));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(500, ena.Gold);
+				Assert.Equal(0, ena.Item(sword.ItemNo).OptionValues[0]);
+			}
+		}
+
+		[Fact]
+		public void TwoCostumesComposeIntoOne()
+		{
+			ServerItem first = null, second = null;
+			ServerCharacter cal = toTown("composer", "Cal", setup: c => { first = give(c, 400117); second = give(c, 400117); });
+			openInventory();
+			click(Inventory + "/InventoryWindow/Tabs/Costume");
+			click(slotOf(first));
+			click(Inventory + "/HaveItemInfoWindow/BtnUpgrade");
+			reachWorkshop("UI Root/CostumeComposeShop UI/CostumeComposeShopWindow");
+
+			click(slotOf(second, Materials));
+			click("UI Root/CostumeComposeShop UI/CostumeComposeShopWindow/BtnCompose");
+
+			Assert.True(waitUntil(() => active("UI Root/ContentsResult UI/ResultWindow")));
+			lock (server.State.Sync)
+			{
+				Assert.Null(cal.Item(first.ItemNo));
+				Assert.Null(cal.Item(second.ItemNo));
+				Assert.Equal(400117, cal.Items.Single(i => i.Pos == 1).ItemId);
+			}
+		}
+
+		[Fact]
+		public void FoodGrowsAPetAndAGrownPetEvolves()
+		{
+			ServerItem young = null, grown = null;
+			ServerCharacter pia = toTown("breeder", "Pia", setup: c =>
+			{
+				c.Gold = 2500;
+				young = give(c, 290001);
+				grown = give(c, 290001);
+				grown.BaseValue1 = 10;
+				give(c, 900009, 5);
+				give(c, 900010);
+			});
+			openInventory();
+			click(Inventory + "/InventoryWindow/Tabs/Pet");
+			click(slotOf(young));
+			click(Inventory + "/HaveItemInfoWindow/BtnUpgrade");
+			reachWorkshop("UI Root/PetGrowthShop UI/PetGrowthShopWindow");
+			const string Pet = "UI Root/PetGrowthShop UI/PetGrowthShopWindow";
+
+			click(Pet + "/PetGrowthInfo/Food03/BtnPlus");
+			for (int i = 0; i < 5; i++) click("UI Root/PetGrowthShop UI/PetFoodWindow/BtnPlus");
+			click("UI Root/PetGrowthShop UI/PetFoodWindow/BtnOK");
+			click(Pet + "/PetGrowthInfo/BtnGrowth");
+			Assert.True(waitUntil(() => active("UI Root/ContentsResult UI/ResultWindow")));
+			Assert.Equal(2, InventoryManager.Instance.GetItem(ItemPos.PET_INVEN, young.ItemNo).base_value1);
+			lock (server.State.Sync) Assert.Null(pia.Stack(900009, 0));
+
+			click(slotOf(grown, Materials));
+			click(Pet + "/PetEvolutionInfo/BtnEvolution");
+			Assert.True(waitUntil(() => InventoryManager.Instance.PetItemList.Exists(i => i.item_id == 290002)));
+			lock (server.State.Sync)
+			{
+				Assert.Null(pia.Item(grown.ItemNo));
+				Assert.Equal(500, pia.Gold);
+			}
+		}
+
+		/// <summary>The text of the message box on top.</summary>
+		string lastMessage()
+		{
+			string text = null;
+			foreach (Transform box in GameObject.Find("UI Root").transform)
+			{
+				if (box.name == "MessageBox UI") text = box.Find("LabelDesc").GetComponent<UILabel>().text;
+			}
+			return text;
+		}
+
+		[Fact]
+		public void AnUpgradeWithoutTheGoldIsRefusedByTheServerAndByTheScreen()
+		{
+			ServerItem first = null, second = null;
+			ServerCharacter ann = toTown("pauper", "Ann", setup: c => { c.Gold = 200; first = give(c, 106001); second = give(c, 106001); });
+			// The gold went elsewhere since the screen last heard of it.
+			lock (server.State.Sync) ann.Gold = 100;
+			openInventory();
+			click(Inventory + "/CharacterInfoWindow/SlotBag/WEAPON");
+			click(Inventory + "/EquipItemInfoWindow/BtnUpgrade");
+			reachWorkshop("UI Root/UpgradeShop UI/UpgradeShopWindow");
+			const string Upgrade = "UI Root/UpgradeShop UI/UpgradeShopWindow";
+
+			click(slotOf(first, Materials));
+			click(Upgrade + "/BtnUpgrade");
+			Assert.True(waitUntil(() => lastMessage() == "You do not have enough gold."));
+			Assert.False(active("UI Root/ContentsResult UI/BlockWindow"));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(100, ann.Gold);
+				Assert.NotNull(ann.Item(first.ItemNo));
+				Assert.Equal(0, ann.Items.Single(i => i.Pos == 4).Upgrade);
+			}
+
+			// Two materials cost more than the screen's gold: it offers gold instead of asking the server.
+			click(slotOf(second, Materials));
+			click(Upgrade + "/BtnUpgrade");
+			Assert.Equal("Not enough Gold. Go to the shop?", lastMessage());
+			lock (server.State.Sync) Assert.NotNull(ann.Item(second.ItemNo));
+		}
+
+		[Fact]
+		public void AFullBagKeepsTheTreasureBoxShut()
+		{
+			ServerItem box = null;
+			ServerCharacter fay = toTown("hoarder", "Fay", setup: c => { c.InventoryCount = 3; box = give(c, 900028, 2); give(c, 900024, 2); give(c, 106002); });
+			openInventory();
+			click(slotOf(box));
+			click(Inventory + "/ConsumableItemSellWindow/Buttons/BtnEquip");
+			click("UI Root/SelectKey UI/SelectKeyWindow/Grid/Key1");
+
+			Assert.True(waitUntil(() => lastMessage() == "The bag is full."));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(2, fay.Stack(900028, 0).Size);
+				Assert.Equal(2, fay.Stack(900024, 0).Size);
+				Assert.Null(fay.Stack(240001, 0));
 			}
 		}
 	}
