@@ -309,7 +309,7 @@ namespace GameServer
 
 		/// <summary>
 		/// The account's daily counts, pushed as the character enters the game: "1" LINE invites
-		/// left, "2" friend deletes left, "3", "4" roulette uses, "6" first diamond purchase (none here).
+		/// left, "2" friend deletes left, "3", "4" roulette uses, "6" whether the first-purchase reward was had.
 		/// </summary>
 		private void pushDailyCalc(Session session)
 		{
@@ -319,7 +319,7 @@ namespace GameServer
 			push.PutByte("2", session.Account.FriendDeletesLeft);
 			push.PutShort("3", 0);
 			push.PutShort("4", 0);
-			push.PutByte("6", 0);
+			push.PutByte("6", session.Account.ReceivedDiaShopFirst ? (byte)1 : (byte)0);
 			session.SendExtension(RESULT_USER_DAILY_CALC, push);
 		}
 

@@ -119,9 +119,10 @@ namespace GameServer
 		/// <summary>
 		/// Request "1" shop index, "2" store, "3" product id, "4" the store's receipt (encrypted with the
 		/// client's key). The goods are given only when the receipt reads, names the row's product and
-		/// was not used before (IAP_DUPLICATE_RECEIPT); FAIL otherwise. Diamonds are credited; the season
-		/// costume is the character's for its days. Reply "1" diamonds now; for the season costume "5"
-		/// season, "6" set, "7" end (milliseconds since 1970).
+		/// was not used before (IAP_DUPLICATE_RECEIPT); FAIL otherwise. Diamonds are credited (on the
+		/// account's first purchase the first-purchase reward instead, and "2" 1); the season costume is
+		/// the character's for its days. Reply "1" diamonds now; for the season costume "5" season, "6"
+		/// set, "7" end (milliseconds since 1970).
 		/// </summary>
 		public ISFSObject BuyDiaShopDia(Session session, ISFSObject request)
 		{
@@ -154,7 +155,14 @@ namespace GameServer
 			}
 			else if (character != null)
 			{
-				give(character, account, row, new ItemChanges(character));
+				// The account's first purchase gives the first-purchase reward of the month in force instead.
+				Dictionary<string, string> first = account.ReceivedDiaShopFirst ? null : firstReward(code);
+				give(character, account, first == null ? row : new Dictionary<string, string> { { "gift_type", row["gift_type"] }, { "gift", first["dia"] } }, new ItemChanges(character));
+				if (first != null)
+				{
+					account.ReceivedDiaShopFirst = true;
+					reply.PutByte("2", 1);
+				}
 			}
 			reply.PutInt("1", account.Dia);
 			return reply;
@@ -329,6 +337,19 @@ namespace GameServer
 			return reply;
 		}
 
+		/// <summary>The first-purchase reward of a product (DiaShopFirstRewardData) in force this month, or null.</summary>
+		private Dictionary<string, string> firstReward(string code)
+		{
+			DateTime now = state.Clock();
+			int yymm = now.Year % 100 * 100 + now.Month;
+			Dictionary<string, string> reward = null;
+			foreach (Dictionary<string, string> row in Tables.Where("DiaShopFirstRewardData", "dia_shop_code", code))
+			{
+				if (row.Int("std_yymm") <= yymm && (reward == null || row.Int("std_yymm") > reward.Int("std_yymm"))) reward = row;
+			}
+			return reward;
+		}
+
 		/// <summary>SUCCESS when the character or account has the price in that coin, else the code that refuses it.</summary>
 		private static byte notEnough(ServerCharacter character, Account account, int coinType, int price)
 		{
@@ -431,6 +452,12 @@ namespace GameServer
 
 		/// <summary>The order ids of the store receipts already credited.</summary>
 		public readonly HashSet<string> Receipts = new HashSet<string>();
+	}
+
+	public partial class Account
+	{
+		/// <summary>Whether the account has had its first-purchase reward (RESULT_USER_DAILY_CALC "6").</summary>
+		public bool ReceivedDiaShopFirst;
 	}
 
 	public partial class ServerCharacter

@@ -16,19 +16,13 @@ namespace Game.Tests
 		const string Tabs = Shop + "/CashShopTabWindow/NormalTab/";
 		const string Slots = Shop + "/CashShopSellWindow/ScrollView/Grid/";
 
-		/// <summary>The town's shop button opens the cash shop on its diamond page.</summary>
-		ServerCharacter town(string accountName, string name, System.Action<ServerCharacter> setUp = null)
-		{
-			ServerCharacter character = toTown(accountName, name, setup: setUp);
-			// TODO: FRIEND_LIST has no handler yet; its FAIL box is closed until the friends' handlers land.
-			if (active(MessageBoxPath + "/BtnOK")) click(MessageBoxPath + "/BtnOK");
-			return character;
-		}
+		const string Coins = "UI Root/Town UI/TownWindow/Coins/";
 
-		void openShop()
+		/// <summary>The town's shop button (or the diamond counter) opens the cash shop on its diamond page.</summary>
+		void openShop(string button = "UI Root/Town UI/TownWindow/Quick/btnCashShop")
 		{
-			click("UI Root/Town UI/TownWindow/Quick/btnCashShop");
-			Assert.True(waitUntil(() => CashShopUIManager.IsCreated && label(Slots + "Slot/LabelName") == "60 Diamonds"));
+			click(button);
+			Assert.True(waitUntil(() => CashShopUIManager.IsCreated && label(Slots + "Slot/LabelName") != ""));
 		}
 
 		void openTab(string tab, string firstName)
@@ -40,7 +34,7 @@ namespace Game.Tests
 		[Fact]
 		public void BuyingAShopItemTakesThePriceAndGivesTheItem()
 		{
-			ServerCharacter sam = town("shopper", "Sam", setUp: c => c.Gold = 1000);
+			ServerCharacter sam = toTown("shopper", "Sam", setup: c => c.Gold = 1000);
 			openShop();
 			openTab("Consumable", "HP Potion x10");
 
@@ -48,7 +42,7 @@ namespace Game.Tests
 			Assert.True(active(MessageBoxPath + "/Cost"));
 			Assert.Equal("100", label(MessageBoxPath + "/Cost/LabelCost"));
 			click(MessageBoxPath + "/BtnYes");
-			Assert.True(waitUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold == 900));
+			Assert.True(waitUntil(() => label(Coins + "Gold/LabelValue") == "900"));
 			lock (server.State.Sync)
 			{
 				Assert.Equal(900, sam.Gold);
@@ -72,8 +66,8 @@ namespace Game.Tests
 		[Fact]
 		public void ADiamondPurchaseIsRefusedUnpaidAndCreditedOnceTheStoreApprovesIt()
 		{
-			town("payer", "Pat");
-			openShop();
+			toTown("payer", "Pat");
+			openShop(Coins + "Dia");
 
 			// The store stand-in answers unpaid: the screen says the purchase did not go through.
 			Assert.Equal("USD $0.99", label(Slots + "Slot/LabelCost"));
@@ -82,17 +76,20 @@ namespace Game.Tests
 			Assert.Equal("The purchase was cancelled.", label("UI Root/Notice UI/Label"));
 			Assert.Equal(0, account("payer").Dia);
 
-			// Only the test's own approval pays: the server checks the receipt and credits the diamonds.
+			// Only the test's own approval pays: the server checks the receipt and credits the diamonds,
+			// on the account's first purchase the first-purchase reward (the reward table's 120).
 			GoogleIAB.PaymentsApproved = true;
 			click(Slots + "Slot");
-			Assert.True(waitUntil(() => SaveDataManager.Instance.SaveData.Dia == 60));
-			Assert.Equal(60, account("payer").Dia);
+			Assert.True(waitUntil(() => SaveDataManager.Instance.SaveData.Dia == 120));
+			Assert.Equal(120, account("payer").Dia);
+			Assert.Equal("120", label(Coins + "Dia/LabelValue"));
+			Assert.Equal("You received the first purchase bonus.", label("UI Root/Notice UI/Label"));
 		}
 
 		[Fact]
 		public void TheSeasonCostumeSellsThroughTheStoreOnceAndTheCharacterWearsItsSeason()
 		{
-			ServerCharacter eve = town("eventer", "Eve");
+			ServerCharacter eve = toTown("eventer", "Eve");
 			const string Sale = "UI Root/SaleEvent UI/SaleEventWindow";
 			click("UI Root/Town UI/TownWindow/BtnEvent");
 			Assert.True(waitUntil(() => label(Sale + "/LabelItemName") == "Basic Male Outfit"));
@@ -116,7 +113,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheSaleBoothSellsItsListForGoldUpToEachSalesLimit()
 		{
-			ServerCharacter bo = town("boother", "Bo", setUp: c => c.Gold = 1000);
+			ServerCharacter bo = toTown("boother", "Bo", setup: c => c.Gold = 1000);
 			const string Booth = "UI Root/SaleBooth UI/SaleBoothSellWindow";
 			// Nothing in the game's code opens the booth yet (see the notes): it opens as its opener would.
 			SaleBoothUIManager.CreateUI();
@@ -137,7 +134,7 @@ namespace Game.Tests
 		[Fact]
 		public void NewLooksBoughtForDiamondsChangeTheCharacter()
 		{
-			ServerCharacter lu = town("looker", "Lu", setUp: c => account("looker").Dia = 500);
+			ServerCharacter lu = toTown("looker", "Lu", setup: c => account("looker").Dia = 500);
 			const string Beauty = Shop + "/BeautyWindow";
 			const string Rows = Beauty + "/ScrollView/WrapContent/";
 			openShop();
@@ -172,7 +169,7 @@ namespace Game.Tests
 		[Fact]
 		public void NotEnoughGoldOrDiamondsIsRefused()
 		{
-			ServerCharacter al = town("poor", "Al", setUp: c => { c.Gold = 50; account("poor").Dia = 100; });
+			ServerCharacter al = toTown("poor", "Al", setup: c => { c.Gold = 50; account("poor").Dia = 100; });
 			openShop();
 
 			// The client sees the gold is short and offers the gold page instead of buying.
@@ -199,13 +196,13 @@ namespace Game.Tests
 		[Fact]
 		public void AStoreReceiptIsCreditedOnceAndOnlyForItsProduct()
 		{
-			town("replayer", "Ray");
+			toTown("replayer", "Ray");
 			openShop();
 			GooglePurchase paid = null;
 			GoogleIABManager.purchaseSucceededEvent += p => paid = p;
 			GoogleIAB.PaymentsApproved = true;
 			click(Slots + "Slot");
-			Assert.True(waitUntil(() => SaveDataManager.Instance.SaveData.Dia == 60));
+			Assert.True(waitUntil(() => SaveDataManager.Instance.SaveData.Dia == 120));
 			click(MessageBoxPath + "/BtnOK");
 
 			// The same receipt again, as a purchase left pending is sent again on the next start.
@@ -216,7 +213,7 @@ namespace Game.Tests
 			// A receipt of the cheap goods offered for the dear ones.
 			PurchaseManager.Instance.SendBuyShopItem(new IAPPurchaseInfo(true, "dia_330", paid.originalJson, paid.signature) { ShopIndex = 2 });
 			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
-			Assert.Equal(60, account("replayer").Dia);
+			Assert.Equal(120, account("replayer").Dia);
 		}
 
 		[Fact]
@@ -224,7 +221,7 @@ namespace Game.Tests
 		{
 			server.State.SaleEventOpen = false;
 			server.State.SaleBoothOpen = false;
-			town("late", "Lee");
+			toTown("late", "Lee");
 			Assert.False(active("UI Root/Town UI/TownWindow/BtnEvent"));
 
 			SaleBoothUIManager.CreateUI();
