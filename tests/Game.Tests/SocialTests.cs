@@ -1,6 +1,8 @@
 using System.Linq;
 using GameServer;
+using Script.UI.Common;
 using Sfs2X.Entities.Data;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -123,6 +125,146 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => !active(Row0)));
 			Assert.Empty(server.State.FriendRequests);
 			Assert.Empty(aldo.Friends);
+		}
+	
+		[Fact]
+		public void AFriendsProfileShowsHerEquipmentAndStatus()
+		{
+			ServerCharacter bea = seedCharacter("bea", "Bea", 2, 2);
+			ServerCharacter aldo = toTown("aldo", "Aldo");
+			lock (server.State.Sync)
+			{
+				bea.Level = 7;
+				aldo.Friends.Add(bea);
+				bea.Friends.Add(aldo);
+			}
+			openFriends();
+			Assert.True(waitUntil(() => active(Row0 + "/BtnView")));
+			click(Row0 + "/BtnView");
+
+			const string Info = "UI Root/CharacterInformation UI/CharacterInformationWindow";
+			Assert.True(waitUntil(() => active(Info)));
+			Assert.Equal("[fe8713]Lv.7 Warrior[-] Bea", label(Info + "/LabelBasicCharInfo"));
+			var weapon = GameObject.Find(Info + "/slotBag/WEAPON").GetComponent<UIItemSlot>();
+			Assert.Equal(server.State.StartingWeapon[2], weapon.ItemInfo.item_id);
+			Assert.StartsWith("[c]", label(Info + "/SimpleStatus/LabelStr"));
+		}
+	
+		const string Mail = "UI Root/MailBox UI";
+		const string Gift0 = Mail + "/GiftListWindow/List/WrapContent/Cell0";
+		const string Letter0 = Mail + "/LetterListWindow/List/WrapContent/Cell0";
+		const string ReadWrite = Mail + "/ReadWriteWindow";
+
+		/// <summary>Bea writes to Aldo from her own account.</summary>
+		static void write(OtherPlayer from, ServerCharacter to, string text)
+		{
+			SFSObject letter = SFSObject.NewInstance();
+			letter.PutInt("1", to.UserId);
+			letter.PutInt("2", to.Id);
+			letter.PutUtfString("3", text);
+			Assert.Equal(Handlers.SUCCESS, from.Request(Handlers.LETTER_SEND, letter).GetByte("0"));
+		}
+
+		[Fact]
+		public void AGiftIsClaimedAndLettersGoBothWays()
+		{
+			ServerCharacter bea = seedCharacter("bea", "Bea", 2, 2);
+			ServerCharacter aldo = toTown("aldo", "Aldo", setup: c =>
+				account("aldo").Gifts.Add(new MailGift { Seq = server.State.NextMailSeq(), Contents = "A welcome gift", GiftType = Handlers.GIFT_GOLD, Count = 500 }));
+			using (var other = new OtherPlayer(server, bea))
+			{
+				write(other, aldo, "Hello Aldo");
+
+				// The gift tab lists the gift; claiming it gives its gold.
+				click("UI Root/Town UI/TownWindow/BtnMail");
+				Assert.True(waitUntil(() => active(Gift0) && label(Gift0 + "/LabelDescription") == "A welcome gift"));
+				click(Gift0 + "/BtnReceive");
+				Assert.True(waitUntil(() => !active(Gift0)));
+				Assert.Equal(500, aldo.Gold);
+				Assert.Equal(500, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+
+				// Bea's letter is in the letter tab; Aldo reads it and answers.
+				click(Mail + "/Tab/TabLetter");
+				Assert.True(waitUntil(() => active(Letter0) && label(Letter0 + "/LabelCharName") == "Bea"));
+				Assert.True(active(Letter0 + "/IconNew"));
+				click(Letter0 + "/BtnRead");
+				Assert.True(waitUntil(() => active(ReadWrite) && label(ReadWrite + "/LabelContent") == "Hello Aldo"));
+				Assert.True(waitUntil(() => !active(Letter0 + "/IconNew")));
+				click(ReadWrite + "/BtnReply");
+				type(ReadWrite + "/InputContent", "Hello Bea");
+				click(ReadWrite + "/BtnSend");
+				ISFSArray letters = null;
+				Assert.True(waitUntil(() => (letters = listLetters(other)).Count == 1));
+				Assert.Equal("Aldo", letters.GetSFSObject(0).GetUtfString("4"));
+				Assert.Equal("Hello Bea", letters.GetSFSObject(0).GetUtfString("5"));
+
+				// Read, the letter without a gift can be deleted.
+				click(Letter0 + "/BtnDelete");
+				Assert.True(waitUntil(() => !active(Letter0)));
+				Assert.Empty(aldo.Letters);
+			}
+		}
+
+		static ISFSArray listLetters(OtherPlayer player)
+		{
+			SFSObject page = SFSObject.NewInstance();
+			page.PutShort("1", 1);
+			return player.Request(Handlers.LETTER_LIST, page).GetSFSArray("1");
+		}
+
+		[Fact]
+		public void AnAnswerToAGoneCharacterAndAnEmptyGiftBoxGetTheGamesMessages()
+		{
+			ServerCharacter bea = seedCharacter("bea", "Bea", 2, 2);
+			ServerCharacter aldo = toTown("aldo", "Aldo");
+			using (var other = new OtherPlayer(server, bea))
+			{
+				write(other, aldo, "Farewell");
+			}
+			lock (server.State.Sync)
+			{
+				account("bea").Characters.Remove(bea);
+			}
+			click("UI Root/Town UI/TownWindow/BtnMail");
+			click(Mail + "/GiftListWindow/BtnReceiveAll");
+			Assert.True(waitUntil(() => active("UI Root/TouchNotice UI/DescriptionNotice")));
+			Assert.Equal("There is nothing here.", label("UI Root/TouchNotice UI/DescriptionNotice/LabelDescription"));
+
+			click(Mail + "/Tab/TabLetter");
+			Assert.True(waitUntil(() => active(Letter0 + "/BtnRead")));
+			click(Letter0 + "/BtnRead");
+			click(ReadWrite + "/BtnReply");
+			type(ReadWrite + "/InputContent", "Are you there?");
+			click(ReadWrite + "/BtnSend");
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
+			Assert.Equal("[c][FF0000]The request failed.[-]", label(MessageBoxPath + "/LabelDesc"));
+		}
+	
+		[Fact]
+		public void TheLineTabShowsNoLineFriendsWithoutALineAccount()
+		{
+			toTown("aldo", "Aldo");
+			openFriends();
+			click("UI Root/Community UI/Tab/TabLineFriend");
+			const string Line = "UI Root/LineFriend UI";
+			Assert.True(waitUntil(() => active(Line + "/LineFriendListWindow/Line")));
+			Assert.False(active(Manage));
+
+			// The typed-ID login has no LINE account: nothing is asked of LINE or the server, the lists stay empty.
+			Assert.Equal("LINE friends 0", label(Line + "/LineFriendListWindow/Line/LabelDescription"));
+			Assert.False(active(Line + "/LineFriendListWindow/Line/List/WrapContent/Cell0"));
+			click(Line + "/LineFriendTabWindow/Tab/Rank");
+			Assert.True(active(Line + "/LineFriendRankingWindow/Line"));
+			Assert.False(active(Line + "/LineFriendListWindow"));
+			Assert.False(active(Line + "/LineFriendRankingWindow/Line/List/WrapContent/Cell0"));
+
+			// The invitation tab shows the rewards of the basis table.
+			click(Line + "/LineFriendTabWindow/Tab/Invite");
+			Assert.True(active(Line + "/LineFriendInviteWindow/Line"));
+			Assert.False(active(Line + "/LineFriendTabWindow/BuddyPoint"));
+			Assert.Equal("Invite 5 friends", label(Line + "/LineFriendInviteWindow/Line/Rewards/Reward01/LabelCondition"));
+			Assert.Equal("10", label(Line + "/LineFriendInviteWindow/Line/Rewards/Reward01/LabelValue"));
+			Assert.Equal("Invite 40 friends", label(Line + "/LineFriendInviteWindow/Line/Rewards/Reward04/LabelCondition"));
 		}
 	}
 }
