@@ -4,6 +4,7 @@
 // season costume and the sale booth's event sales, open as the server's settings say.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -52,15 +53,15 @@ namespace GameServer
 		/// Request "1" the shop index of goods for game money. The price (the discounted one where
 		/// there is one) in gold (NOT_ENOUGHT_GOLD without it) or diamonds (NOT_ENOUGHT_CASH); an item
 		/// needs room in the bag (INVEN_STORAGE_IS_FULL), a box opens at once into its drops (BoxDropData).
-		/// Reply "1" what the character has now (CharUpdateData, with "8" action points when it got some), "2"
-		/// what it got (DGiftObject).
+		/// Reply "1" what the character has now (CharUpdateData, with "8" action points when it got
+		/// some), "2" what it got (DGiftObject).
 		/// </summary>
 		public ISFSObject BuyItem(Session session, ISFSObject request)
 		{
 			Account account = session.Account;
 			ServerCharacter character = account.Playing;
 			Dictionary<string, string> row = request.ContainsKey("1") ? Tables.Find("ItemShopData", "shop_index", request.GetInt("1")) : null;
-			if (character == null || row == null || row.Int("active") != 1 || float.Parse(row["usd"], System.Globalization.CultureInfo.InvariantCulture) > 0)
+			if (character == null || row == null || row.Int("active") != 1 || float.Parse(row["usd"], CultureInfo.InvariantCulture) > 0)
 			{
 				return Fail();
 			}
@@ -372,8 +373,7 @@ namespace GameServer
 		{
 			int type = gift.Int("gift_type");
 			int amount = type == GIFT_ITEM ? gift.Int("item_count") : Math.Max(gift.Int("gift"), gift.Int("item_count"));
-			if (type == GIFT_AP) character.ActionPoint += amount;
-			else character.Give(state, account, type, gift.Int("gift"), amount, changes);
+			character.Give(state, account, type, gift.Int("gift"), amount, changes);
 			SFSObject o = SFSObject.NewInstance();
 			o.PutByte("1", (byte)type);
 			o.PutInt("2", type == GIFT_ITEM ? gift.Int("gift") : amount);

@@ -196,7 +196,7 @@ namespace GameServer
 			changes.Remove(item);
 		}
 
-		/// <summary>Gives a gift (E_GiftType: 1 item, 2 gold, 3 diamonds, 4 friend points) of a reward table's row.</summary>
+		/// <summary>Gives a gift (E_GiftType: 1 item, 2 gold, 3 diamonds, 4 friend points, 6 action points) of a reward table's row.</summary>
 		public void Give(ServerState state, Account account, int giftType, int gift, int count, ItemChanges changes)
 		{
 			switch (giftType)
@@ -205,6 +205,7 @@ namespace GameServer
 				case 2: Gold += count; break;
 				case 3: account.Dia += count; break;
 				case 4: account.FriendPoint += count; break;
+				case 6: ActionPoint += count; break;
 			}
 		}
 	}

@@ -1,10 +1,8 @@
 using System.Linq;
-using Script.GameSystem.Manager;
 using GameServer;
+using Script.GameSystem.Manager;
 using Script.UI.CashShop;
 using Script.UI.SaleBooth;
-using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests
@@ -108,6 +106,10 @@ namespace Game.Tests
 				Assert.Equal(1, eve.SeasonNo);
 				Assert.Equal(2, eve.SeasonSetId);
 			}
+
+			// The season's costume is bought once: the shop refuses it before the store is asked.
+			click(Sale + "/BtnBuy");
+			Assert.Equal("You already have this season's costume.", label("UI Root/Notice UI/Label"));
 		}
 
 		[Fact]
@@ -213,6 +215,7 @@ namespace Game.Tests
 			// A receipt of the cheap goods offered for the dear ones.
 			PurchaseManager.Instance.SendBuyShopItem(new IAPPurchaseInfo(true, "dia_330", paid.originalJson, paid.signature) { ShopIndex = 2 });
 			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
+			Assert.Equal("[c][FF0000]The request failed.[-]", label(MessageBoxPath + "/LabelDesc"));
 			Assert.Equal(120, account("replayer").Dia);
 		}
 
