@@ -26,7 +26,7 @@ namespace GameServer
 		/// <summary>
 		/// The account's day as its readers take it: "1" LINE invites and "2" friend deletes left
 		/// today (LineGameManager, FriendManager), "3" friend point and "4" diamond roulette spins
-		/// used today, "6" diamond shop first (0) (DailyCheckManager).
+		/// used today, "6" whether the diamond shop's first-purchase reward was had (DailyCheckManager).
 		/// </summary>
 		private void pushUserDaily(Session session)
 		{
@@ -37,7 +37,7 @@ namespace GameServer
 			push.PutByte("2", account.FriendDeletesLeft);
 			push.PutShort("3", account.RouletteFPCount);
 			push.PutShort("4", account.RouletteDiaCount);
-			push.PutByte("6", 0);
+			push.PutByte("6", account.ReceivedDiaShopFirst ? (byte)1 : (byte)0);
 			session.SendExtension(RESULT_USER_DAILY_CALC, push);
 		}
 
