@@ -73,11 +73,22 @@ namespace Player
 					Input.Click(line.Substring(line.IndexOf(' ') + 1).Trim());
 					Run(SettleFrames);
 					return true;
+				case "touch":
+					if (parts.Length < 2) break;
+					Input.Touch(line.Substring(line.IndexOf(' ') + 1).Trim().Trim('"'));
+					Run(SettleFrames);
+					return true;
 				case "drag":
-					// Paths with spaces are written in quotes: drag "UI Root/A" "UI Root/B"
-					string[] paths = Paths(line.Substring(4));
-					if (paths.Length != 2) break;
-					Input.Drag(paths[0], paths[1]);
+					// drag <path> <dx> <dy> <frames>, or drag <path> <onto path>: a path with spaces is written in quotes
+					string[] drag = Args(line.Substring(line.IndexOf(' ') + 1));
+					if (drag.Length == 2)
+					{
+						Input.Drag(drag[0], drag[1]);
+						Run(SettleFrames);
+						return true;
+					}
+					if (drag.Length < 4) break;
+					Input.Drag(drag[0], new Vector2(float.Parse(drag[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(drag[2], System.Globalization.CultureInfo.InvariantCulture)), () => Run(int.Parse(drag[3])));
 					Run(SettleFrames);
 					return true;
 				case "type":
@@ -90,24 +101,8 @@ namespace Player
 					Run(SettleFrames);
 					return true;
 			}
-			Console.WriteLine("commands: click <path>, type <path> <text>, drag <path> <path> (a path with spaces in quotes), frames <n>, tree, quit");
+			Console.WriteLine("commands: click <path>, type <path> <text>, touch <path> (a 3D object), drag <path> <dx> <dy> <frames>, drag <path> <onto path> (a path with spaces in quotes), frames <n>, tree, quit");
 			return true;
-		}
-
-		/// <summary>The paths written one after another, each in quotes or a single word.</summary>
-		static string[] Paths(string text)
-		{
-			var paths = new List<string>();
-			text = text.Trim();
-			while (text.Length > 0)
-			{
-				bool quoted = text.StartsWith("\"");
-				int end = quoted ? text.IndexOf('"', 1) : text.IndexOf(' ');
-				if (end < 0) end = text.Length;
-				paths.Add(quoted ? text.Substring(1, end - 1) : text.Substring(0, end));
-				text = text.Substring(Math.Min(text.Length, end + 1)).Trim();
-			}
-			return paths.ToArray();
 		}
 
 		/// <summary>Runs frames at most one a millisecond, so that what the game waits for (the server's replies) arrives in between.</summary>
@@ -118,6 +113,21 @@ namespace Player
 				Engine.Step();
 				System.Threading.Thread.Sleep(1);
 			}
+		}
+
+		/// <summary>The words of the line; a quoted one may hold spaces.</summary>
+		static string[] Args(string line)
+		{
+			var args = new List<string>();
+			string rest = line.Trim();
+			while (rest.Length > 0)
+			{
+				int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
+				if (end < 0) end = rest.Length;
+				args.Add(rest.StartsWith("\"") ? rest.Substring(1, end - 1) : rest.Substring(0, end));
+				rest = end + 1 < rest.Length ? rest.Substring(end + 1).TrimStart() : "";
+			}
+			return args.ToArray();
 		}
 
 		static void Print(Transform t, int depth)

@@ -1,15 +1,10 @@
 using System;
-using System.Linq;
 using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
 using Script.UI.Character;
 using Script.UI.Title;
 using Script.UI.Town;
-using Sfs2X;
-using Sfs2X.Core;
-using Sfs2X.Entities.Data;
-using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -98,14 +93,14 @@ namespace Game.Tests
 
 		/// <summary>
 		/// A character that skipped the tutorials enters the town with the user's steps: log in,
-		/// start with the character; the town is loaded and its screen open. setUp gives the
-		/// character and its account what the test needs before the login.
+		/// start with the character; the town is loaded and its screen open. setup gives the
+		/// character what it holds before it enters.
 		/// </summary>
-		protected ServerCharacter toTown(string accountName, string name, byte job = 1, byte gender = 1, Action<ServerCharacter, Account> setUp = null)
+		protected ServerCharacter toTown(string accountName, string name, byte job = 1, byte gender = 1, Action<ServerCharacter> setup = null)
 		{
 			ServerCharacter character = seedCharacter(accountName, name, job, gender);
 			character.Tutorial = (int)E_TutorialType.Skip;
-			if (setUp != null) lock (server.State.Sync) setUp(character, account(accountName));
+			if (setup != null) lock (server.State.Sync) setup(character);
 			loginAs(accountName);
 			click(SelectWindowPath + "/BtnStart");
 			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
@@ -135,66 +130,6 @@ namespace Game.Tests
 				character.Items.Add(new ServerItem { ItemNo = server.State.NextItemNo(), ItemId = server.State.StartingWeapon[job], Pos = 4 });
 				owner.Characters.Add(character);
 				return character;
-			}
-		}
-
-		/// <summary>
-		/// A second person: a plain client logged in to the server as the account, playing the
-		/// character, that sends what the other game would send and waits for the answers.
-		/// </summary>
-		protected sealed class OtherPlayer : IDisposable
-		{
-			private readonly SmartFox sfs = new SmartFox { ThreadSafeMode = false };
-			private readonly System.Collections.Concurrent.BlockingCollection<(string cmd, ISFSObject data)> received =
-				new System.Collections.Concurrent.BlockingCollection<(string, ISFSObject)>();
-
-			public OtherPlayer(Server server, ServerCharacter character)
-			{
-				var ready = new System.Threading.ManualResetEventSlim();
-				sfs.AddEventListener(SFSEvent.CONNECTION, e => ready.Set());
-				sfs.AddEventListener(SFSEvent.LOGIN, e => ready.Set());
-				sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, e => received.Add(((string)e.Params["cmd"], (ISFSObject)e.Params["params"])));
-				sfs.Connect("127.0.0.1", server.Port);
-				Assert.True(ready.Wait(TimeSpan.FromSeconds(10)));
-				ready.Reset();
-				string name;
-				lock (server.State.Sync)
-				{
-					name = server.State.Accounts.Values.First(a => a.Characters.Contains(character)).Name;
-				}
-				sfs.Send(new LoginRequest(name));
-				Assert.True(ready.Wait(TimeSpan.FromSeconds(10)));
-				SFSObject join = SFSObject.NewInstance();
-				join.PutInt("1", character.Id);
-				Send(Handlers.JOIN_GAME_MAP, join);
-			}
-
-			/// <summary>Sends the command and returns its answer (messages pushed meanwhile are passed over).</summary>
-			public ISFSObject Send(string cmd, ISFSObject data = null)
-			{
-				sfs.Send(new ExtensionRequest(cmd, data ?? SFSObject.NewInstance()));
-				return Receive(cmd);
-			}
-
-			/// <summary>Sends a command that has no answer.</summary>
-			public void Post(string cmd, ISFSObject data)
-			{
-				sfs.Send(new ExtensionRequest(cmd, data));
-			}
-
-			/// <summary>The next message of that command the server sends.</summary>
-			public ISFSObject Receive(string cmd)
-			{
-				while (received.TryTake(out var message, TimeSpan.FromSeconds(10)))
-				{
-					if (message.cmd == cmd) return message.data;
-				}
-				throw new TimeoutException("no answer to " + cmd);
-			}
-
-			public void Dispose()
-			{
-				sfs.Disconnect();
 			}
 		}
 

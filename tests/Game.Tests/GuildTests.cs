@@ -25,7 +25,7 @@ namespace Game.Tests
 				bea.GuildName = "Dawn";
 				bea.GuildPosition = 1;
 			}
-			ServerCharacter aldo = toTown("aldo", "Aldo", setUp: (c, a) => { c.GuildId = 7; c.GuildName = "Dawn"; c.GuildPosition = 1; });
+			ServerCharacter aldo = toTown("aldo", "Aldo", setup: c => { c.GuildId = 7; c.GuildName = "Dawn"; c.GuildPosition = 1; });
 			Assert.Equal(7, GuildManager.Instance.GuildID);
 			Assert.Equal("Dawn", GuildManager.Instance.GuildName);
 
@@ -42,14 +42,15 @@ namespace Game.Tests
 				// Aldo writes on the guild tab of the chat; Bea reads it.
 				click(Chat + "/ChatTabWindow/ToggleGuild");
 				type(Chat + "/ChatInputWindow/InputText", "Hello guild");
-				ISFSObject heard = other.Receive(Handlers.GUILD_CHAT_MSG);
+				ISFSObject heard = null;
+				Assert.True(waitUntil(() => (heard = other.Take(Handlers.GUILD_CHAT_MSG)) != null));
 				Assert.Equal("Aldo", heard.GetUtfString("2"));
 				Assert.Equal("Hello guild", heard.GetUtfString("3"));
 
 				// Bea answers; Aldo's chat shows it.
 				SFSObject answer = SFSObject.NewInstance();
 				answer.PutUtfString("1", "Hi Aldo");
-				other.Post(Handlers.GUILD_CHAT_MSG, answer);
+				other.Send(Handlers.GUILD_CHAT_MSG, answer);
 				Assert.True(waitUntil(() => Object.FindObjectsOfType<UILabel>().Any(l => l.text.Contains("Hi Aldo"))));
 			}
 		}

@@ -18,7 +18,7 @@ namespace Game.Tests
 
 		ServerCharacter toSkills(int skillPoint, int dia = 0)
 		{
-			ServerCharacter aldo = toTown("aldo", "Aldo", setUp: (c, a) => { c.SkillPoint = skillPoint; a.Dia = dia; });
+			ServerCharacter aldo = toTown("aldo", "Aldo", setup: c => { c.SkillPoint = skillPoint; account("aldo").Dia = dia; });
 			click("UI Root/Town UI/TownWindow/Quick/btnSkill");
 			Assert.True(waitUntil(() => active(Skill + "/SkillWindow")));
 			return aldo;

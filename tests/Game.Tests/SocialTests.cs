@@ -46,12 +46,12 @@ namespace Game.Tests
 			// On her account Bea finds the request and accepts it.
 			using (var other = new OtherPlayer(server, bea))
 			{
-				ISFSArray requests = other.Send(Handlers.FRIEND_REQUEST_LIST).GetSFSArray("1");
+				ISFSArray requests = other.Request(Handlers.FRIEND_REQUEST_LIST).GetSFSArray("1");
 				Assert.Equal("Aldo", requests.GetSFSObject(0).GetUtfString("3"));
 				SFSObject accept = SFSObject.NewInstance();
 				accept.PutInt("1", requests.GetSFSObject(0).GetInt("0"));
 				accept.PutByte("2", 1);
-				Assert.Equal(Handlers.SUCCESS, other.Send(Handlers.FRIEND_REQUEST_PROC, accept).GetByte("0"));
+				Assert.Equal(Handlers.SUCCESS, other.Request(Handlers.FRIEND_REQUEST_PROC, accept).GetByte("0"));
 
 				// Opened again, Aldo's list holds Bea, online.
 				click("UI Root/Community UI/BtnClose");
@@ -113,9 +113,9 @@ namespace Game.Tests
 			{
 				SFSObject ask = SFSObject.NewInstance();
 				ask.PutUtfString("3", "Aldo");
-				Assert.Equal(Handlers.SUCCESS, other.Send(Handlers.FRIEND_REQUEST, ask).GetByte("0"));
+				Assert.Equal(Handlers.SUCCESS, other.Request(Handlers.FRIEND_REQUEST, ask).GetByte("0"));
 				// Asking twice waits for the first answer.
-				Assert.Equal(Handlers.ALREADY_EXISTS, other.Send(Handlers.FRIEND_REQUEST, ask).GetByte("0"));
+				Assert.Equal(Handlers.ALREADY_EXISTS, other.Request(Handlers.FRIEND_REQUEST, ask).GetByte("0"));
 			}
 			openFriends();
 			click(Tabs + "/ToggleRequest");
@@ -162,15 +162,15 @@ namespace Game.Tests
 			letter.PutInt("1", to.UserId);
 			letter.PutInt("2", to.Id);
 			letter.PutUtfString("3", text);
-			Assert.Equal(Handlers.SUCCESS, from.Send(Handlers.LETTER_SEND, letter).GetByte("0"));
+			Assert.Equal(Handlers.SUCCESS, from.Request(Handlers.LETTER_SEND, letter).GetByte("0"));
 		}
 
 		[Fact]
 		public void AGiftIsClaimedAndLettersGoBothWays()
 		{
 			ServerCharacter bea = seedCharacter("bea", "Bea", 2, 2);
-			ServerCharacter aldo = toTown("aldo", "Aldo", setUp: (c, a) =>
-				a.Gifts.Add(new MailGift { Seq = server.State.NextMailSeq(), Contents = "A welcome gift", GiftType = Handlers.GIFT_GOLD, Count = 500 }));
+			ServerCharacter aldo = toTown("aldo", "Aldo", setup: c =>
+				account("aldo").Gifts.Add(new MailGift { Seq = server.State.NextMailSeq(), Contents = "A welcome gift", GiftType = Handlers.GIFT_GOLD, Count = 500 }));
 			using (var other = new OtherPlayer(server, bea))
 			{
 				write(other, aldo, "Hello Aldo");
@@ -209,7 +209,7 @@ namespace Game.Tests
 		{
 			SFSObject page = SFSObject.NewInstance();
 			page.PutShort("1", 1);
-			return player.Send(Handlers.LETTER_LIST, page).GetSFSArray("1");
+			return player.Request(Handlers.LETTER_LIST, page).GetSFSArray("1");
 		}
 
 		[Fact]
