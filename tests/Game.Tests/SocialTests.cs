@@ -266,5 +266,36 @@ namespace Game.Tests
 			Assert.Equal("10", label(Line + "/LineFriendInviteWindow/Line/Rewards/Reward01/LabelValue"));
 			Assert.Equal("Invite 40 friends", label(Line + "/LineFriendInviteWindow/Line/Rewards/Reward04/LabelCondition"));
 		}
+	
+		[Fact]
+		public void SharingAnUnsealedItemAsksFirstAndSendsNothingWithoutALineAccount()
+		{
+			ServerItem blade = null;
+			toTown("aldo", "Aldo", setup: c =>
+			{
+				// A sealed S-grade blade: sharing is offered for S-grade items.
+				blade = server.State.NewItem(106005);
+				c.Items.Add(blade);
+				c.Items.Add(server.State.NewItem(900001));
+			});
+			click(Town + "/Quick/btnInventory");
+			const string Slots = "UI Root/Inventory UI/ItemSlotWindow/Scroll/Wrap";
+			Assert.True(waitUntil(() => active(Slots)));
+			Transform cell = GameObject.Find(Slots).transform.Cast<Transform>()
+				.First(t => t.GetComponent<UIItemSlot>().ItemInfo != null && t.GetComponent<UIItemSlot>().ItemInfo.item_no == blade.ItemNo);
+			click(Slots + "/" + cell.name);
+			click("UI Root/Inventory UI/HaveItemInfoWindow/BtnEquip");
+			confirm();
+			const string Unseal = "UI Root/UnSealProduction UI/UnSealProductionWindow";
+			Assert.True(waitUntil(() => active(Unseal)));
+
+			click(Unseal + "/BtnShare");
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnYes")));
+			Assert.Equal("Share this on your LINE timeline?", label(MessageBoxPath + "/LabelDesc"));
+			click(MessageBoxPath + "/BtnYes");
+			// Not signed in to LINE, the game posts nothing and the button stays.
+			Assert.Empty(Protocol.LINE_TIME_LINE_SEND.SendSFSObjectQueue);
+			Assert.True(GameObject.Find(Unseal + "/BtnShare").GetComponent<UIButtonHelper>().isEnabled);
+		}
 	}
 }
