@@ -1,5 +1,6 @@
 // Plain stand-ins for the anti-cheat kit's detectors: StartDetection puts the detector on a
-// scene object and keeps the callback, but nothing is ever detected on the stand-in.
+// scene object and keeps the callback. The stand-in detects nothing by itself; only the host's
+// Detect (a test's own call) reports a detection.
 using System;
 using UnityEngine;
 
@@ -26,6 +27,13 @@ namespace CodeStage.AntiCheat.Detectors
 			}
 		}
 		bool keepAliveRaw;
+
+		/// <summary>The host's call: a detection, reported as the kit does (the detector goes when autoDispose is set).</summary>
+		public void Detect()
+		{
+			if (onDetection != null) onDetection();
+			if (autoDispose) Destroy(this);
+		}
 
 		protected static T GetOrCreate<T>() where T : ActDetectorBase
 		{

@@ -80,6 +80,7 @@ namespace Player
 					"RaidManager",
 					"PvPTagManager",
 					"InfinityForestManager",
+					"CheatingDetectors",
 				}),
 				("AndroidBackKey", new[] { "AndroidBackKey" }))
 			{

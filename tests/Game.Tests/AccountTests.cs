@@ -329,5 +329,49 @@ namespace Game.Tests
 			click("UI Root/VIP UI/VIPWindow/BtnClose");
 			Assert.False(VIPUIManager.IsCreated);
 		}
+
+		[Fact]
+		public void TheBackKeyClosesTheOpenScreenThenAsksToQuit()
+		{
+			toTown("leaver", "Lea");
+			dismissMessages();
+			click(TownWindowPath + "/BtnSetting");
+			Player.Program.Run("back");
+			Assert.False(SettingUIManager.IsCreated);
+
+			// With no screen open the device's dialog asks; No goes back to the game.
+			Player.Program.Run("back");
+			Assert.Contains("button: Yes", GuiInput.LastFrame);
+			Player.Program.Run("click No");
+			Assert.DoesNotContain("button: Yes", GuiInput.LastFrame);
+			Assert.False(Engine.Quitting);
+
+			Player.Program.Run("back");
+			Player.Program.Run("click Yes");
+			Assert.True(Engine.Quitting);
+		}
+
+		[Fact]
+		public void CheatReportsReachTheServerAndADetectionEndsTheGame()
+		{
+			toTown("cheater", "Che");
+			dismissMessages();
+			// A hit the player lands is reported once ("a," and its damage).
+			EnemyAttack.OnDie(true, false, false, 500);
+			EnemyAttack.OnDie(true, false, false, 700);
+			Assert.True(waitUntil(() => account("cheater").Reports.Count > 0));
+			Engine.Step(Player.Program.SettleFrames);
+			Assert.Equal(new[] { "a,500" }, account("cheater").Reports);
+
+			// The anti-cheat kit's detector reports (2 s after the managers started): the game says so,
+			// leaves the server and ends.
+			Assert.True(waitUntil(() => CodeStage.AntiCheat.Detectors.ObscuredCheatingDetector.Instance != null));
+			CodeStage.AntiCheat.Detectors.ObscuredCheatingDetector.Instance.Detect();
+			Engine.Step(Player.Program.SettleFrames);
+			Assert.Equal("Cheating was detected. The game will close.", label(MessageBoxPath + "/LabelDesc"));
+			Assert.True(waitUntil(() => server.State.Users.Count == 0));
+			click(MessageBoxPath + "/BtnOK");
+			Assert.True(Engine.Quitting);
+		}
 	}
 }
