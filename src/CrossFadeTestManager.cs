@@ -69,11 +69,10 @@ public class CrossFadeTestManager : MonoBehaviour
 
 	void Awake()
 	{
-		// Loads from files under Application.dataPath instead of through Resources like
-		// CrossFadeDataManager.
-		FighterAnimationNameList = BinarySerializeHelper.DeserializeBinary<List<CrossFadeTestData>>(Application.dataPath + "/Dragonica/Resources/Data/CrossFade/FighterCrossFadeData.xml");
-		MagicianAnimationNameList = BinarySerializeHelper.DeserializeBinary<List<CrossFadeTestData>>(Application.dataPath + "/Dragonica/Resources/Data/CrossFade/MagicianCrossFadeData.xml");
-		ThiefAnimationNameList = BinarySerializeHelper.DeserializeBinary<List<CrossFadeTestData>>(Application.dataPath + "/Dragonica/Resources/Data/CrossFade/ThiefCrossFadeData.xml");
+		// The shipped lists, read through Resources as CrossFadeDataManager reads them.
+		FighterAnimationNameList = BinarySerializeHelper.DeserializeBinaryBytes<List<CrossFadeTestData>>(Resources.Load<TextAsset>("Data/CrossFade/FighterCrossFadeData").bytes);
+		MagicianAnimationNameList = BinarySerializeHelper.DeserializeBinaryBytes<List<CrossFadeTestData>>(Resources.Load<TextAsset>("Data/CrossFade/MagicianCrossFadeData").bytes);
+		ThiefAnimationNameList = BinarySerializeHelper.DeserializeBinaryBytes<List<CrossFadeTestData>>(Resources.Load<TextAsset>("Data/CrossFade/ThiefCrossFadeData").bytes);
 
 		uiPopupList = GameObject.Find("AnimationName Popup List").GetComponent<UIPopupList>();
 		popupListLabel = uiPopupList.GetComponentInChildren<UILabel>();

@@ -113,6 +113,20 @@ namespace Player
 			// The sample screen's template (started with --scene Sample): touching the event object opens it.
 			new SceneDef("Sample",
 				("SampleEvent", new[] { "Script.UI.Sample.SampleEvent" })),
+			// The animation cross-fade viewer (started with --scene CrossFadeTest): its controls, the
+			// character it dresses (tagged UIPlayer) and the character manager that builds it.
+			new SceneDef("CrossFadeTest",
+				("UIPlayer", new[] { "FriendData" }),
+				("CrossFadeTestManager", new[] { "CrossFadeTestManager", "CharacterManager" }))
+			{
+				Views = new[] { "Scenes/CrossFadeTest/CrossFade UI" },
+			},
+			// The FPS and server overlay (started with --scene FPSCounter), with the managers it reads.
+			new SceneDef("FPSCounter",
+				("Managers", new[] { "OptionManager", "SaveDataManager", "NetworkManager" }))
+			{
+				Views = new[] { "Scenes/FPSCounter/FPSCounter" },
+			},
 		};
 
 		/// <summary>The scenes' camera objects, tagged MainCamera as their scene is built.</summary>
@@ -128,6 +142,8 @@ namespace Player
 			Engine.RootTags[MainCamera] = "MainCamera";
 			// The marker the character manager puts the player on in the town and the stages.
 			Engine.RootTags["PlayerPosition"] = "PlayerPosition";
+			// The character the cross-fade viewer dresses.
+			Engine.RootTags["UIPlayer"] = "UIPlayer";
 		}
 
 	}

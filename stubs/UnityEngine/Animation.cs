@@ -192,10 +192,12 @@ namespace UnityEngine
 			s.weight = 1f;
 			return true;
 		}
+		/// <summary>The host's view: the fade length the last cross-fade asked for.</summary>
+		public float LastFadeLength { get; private set; }
 		public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
 		public void CrossFade(string animation, float fadeLength) { CrossFade(animation, fadeLength, PlayMode.StopSameLayer); }
 		/// <summary>Like Play; the stand-in has no poses to blend, so the others stop at once instead of fading.</summary>
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
+		public void CrossFade(string animation, float fadeLength, PlayMode mode) { LastFadeLength = fadeLength; Play(animation, mode); }
 		public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f)
 		{
 			Refresh();
@@ -216,10 +218,10 @@ namespace UnityEngine
 			else if (!this.queue.Contains(s)) this.queue.Add(s);
 			return s;
 		}
-		public AnimationState CrossFadeQueued(string animation) { return PlayQueued(animation); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return PlayQueued(animation); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return PlayQueued(animation, queue); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return PlayQueued(animation, queue, mode); }
+		public AnimationState CrossFadeQueued(string animation) { return CrossFadeQueued(animation, 0.3f); }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return CrossFadeQueued(animation, fadeLength, QueueMode.CompleteOthers); }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return CrossFadeQueued(animation, fadeLength, queue, PlayMode.StopSameLayer); }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { LastFadeLength = fadeLength; return PlayQueued(animation, queue, mode); }
 
 		public void Stop() { foreach (AnimationState s in states) s.Halt(); queue.Clear(); }
 		public void Stop(string name) { AnimationState s = Find(name); if (s != null) { s.Halt(); queue.Remove(s); } }

@@ -373,5 +373,30 @@ namespace Game.Tests
 			click(MessageBoxPath + "/BtnOK");
 			Assert.True(Engine.Quitting);
 		}
+
+		[Fact]
+		public void TheCrossFadeViewerPlaysACombosFirstStepWithItsCrossFade()
+		{
+			Player.Program.Start("CrossFadeTest");
+			// The character is dressed and the fighter's list read a second after the start.
+			Assert.True(waitUntil(() => GameObject.Find("AnimationName Popup List").GetComponent<UIPopupList>().items.Count > 0));
+			Player.Program.Run("choose \"AnimationName Popup List\" OHS_Combo01_A");
+			// The touch, seen in its own frame (the stand-in's clips have no length).
+			Player.Input.Click("AnimationName Popup Play Button");
+
+			Animation animation = GameObject.FindWithTag("UIPlayer").transform.GetChild(0).animation;
+			Assert.True(animation.IsPlaying("OHS_Combo01_A"));
+			Assert.Equal(0.3f, animation.LastFadeLength);
+		}
+
+		[Fact]
+		public void TheFPSOverlayShowsTheSceneAndServer()
+		{
+			Player.Program.Start("FPSCounter");
+			Engine.Step(60);
+			string overlay = GuiInput.LastFrame.Last();
+			Assert.Contains("Scene: FPSCounter", overlay);
+			Assert.Contains("Server: ", overlay);
+		}
 	}
 }
