@@ -74,11 +74,11 @@ namespace GameServer
 			account.VipExp += exp;
 			while (true)
 			{
-				Dictionary<string, string> grade = state.Table("VipGradeData").Find(r => r.Int("vip_level") == account.VipLevel);
+				Dictionary<string, string> grade = Tables.Rows("VipGradeData").Find(r => r.Int("vip_level") == account.VipLevel);
 				if (grade == null || grade.Int("need_exp") == 0 || account.VipExp < grade.Int("need_exp")) break;
 				account.VipExp -= grade.Int("need_exp");
 				account.VipLevel++;
-				Dictionary<string, string> reached = state.Table("VipGradeData").Find(r => r.Int("vip_level") == account.VipLevel);
+				Dictionary<string, string> reached = Tables.Rows("VipGradeData").Find(r => r.Int("vip_level") == account.VipLevel);
 				for (int i = 1; reached != null && i <= 3; i++)
 				{
 					giveGift(account, account.Playing, reached.Int("gift_type" + i), reached.Int("gift" + i), reached.Int("item_count" + i));

@@ -18,9 +18,6 @@ namespace GameServer
 		public const string ROULETTE_USE = "71";
 		public const string RESULT_ROULETTE = "72";
 
-		/// <summary>ResultCode key of a spin with nothing left to pay it.</summary>
-		public const byte NOT_ENOUGHT_COUNT = 19;
-
 		private void registerDaily()
 		{
 			Set(ROULETTE_USE, RouletteUse);
@@ -64,7 +61,7 @@ namespace GameServer
 		private void loginBonus(Session session, ServerCharacter character)
 		{
 			DateTime today = state.Clock().Date;
-			List<Dictionary<string, string>> bonus = state.Table("LoginBonusData");
+			List<Dictionary<string, string>> bonus = Tables.Rows("LoginBonusData");
 			if (character.BonusDay == today || bonus.Count == 0) return;
 			int yymm = bonus.Max(r => r.Int("yymm"));
 			if (character.BonusYYMM != yymm)
@@ -92,14 +89,14 @@ namespace GameServer
 		public ISFSObject RouletteUse(Session session, ISFSObject request)
 		{
 			Account account = session.Account;
-			List<Dictionary<string, string>> slots = state.Table("RouletteData");
+			List<Dictionary<string, string>> slots = Tables.Rows("RouletteData");
 			if (account.Playing == null || !request.ContainsKey("1") || slots.Count == 0)
 			{
 				return Fail();
 			}
 			newDay(account);
 			bool dia = request.GetByte("1") == 1;
-			int price = dia ? state.Basis(48) + account.RouletteDiaCount * state.Basis(66) : state.Basis(47) + account.RouletteFPCount * state.Basis(65);
+			int price = dia ? Tables.Basis(48) + account.RouletteDiaCount * Tables.Basis(66) : Tables.Basis(47) + account.RouletteFPCount * Tables.Basis(65);
 			if ((dia ? account.Dia : account.FriendPoint) < price)
 			{
 				return Result(dia ? NOT_ENOUGHT_CASH : NOT_ENOUGHT_COUNT);

@@ -1,4 +1,4 @@
-// Replacement for NGUI's UIToggle: an on/off switch, optionally one of a group where only one is on; fires onChange when it flips.
+// Replacement for NGUI's UIToggle: an on/off switch, optionally one of a group where only one is on; fires onChange when it flips and when it starts.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -60,7 +60,7 @@ public class UIToggle : UIWidgetContainer
 	void OnEnable() { if (!list.Contains(this)) list.Add(this); }
 	void OnDisable() { list.Remove(this); }
 
-	/// <summary>At start the toggle takes its starting state at once and announces it, as NGUI's does (onChange runs, on or off).</summary>
+	/// <summary>As NGUI does, starting sets the start value with onChange (from the other state, so it always fires).</summary>
 	void Start()
 	{
 		if (mStarted) return;
