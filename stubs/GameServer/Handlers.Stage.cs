@@ -5,6 +5,7 @@
 // revivals and the battle point recharge are paid from the character's items, diamonds and gold.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Sfs2X.Entities.Data;
 
 namespace GameServer
@@ -17,6 +18,7 @@ namespace GameServer
 		public const string QUEST_START = "65";
 		public const string QUEST_REWARD = "66";
 		public const string QUEST_END = "67";
+		public const string FRIEND_ACCOMPANY_LIST = "95";
 
 		private void registerStage()
 		{
@@ -26,13 +28,15 @@ namespace GameServer
 			Set(ITEM_USE_GAME, ItemUseGame);
 			Set(ITEM_USE_FEATHERS, ItemUseFeathers);
 			Set(BATTLE_POINT_CHARGING, BattlePointCharging);
+			Set(FRIEND_ACCOMPANY_LIST, FriendAccompanyList);
 		}
 
 		/// <summary>
 		/// Request "1" quest id, "2".."5" the start buffs, "6"/"7" a friend's user and character id.
 		/// Reply "1" the most gold the stage drops, "2" item boxes, "3" hidden stage (0), "4".."7" the
-		/// action and battle points left with their refill times, "9" the diamonds. FAIL for an unknown
-		/// quest or too few points.
+		/// action and battle points left with their refill times, "8" the friend who comes along
+		/// (DCharBattleInfo), "9" the diamonds. FAIL for an unknown quest, too few points or a friend
+		/// who is not one.
 		/// </summary>
 		public ISFSObject QuestStart(Session session, ISFSObject request)
 		{
@@ -44,6 +48,11 @@ namespace GameServer
 			}
 			int ap = quest.Int("action_point"), bp = quest.Int("battle_point");
 			if (character.ActionPoint < ap || character.BattlePoint < bp)
+			{
+				return Fail();
+			}
+			ServerCharacter friend = request.GetInt("7") == 0 ? null : character.Friends.Find(f => f.Id == request.GetInt("7"));
+			if (request.GetInt("7") != 0 && friend == null)
 			{
 				return Fail();
 			}
@@ -59,6 +68,10 @@ namespace GameServer
 			reply.PutLong("5", character.ActionPointTime);
 			reply.PutInt("6", character.BattlePoint);
 			reply.PutLong("7", character.BattlePointTime);
+			if (friend != null)
+			{
+				reply.PutSFSObject("8", battleInfo(friend));
+			}
 			reply.PutInt("9", session.Account.Dia);
 			return reply;
 		}
@@ -232,6 +245,48 @@ namespace GameServer
 			reply.PutInt("1", character.BattlePoint);
 			reply.PutLong("2", character.BattlePointTime);
 			reply.PutInt("3", session.Account.Dia);
+			return reply;
+		}
+
+		/// <summary>
+		/// Request "1" the page of the character's friends (or "2" of the game's companions, none here).
+		/// Reply "1" the friends who can come along (DFriendAccInfo), "2" when another page follows;
+		/// for the companions "3" (and "4").
+		/// </summary>
+		public ISFSObject FriendAccompanyList(Session session, ISFSObject request)
+		{
+			ServerCharacter character = session.Account.Playing;
+			if (character == null)
+			{
+				return Fail();
+			}
+			SFSObject reply = Success();
+			if (!request.ContainsKey("1"))
+			{
+				reply.PutSFSArray("3", SFSArray.NewInstance());
+				return reply;
+			}
+			int page = Math.Max(request.GetByte("1"), (byte)1);
+			SFSArray list = SFSArray.NewInstance();
+			foreach (ServerCharacter friend in character.Friends.Skip((page - 1) * FRIENDS_PER_PAGE).Take(FRIENDS_PER_PAGE))
+			{
+				SFSObject o = SFSObject.NewInstance();
+				o.PutInt("1", friend.UserId);
+				o.PutInt("2", friend.Id);
+				o.PutUtfString("3", friend.Name);
+				o.PutByte("4", friend.Job);
+				o.PutShort("5", friend.Level);
+				o.PutUtfString("6", string.Empty);
+				o.PutUtfString("7", string.Empty);
+				o.PutLong("8", 0);
+				o.PutByte("9", 0);
+				list.AddSFSObject(o);
+			}
+			reply.PutSFSArray("1", list);
+			if (character.Friends.Count > page * FRIENDS_PER_PAGE)
+			{
+				reply.PutByte("2", 1);
+			}
 			return reply;
 		}
 

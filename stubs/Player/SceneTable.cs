@@ -79,7 +79,6 @@ namespace Player
 					"Script.UI.StoryBook.StoryBookManager",
 					"RaidManager",
 					"PvPTagManager",
-					"InfinityForestManager",
 				}),
 				("AndroidBackKey", new[] { "AndroidBackKey" }))
 			{

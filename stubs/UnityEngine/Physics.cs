@@ -1,6 +1,7 @@
 // Plain stand-in for Unity's physics: colliders are simple shapes (boxes, spheres, capsules as
 // boxes), queries (Raycast, OverlapSphere) test them for real, a step each frame moves rigidbodies
-// (a floor at the height a body was placed at) and sends the trigger and collision messages.
+// (a floor at the height a body was placed at; a character stands on a scene's static ground
+// collider under it) and sends the trigger and collision messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -237,11 +238,11 @@ namespace UnityEngine
 			BoxShape(center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f), out c, out e); r = 0f;
 		}
 
-		/// <summary>Moves the transform by the motion; there is no level geometry, so the floor is the height the character was last placed at.</summary>
+		/// <summary>Moves the transform by the motion; the floor is the ground under where the character was last placed (a scene's static collider), else that height.</summary>
 		public CollisionFlags Move(Vector3 motion)
 		{
 			Vector3 pos = transform.position;
-			if (!placed || pos != lastPosition) { floorY = pos.y; placed = true; }
+			if (!placed || pos != lastPosition) { floorY = PhysicsWorld.Floor(pos); placed = true; }
 			Vector3 next = pos + motion;
 			CollisionFlags flags = CollisionFlags.None;
 			if (next.y <= floorY) { next.y = floorY; flags |= CollisionFlags.Below; }
@@ -328,6 +329,20 @@ namespace UnityEngine.StandIn
 		internal static IEnumerable<Collider> Colliders()
 		{
 			return Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.Live).ToArray();
+		}
+
+		/// <summary>The top of the highest static solid collider (no body, not a trigger) under the point, at most at its height; else the point's height.</summary>
+		internal static float Floor(Vector3 p)
+		{
+			float floor = float.NegativeInfinity;
+			foreach (Collider c in Colliders())
+			{
+				if (c.isTrigger || c is CharacterController || c.attachedRigidbody != null) continue;
+				Bounds b = c.bounds;
+				if (p.x < b.min.x || p.x > b.max.x || p.z < b.min.z || p.z > b.max.z || b.max.y > p.y + 0.01f) continue;
+				floor = Mathf.Max(floor, b.max.y);
+			}
+			return float.IsNegativeInfinity(floor) ? p.y : floor;
 		}
 
 		internal static bool SphereTouches(Collider c, Vector3 p, float radius)

@@ -148,13 +148,42 @@ namespace Game.Tests
 			click(Controls + "/BtnBattle/BtnD");
 		}
 
+		[Fact]
+		public void AFriendTakenIntoTheStageFightsBesideThePlayerAndIsRevivedForGold()
+		{
+			ServerCharacter friend = seedCharacter("buddy", "Bud", 2, 1);
+			ServerCharacter character = toStage("leader", "Lea", c =>
+			{
+				c.Friends.Add(friend);
+				c.Gold = 1500;
+			}, fuid: friend.UserId, fcid: friend.Id);
+
+			GameObject ai = GameObject.FindWithTag("AIPlayer");
+			Assert.Equal("Bud", ai.GetComponent<FriendData>().CharacterName);
+			string info = BattleUI + "/BattleAccompanyWindow/Widget/Grid/AccompanyFriend";
+			Assert.True(active(info + "/Info"));
+			Assert.True(waitUntil(() => EnemyManager.Instance.EnableEnemyList.Exists(e => e.m_EnemyHealth.CurrentHP < e.m_EnemyHealth.MaxHP)));
+
+			// Blows take the friend down; the revive button shows in place of its health.
+			PlayerHealth friendHealth = ai.GetComponent<PlayerHealth>();
+			friendHealth.AdjustCurrentHealth(-friendHealth.CurHealth, null);
+			Assert.True(waitUntil(() => active(info + "/BtnRevive")));
+			click(info + "/BtnRevive");
+			Assert.True(waitUntil(() => !ai.GetComponent<PlayerHealth>().IsDie));
+			Assert.False(active(info + "/BtnRevive"));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(500, character.Gold);
+			}
+		}
+
 		// ---- steps ----
 
 		/// <summary>
 		/// A character with points to spend enters the town and starts the first story stage; the stage
 		/// is loaded and its start animation over.
 		/// </summary>
-		ServerCharacter toStage(string accountName, string name, Action<ServerCharacter> setUp = null, int questId = 10101)
+		ServerCharacter toStage(string accountName, string name, Action<ServerCharacter> setUp = null, int questId = 10101, int fuid = 0, int fcid = 0)
 		{
 			ServerCharacter character = toTown(accountName, name, setup: c =>
 			{
@@ -162,7 +191,7 @@ namespace Game.Tests
 				c.BattlePoint = 5;
 				if (setUp != null) setUp(c);
 			});
-			StageManager.Instance.StartMission(questId, E_StageBuffType.None);
+			StageManager.Instance.StartMission(questId, E_StageBuffType.None, fuid, fcid);
 			Assert.True(waitUntil(() => LoadingManager.loadedLevelName.StartsWith("Ch") && !LoadingManager.IsVisible && !StageManager.Instance.TimePause));
 			return character;
 		}
