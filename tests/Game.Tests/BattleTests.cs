@@ -177,6 +177,41 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void WithoutBattlePointsTheStageOffersARechargeForDiamonds()
+		{
+			ServerCharacter character = toTown("charger", "Cha", setup: c =>
+			{
+				c.ActionPoint = 30;
+				account("charger").Dia = 25;
+			});
+			Assert.False(StageManager.Instance.StartMission(10101, E_StageBuffType.None));
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => ActionPointManager.Instance.CurrentBP == 10));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(5, account("charger").Dia);
+				Assert.Null(character.Stage);
+			}
+
+			Assert.True(StageManager.Instance.StartMission(10101, E_StageBuffType.None));
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Ch01_S01"));
+		}
+
+		[Fact]
+		public void WithoutActionPointsNoStageStarts()
+		{
+			ServerCharacter character = toTown("tired", "Tia", setup: c => c.BattlePoint = 5);
+			Assert.False(StageManager.Instance.StartMission(10101, E_StageBuffType.None));
+			Assert.True(active(MessageBoxPath + "/BtnYes"));
+			Engine.Step(30);
+			lock (server.State.Sync)
+			{
+				Assert.Null(character.Stage);
+			}
+			Assert.True(LoadingManager.LevelIsTown);
+		}
+
 		// ---- steps ----
 
 		/// <summary>
