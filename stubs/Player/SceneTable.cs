@@ -108,7 +108,8 @@ namespace Player
 			{
 				Views = new[] { "Scenes/Town/Roulette", "Scenes/Town/Workshop", "Scenes/Town/Atelier" },
 			},
-			new SceneDef("Ch01_S00"),
+			// The intro stage the first tutorial plays in; its view holds the intro's triggers and dialogs.
+			Stage("Ch01_S00"),
 			Stage("Ch01_S01"), Stage("Ch01_S02"), Stage("Ch01_S03"),
 			Stage("Ch02_S01"), Stage("Ch02_S02"), Stage("Ch02_S03"),
 			// The database test screen (started with --scene MyDemo): its buttons use the database

@@ -16,6 +16,54 @@ namespace Game.Tests
 		const string TutorialPath = "UI Root/Tutorial UI";
 		const string DialogPath = TutorialPath + "/DialogWindow";
 		const string JoystickPath = "UI Root/Control UI/ControlWindow/Widget/Joystick";
+		const string BtnAPath = "UI Root/Control UI/ControlWindow/Widget/BtnBattle/BtnA";
+
+		[Fact]
+		public void NewCharacterPlaysTheIntroIntoTheTown()
+		{
+			loginAs("newbie");
+			click(CreateWindowPath + "/ClassList/Knight");
+			type(CreateWindowPath + "/InputName", "Aldo");
+			click(CreateWindowPath + "/BtnCreate");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => !CharacterCreateUIManager.IsCreated));
+			click(SelectWindowPath + "/BtnStart");
+
+			// The intro stage: Amy speaks, then the stick leads on past the triggers to the monsters.
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Ch01_S00" && active(DialogPath)));
+			nextDialog();
+			nextDialog();
+			Assert.True(active(TutorialPath + "/ArrowWindow"));
+			Player.Program.Run("drag \"" + JoystickPath + "\" 0 100 80");
+			Assert.Equal(3, EnemyManager.Instance.GetEnemyCount);
+			nextDialog();
+			for (int i = 0; i < 20 && EnemyManager.Instance.GetEnemyCount > 0; i++)
+				click(BtnAPath);
+			Assert.Equal(0, EnemyManager.Instance.GetEnemyCount);
+
+			// The last monster down: the intro is kept as finished and goes on in the town.
+			nextDialog();
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible));
+			Assert.Equal((int)E_TutorialType.Intro, account("newbie").Characters[0].Tutorial);
+			nextDialog();
+			nextDialog();
+			nextDialog();
+
+			// The town tour, its steps numbered; its end keeps it and shows the chapter.
+			Assert.Equal(E_TutorialType.Town, TutorialManager.Instance.NowTutorial);
+			for (int step = 1; step <= 4; step++)
+			{
+				Assert.Equal(step.ToString(), label(TutorialPath + "/ArrowDialogWindow/WidgetBlank/WidgetMiddle/Arrow/Dialog/LabelStep"));
+				click(TutorialPath + "/ArrowDialogWindow");
+			}
+			Assert.Equal((int)(E_TutorialType.Intro | E_TutorialType.Town), account("newbie").Characters[0].Tutorial);
+			Assert.StartsWith("Chapter 1", label("UI Root/TouchNotice UI/DescriptionNotice/LabelDescription"));
+			click("UI Root/TouchNotice UI");
+
+			// Then the first dungeon's tutorial points at the world map.
+			Assert.Equal(E_TutorialType.FirstDungeon, TutorialManager.Instance.NowTutorial);
+			Assert.True(active(TutorialPath + "/ArrowWindow"));
+		}
 
 		[Fact]
 		public void AFinishedIntroIsNotRunAgain()
@@ -31,10 +79,10 @@ namespace Game.Tests
 			Assert.Equal("1", label(TutorialPath + "/ArrowDialogWindow/WidgetBlank/WidgetMiddle/Arrow/Dialog/LabelStep"));
 		}
 
-		/// <summary>A dialog line is read to its end (it is typed out over a few seconds), then a touch goes on.</summary>
+		/// <summary>A dialog line still being typed out: a touch shows it whole, the next goes on.</summary>
 		void nextDialog()
 		{
-			Engine.Step(300);
+			click(DialogPath);
 			click(DialogPath);
 		}
 	}
