@@ -79,6 +79,39 @@ namespace Game.Tests
 			Assert.Equal("1", label(TutorialPath + "/ArrowDialogWindow/WidgetBlank/WidgetMiddle/Arrow/Dialog/LabelStep"));
 		}
 
+		[Fact]
+		public void TheUpgradeHelpShowsItsPagesAgainAndKeepsThemSeenOnce()
+		{
+			ServerCharacter character = toTown("helped", "Hal");
+			click("UI Root/Town UI/TownWindow/Quick/btnInventory");
+			Assert.True(waitUntil(() => active("UI Root/Inventory UI/ItemSlotWindow")));
+			click("UI Root/Inventory UI/CharacterInfoWindow/SlotBag/WEAPON");
+			click("UI Root/Inventory UI/EquipItemInfoWindow/BtnUpgrade");
+			Assert.True(waitUntil(() => active("UI Root/UpgradeShop UI/UpgradeShopTabWindow/BtnHelp")));
+
+			// The help's pages are the smith's lines; after the last the tutorial view closes and
+			// the help is kept as seen.
+			click("UI Root/UpgradeShop UI/UpgradeShopTabWindow/BtnHelp");
+			Assert.Equal("Smith [Walter]", label(DialogPath + "/LabelTitle"));
+			nextDialog();
+			nextDialog();
+			Assert.True(waitUntil(() => !TutorialUIManager.IsCreated));
+			Assert.True(waitUntil(() => character.Tutorial == (int)(E_TutorialType.Skip | E_TutorialType.Upgrade)));
+
+			// Seen before, the help still opens its pages; nothing is kept again.
+			lock (server.State.Sync)
+			{
+				character.Tutorial = (int)E_TutorialType.Skip;
+			}
+			click("UI Root/UpgradeShop UI/UpgradeShopTabWindow/BtnHelp");
+			Assert.True(active(DialogPath));
+			nextDialog();
+			nextDialog();
+			Assert.True(waitUntil(() => !TutorialUIManager.IsCreated));
+			Engine.Step(60);
+			Assert.Equal((int)E_TutorialType.Skip, character.Tutorial);
+		}
+
 		/// <summary>A dialog line still being typed out: a touch shows it whole, the next goes on.</summary>
 		void nextDialog()
 		{
