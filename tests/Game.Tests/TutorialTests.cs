@@ -2,9 +2,7 @@ using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
 using Script.UI.Character;
-using Script.UI.Town;
 using Script.UI.Tutorial;
-using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
