@@ -27,17 +27,23 @@ namespace Game.Tests
 			return chatLines().Any(l => l.Contains(text));
 		}
 
-		/// <summary>Tess in the town with the chat joined, and Bob in her town room and world channel.</summary>
+		/// <summary>
+		/// Tess in the town with the chat joined, and Bob in her town room and world channel; she opens
+		/// the chat the way the town offers, the whisper on Bob's card, and clears the name.
+		/// </summary>
 		OtherPlayer toTownWithBob(out ServerCharacter tess, out ServerCharacter bobs)
 		{
 			tess = toTown("towner", "Tess");
 			Assert.True(waitUntil(() => MultiTownManager.Instance.IsConnected && ChattingManager.Instance.IsConnected));
-			OtherPlayer bob = otherInTown("Bob", out ServerCharacter other);
-			bobs = other;
+			OtherPlayer bob = otherInTown("Bob", out bobs);
 			SFSObject channel = SFSObject.NewInstance();
 			channel.PutInt("1", 0);
 			Assert.Equal(ChattingManager.Instance.channelNo, bob.Request(Handlers.REQUEST_JOIN_CHANNEL_CHAT, channel).GetInt("1"));
-			Assert.True(waitUntil(() => shown(other) != null));
+			standAway(bob, bobs);
+			touch(OtherPlayerPath);
+			click(MenuPath + "/OtherPlayer/Buttons/BtnWhisper");
+			Assert.True(ChatUIManager.IsVisible);
+			type(NamePath, string.Empty);
 			return bob;
 		}
 

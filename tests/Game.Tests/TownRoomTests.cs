@@ -32,6 +32,18 @@ namespace Game.Tests
 			return shown != null && shown.FriendData != null ? shown : null;
 		}
 
+		/// <summary>The other one steps a little away from where this one stands, and its model here is made.</summary>
+		internal void standAway(OtherPlayer other, ServerCharacter character)
+		{
+			SFSObject move = SFSObject.NewInstance();
+			move.PutInt("1", character.Id);
+			move.PutShortArray("2", new short[] { 2000, 0, 2000 });
+			move.PutByte("3", 0);
+			other.Send(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, move);
+			Assert.True(waitUntil(() => shown(character) != null && shown(character).FriendData.transform.position.x > 1.9f
+				&& shown(character).FriendData.GetComponentInChildren<Animation>() != null));
+		}
+
 		/// <summary>Whether a move message's last step is at the place (its steps are x, y, z in thousandths).</summary>
 		protected static bool reachedBy(ISFSObject move, Vector3 place)
 		{
@@ -112,14 +124,8 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => MultiTownManager.Instance.IsConnected));
 			using (OtherPlayer bob = otherInTown("Bob", out ServerCharacter bobs))
 			{
-				// Bob stands a little away and his model is made; a touch on him opens his card.
-				SFSObject move = SFSObject.NewInstance();
-				move.PutInt("1", bobs.Id);
-				move.PutShortArray("2", new short[] { 2000, 0, 2000 });
-				move.PutByte("3", 0);
-				bob.Send(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, move);
-				Assert.True(waitUntil(() => shown(bobs) != null && shown(bobs).FriendData.transform.position.x > 1.9f
-					&& shown(bobs).FriendData.GetComponentInChildren<Animation>() != null));
+				// Bob stands a little away; a touch on him opens his card.
+				standAway(bob, bobs);
 				touch(OtherPlayerPath);
 				Assert.True(active(MenuPath + "/OtherPlayer"));
 				Assert.Equal("Bob", label(MenuPath + "/OtherPlayer/LabelCharName"));
