@@ -71,6 +71,7 @@ public class PlayerInput : MonoBehaviour
     private SkillAnimation skillAnimation;
 
     private readonly List<PlayerMulti.DMultiMoveData> moveQueue = new List<PlayerMulti.DMultiMoveData>();
+    /// <summary>This character's own moves waiting to be sent; kept apart from the received ones it walks.</summary>
     private readonly List<PlayerMulti.DMultiMoveData> sendQueue = new List<PlayerMulti.DMultiMoveData>();
     private Vector3 lastSamplePosition;
     private float sampleTime;

@@ -42,7 +42,8 @@ namespace Game.Tests
 				// Aldo writes on the guild tab of the chat; Bea reads it.
 				click(Chat + "/ChatTabWindow/ToggleGuild");
 				type(Chat + "/ChatInputWindow/InputText", "Hello guild");
-				ISFSObject heard = other.Receive(Handlers.GUILD_CHAT_MSG);
+				ISFSObject heard = null;
+				Assert.True(waitUntil(() => (heard = other.Take(Handlers.GUILD_CHAT_MSG)) != null));
 				Assert.Equal("Aldo", heard.GetUtfString("2"));
 				Assert.Equal("Hello guild", heard.GetUtfString("3"));
 

@@ -66,10 +66,6 @@ namespace Script.UI.MailBox.Data
 
 		protected override void onLocalize()
 		{
-			if (btnReply != null)
-				btnReply.LocalKey = E_LocalizeKey.A524;
-			if (btnSend != null)
-				btnSend.LocalKey = E_LocalizeKey.A525;
 			updateWindow();
 		}
 
