@@ -2,6 +2,7 @@ using System.Linq;
 using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
+using Script.UI.CashShop;
 using Script.UI.LoginEvent;
 using Script.UI.Roulette;
 using Script.UI.Setting;
@@ -41,18 +42,10 @@ namespace Game.Tests
 			return GameObject.Find(WebViewWindowPath).GetComponent<WebViewObject>();
 		}
 
-		/// <summary>Closes the messages the town's entry left open (the friend list is not served yet).</summary>
-		void dismissMessages()
-		{
-			Engine.Step(Player.Program.SettleFrames);
-			while (active(MessageBoxPath + "/BtnOK")) click(MessageBoxPath + "/BtnOK");
-		}
-
 		[Fact]
 		public void SettingsAreKeptAndInForceAfterARestart()
 		{
 			toTown("optioner", "Opal");
-			dismissMessages();
 			Assert.True(waitUntil(() => account("optioner").PushToken != null));
 
 			click(TownWindowPath + "/BtnSetting");
@@ -107,7 +100,6 @@ namespace Game.Tests
 			toCharacterScene();
 			click(SelectWindowPath + "/BtnStart");
 			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
-			dismissMessages();
 			Assert.Equal(1, PlayerPrefs.GetInt("GUEST_AUTO_LOGIN", 0));
 
 			click(TownWindowPath + "/BtnSetting");
@@ -142,7 +134,6 @@ namespace Game.Tests
 			Assert.Equal(0, account("reader").PushPlatform);
 			click(SelectWindowPath + "/BtnStart");
 			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
-			dismissMessages();
 
 			click(TownWindowPath + "/BtnSetting");
 			click(AccountPath + "/BtnNotice");
@@ -181,7 +172,6 @@ namespace Game.Tests
 			System.DateTime today = new System.DateTime(2024, 1, 10, 9, 0, 0);
 			server.State.Clock = () => today;
 			ServerCharacter character = toTown("bonus", "Bo");
-			dismissMessages();
 
 			// The next day's first entry: the bonus table's first day, 1000 gold, already in the
 			// character's gold on entering.
@@ -207,7 +197,6 @@ namespace Game.Tests
 			System.DateTime today = new System.DateTime(2024, 1, 10, 9, 0, 0);
 			server.State.Clock = () => today;
 			ServerCharacter character = toTown("daily", "Dai");
-			dismissMessages();
 			lock (server.State.Sync)
 			{
 				// Today it had the first day of the month's bonus.
@@ -237,8 +226,7 @@ namespace Game.Tests
 				account(name).FriendPoint = friendPoints;
 			}
 			ServerCharacter character = toTown(name, name);
-			dismissMessages();
-			click("Roulette");
+			Player.Program.Run("touch Roulette");
 			Assert.True(active(RoulettePath + "/RouletteWindow"));
 			Assert.True(active("Roulette/BtnStart"));
 			return character;
@@ -296,7 +284,6 @@ namespace Game.Tests
 				account("patron").VipExp = 50;
 			}
 			ServerCharacter character = toTown("patron", "Pat");
-			dismissMessages();
 
 			click(TownWindowPath + "/BtnVIP");
 			Assert.True(active(VIPPath));
@@ -326,15 +313,16 @@ namespace Game.Tests
 			Assert.False(VIPLevelUpUIManager.IsCreated);
 			Assert.Equal(2000, character.Gold);
 			Assert.Contains(character.Items, i => i.ItemId == 280001 && i.Size == 10);
-			click("UI Root/VIP UI/VIPWindow/BtnClose");
-			Assert.False(VIPUIManager.IsCreated);
+			// Buying diamonds leads to the shop's diamond page.
+			click(VIPPath + "/BtnBuyDia");
+			Assert.True(CashShopUIManager.IsCreated);
+			Assert.Equal(E_ShopType.Diamond, CashShopUIManager.Instance.GetWindow<CashShopTabWindow>().NormalTabHelper.SelectedTab);
 		}
 
 		[Fact]
 		public void TheBackKeyClosesTheOpenScreenThenAsksToQuit()
 		{
 			toTown("leaver", "Lea");
-			dismissMessages();
 			click(TownWindowPath + "/BtnSetting");
 			Player.Program.Run("back");
 			Assert.False(SettingUIManager.IsCreated);
@@ -355,7 +343,6 @@ namespace Game.Tests
 		public void CheatReportsReachTheServerAndADetectionEndsTheGame()
 		{
 			toTown("cheater", "Che");
-			dismissMessages();
 			// A hit the player lands is reported once ("a," and its damage).
 			EnemyAttack.OnDie(true, false, false, 500);
 			EnemyAttack.OnDie(true, false, false, 700);
