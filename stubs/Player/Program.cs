@@ -68,6 +68,8 @@ namespace Player
 					return true;
 				case "tree":
 					foreach (GameObject root in Engine.Roots()) Print(root.transform, 0);
+					// What the on-screen GUI showed (the device's dialog, the FPS overlay).
+					foreach (string shown in GuiInput.LastFrame) Console.WriteLine("GUI " + shown);
 					return true;
 				case "click":
 					if (parts.Length < 2) break;
