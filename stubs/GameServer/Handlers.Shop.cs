@@ -4,6 +4,7 @@
 // season costume and the sale booth's event sales, open as the server's settings say.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -52,15 +53,15 @@ namespace GameServer
 		/// Request "1" the shop index of goods for game money. The price (the discounted one where
 		/// there is one) in gold (NOT_ENOUGHT_GOLD without it) or diamonds (NOT_ENOUGHT_CASH); an item
 		/// needs room in the bag (INVEN_STORAGE_IS_FULL), a box opens at once into its drops (BoxDropData).
-		/// Reply "1" what the character has now (CharUpdateData, with "8" action points when it got some), "2"
-		/// what it got (DGiftObject).
+		/// Reply "1" what the character has now (CharUpdateData, with "8" action points when it got
+		/// some), "2" what it got (DGiftObject).
 		/// </summary>
 		public ISFSObject BuyItem(Session session, ISFSObject request)
 		{
 			Account account = session.Account;
 			ServerCharacter character = account.Playing;
 			Dictionary<string, string> row = request.ContainsKey("1") ? Tables.Find("ItemShopData", "shop_index", request.GetInt("1")) : null;
-			if (character == null || row == null || row.Int("active") != 1 || float.Parse(row["usd"], System.Globalization.CultureInfo.InvariantCulture) > 0)
+			if (character == null || row == null || row.Int("active") != 1 || float.Parse(row["usd"], CultureInfo.InvariantCulture) > 0)
 			{
 				return Fail();
 			}
@@ -119,9 +120,10 @@ namespace GameServer
 		/// <summary>
 		/// Request "1" shop index, "2" store, "3" product id, "4" the store's receipt (encrypted with the
 		/// client's key). The goods are given only when the receipt reads, names the row's product and
-		/// was not used before (IAP_DUPLICATE_RECEIPT); FAIL otherwise. Diamonds are credited; the season
-		/// costume is the character's for its days. Reply "1" diamonds now; for the season costume "5"
-		/// season, "6" set, "7" end (milliseconds since 1970).
+		/// was not used before (IAP_DUPLICATE_RECEIPT); FAIL otherwise. Diamonds are credited (on the
+		/// account's first purchase the first-purchase reward instead, and "2" 1); the season costume is
+		/// the character's for its days. Reply "1" diamonds now; for the season costume "5" season, "6"
+		/// set, "7" end (milliseconds since 1970).
 		/// </summary>
 		public ISFSObject BuyDiaShopDia(Session session, ISFSObject request)
 		{
@@ -154,7 +156,14 @@ namespace GameServer
 			}
 			else if (character != null)
 			{
-				give(character, account, row, new ItemChanges(character));
+				// The account's first purchase gives the first-purchase reward of the month in force instead.
+				Dictionary<string, string> first = account.ReceivedDiaShopFirst ? null : firstReward(code);
+				give(character, account, first == null ? row : new Dictionary<string, string> { { "gift_type", row["gift_type"] }, { "gift", first["dia"] } }, new ItemChanges(character));
+				if (first != null)
+				{
+					account.ReceivedDiaShopFirst = true;
+					reply.PutByte("2", 1);
+				}
 			}
 			reply.PutInt("1", account.Dia);
 			return reply;
@@ -329,6 +338,19 @@ namespace GameServer
 			return reply;
 		}
 
+		/// <summary>The first-purchase reward of a product (DiaShopFirstRewardData) in force this month, or null.</summary>
+		private Dictionary<string, string> firstReward(string code)
+		{
+			DateTime now = state.Clock();
+			int yymm = now.Year % 100 * 100 + now.Month;
+			Dictionary<string, string> reward = null;
+			foreach (Dictionary<string, string> row in Tables.Where("DiaShopFirstRewardData", "dia_shop_code", code))
+			{
+				if (row.Int("std_yymm") <= yymm && (reward == null || row.Int("std_yymm") > reward.Int("std_yymm"))) reward = row;
+			}
+			return reward;
+		}
+
 		/// <summary>SUCCESS when the character or account has the price in that coin, else the code that refuses it.</summary>
 		private static byte notEnough(ServerCharacter character, Account account, int coinType, int price)
 		{
@@ -351,8 +373,7 @@ namespace GameServer
 		{
 			int type = gift.Int("gift_type");
 			int amount = type == GIFT_ITEM ? gift.Int("item_count") : Math.Max(gift.Int("gift"), gift.Int("item_count"));
-			if (type == GIFT_AP) character.ActionPoint += amount;
-			else character.Give(state, account, type, gift.Int("gift"), amount, changes);
+			character.Give(state, account, type, gift.Int("gift"), amount, changes);
 			SFSObject o = SFSObject.NewInstance();
 			o.PutByte("1", (byte)type);
 			o.PutInt("2", type == GIFT_ITEM ? gift.Int("gift") : amount);
@@ -431,6 +452,12 @@ namespace GameServer
 
 		/// <summary>The order ids of the store receipts already credited.</summary>
 		public readonly HashSet<string> Receipts = new HashSet<string>();
+	}
+
+	public partial class Account
+	{
+		/// <summary>Whether the account has had its first-purchase reward (RESULT_USER_DAILY_CALC "6").</summary>
+		public bool ReceivedDiaShopFirst;
 	}
 
 	public partial class ServerCharacter
