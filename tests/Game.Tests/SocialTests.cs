@@ -1,5 +1,6 @@
 using System.Linq;
 using GameServer;
+using Script.GameSystem.Manager;
 using Script.UI.Common;
 using Sfs2X.Entities.Data;
 using UnityEngine;
@@ -296,6 +297,38 @@ namespace Game.Tests
 			// Not signed in to LINE, the game posts nothing and the button stays.
 			Assert.Empty(Protocol.LINE_TIME_LINE_SEND.SendSFSObjectQueue);
 			Assert.True(GameObject.Find(Unseal + "/BtnShare").GetComponent<UIButtonHelper>().isEnabled);
+		}
+	
+		[Fact]
+		public void AnotherPlayersProfileOpensFromHisCharacterInTheTown()
+		{
+			// Bea is in the town already, a few steps from where newcomers arrive.
+			ServerCharacter bea = seedCharacter("bea", "Bea", 2, 2);
+			using (var other = new OtherPlayer(server, bea))
+			{
+				Assert.Equal(1, other.Request(Handlers.REQUEST_JOIN_TOWN_ROOM).GetByte("0"));
+				SFSObject move = SFSObject.NewInstance();
+				move.PutInt("1", bea.Id);
+				move.PutShortArray("2", new short[] { 1000, 0, 1000, 2000, 0, 2000 });
+				move.PutByte("3", 0);
+				other.Send(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, move);
+
+				toTown("aldo", "Aldo");
+				FriendData shown = null;
+				Assert.True(waitUntil(() => (shown = MultiTownManager.Instance.GetMultiCharacterData(bea.Id)?.FriendData) != null));
+
+				// A touch on her character opens the menu on her; its info button her profile.
+				Transform t = shown.transform;
+				string path = t.name;
+				for (t = t.parent; t != null; t = t.parent) path = t.name + "/" + path;
+				Player.Program.Run("touch \"" + path + "\"");
+				const string Menu = "UI Root/Town UI/CharacterMenuWindow/Widget/OtherPlayer";
+				Assert.True(waitUntil(() => active(Menu) && label(Menu + "/LabelCharName") == "Bea"));
+				click(Menu + "/Buttons/BtnCharacterInfo");
+				const string Info = "UI Root/CharacterInformation UI/CharacterInformationWindow";
+				Assert.True(waitUntil(() => active(Info)));
+				Assert.Equal("[fe8713]Lv.1 Warrior[-] Bea", label(Info + "/LabelBasicCharInfo"));
+			}
 		}
 	}
 }
