@@ -79,7 +79,7 @@ namespace Player
 					"Script.UI.StoryBook.StoryBookManager",
 					"RaidManager",
 					"PvPTagManager",
-					"InfinityForestManager",
+					"CheatingDetectors",
 				}),
 				("AndroidBackKey", new[] { "AndroidBackKey" }))
 			{
@@ -98,12 +98,15 @@ namespace Player
 				("CreateScene", new[] { "CreateScene" }),
 				(MainCamera, new[] { "Camera", "AudioListener" })),
 			// The town: the player is put on the PlayerPosition marker and followed by the camera;
-			// LoadingManager.LoadTown opens the town screen. The roulette machine stands there.
+			// LoadingManager.LoadTown opens the town screen. The roulette machine stands there. The
+			// follow marker leads the player to the NPC picked; the workshop NPCs (upgrade, costume
+			// and pet) open the workshop when reached.
 			new SceneDef("Town",
 				("PlayerPosition", new string[0]),
-				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }))
+				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }),
+				("FollowObject", new[] { "Script.GameSystem.Autotargeting.FollowObject" }))
 			{
-				Views = new[] { "Scenes/Town/Roulette" },
+				Views = new[] { "Scenes/Town/Roulette", "Scenes/Town/Workshop", "Scenes/Town/Atelier" },
 			},
 			new SceneDef("Ch01_S00"),
 			Stage("Ch01_S01"), Stage("Ch01_S02"), Stage("Ch01_S03"),
@@ -115,6 +118,20 @@ namespace Player
 			// The sample screen's template (started with --scene Sample): touching the event object opens it.
 			new SceneDef("Sample",
 				("SampleEvent", new[] { "Script.UI.Sample.SampleEvent" })),
+			// The animation cross-fade viewer (started with --scene CrossFadeTest): its controls, the
+			// character it dresses (tagged UIPlayer) and the character manager that builds it.
+			new SceneDef("CrossFadeTest",
+				("UIPlayer", new[] { "FriendData" }),
+				("CrossFadeTestManager", new[] { "CrossFadeTestManager", "CharacterManager" }))
+			{
+				Views = new[] { "Scenes/CrossFadeTest/CrossFade UI" },
+			},
+			// The FPS and server overlay (started with --scene FPSCounter), with the managers it reads.
+			new SceneDef("FPSCounter",
+				("Managers", new[] { "OptionManager", "SaveDataManager", "NetworkManager" }))
+			{
+				Views = new[] { "Scenes/FPSCounter/FPSCounter" },
+			},
 		};
 
 		/// <summary>The scenes' camera objects, tagged MainCamera as their scene is built.</summary>
@@ -145,6 +162,8 @@ namespace Player
 			Engine.RootTags[MainCamera] = "MainCamera";
 			// The marker the character manager puts the player on in the town and the stages.
 			Engine.RootTags["PlayerPosition"] = "PlayerPosition";
+			// The character the cross-fade viewer dresses.
+			Engine.RootTags["UIPlayer"] = "UIPlayer";
 		}
 
 	}
