@@ -238,7 +238,7 @@ namespace Game.Tests
 			type(ReadWrite + "/InputContent", "Are you there?");
 			click(ReadWrite + "/BtnSend");
 			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
-			Assert.Equal("[c][FF0000]Something went wrong. Try again.[-]", label(MessageBoxPath + "/LabelDesc"));
+			Assert.Equal("[c][FF0000]The request failed.[-]", label(MessageBoxPath + "/LabelDesc"));
 		}
 	
 		[Fact]
