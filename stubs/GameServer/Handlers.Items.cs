@@ -59,6 +59,20 @@ namespace GameServer
 			Set(STORAGE_EXPAND, StorageExpand);
 		}
 
+		/// <summary>The character's item whose number the request gives under the key, or null.</summary>
+		private static ServerItem requestedItem(ServerCharacter character, ISFSObject request, string key)
+		{
+			return character == null ? null : character.Item(request.GetLong(key));
+		}
+
+		/// <summary>A success reply with the item changes under "1".</summary>
+		private static SFSObject changesReply(ItemChanges changes)
+		{
+			SFSObject reply = Success();
+			reply.PutSFSArray("1", changes.ToArray());
+			return reply;
+		}
+
 		/// <summary>Reply "1": the items in the account's storage.</summary>
 		public ISFSObject UserStorageItems(Session session, ISFSObject request)
 		{
@@ -212,7 +226,7 @@ namespace GameServer
 		public ISFSObject ItemSealOff(Session session, ISFSObject request)
 		{
 			ServerCharacter character = session.Account.Playing;
-			ServerItem item = character == null ? null : character.Item(request.GetLong("1"));
+			ServerItem item = requestedItem(character, request, "1");
 			if (item == null || item.ItemId != request.GetInt("2") || !item.Row.IsSealType || item.BaseValue1 != 0) return Fail();
 			ServerItem scroll = character.Stack(BasisItem(SEAL_OFF_SCROLL), ItemRow.BAG);
 			if (scroll == null) return Result(NOT_ENOUGHT_COUNT);
@@ -221,9 +235,7 @@ namespace GameServer
 			state.RollValues(item);
 			state.RollOptions(item);
 			changes.Update(item);
-			SFSObject reply = Success();
-			reply.PutSFSArray("1", changes.ToArray());
-			return reply;
+			return changesReply(changes);
 		}
 
 		/// <summary>
@@ -236,7 +248,7 @@ namespace GameServer
 		{
 			Account account = session.Account;
 			ServerCharacter character = account.Playing;
-			ServerItem key = character == null ? null : character.Item(request.GetLong("1"));
+			ServerItem key = requestedItem(character, request, "1");
 			List<Dictionary<string, string>> drops = key == null ? null : Tables.Where("BoxDropData", "item_id", key.ItemId);
 			if (drops == null || drops.Count == 0) return Fail();
 			ServerItem box = character.Stack(BasisItem(TREASURE_BOX), ItemRow.BAG);

@@ -42,6 +42,27 @@ namespace GameServer
 			Set(PET_UPGRADE, PetUpgrade);
 		}
 
+		/// <summary>A success reply with the gold now under "1" and the item changes under "2".</summary>
+		private static SFSObject goldReply(ServerCharacter character, ItemChanges changes)
+		{
+			SFSObject reply = Success();
+			reply.PutInt("1", character.Gold);
+			reply.PutSFSArray("2", changes.ToArray());
+			return reply;
+		}
+
+		/// <summary>An item becomes a new one of the table (one grade up), lying or worn where the old one was.</summary>
+		private ServerItem replace(ServerCharacter character, ServerItem old, ItemRow next, ItemChanges changes)
+		{
+			character.Items.Remove(old);
+			changes.Remove(old);
+			ServerItem made = state.NewItem(next.Id);
+			made.Pos = old.Pos;
+			character.Items.Add(made);
+			changes.Create(made);
+			return made;
+		}
+
 		/// <summary>The gold one material costs to feed an item: (level + 10) times its grade's gold factor.</summary>
 		private static int goldPerMaterial(ItemRow row)
 		{
@@ -71,7 +92,7 @@ namespace GameServer
 		public ISFSObject ItemUpgrade(Session session, ISFSObject request)
 		{
 			ServerCharacter character = session.Account.Playing;
-			ServerItem main = character == null ? null : character.Item(request.GetLong("1"));
+			ServerItem main = requestedItem(character, request, "1");
 			if (main == null || main.Row == null || !isUpgradable(main) || main.Upgrade >= MAX_UPGRADE) return Fail();
 			ItemRow row = main.Row;
 			var materials = new List<ServerItem>();
@@ -118,9 +139,7 @@ namespace GameServer
 			}
 			if (main.Upgrade >= MAX_UPGRADE) main.ExpPoint = 0;
 			changes.Update(main);
-			SFSObject reply = Success();
-			reply.PutInt("1", character.Gold);
-			reply.PutSFSArray("2", changes.ToArray());
+			SFSObject reply = goldReply(character, changes);
 			reply.PutByte("3", big ? (byte)1 : (byte)0);
 			return reply;
 		}
@@ -133,24 +152,15 @@ namespace GameServer
 		public ISFSObject ItemUpgradeNext(Session session, ISFSObject request)
 		{
 			ServerCharacter character = session.Account.Playing;
-			ServerItem main = character == null ? null : character.Item(request.GetLong("1"));
+			ServerItem main = requestedItem(character, request, "1");
 			ItemRow next = main == null || main.Row == null ? null : main.Row.NextGrade();
 			if (next == null || main.Upgrade != MAX_UPGRADE || !isUpgradable(main)) return Fail();
 			int cost = goldPerMaterial(main.Row) * LUCKY_VALUE;
 			if (character.Gold < cost) return Result(NOT_ENOUGHT_GOLD);
 			character.Gold -= cost;
 			var changes = new ItemChanges(character);
-			character.Items.Remove(main);
-			changes.Remove(main);
-			ServerItem upgraded = state.NewItem(next.Id);
-			upgraded.Pos = main.Pos;
-			state.RollValues(upgraded);
-			character.Items.Add(upgraded);
-			changes.Create(upgraded);
-			SFSObject reply = Success();
-			reply.PutInt("1", character.Gold);
-			reply.PutSFSArray("2", changes.ToArray());
-			return reply;
+			state.RollValues(replace(character, main, next, changes));
+			return goldReply(character, changes);
 		}
 
 		/// <summary>
@@ -180,9 +190,7 @@ namespace GameServer
 				changes.Remove(items[i]);
 				character.AddItem(state, souls[i], (short)Tables.Basis(ITEM_DISMANTLE_SOUL_REWARD), changes);
 			}
-			SFSObject reply = Success();
-			reply.PutSFSArray("1", changes.ToArray());
-			return reply;
+			return changesReply(changes);
 		}
 
 		/// <summary>
@@ -193,7 +201,7 @@ namespace GameServer
 		public ISFSObject ItemSoulGrant(Session session, ISFSObject request)
 		{
 			ServerCharacter character = session.Account.Playing;
-			ServerItem item = character == null ? null : character.Item(request.GetLong("1"));
+			ServerItem item = requestedItem(character, request, "1");
 			int slot = request.GetByte("2") - 1;
 			if (item == null || !item.Row.IsSealType || item.BaseValue1 == 0 || slot < 0 || slot > 2 || item.Options[slot] == 0) return Fail();
 			Dictionary<string, string> grant = Tables.Find("ItemOptionGrantData", "item_option_index", item.Options[slot]);
@@ -205,9 +213,7 @@ namespace GameServer
 			character.TakeItem(souls, count, changes);
 			item.OptionValues[slot]++;
 			changes.Update(item);
-			SFSObject reply = Success();
-			reply.PutSFSArray("1", changes.ToArray());
-			return reply;
+			return changesReply(changes);
 		}
 
 		/// <summary>
@@ -217,7 +223,7 @@ namespace GameServer
 		public ISFSObject ItemChangeOption(Session session, ISFSObject request)
 		{
 			ServerCharacter character = session.Account.Playing;
-			ServerItem item = character == null ? null : character.Item(request.GetLong("1"));
+			ServerItem item = requestedItem(character, request, "1");
 			if (item == null || !item.Row.IsSealType || item.BaseValue1 == 0) return Fail();
 			int cost = Tables.Basis(ITEM_OPTION_INIT_GOLD);
 			if (character.Gold < cost) return Result(NOT_ENOUGHT_GOLD);
@@ -225,10 +231,7 @@ namespace GameServer
 			state.RollOptions(item);
 			var changes = new ItemChanges(character);
 			changes.Update(item);
-			SFSObject reply = Success();
-			reply.PutInt("1", character.Gold);
-			reply.PutSFSArray("2", changes.ToArray());
-			return reply;
+			return goldReply(character, changes);
 		}
 
 		/// <summary>
@@ -240,8 +243,8 @@ namespace GameServer
 		public ISFSObject ItemCostumeCombine(Session session, ISFSObject request)
 		{
 			ServerCharacter character = session.Account.Playing;
-			ServerItem main = character == null ? null : character.Item(request.GetLong("1"));
-			ServerItem sub = character == null ? null : character.Item(request.GetLong("2"));
+			ServerItem main = requestedItem(character, request, "1");
+			ServerItem sub = requestedItem(character, request, "2");
 			if (main == null || sub == null || main == sub || main.Pos != ItemRow.COSTUME_BAG || sub.Pos != ItemRow.COSTUME_BAG) return Fail();
 			var scrolls = new List<ServerItem>();
 			int[] kinds = { COSTUME_SHAPE_FIX_SCROLL, COSTUME_OPTION_FIX_SCROLL, COSTUME_GRADE_FIX_SCROLL };
@@ -276,9 +279,7 @@ namespace GameServer
 			}
 			character.Items.Add(made);
 			changes.Create(made);
-			SFSObject reply = Success();
-			reply.PutSFSArray("1", changes.ToArray());
-			return reply;
+			return changesReply(changes);
 		}
 
 		/// <summary>The most level of a pet of a grade group: 10 for D, 5 more each group up (DCharItem.GetPetMaxLevel).</summary>
@@ -302,7 +303,7 @@ namespace GameServer
 		public ISFSObject PetGrowth(Session session, ISFSObject request)
 		{
 			ServerCharacter character = session.Account.Playing;
-			ServerItem pet = character == null ? null : character.Item(request.GetLong("1"));
+			ServerItem pet = requestedItem(character, request, "1");
 			if (pet == null || !pet.Row.IsPet || pet.BaseValue1 >= petMaxLevel(pet.Row)) return Fail();
 			var foods = new List<(ServerItem stack, short count)>();
 			int gain = 0;
@@ -347,7 +348,7 @@ namespace GameServer
 		{
 			Account account = session.Account;
 			ServerCharacter character = account.Playing;
-			ServerItem pet = character == null ? null : character.Item(request.GetLong("1"));
+			ServerItem pet = requestedItem(character, request, "1");
 			ItemRow next = pet == null || !pet.Row.IsPet ? null : pet.Row.NextGrade();
 			if (next == null || pet.BaseValue1 != petMaxLevel(pet.Row)) return Fail();
 			ServerItem stone = character.Stack(BasisItem(PET_UPGRADE_STONE_D + pet.Row.GradeGroup - 1), ItemRow.BAG);
@@ -357,12 +358,7 @@ namespace GameServer
 			character.Gold -= cost;
 			var changes = new ItemChanges(character);
 			character.TakeItem(stone, 1, changes);
-			character.Items.Remove(pet);
-			changes.Remove(pet);
-			ServerItem evolved = state.NewItem(next.Id);
-			evolved.Pos = pet.Pos;
-			character.Items.Add(evolved);
-			changes.Create(evolved);
+			replace(character, pet, next, changes);
 			SFSObject reply = Success();
 			reply.PutSFSObject("1", CharUpdate(character, account, changes));
 			return reply;
