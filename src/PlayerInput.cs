@@ -71,6 +71,8 @@ public class PlayerInput : MonoBehaviour
     private SkillAnimation skillAnimation;
 
     private readonly List<PlayerMulti.DMultiMoveData> moveQueue = new List<PlayerMulti.DMultiMoveData>();
+    // The local character's own samples wait here to be sent, apart from the moves received to walk.
+    private readonly List<PlayerMulti.DMultiMoveData> sendQueue = new List<PlayerMulti.DMultiMoveData>();
     private Vector3 lastSamplePosition;
     private float sampleTime;
     private bool isMoveSent;
@@ -258,15 +260,15 @@ public class PlayerInput : MonoBehaviour
         {
             sampleTime = 0.0f;
             lastSamplePosition = position;
-            moveQueue.Add(new PlayerMulti.DMultiMoveData(new float[] { position.x, position.y, position.z }, false));
+            sendQueue.Add(new PlayerMulti.DMultiMoveData(new float[] { position.x, position.y, position.z }, false));
             isMoveSent = false;
 
-            if (moveQueue.Count >= MOVE_SEND_COUNT)
+            if (sendQueue.Count >= MOVE_SEND_COUNT)
                 sendMoves();
         }
         else if (!moved && !isMoveSent && sampleTime >= MOVE_SAMPLE_TIME)
         {
-            moveQueue.Add(new PlayerMulti.DMultiMoveData(new float[] { position.x, position.y, position.z }, true));
+            sendQueue.Add(new PlayerMulti.DMultiMoveData(new float[] { position.x, position.y, position.z }, true));
             sendMoves();
             isMoveSent = true;
         }
@@ -274,11 +276,11 @@ public class PlayerInput : MonoBehaviour
 
     private void sendMoves()
     {
-        if (moveQueue.Count == 0)
+        if (sendQueue.Count == 0)
             return;
 
-        List<PlayerMulti.DMultiMoveData> moves = new List<PlayerMulti.DMultiMoveData>(moveQueue);
-        moveQueue.Clear();
+        List<PlayerMulti.DMultiMoveData> moves = new List<PlayerMulti.DMultiMoveData>(sendQueue);
+        sendQueue.Clear();
 
         if (isDungeon)
             MultiDungeonManager.Instance.SendDungeonMoveData(moves, myTransform);
