@@ -71,7 +71,7 @@ public class PlayerInput : MonoBehaviour
     private SkillAnimation skillAnimation;
 
     private readonly List<PlayerMulti.DMultiMoveData> moveQueue = new List<PlayerMulti.DMultiMoveData>();
-    // The local character's own samples wait here to be sent, apart from the moves received to walk.
+    /// <summary>This character's own moves waiting to be sent; kept apart from the received ones it walks.</summary>
     private readonly List<PlayerMulti.DMultiMoveData> sendQueue = new List<PlayerMulti.DMultiMoveData>();
     private Vector3 lastSamplePosition;
     private float sampleTime;
@@ -325,6 +325,7 @@ public class PlayerInput : MonoBehaviour
     public void ClearMoveQueueData()
     {
         moveQueue.Clear();
+        sendQueue.Clear();
         if (myTransform != null)
             lastSamplePosition = myTransform.position;
     }

@@ -1,5 +1,6 @@
 using System.Linq;
 using GameServer;
+using Script.GameSystem.Manager;
 using Script.UI.Common;
 using Sfs2X.Entities.Data;
 using UnityEngine;
@@ -265,6 +266,69 @@ namespace Game.Tests
 			Assert.Equal("Invite 5 friends", label(Line + "/LineFriendInviteWindow/Line/Rewards/Reward01/LabelCondition"));
 			Assert.Equal("10", label(Line + "/LineFriendInviteWindow/Line/Rewards/Reward01/LabelValue"));
 			Assert.Equal("Invite 40 friends", label(Line + "/LineFriendInviteWindow/Line/Rewards/Reward04/LabelCondition"));
+		}
+	
+		[Fact]
+		public void SharingAnUnsealedItemAsksFirstAndSendsNothingWithoutALineAccount()
+		{
+			ServerItem blade = null;
+			toTown("aldo", "Aldo", setup: c =>
+			{
+				// A sealed S-grade blade: sharing is offered for S-grade items.
+				blade = server.State.NewItem(106005);
+				c.Items.Add(blade);
+				c.Items.Add(server.State.NewItem(900001));
+			});
+			click(Town + "/Quick/btnInventory");
+			const string Slots = "UI Root/Inventory UI/ItemSlotWindow/Scroll/Wrap";
+			Assert.True(waitUntil(() => active(Slots)));
+			Transform cell = GameObject.Find(Slots).transform.Cast<Transform>()
+				.First(t => t.GetComponent<UIItemSlot>().ItemInfo != null && t.GetComponent<UIItemSlot>().ItemInfo.item_no == blade.ItemNo);
+			click(Slots + "/" + cell.name);
+			click("UI Root/Inventory UI/HaveItemInfoWindow/BtnEquip");
+			confirm();
+			const string Unseal = "UI Root/UnSealProduction UI/UnSealProductionWindow";
+			Assert.True(waitUntil(() => active(Unseal)));
+
+			click(Unseal + "/BtnShare");
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnYes")));
+			Assert.Equal("Share this on your LINE timeline?", label(MessageBoxPath + "/LabelDesc"));
+			click(MessageBoxPath + "/BtnYes");
+			// Not signed in to LINE, the game posts nothing and the button stays.
+			Assert.Empty(Protocol.LINE_TIME_LINE_SEND.SendSFSObjectQueue);
+			Assert.True(GameObject.Find(Unseal + "/BtnShare").GetComponent<UIButtonHelper>().isEnabled);
+		}
+	
+		[Fact]
+		public void AnotherPlayersProfileOpensFromHisCharacterInTheTown()
+		{
+			// Bea is in the town already, a few steps from where newcomers arrive.
+			ServerCharacter bea = seedCharacter("bea", "Bea", 2, 2);
+			using (var other = new OtherPlayer(server, bea))
+			{
+				Assert.Equal(1, other.Request(Handlers.REQUEST_JOIN_TOWN_ROOM).GetByte("0"));
+				SFSObject move = SFSObject.NewInstance();
+				move.PutInt("1", bea.Id);
+				move.PutShortArray("2", new short[] { 1000, 0, 1000, 2000, 0, 2000 });
+				move.PutByte("3", 0);
+				other.Send(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, move);
+
+				toTown("aldo", "Aldo");
+				FriendData shown = null;
+				Assert.True(waitUntil(() => (shown = MultiTownManager.Instance.GetMultiCharacterData(bea.Id)?.FriendData) != null));
+
+				// A touch on her character opens the menu on her; its info button her profile.
+				Transform t = shown.transform;
+				string path = t.name;
+				for (t = t.parent; t != null; t = t.parent) path = t.name + "/" + path;
+				Player.Program.Run("touch \"" + path + "\"");
+				const string Menu = "UI Root/Town UI/CharacterMenuWindow/Widget/OtherPlayer";
+				Assert.True(waitUntil(() => active(Menu) && label(Menu + "/LabelCharName") == "Bea"));
+				click(Menu + "/Buttons/BtnCharacterInfo");
+				const string Info = "UI Root/CharacterInformation UI/CharacterInformationWindow";
+				Assert.True(waitUntil(() => active(Info)));
+				Assert.Equal("[fe8713]Lv.1 Warrior[-] Bea", label(Info + "/LabelBasicCharInfo"));
+			}
 		}
 	}
 }
