@@ -249,8 +249,8 @@ namespace Game.Tests
 		[Fact]
 		public void DecomposingAnItemGivesSoulsOfItsGrade()
 		{
-			ServerItem sword = null;
-			ServerCharacter dee = toTown("decomposer", "Dee", setup: c => sword = blade(c));
+			ServerItem sword = null, other = null;
+			ServerCharacter dee = toTown("decomposer", "Dee", setup: c => { sword = blade(c); other = give(c, 106002); });
 			openInventory();
 			click(slotOf(sword));
 			click(Inventory + "/HaveItemInfoWindow/BtnApart");
@@ -265,6 +265,13 @@ namespace Game.Tests
 				Assert.Null(dee.Item(sword.ItemNo));
 				Assert.Equal(5, dee.Stack(900004, 0).Size);
 			}
+
+			// The NPC sent for a decompose is the upgrade workshop again for the next item.
+			click(Workshop + "/ContentsShopTitleWindow/BtnBack");
+			openInventory();
+			click(slotOf(other));
+			click(Inventory + "/HaveItemInfoWindow/BtnUpgrade");
+			reachWorkshop("UI Root/UpgradeShop UI/UpgradeShopWindow");
 		}
 
 		[Fact]

@@ -7,7 +7,7 @@ namespace Script.UI.Event
 {
     /// <summary>
     /// A workshop NPC: reaching it opens the contents shop on its tab. A caller sending the player
-    /// to the NPC sets the tab and the item to open with, and puts the previous tab back itself
+    /// to the NPC sets the tab and the item to open with; opening puts the NPC's own tab back
     /// (GetPreShopType).
     /// </summary>
     public class ContentsShopEvent : UIShowEventBase
@@ -69,6 +69,9 @@ namespace Script.UI.Event
             eventStart = true;
 
             ContentsShopUIManager.CreateUI(shopType, itemInfo);
+            // The NPC keeps its own tab: the next caller finds it as it was.
+            itemInfo = null;
+            shopType = preShopType;
         }
     }
 }
