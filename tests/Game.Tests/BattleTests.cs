@@ -6,6 +6,7 @@ using Script.UI.Base;
 using Script.UI.LevelUp;
 using Script.UI.MissionAssist;
 using Script.UI.StageResult;
+using Script.UI.WorldMap;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -21,6 +22,7 @@ namespace Game.Tests
 		const string ResultUI = "UI Root/StageResult UI";
 		const string Cards = ResultUI + "/StageRewardWindow/Widget/Cards";
 		const string ClearWindow = ResultUI + "/StageClearWindow/Widget";
+		const string WorldMap = "UI Root/WorldMap UI";
 
 		[Fact]
 		public void TheFirstStoryStageIsFoughtToItsRewardsAndBackToTheTown()
@@ -86,7 +88,7 @@ namespace Game.Tests
 		public void ADeadPlayerRevivesForDiamondsWithAFullFeverGauge()
 		{
 			// The hard first stage's monsters hit hard enough to take a new character down.
-			toStage("reviver", "Rex", c => account("reviver").Dia = 25, 10201);
+			toStage("reviver", "Rex", c => account("reviver").Dia = 25, hard: true);
 			Assert.True(waitUntil(() => active(ResultUI + "/StageFailedWindow")));
 			Assert.True(CharacterManager.Instance.m_PlayerHealth.IsDie);
 
@@ -108,7 +110,7 @@ namespace Game.Tests
 		[Fact]
 		public void ARevivalWithoutDiamondsIsRefusedAndOffersTheShop()
 		{
-			toStage("poorhero", "Pim", questId: 10201);
+			toStage("poorhero", "Pim", hard: true);
 			Assert.True(waitUntil(() => active(ResultUI + "/StageFailedWindow")));
 
 			click(ResultUI + "/StageFailedWindow/Widget/BtnRevival");
@@ -152,11 +154,24 @@ namespace Game.Tests
 		public void AFriendTakenIntoTheStageFightsBesideThePlayerAndIsRevivedForGold()
 		{
 			ServerCharacter friend = seedCharacter("buddy", "Bud", 2, 1);
-			ServerCharacter character = toStage("leader", "Lea", c =>
+			ServerCharacter character = toTown("leader", "Lea", setup: c =>
 			{
+				c.ActionPoint = 30;
+				c.BattlePoint = 5;
 				c.Friends.Add(friend);
 				c.Gold = 1500;
-			}, fuid: friend.UserId, fcid: friend.Id);
+			});
+
+			// The briefing's companion button lists the friends; one is picked and comes along.
+			openStage(1);
+			click(WorldMap + "/StageAssistWindow/BtnFriend");
+			string friendBar = WorldMap + "/AccompanyWindow/MyFriends/WrapContent/Friend0";
+			Assert.True(waitUntil(() => active(friendBar)));
+			Assert.Equal("Bud", label(friendBar + "/LabelCharName"));
+			click(friendBar);
+			click(WorldMap + "/AccompanyWindow/BtnOK");
+			Assert.True(active(WorldMap + "/StageAssistWindow/Friend/FriendInfo"));
+			startStage();
 
 			GameObject ai = GameObject.FindWithTag("AIPlayer");
 			Assert.Equal("Bud", ai.GetComponent<FriendData>().CharacterName);
@@ -185,7 +200,8 @@ namespace Game.Tests
 				c.ActionPoint = 30;
 				account("charger").Dia = 25;
 			});
-			Assert.False(StageManager.Instance.StartMission(10101, E_StageBuffType.None));
+			openStage(1);
+			Assert.False(active(WorldMap + "/QuickButtonWindow"));
 			click(MessageBoxPath + "/BtnYes");
 			Assert.True(waitUntil(() => ActionPointManager.Instance.CurrentBP == 10));
 			lock (server.State.Sync)
@@ -194,41 +210,61 @@ namespace Game.Tests
 				Assert.Null(character.Stage);
 			}
 
-			Assert.True(StageManager.Instance.StartMission(10101, E_StageBuffType.None));
-			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Ch01_S01"));
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
+			startStage();
+			Assert.Equal("Ch01_S01", LoadingManager.loadedLevelName);
 		}
 
 		[Fact]
 		public void WithoutActionPointsNoStageStarts()
 		{
 			ServerCharacter character = toTown("tired", "Tia", setup: c => c.BattlePoint = 5);
-			Assert.False(StageManager.Instance.StartMission(10101, E_StageBuffType.None));
+			openStage(1);
 			Assert.True(active(MessageBoxPath + "/BtnYes"));
-			Engine.Step(30);
+			Assert.False(active(WorldMap + "/QuickButtonWindow"));
 			lock (server.State.Sync)
 			{
 				Assert.Null(character.Stage);
 			}
-			Assert.True(LoadingManager.LevelIsTown);
 		}
 
 		// ---- steps ----
 
 		/// <summary>
-		/// A character with points to spend enters the town and starts the first story stage; the stage
-		/// is loaded and its start animation over.
+		/// A character with points to spend enters the town and starts the first story stage from the
+		/// world map (the hard one with hard); the stage is loaded and its start animation over.
 		/// </summary>
-		ServerCharacter toStage(string accountName, string name, Action<ServerCharacter> setUp = null, int questId = 10101, int fuid = 0, int fcid = 0)
+		ServerCharacter toStage(string accountName, string name, Action<ServerCharacter> setUp = null, bool hard = false)
 		{
 			ServerCharacter character = toTown(accountName, name, setup: c =>
 			{
 				c.ActionPoint = 30;
 				c.BattlePoint = 5;
+				// A hard stage opens once its normal one is cleared.
+				if (hard) c.ClearQuest(10101, 1);
 				if (setUp != null) setUp(c);
 			});
-			StageManager.Instance.StartMission(questId, E_StageBuffType.None, fuid, fcid);
-			Assert.True(waitUntil(() => LoadingManager.loadedLevelName.StartsWith("Ch") && !LoadingManager.IsVisible && !StageManager.Instance.TimePause));
+			openStage(1, hard);
+			startStage();
 			return character;
+		}
+
+		/// <summary>The world map's first chapter (its hard stages with hard) and the briefing of a stage.</summary>
+		void openStage(int stage, bool hard = false)
+		{
+			click("UI Root/Town UI/TownWindow/BtnWorldMap");
+			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated));
+			Engine.Step(5);
+			click(WorldMap + "/WorldMapWindow/Chapters/Chapter01");
+			if (hard) click(WorldMap + "/ChapterInfoWindow/ToggleHard");
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage" + stage + "/BtnReady");
+		}
+
+		/// <summary>The briefing's start button; the stage is loaded and its start animation over.</summary>
+		void startStage()
+		{
+			click(WorldMap + "/QuickButtonWindow/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName.StartsWith("Ch") && !LoadingManager.IsVisible && !StageManager.Instance.TimePause));
 		}
 
 		/// <summary>Presses the attack button until the condition holds (at most 100 presses).</summary>
