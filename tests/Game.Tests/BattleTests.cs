@@ -56,6 +56,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheClearWindowGoesOnToTheNextStageAndBackToTheWorldMap()
+		{
+			toStage("nexter", "Nex", c => c.Level = 10);
+			fightUntil(() => touchable(Cards + "/Card0/Back"));
+			click(Cards + "/Card0/Back");
+			Assert.True(waitUntil(() => active(ResultUI + "/StageRewardWindow/Widget/BtnViewResult")));
+			click(ResultUI + "/StageRewardWindow/Widget/BtnViewResult");
+			Assert.True(waitUntil(() => active(ClearWindow + "/StageClear")));
+
+			// The next stage's briefing opens on the world map; it starts as the first did.
+			click(ClearWindow + "/Buttons/Next/BtnNextStage");
+			Assert.True(waitUntil(() => active(WorldMap + "/QuickButtonWindow/BtnStart")));
+			Assert.Equal(10102, UIManagerSingleton<WorldMapUIManager>.Instance.GetWindow<StageInfoWindow>().QuestData.quest_id);
+			startStage();
+			Assert.Equal("Ch01_S02", LoadingManager.loadedLevelName);
+
+			// Given up there, the result leads back to the world map.
+			click(BattleUI + "/BattleSettingWindow/Widget/BtnSetting");
+			click(BattleUI + "/BattlePauseWindow/Widget/BtnQuit");
+			click(MessageBoxPath + "/BtnYes");
+			click(ClearWindow + "/Buttons/WorldMap/BtnGoWorldMap");
+			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated && !UIManagerSingleton<StageResultUIManager>.IsCreated));
+		}
+
+		[Fact]
 		public void PausingOffersTheBattleOptionsAndGivingUpLeadsToAdviceInTheTown()
 		{
 			toStage("pauser", "Pia");
