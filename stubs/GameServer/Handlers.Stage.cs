@@ -20,6 +20,9 @@ namespace GameServer
 		public const string QUEST_END = "67";
 		public const string FRIEND_ACCOMPANY_LIST = "95";
 
+		/// <summary>The chapters of the day dungeon, the hidden dungeon and the time circles (the client's QuestDungeonType).</summary>
+		public const int DAY_DUNGEON_CHAPTER = 30, HIDDEN_CHAPTER = 40, TIME_CIRCLE_CHAPTER = 50;
+
 		private void registerStage()
 		{
 			Set(QUEST_START, QuestStart);
@@ -35,8 +38,8 @@ namespace GameServer
 		/// Request "1" quest id, "2".."5" the start buffs, "6"/"7" a friend's user and character id.
 		/// Reply "1" the most gold the stage drops, "2" item boxes, "3" hidden stage (0), "4".."7" the
 		/// action and battle points left with their refill times, "8" the friend who comes along
-		/// (DCharBattleInfo), "9" the diamonds. FAIL for an unknown quest, too few points or a friend
-		/// who is not one.
+		/// (DCharBattleInfo), "9" the diamonds. FAIL for an unknown quest, too few points, a friend
+		/// who is not one or a hidden dungeon without its key (which the start uses up).
 		/// </summary>
 		public ISFSObject QuestStart(Session session, ISFSObject request)
 		{
@@ -47,10 +50,12 @@ namespace GameServer
 				return Fail();
 			}
 			int ap = quest.Int("action_point"), bp = quest.Int("battle_point");
-			if (character.ActionPoint < ap || character.BattlePoint < bp)
+			bool isHidden = quest.Int("chapt_no") == HIDDEN_CHAPTER;
+			if (character.ActionPoint < ap || character.BattlePoint < bp || (isHidden && character.HiddenDungeonKey != quest.Int("quest_id")))
 			{
 				return Fail();
 			}
+			if (isHidden) character.HiddenDungeonKey = 0;
 			ServerCharacter friend = request.GetInt("7") == 0 ? null : character.Friends.Find(f => f.Id == request.GetInt("7"));
 			if (request.GetInt("7") != 0 && friend == null)
 			{
@@ -133,9 +138,11 @@ namespace GameServer
 		/// <summary>
 		/// Request "1" quest id, "2" gold picked up, "3".."5" the missions, "6" the stars. The stage pays
 		/// its experience, its gold with the gold picked up (at most the stage's) and the rewards of the
-		/// cards picked; the clear and the experience count for its progress (Progress). Reply "1" the
+		/// cards picked; the clear and the experience count for its progress (Progress), with the time
+		/// circles and the day dungeon; a main stage cleared with three stars opens the hidden dungeon. Reply "1" the
 		/// character's update (CharUpdateData, with its level and experience), "2" the card rewards, "5"
-		/// the experience and "6" the gold gained. FAIL when no stage of that quest was played.
+		/// the experience and "6" the gold gained, "19" the hidden dungeon's key (its quest, 0 for none).
+		/// FAIL when no stage of that quest was played.
 		/// </summary>
 		public ISFSObject QuestEnd(Session session, ISFSObject request)
 		{
@@ -159,7 +166,23 @@ namespace GameServer
 			int gold = quest.Int("gold") + Math.Min(Math.Max(request.GetInt("2"), 0), stage.MaxGold);
 			int exp = quest.Int("exppoint");
 			character.Gold += gold;
-			Progress(session, c => { c.ClearQuest(stage.QuestId, request.GetByte("6")); addExp(c, exp); });
+			int chapter = quest.Int("chapt_no");
+			Progress(session, c =>
+			{
+				c.ClearQuest(stage.QuestId, request.GetByte("6"));
+				addExp(c, exp);
+				// A main stage brings a key of its chapter's time circle; a time circle played is
+				// done for the day; a day dungeon's mode counts as finished.
+				if (chapter >= 1 && chapter <= 10) c.TimeCircleCount[chapter - 1]++;
+				else if (chapter == TIME_CIRCLE_CHAPTER) c.TimeCircleClear[Tables.Basis(78, stage.QuestId) - 1] = true;
+				else if (chapter == DAY_DUNGEON_CHAPTER) c.DailyQuestMode = Math.Max(c.DailyQuestMode, (byte)quest.Int("quest_mode"));
+			});
+			// A main stage cleared with three stars opens the way to the hidden dungeon.
+			Dictionary<string, string> hidden = Tables.Find("QuestData", "chapt_no", HIDDEN_CHAPTER);
+			if (chapter >= 1 && chapter <= 10 && hidden != null && request.GetByte("6") == 3)
+			{
+				character.HiddenDungeonKey = hidden.Int("quest_id");
+			}
 
 			SFSObject update = CharUpdate(character, session.Account, changes);
 			update.PutShort("4", character.Level);
@@ -169,6 +192,7 @@ namespace GameServer
 			reply.PutSFSArray("2", rewards);
 			reply.PutInt("5", exp);
 			reply.PutInt("6", gold);
+			reply.PutInt("19", character.HiddenDungeonKey);
 			return reply;
 		}
 

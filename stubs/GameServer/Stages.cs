@@ -14,6 +14,9 @@ namespace GameServer
 
 		/// <summary>The stage started last (QUEST_START) until it ends; null between stages.</summary>
 		public StagePlay Stage;
+
+		/// <summary>The hidden dungeon a cleared stage opened (its quest), until it is entered; 0 for none.</summary>
+		public int HiddenDungeonKey;
 	}
 
 	/// <summary>One stage played: the quest, the most gold it drops, its reward cards and the picks left.</summary>

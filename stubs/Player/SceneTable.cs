@@ -111,6 +111,9 @@ namespace Player
 			new SceneDef("Ch01_S00"),
 			Stage("Ch01_S01"), Stage("Ch01_S02"), Stage("Ch01_S03"),
 			Stage("Ch02_S01"), Stage("Ch02_S02"), Stage("Ch02_S03"),
+			// The day dungeon (a stage a weekday), the raid, the hidden dungeon and chapter 1's time circle.
+			Stage("Ch30_S01"), Stage("Ch30_S02"), Stage("Ch30_S03"), Stage("Ch30_S04"), Stage("Ch30_S05"), Stage("Ch30_S06"), Stage("Ch30_S07"),
+			Stage("Ch20_S01"), Stage("Ch40_S01"), Stage("Ch50_S01"),
 			// The database test screen (started with --scene MyDemo): its buttons use the database
 			// manager of the scene as well as their own connection.
 			new SceneDef("MyDemo",

@@ -25,7 +25,7 @@ namespace Game.Tests
 		const string WorldMap = "UI Root/WorldMap UI";
 
 		[Fact]
-		public void TheFirstStoryStageIsFoughtToItsRewardsAndBackToTheTown()
+		public void TheFirstStoryStageIsFoughtToItsRewardsAndBackToTheTownWhereTheHiddenDungeonOpens()
 		{
 			ServerCharacter character = toStage("stager", "Sten", c => c.Exp = 60);
 
@@ -52,7 +52,17 @@ namespace Game.Tests
 			click(ClearWindow + "/Buttons/Town/BtnGoTown");
 			Assert.True(waitUntil(() => LoadingManager.LevelIsTown && !LoadingManager.IsVisible));
 			Assert.False(UIManagerSingleton<StageResultUIManager>.IsCreated);
-			Assert.True(active("UI Root/Town UI/TownWindow/BtnWorldMap"));
+
+			// The stage was cleared with three stars: in the town the hidden dungeon appears; entering
+			// it starts its stage.
+			string appearance = "UI Root/HiddenDungeon UI/AppearanceWindow/Widget";
+			Assert.True(waitUntil(() => active(appearance + "/EnterButton")));
+			click(appearance + "/EnterButton");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Ch40_S01" && !LoadingManager.IsVisible));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(0, character.HiddenDungeonKey);
+			}
 		}
 
 		[Fact]
@@ -78,6 +88,40 @@ namespace Game.Tests
 			click(MessageBoxPath + "/BtnYes");
 			click(ClearWindow + "/Buttons/WorldMap/BtnGoWorldMap");
 			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated && !UIManagerSingleton<StageResultUIManager>.IsCreated));
+		}
+
+		[Fact]
+		public void TheTimeCircleOpensWithItsKeysAndTheDayDungeonWithTheDay()
+		{
+			ServerCharacter character = toTown("circler", "Cir", setup: c =>
+			{
+				c.BattlePoint = 5;
+				c.Level = 3;
+				c.TimeCircleCount[0] = 3;
+			});
+			server.State.Clock = () => new DateTime(2026, 1, 5, 12, 0, 0);
+
+			// Chapter 1's keys are all there: its time circle starts from the world map.
+			click("UI Root/Town UI/TownWindow/BtnWorldMap");
+			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated));
+			Engine.Step(5);
+			click(WorldMap + "/WorldMapWindow/Contents/TimeCircle");
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
+			Assert.True(active(WorldMap + "/TimeCircleWindow"));
+			startStage();
+			Assert.Equal("Ch50_S01", LoadingManager.loadedLevelName);
+
+			// Given up, the way back leads to the world map's day dungeon: Monday's stage.
+			click(BattleUI + "/BattleSettingWindow/Widget/BtnSetting");
+			click(BattleUI + "/BattlePauseWindow/Widget/BtnQuit");
+			click(MessageBoxPath + "/BtnYes");
+			click(ClearWindow + "/Buttons/WorldMap/BtnGoWorldMap");
+			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated && active(WorldMap + "/WorldMapWindow/Contents/DailyDungeon")));
+			click(WorldMap + "/WorldMapWindow/Contents/DailyDungeon");
+			Assert.Equal("Monday Dungeon", label(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/StageName"));
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
+			startStage();
+			Assert.Equal("Ch30_S01", LoadingManager.loadedLevelName);
 		}
 
 		[Fact]

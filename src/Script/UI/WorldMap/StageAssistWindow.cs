@@ -132,12 +132,13 @@ namespace Script.UI.WorldMap
 		}
 
 		/// <summary>
-		/// Each call is one toggle change of that buff, so the flag is flipped; the cost arrives
-		/// signed (plus when chosen, minus when dropped, 0 when free).
+		/// Each call is one change of that buff's toggle (UIToggle.current), which also fires as the
+		/// toggle starts, switched off; the cost arrives signed (plus when chosen, minus when dropped,
+		/// 0 when free).
 		/// </summary>
 		private void onChangedBuffCost(E_StageBuffType type, int cost)
 		{
-			BuffType ^= type;
+			BuffType = UIToggle.current.value ? BuffType | type : BuffType & ~type;
 			totalBuffCost += cost;
 			if (totalBuffCost < 0)
 				totalBuffCost = 0;
