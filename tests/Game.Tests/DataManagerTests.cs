@@ -305,7 +305,7 @@ namespace Game.Tests
 			Load(typeof(AIDataManager));
 			var ai = AIDataManager.Instance;
 
-			Assert.Equal(1, ai.GetAIPlayerData(1).Code);
+			Assert.Equal(12, ai.GetAIPlayerData(12).Code);
 			Assert.NotNull(ai.GetAIAttackTypeData(1));
 			Assert.Null(ai.GetAIPlayerData(99));
 			Assert.Null(ai.GetAIAttackTypeData(99));
