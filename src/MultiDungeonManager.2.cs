@@ -559,7 +559,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
         float posZ = sfsobject.GetFloat("6");
         float posY = sfsobject.GetFloat("7");
 
-        data.mMulti.OnSkillAttackEvent(dirY, posX, posZ, posY, skillID);
+        data.mMulti.OnSkillAttackEvent(dirY, posX, posY, posZ, skillID);
     }
 
     void onDungunRoomChainComboAttak(MultiCharacter data, SFSObject sfsobject)
@@ -575,7 +575,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
         float posZ = sfsobject.GetFloat("8");
         float posY = sfsobject.GetFloat("9");
 
-        data.mMulti.OnChainComboAttakEvent(dirY, posX, posZ, posY, attackKey,
+        data.mMulti.OnChainComboAttakEvent(dirY, posX, posY, posZ, attackKey,
                                                         attackIndex, attackNumber);
     }
     

@@ -179,6 +179,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 			NonCreateSingleton<RandomTableDataManager>.Instance.SetIndex(RandomSeed);
 			UnityEngine.Random.seed = RandomSeed;
 			SetPositionMultiPlayerGOAll(Vector3.forward, playerEffect: false);
+			if (sfsobject.ContainsKey("3") && RaidManager.Instance != null) RaidManager.Instance.SetBossLevel(sfsobject.GetInt("3"));
 		}
 		else
 			CreateMultiPlayerGOAll();

@@ -77,7 +77,6 @@ namespace Player
 					"BonusManager",
 					"Script.UI.Character.BuffManager",
 					"Script.UI.StoryBook.StoryBookManager",
-					"RaidManager",
 					"PvPTagManager",
 					"CheatingDetectors",
 				}),

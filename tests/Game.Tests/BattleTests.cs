@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using Sfs2X.Entities.Data;
+using Sfs2X.Util;
 using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
@@ -294,6 +297,145 @@ namespace Game.Tests
 			lock (server.State.Sync)
 			{
 				Assert.Null(character.Stage);
+			}
+		}
+
+		[Fact]
+		public void TwoFriendsFightTheRaidBossInOneRoomToItsRewards()
+		{
+			ServerCharacter bea = seedCharacter("raidmate", "Bea", 2, 1);
+			ServerCharacter character = toTown("raider", "Rai", setup: c =>
+			{
+				c.BattlePoint = 5;
+				c.ClearQuest(10101, 1);
+				c.Friends.Add(bea);
+				bea.Friends.Add(c);
+				bea.Level = 20;
+				bea.BattlePoint = 5;
+			});
+			using (var other = new OtherPlayer(server, bea))
+			{
+				// The raid's stage opens the party; the second place invites Bea, who is online.
+				click("UI Root/Town UI/TownWindow/BtnWorldMap");
+				Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated));
+				Engine.Step(5);
+				click(WorldMap + "/WorldMapWindow/Contents/Raid");
+				click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
+				Assert.True(active(WorldMap + "/PartyWindow"));
+				click(WorldMap + "/PartyWindow/Members/Member1/BtnInviteFriend");
+				string row = WorldMap + "/PartyInviteWindow/Friends/WrapContent/Friend0";
+				Assert.True(waitUntil(() => active(row) && label(row + "/LabelCharName") == "Bea"));
+				click(row + "/ToggleInvite");
+
+				// Bea gets the invitation and comes into the room.
+				ISFSObject invite = other.Receive(Handlers.RESULT_DUNGEON_REQUEST_FRIEND);
+				Assert.Equal("Rai", invite.GetUtfString("5"));
+				SFSObject accept = SFSObject.NewInstance();
+				accept.PutInt("1", invite.GetInt("1"));
+				accept.PutInt("2", invite.GetInt("2"));
+				accept.PutUtfString("3", invite.GetUtfString("3"));
+				accept.PutUtfString("4", invite.GetUtfString("4"));
+				ISFSObject joined = other.Request(Handlers.REQUEST_DUNGEON_DAILY_ACCEPT_INVITE, accept);
+				Assert.Equal(Handlers.SUCCESS, joined.GetByte("0"));
+				Assert.Equal(1, joined.GetInt("2"));
+
+				// The leader starts: both load the raid's scene.
+				click(WorldMap + "/PartyQuickButtonWindow/BtnStart");
+				Assert.Equal(200101, other.Receive(Handlers.RESULT_DUNGEON_LOAD).GetInt("2"));
+				other.Send(Handlers.REQUEST_DUNGEON_LOAD_COMPLETE);
+				Assert.True(waitUntil(() => MultiDungeonManager.Instance.IsDungeonPlaying && LoadingManager.loadedLevelName == "Ch20_S01" && !LoadingManager.IsVisible));
+				Assert.Equal("Bea", GameObject.FindWithTag("MultiPlayer").GetComponent<FriendData>().CharacterName);
+				EnemyHealth boss = GameObject.Find("Ch20_S01/RaidManager/Boss_GoblinChief").GetComponent<EnemyHealth>();
+				Assert.Equal(5000, (int)boss.MaxHP);
+
+				// Rai's blows and Bea's take the boss down.
+				fightUntil(() => boss.CurrentHP < boss.MaxHP);
+				for (int i = 0; i < 100 && server.State.DungeonRooms.Count > 0 && server.State.DungeonRooms.Values.First().BossHp > 0; i++)
+				{
+					var blow = new ByteArray();
+					blow.WriteInt(bea.Id);
+					blow.WriteInt(2011);
+					blow.WriteByte(1);
+					for (int f = 0; f < 4; f++) blow.WriteFloat(0f);
+					blow.WriteShort(0);
+					SFSObject attack = SFSObject.NewInstance();
+					attack.PutByteArray("1", blow);
+					other.Send(Handlers.REQUEST_DUNGEONROOM_ATTACK, attack);
+					other.Receive(Handlers.REQUEST_DUNGEONROOM_ATTACK);
+				}
+				other.Receive(Handlers.RESULT_RAID_DUNGEON_END);
+				// The boss struck back at Bea; Rai's screen shows her hurt.
+				Assert.NotNull(other.Take(Handlers.RESULT_MONSTER_SENDDATA));
+				PlayerHealth beaHealth = GameObject.FindWithTag("MultiPlayer").GetComponent<PlayerHealth>();
+				Assert.True(waitUntil(() => beaHealth.CurHealth < beaHealth.MaxHealth));
+
+				// The raid's end leads to its reward cards.
+				Assert.True(waitUntil(() => touchable(Cards + "/Card0/Back")));
+				Assert.Equal(0, (int)boss.CurrentHP);
+				click(Cards + "/Card0/Back");
+				Assert.True(waitUntil(() => active(ResultUI + "/StageRewardWindow/Widget/BtnViewResult")));
+				click(ResultUI + "/StageRewardWindow/Widget/BtnViewResult");
+				Assert.True(waitUntil(() => active(ClearWindow + "/StageClear")));
+				lock (server.State.Sync)
+				{
+					Assert.Equal(4, character.BattlePoint);
+					Assert.Equal(4, bea.BattlePoint);
+					Assert.Null(character.Stage);
+				}
+
+				// The raid's experience is a level up; Rai has left the room, and the town follows.
+				Assert.True(waitUntil(() => UIManagerSingleton<LevelUpUIManager>.IsCreated));
+				click("UI Root/LevelUp UI/LevelUpWindow/Widget/Buttons/BtnClose");
+				Assert.Equal(character.Id, other.Receive(Handlers.RESULT_OUT_DUNGEON_USER).GetInt("1"));
+				click(ClearWindow + "/Buttons/Town/BtnGoTown");
+				Assert.True(waitUntil(() => LoadingManager.LevelIsTown && !LoadingManager.IsVisible));
+				Assert.Equal(MultiDungeonManager.DungeonType.None, MultiDungeonManager.Instance.DGType);
+			}
+		}
+
+		[Fact]
+		public void ARaidInvitationIsTurnedDownThenAcceptedIntoTheLeadersParty()
+		{
+			ServerCharacter bea = seedCharacter("raidlead", "Bea", 2, 1);
+			ServerCharacter character = toTown("invited", "Ivy", setup: c =>
+			{
+				c.BattlePoint = 5;
+				c.Friends.Add(bea);
+				bea.Friends.Add(c);
+			});
+			using (var other = new OtherPlayer(server, bea))
+			{
+				// Bea opens a raid room and invites Ivy: the town's raid button offers it, and Ivy says no.
+				SFSObject create = SFSObject.NewInstance();
+				create.PutInt("1", 200101);
+				create.PutInt("2", 3);
+				int room = other.Request(Handlers.REQUEST_CREATE_DUNGEON_DAILY, create).GetInt("1");
+				SFSObject invite = SFSObject.NewInstance();
+				invite.PutInt("1", character.UserId);
+				invite.PutInt("2", character.Id);
+				Assert.Equal(Handlers.SUCCESS, other.Request(Handlers.REQUEST_DUNGEON_DAILY_FRIEND, invite).GetByte("0"));
+				string raidButton = "UI Root/Town UI/TownWindow/BtnRaidInvite";
+				Assert.True(waitUntil(() => active(raidButton)));
+				click(raidButton);
+				click(MessageBoxPath + "/BtnNo");
+				Assert.Equal(character.Id, other.Receive(Handlers.RESULT_DUNGEON_INVITE_REJECT).GetInt("1"));
+				Assert.False(active(raidButton));
+
+				// Asked again, Ivy says yes: the world map shows Bea's party with Ivy in the second place.
+				Assert.Equal(Handlers.SUCCESS, other.Request(Handlers.REQUEST_DUNGEON_DAILY_FRIEND, invite).GetByte("0"));
+				Assert.True(waitUntil(() => active(raidButton)));
+				click(raidButton);
+				click(MessageBoxPath + "/BtnYes");
+				string members = WorldMap + "/PartyWindow/Members/";
+				Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated && active(WorldMap + "/PartyWindow")));
+				Engine.Step(5);
+				Assert.Equal("Bea", label(members + "Member0/PartyMemberData/LabelCharName"));
+				Assert.Equal("Ivy", label(members + "Member1/PartyMemberData/LabelCharName"));
+				Assert.True(active(WorldMap + "/PartyQuickButtonWindow/LabelWait"));
+				lock (server.State.Sync)
+				{
+					Assert.Equal(2, server.State.DungeonRooms[room].Members.Count);
+				}
 			}
 		}
 

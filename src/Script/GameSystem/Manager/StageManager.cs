@@ -380,6 +380,14 @@ namespace Script.GameSystem.Manager
             // Each start adds another fade-out handler; whether LoadingManager clears them after
             // firing decides if they pile up.
             LoadingManager.OnFadeOutEnd += delegate { SoundManager.Instance.PlayBgm(mQuestData.BGMPath); };
+            // The raid's battle screen, shown as the dungeon's scene comes in, as for a stage.
+            BattleUIManager.CreateUI(instance =>
+            {
+                instance.SetVisible(false);
+                instance.GetWindow<BattleAccompanyWindow>().SetAccompanyMode(null);
+                LoadingManager.OnFadeInEnd += delegate { WorldMapUIManager.DestroyUI(); TownUIManager.DestroyUI(); instance.SetVisible(true); };
+                LoadingManager.OnLoadingEnd += delegate { instance.InitWindow(); };
+            });
             
             ADBrixManager.Instance.firstTimeExperience(ADBrixManager.ADBrixFirstTimeExperience.EnterRaid);
             ADBrixManager.Instance.retention(ADBrixManager.ADBrixRetention.BeginRaid);
