@@ -107,7 +107,8 @@ namespace Player
 			{
 				Views = new[] { "Scenes/Town/Roulette", "Scenes/Town/Workshop", "Scenes/Town/Atelier" },
 			},
-			new SceneDef("Ch01_S00"),
+			// The intro stage the first tutorial plays in; its view holds the intro's triggers and dialogs.
+			Stage("Ch01_S00"),
 			Stage("Ch01_S01"), Stage("Ch01_S02"), Stage("Ch01_S03"),
 			Stage("Ch02_S01"), Stage("Ch02_S02"), Stage("Ch02_S03"),
 			// The day dungeon (a stage a weekday), the raid, the hidden dungeon and chapter 1's time circle.
