@@ -100,6 +100,7 @@ public class EnemyHealth : MonoBehaviour
         {
             MaxHP = CurrentHP = status.HealthPoint;
             bossType = status.e_Monster;
+            if (bossNameID == 0) bossNameID = status.EnemyNameID;
         }
 		
         if(IsBoss)

@@ -23,6 +23,9 @@ namespace GameServer
 		/// <summary>The chapters of the day dungeon, the hidden dungeon and the time circles (the client's QuestDungeonType).</summary>
 		public const int DAY_DUNGEON_CHAPTER = 30, HIDDEN_CHAPTER = 40, TIME_CIRCLE_CHAPTER = 50;
 
+		/// <summary>The basis of the start buffs' diamonds (BasisType.QUEST_START_BUFF_DIA, by the buff's number).</summary>
+		public const int QUEST_START_BUFF_DIA = 21;
+
 		private void registerStage()
 		{
 			Set(QUEST_START, QuestStart);
@@ -35,11 +38,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Request "1" quest id, "2".."5" the start buffs, "6"/"7" a friend's user and character id.
+		/// Request "1" quest id, "2".."5" the start buffs (1 each one taken), "6"/"7" a friend's user and character id.
 		/// Reply "1" the most gold the stage drops, "2" item boxes, "3" hidden stage (0), "4".."7" the
 		/// action and battle points left with their refill times, "8" the friend who comes along
-		/// (DCharBattleInfo), "9" the diamonds. FAIL for an unknown quest, too few points, a friend
-		/// who is not one or a hidden dungeon without its key (which the start uses up).
+		/// (DCharBattleInfo), "9" the diamonds. FAIL for an unknown quest, too few points or diamonds for
+		/// the buffs, a friend who is not one or a hidden dungeon without its key (which the start uses up).
 		/// </summary>
 		public ISFSObject QuestStart(Session session, ISFSObject request)
 		{
@@ -55,12 +58,25 @@ namespace GameServer
 			{
 				return Fail();
 			}
-			if (isHidden) character.HiddenDungeonKey = 0;
 			ServerCharacter friend = request.GetInt("7") == 0 ? null : character.Friends.Find(f => f.Id == request.GetInt("7"));
 			if (request.GetInt("7") != 0 && friend == null)
 			{
 				return Fail();
 			}
+			// The start buffs: attack, defence and health are free once a day, the rest cost their
+			// diamonds (basis QUEST_START_BUFF_DIA by the buff).
+			bool[] wanted = Enumerable.Range(2, 4).Select(k => request.ContainsKey(k.ToString()) && request.GetByte(k.ToString()) == 1).ToArray();
+			bool[] free = { !character.DailyBuffAttackUsed, !character.DailyBuffDefenseUsed, !character.DailyBuffHealthUsed, false };
+			int buffDia = Enumerable.Range(0, 4).Where(i => wanted[i] && !free[i]).Sum(i => Tables.Basis(QUEST_START_BUFF_DIA, i + 1));
+			if (session.Account.Dia < buffDia)
+			{
+				return Fail();
+			}
+			session.Account.Dia -= buffDia;
+			character.DailyBuffAttackUsed |= wanted[0];
+			character.DailyBuffDefenseUsed |= wanted[1];
+			character.DailyBuffHealthUsed |= wanted[2];
+			if (isHidden) character.HiddenDungeonKey = 0;
 			character.ActionPoint -= ap;
 			character.BattlePoint -= bp;
 			character.Stage = new StagePlay { QuestId = quest.Int("quest_id"), MaxGold = quest.Int("gold") };

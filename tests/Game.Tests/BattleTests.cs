@@ -32,7 +32,10 @@ namespace Game.Tests
 		{
 			ServerCharacter character = toStage("stager", "Sten", c => c.Exp = 60);
 
-			// The player's attacks take the monsters down; the boss last ends the stage.
+			// The player's attacks take the monsters down; the boss's bar shows its name; the boss
+			// last ends the stage.
+			fightUntil(() => EnemyManager.Instance.EnableEnemyList.Exists(e => e.m_EnemyHealth.IsBoss && e.m_EnemyHealth.CurrentHP < e.m_EnemyHealth.MaxHP));
+			Assert.Equal("Goblin Chief", label(BattleUI + "/BattleBossWindow/Widget/HP/LabelBossName"));
 			fightUntil(() => touchable(Cards + "/Card0/Back"));
 			click(Cards + "/Card0/Back");
 			Assert.True(waitUntil(() => active(ResultUI + "/StageRewardWindow/Widget/BtnViewResult")));
@@ -265,6 +268,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheAttackBuffIsFreeOnceADayAndTheExperienceBuffCostsDiamonds()
+		{
+			ServerCharacter character = toTown("buffer", "Buf", setup: c =>
+			{
+				c.ActionPoint = 30;
+				c.BattlePoint = 5;
+				account("buffer").Dia = 2500;
+			});
+			openStage(1);
+			click(WorldMap + "/StageAssistWindow/Buff1");
+			click(WorldMap + "/StageAssistWindow/Buff4");
+			startStage();
+			Assert.True(active(BattleUI + "/BattleBuffWindow/Widget/MisstionBuff01"));
+			Assert.True(active(BattleUI + "/BattleBuffWindow/Widget/MisstionBuff04"));
+			Assert.False(active(BattleUI + "/BattleBuffWindow/Widget/MisstionBuff02"));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(500, account("buffer").Dia);
+				Assert.True(character.DailyBuffAttackUsed);
+			}
+		}
+
+		[Fact]
 		public void WithoutBattlePointsTheStageOffersARechargeForDiamonds()
 		{
 			ServerCharacter character = toTown("charger", "Cha", setup: c =>
@@ -303,64 +329,17 @@ namespace Game.Tests
 		[Fact]
 		public void TwoFriendsFightTheRaidBossInOneRoomToItsRewards()
 		{
-			ServerCharacter bea = seedCharacter("raidmate", "Bea", 2, 1);
-			ServerCharacter character = toTown("raider", "Rai", setup: c =>
+			ServerCharacter character, bea;
+			using (OtherPlayer other = toRaid(out character, out bea))
 			{
-				c.BattlePoint = 5;
-				c.ClearQuest(10101, 1);
-				c.Friends.Add(bea);
-				bea.Friends.Add(c);
-				bea.Level = 20;
-				bea.BattlePoint = 5;
-			});
-			using (var other = new OtherPlayer(server, bea))
-			{
-				// The raid's stage opens the party; the second place invites Bea, who is online.
-				click("UI Root/Town UI/TownWindow/BtnWorldMap");
-				Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated));
-				Engine.Step(5);
-				click(WorldMap + "/WorldMapWindow/Contents/Raid");
-				click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
-				Assert.True(active(WorldMap + "/PartyWindow"));
-				click(WorldMap + "/PartyWindow/Members/Member1/BtnInviteFriend");
-				string row = WorldMap + "/PartyInviteWindow/Friends/WrapContent/Friend0";
-				Assert.True(waitUntil(() => active(row) && label(row + "/LabelCharName") == "Bea"));
-				click(row + "/ToggleInvite");
-
-				// Bea gets the invitation and comes into the room.
-				ISFSObject invite = other.Receive(Handlers.RESULT_DUNGEON_REQUEST_FRIEND);
-				Assert.Equal("Rai", invite.GetUtfString("5"));
-				SFSObject accept = SFSObject.NewInstance();
-				accept.PutInt("1", invite.GetInt("1"));
-				accept.PutInt("2", invite.GetInt("2"));
-				accept.PutUtfString("3", invite.GetUtfString("3"));
-				accept.PutUtfString("4", invite.GetUtfString("4"));
-				ISFSObject joined = other.Request(Handlers.REQUEST_DUNGEON_DAILY_ACCEPT_INVITE, accept);
-				Assert.Equal(Handlers.SUCCESS, joined.GetByte("0"));
-				Assert.Equal(1, joined.GetInt("2"));
-
-				// The leader starts: both load the raid's scene.
-				click(WorldMap + "/PartyQuickButtonWindow/BtnStart");
-				Assert.Equal(200101, other.Receive(Handlers.RESULT_DUNGEON_LOAD).GetInt("2"));
-				other.Send(Handlers.REQUEST_DUNGEON_LOAD_COMPLETE);
-				Assert.True(waitUntil(() => MultiDungeonManager.Instance.IsDungeonPlaying && LoadingManager.loadedLevelName == "Ch20_S01" && !LoadingManager.IsVisible));
-				Assert.Equal("Bea", GameObject.FindWithTag("MultiPlayer").GetComponent<FriendData>().CharacterName);
 				EnemyHealth boss = GameObject.Find("Ch20_S01/RaidManager/Boss_GoblinChief").GetComponent<EnemyHealth>();
 				Assert.Equal(5000, (int)boss.MaxHP);
 
 				// Rai's blows and Bea's take the boss down.
 				fightUntil(() => boss.CurrentHP < boss.MaxHP);
-				for (int i = 0; i < 100 && server.State.DungeonRooms.Count > 0 && server.State.DungeonRooms.Values.First().BossHp > 0; i++)
+				for (int i = 0; i < 100 && server.State.DungeonRooms.Values.First().BossHp > 0; i++)
 				{
-					var blow = new ByteArray();
-					blow.WriteInt(bea.Id);
-					blow.WriteInt(2011);
-					blow.WriteByte(1);
-					for (int f = 0; f < 4; f++) blow.WriteFloat(0f);
-					blow.WriteShort(0);
-					SFSObject attack = SFSObject.NewInstance();
-					attack.PutByteArray("1", blow);
-					other.Send(Handlers.REQUEST_DUNGEONROOM_ATTACK, attack);
+					other.Send(Handlers.REQUEST_DUNGEONROOM_ATTACK, blow(bea.Id, 2011, 0f, 0f, 0));
 					other.Receive(Handlers.REQUEST_DUNGEONROOM_ATTACK);
 				}
 				other.Receive(Handlers.RESULT_RAID_DUNGEON_END);
@@ -390,6 +369,36 @@ namespace Game.Tests
 				click(ClearWindow + "/Buttons/Town/BtnGoTown");
 				Assert.True(waitUntil(() => LoadingManager.LevelIsTown && !LoadingManager.IsVisible));
 				Assert.Equal(MultiDungeonManager.DungeonType.None, MultiDungeonManager.Instance.DGType);
+			}
+		}
+
+		[Fact]
+		public void InTheRaidRoomEachSeesTheOthersMovesBlowsAndTheBossHurt()
+		{
+			ServerCharacter character, bea;
+			using (OtherPlayer other = toRaid(out character, out bea))
+			{
+				// Bea walks: her character goes there on Rai's screen.
+				Transform beaOnScreen = GameObject.FindWithTag("MultiPlayer").transform;
+				SFSObject move = SFSObject.NewInstance();
+				move.PutInt("1", bea.Id);
+				move.PutIntArray("2", new[] { 2000, 0, -1000 });
+				move.PutByte("3", 1);
+				other.Send(Handlers.REQUEST_DUNGEONROOM_MOVE_USER, move);
+				Assert.True(waitUntil(() => Vector3.Distance(beaOnScreen.position, new Vector3(2f, beaOnScreen.position.y, -1f)) < 0.3f));
+
+				// Rai walks with the stick: Bea is told.
+				Player.Program.Run("drag \"" + Controls + "/Joystick\" 100 0 20");
+				Assert.Equal(character.Id, other.Receive(Handlers.REQUEST_DUNGEONROOM_MOVE_USER).GetInt("1"));
+
+				// Bea's blow hurts the boss on Rai's screen; Rai's blows reach Bea.
+				EnemyHealth boss = GameObject.Find("Ch20_S01/RaidManager/Boss_GoblinChief").GetComponent<EnemyHealth>();
+				other.Send(Handlers.REQUEST_DUNGEONROOM_ATTACK, blow(bea.Id, 2011, 2f, -1f, 0));
+				Assert.True(waitUntil(() => boss.CurrentHP < boss.MaxHP));
+				click(BtnAttack);
+				click(Controls + "/BtnBattle/BtnD");
+				Func<ISFSObject, bool> byRai = m => new ByteArray(m.GetByteArray(m.ContainsKey("1") ? "1" : "s").Bytes).ReadInt() == character.Id;
+				Assert.True(waitUntil(() => other.Take(Handlers.REQUEST_DUNGEONROOM_ATTACK, byRai) != null));
 			}
 		}
 
@@ -440,6 +449,74 @@ namespace Game.Tests
 		}
 
 		// ---- steps ----
+
+		/// <summary>
+		/// Rai (the screen) and Bea (a plain client), friends and online, go into the raid: Rai opens
+		/// the party from the world map and invites Bea, who accepts; Rai starts and both load.
+		/// </summary>
+		OtherPlayer toRaid(out ServerCharacter character, out ServerCharacter bea)
+		{
+			ServerCharacter friend = bea = seedCharacter("raidmate", "Bea", 2, 1);
+			character = toTown("raider", "Rai", setup: c =>
+			{
+				c.BattlePoint = 5;
+				c.ClearQuest(10101, 1);
+				c.Friends.Add(friend);
+				friend.Friends.Add(c);
+				friend.Level = 20;
+				friend.BattlePoint = 5;
+			});
+			var other = new OtherPlayer(server, bea);
+
+			// The raid's stage opens the party; the second place invites Bea, who is online.
+			click("UI Root/Town UI/TownWindow/BtnWorldMap");
+			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated));
+			Engine.Step(5);
+			click(WorldMap + "/WorldMapWindow/Contents/Raid");
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
+			Assert.True(active(WorldMap + "/PartyWindow"));
+			click(WorldMap + "/PartyWindow/Members/Member1/BtnInviteFriend");
+			string row = WorldMap + "/PartyInviteWindow/Friends/WrapContent/Friend0";
+			Assert.True(waitUntil(() => active(row) && label(row + "/LabelCharName") == "Bea"));
+			click(row + "/ToggleInvite");
+
+			// Bea gets the invitation and comes into the room.
+			ISFSObject invite = other.Receive(Handlers.RESULT_DUNGEON_REQUEST_FRIEND);
+			Assert.Equal("Rai", invite.GetUtfString("5"));
+			SFSObject accept = SFSObject.NewInstance();
+			accept.PutInt("1", invite.GetInt("1"));
+			accept.PutInt("2", invite.GetInt("2"));
+			accept.PutUtfString("3", invite.GetUtfString("3"));
+			accept.PutUtfString("4", invite.GetUtfString("4"));
+			ISFSObject joined = other.Request(Handlers.REQUEST_DUNGEON_DAILY_ACCEPT_INVITE, accept);
+			Assert.Equal(Handlers.SUCCESS, joined.GetByte("0"));
+			Assert.Equal(1, joined.GetInt("2"));
+
+			// The leader starts: both load the raid's scene, where Bea stands beside Rai.
+			click(WorldMap + "/PartyQuickButtonWindow/BtnStart");
+			Assert.Equal(200101, other.Receive(Handlers.RESULT_DUNGEON_LOAD).GetInt("2"));
+			other.Send(Handlers.REQUEST_DUNGEON_LOAD_COMPLETE);
+			Assert.True(waitUntil(() => MultiDungeonManager.Instance.IsDungeonPlaying && LoadingManager.loadedLevelName == "Ch20_S01" && !LoadingManager.IsVisible));
+			Assert.Equal("Bea", GameObject.FindWithTag("MultiPlayer").GetComponent<FriendData>().CharacterName);
+			return other;
+		}
+
+		/// <summary>An attack as the dungeon sends it: the attacker, the attack (a combo's plays its motion), where it stood, and the monsters reached.</summary>
+		static SFSObject blow(int cid, int attackId, float x, float z, params short[] monsters)
+		{
+			var data = new ByteArray();
+			data.WriteInt(cid);
+			data.WriteInt(attackId);
+			data.WriteByte(1);
+			data.WriteFloat(0f);
+			data.WriteFloat(x);
+			data.WriteFloat(z);
+			data.WriteFloat(0f);
+			foreach (short monster in monsters) data.WriteShort(monster);
+			SFSObject attack = SFSObject.NewInstance();
+			attack.PutByteArray("1", data);
+			return attack;
+		}
 
 		/// <summary>
 		/// A character with points to spend enters the town and starts the first story stage from the
