@@ -108,9 +108,7 @@ namespace Game.Tests
 			server.State.Clock = () => new DateTime(2026, 1, 5, 12, 0, 0);
 
 			// Chapter 1's keys are all there: its time circle starts from the world map.
-			click("UI Root/Town UI/TownWindow/BtnWorldMap");
-			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated));
-			Engine.Step(5);
+			openWorldMap();
 			click(WorldMap + "/WorldMapWindow/Contents/TimeCircle");
 			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
 			Assert.True(active(WorldMap + "/TimeCircleWindow"));
@@ -469,9 +467,7 @@ namespace Game.Tests
 			var other = new OtherPlayer(server, bea);
 
 			// The raid's stage opens the party; the second place invites Bea, who is online.
-			click("UI Root/Town UI/TownWindow/BtnWorldMap");
-			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated));
-			Engine.Step(5);
+			openWorldMap();
 			click(WorldMap + "/WorldMapWindow/Contents/Raid");
 			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
 			Assert.True(active(WorldMap + "/PartyWindow"));
@@ -540,12 +536,18 @@ namespace Game.Tests
 		/// <summary>The world map's first chapter (its hard stages with hard) and the briefing of a stage.</summary>
 		void openStage(int stage, bool hard = false)
 		{
-			click("UI Root/Town UI/TownWindow/BtnWorldMap");
-			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated));
-			Engine.Step(5);
+			openWorldMap();
 			click(WorldMap + "/WorldMapWindow/Chapters/Chapter01");
 			if (hard) click(WorldMap + "/ChapterInfoWindow/ToggleHard");
 			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage" + stage + "/BtnReady");
+		}
+
+		/// <summary>The town's world map button; the map is open.</summary>
+		void openWorldMap()
+		{
+			click("UI Root/Town UI/TownWindow/BtnWorldMap");
+			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated));
+			Engine.Step(5);
 		}
 
 		/// <summary>The briefing's start button; the stage is loaded and its start animation over.</summary>
