@@ -313,7 +313,11 @@ public class EnemyManager : NonCreateSingleton<EnemyManager>
 			stageMonster.MonsterNameID = manageData.MonsterNameID;
 			stageMonster.MonsterGroupName = manageData.MonsterGroupName;
 
+			AI ai = data.m_AI;
 			data.SetMonsterType(manageData.MonsterType);
+			// A boss's AI is swapped for a BossAI: auto targeting takes the new one.
+			if (data.m_AI != ai && OnAddEnemy != null)
+				OnAddEnemy(data.m_AI);
 			MonsterAIData aiData = manageData.mMonsterAIData;
 			if (aiData != null)
 				data.SetMonsterAIData(aiData);

@@ -136,12 +136,16 @@ public class TutorialManager : BaseManager<TutorialManager>
 
 	/// <summary>
 	/// Town action: a running tutorial keeps the later pop-ups waiting; a player who finished the
-	/// intro but not the town tour gets the town tour.
+	/// intro but not the town tour gets the town tour, one who finished the tour (it is kept before
+	/// its chapter notice) but not the first dungeon gets the first dungeon's tutorial.
 	/// </summary>
 	private bool showTutorial()
 	{
 		if (NowTutorial != E_TutorialType.NONE)
 			return true;
+
+		if (isFinished(E_TutorialType.Town))
+			return StartFirstTutorial(E_TutorialType.FirstDungeon);
 
 		if (isFinished(E_TutorialType.Intro))
 			return StartFirstTutorial(E_TutorialType.Town);

@@ -3,6 +3,7 @@ using Script.Data.Enum;
 using Script.GameSystem.Manager;
 using Script.UI.Character;
 using Script.UI.Tutorial;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -15,6 +16,9 @@ namespace Game.Tests
 		const string DialogPath = TutorialPath + "/DialogWindow";
 		const string JoystickPath = "UI Root/Control UI/ControlWindow/Widget/Joystick";
 		const string BtnAPath = "UI Root/Control UI/ControlWindow/Widget/BtnBattle/BtnA";
+		const string ArrowPath = TutorialPath + "/ArrowWindow";
+		const string WorldMapPath = "UI Root/WorldMap UI";
+		const string ResultPath = "UI Root/StageResult UI";
 
 		[Fact]
 		public void NewCharacterPlaysTheIntroIntoTheTown()
@@ -64,6 +68,60 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheFirstDungeonsArrowsLeadIntoTheFirstStageWhoseClearLeadsBackToTheTown()
+		{
+			// Where the intro test leaves off: the intro and the town tour finished, the first
+			// dungeon not; in the town its tutorial points at the world map button.
+			ServerCharacter character = seedCharacter("firstdungeon", "Dana", 1, 1);
+			lock (server.State.Sync)
+			{
+				character.Tutorial = (int)(E_TutorialType.Intro | E_TutorialType.Town);
+				character.ActionPoint = server.State.StartingActionPoint;
+				character.BattlePoint = server.State.StartingBattlePoint;
+			}
+			loginAs("firstdungeon");
+			click(SelectWindowPath + "/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && active(ArrowPath)));
+			Assert.Equal(E_TutorialType.FirstDungeon, TutorialManager.Instance.NowTutorial);
+			assertArrowAt("UI Root/Town UI/TownWindow/BtnWorldMap");
+			click("UI Root/Town UI/TownWindow/BtnWorldMap");
+
+			// The map open, Amy speaks; then an arrow at each button on the way: the chapter, its
+			// first stage, the briefing's start, whose touch ends the tutorial and keeps it.
+			Assert.True(waitUntil(() => active(DialogPath)));
+			nextDialog();
+			foreach (string button in new[] { "/WorldMapWindow/Chapters/Chapter01", "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady", "/QuickButtonWindow/BtnStart" })
+			{
+				assertArrowAt(WorldMapPath + button);
+				click(WorldMapPath + button);
+			}
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Ch01_S01" && !LoadingManager.IsVisible && !StageManager.Instance.TimePause));
+			Assert.False(TutorialUIManager.IsCreated);
+			Assert.Equal(E_TutorialType.NONE, TutorialManager.Instance.NowTutorial);
+			Assert.Equal((int)(E_TutorialType.Intro | E_TutorialType.Town | E_TutorialType.FirstDungeon), account("firstdungeon").Characters[0].Tutorial);
+
+			// The stage is played: the small monsters walk up while the player waits; the attacks
+			// take them down, then lead the player to the boss (a boss's AI is swapped for its own
+			// when the stage starts), to the reward cards, the result, the town, where no tutorial
+			// runs again.
+			Engine.Step(300);
+			string card = ResultPath + "/StageRewardWindow/Widget/Cards/Card0/Back";
+			for (int i = 0; i < 80 && !active(card); i++)
+				Player.Program.Run("click " + BtnAPath);
+			Assert.True(waitUntil(() => GameObject.Find(card).GetComponent<Collider2D>().enabled));
+			click(card);
+			Assert.True(waitUntil(() => active(ResultPath + "/StageRewardWindow/Widget/BtnViewResult")));
+			click(ResultPath + "/StageRewardWindow/Widget/BtnViewResult");
+			Assert.True(waitUntil(() => active(ResultPath + "/StageClearWindow/Widget/Buttons/Town/BtnGoTown")));
+			click(ResultPath + "/StageClearWindow/Widget/Buttons/Town/BtnGoTown");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible));
+			Engine.Step(60);
+			Assert.Equal(E_TutorialType.NONE, TutorialManager.Instance.NowTutorial);
+			Assert.False(TutorialUIManager.IsCreated);
+			Assert.Equal((int)(E_TutorialType.Intro | E_TutorialType.Town | E_TutorialType.FirstDungeon), account("firstdungeon").Characters[0].Tutorial);
+		}
+
+		[Fact]
 		public void AFinishedIntroIsNotRunAgain()
 		{
 			// The intro is finished, the town tour is not: the character starts in the town, where
@@ -108,6 +166,13 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => !TutorialUIManager.IsCreated));
 			Engine.Step(60);
 			Assert.Equal((int)E_TutorialType.Skip, character.Tutorial);
+		}
+
+		/// <summary>The arrow window shows, its opening over the widget at the path.</summary>
+		static void assertArrowAt(string path)
+		{
+			Assert.True(active(ArrowPath));
+			Assert.Same(GameObject.Find(path).transform, GameObject.Find(ArrowPath + "/Blank").GetComponent<UIWidget>().leftAnchor.target);
 		}
 
 		/// <summary>A dialog line still being typed out: a touch shows it whole, the next goes on.</summary>
