@@ -111,6 +111,17 @@ namespace Player
 			new SceneDef("Ch01_S00"),
 			Stage("Ch01_S01"), Stage("Ch01_S02"), Stage("Ch01_S03"),
 			Stage("Ch02_S01"), Stage("Ch02_S02"), Stage("Ch02_S03"),
+			// The league's stage (LoadingManager.LoadLeagueStage): the player's marker, the following
+			// camera, the enemy manager and the scene's script, which makes the other character's AI
+			// copy and ends the fight; the ground they stand on is the scene's view.
+			new SceneDef("LeagueStage",
+				("PlayerPosition", new string[0]),
+				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }),
+				("EnemyManager", new[] { "EnemyManager" }),
+				("PvPScene", new[] { "PvPScene" }))
+			{
+				Views = new[] { "Scenes/League/LeagueStage" },
+			},
 			// The database test screen (started with --scene MyDemo): its buttons use the database
 			// manager of the scene as well as their own connection.
 			new SceneDef("MyDemo",

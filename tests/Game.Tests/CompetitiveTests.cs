@@ -1,0 +1,110 @@
+using System;
+using GameServer;
+using Script.GameSystem.Manager;
+using Script.UI.Base;
+using Script.UI.League;
+using Script.UI.LeagueResult;
+using Script.UI.PvXSelect;
+using Script.UI.TagMatch;
+using Script.UI.WorldMap;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The competitive modes from the world map: the PvP mode picker, the league, the tag match, the Infinity Forest, the trial tower.</summary>
+	public class CompetitiveTests : GameTest
+	{
+		const string MapPath = "UI Root/WorldMap UI";
+		const string PvXPath = "UI Root/PvXSelect UI/PvXSelectWindow";
+		const string LeaguePath = "UI Root/League UI";
+		const string TablePath = LeaguePath + "/LeagueHomeWindow/List/WrapContent";
+
+		[Fact]
+		public void ThePvPEntryOfTheMapOffersTheLeagueAndTheTagMatch()
+		{
+			toLeagueTown("picker", "Pia");
+			openPvP();
+			Assert.True(active(PvXPath + "/League/BtnGO"));
+
+			click(PvXPath + "/TagMatch/BtnGO");
+			Assert.False(UIManagerSingleton<PvXSelectUIManager>.IsCreated);
+			Assert.True(UIManagerSingleton<TagMatchUIManager>.IsCreated);
+			click("UI Root/TagMatch UI/TagMatchTitleWindow/btnBack");
+
+			openPvP();
+			click(PvXPath + "/League/BtnGO");
+			Assert.True(UIManagerSingleton<LeagueUIManager>.IsCreated);
+		}
+
+		[Fact]
+		public void ALeagueFightAgainstTheOtherMembersCopyIsWonForPointsAndGold()
+		{
+			ServerCharacter rival = seedCharacter("rival", "Rory", 2, 1);
+			lock (server.State.Sync) rival.Level = 5;
+			// A stronger character than the rival's copy.
+			ServerCharacter character = toLeagueTown("leaguer", "Lee", level: 20);
+			openPvP();
+			click(PvXPath + "/League/BtnGO");
+			Assert.True(waitUntil(() => active(TablePath + "/Bar1/Other/BtnBattle")));
+
+			click(TablePath + "/Bar1/Other/BtnBattle");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "LeagueStage" && !LoadingManager.IsVisible));
+			Assert.True(waitUntil(() => GameObject.FindWithTag("AIPlayer") != null));
+
+			PlayerHealth copy = GameObject.FindWithTag("AIPlayer").GetComponent<PlayerHealth>();
+			fightUntil(() => copy.IsDie);
+			Assert.True(waitUntil(() => active("UI Root/LeagueResult UI/LeagueResultWindow/BtnClose")));
+			Assert.Equal("9", label("UI Root/LeagueResult UI/LeagueResultWindow/LabelGetPointValue"));
+			Assert.Equal("100", label("UI Root/LeagueResult UI/LeagueResultWindow/LabelGetGold"));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(9, character.LeaguePoint);
+				Assert.Equal(-5, rival.LeaguePoint);
+				Assert.Equal(100, character.Gold);
+			}
+
+			// Closing the result goes back to the league's table, where the first game is won.
+			click("UI Root/LeagueResult UI/LeagueResultWindow/BtnClose");
+			Assert.True(waitUntil(() => active(TablePath + "/Bar2/Other/Attack/1")));
+			Assert.True(UIManagerSingleton<WorldMapUIManager>.IsCreated);
+			Assert.Equal("Lee", label(TablePath + "/Bar1/CharInfo/LabelCharName"));
+			Assert.Equal("Won", label(TablePath + "/Bar2/Other/Attack/1/Label"));
+		}
+
+		// ---- steps ----
+
+		/// <summary>Presses the attack button until the condition holds (at most 200 presses).</summary>
+		static void fightUntil(Func<bool> condition)
+		{
+			const string btnAttack = "UI Root/Control UI/ControlWindow/Widget/BtnBattle/BtnA";
+			for (int i = 0; i < 200 && !condition(); i++)
+			{
+				if (active(btnAttack)) Player.Program.Run("click " + btnAttack);
+				else Engine.Step(Player.Program.SettleFrames);
+			}
+			Assert.True(condition());
+		}
+
+		/// <summary>A character of the league's level in the town.</summary>
+		ServerCharacter toLeagueTown(string accountName, string name, byte job = 1, short level = 5)
+		{
+			return toTown(accountName, name, job, setup: c => c.Level = level);
+		}
+
+		/// <summary>The world map and its PvP entry: the mode picker opens.</summary>
+		void openPvP()
+		{
+			if (!UIManagerSingleton<WorldMapUIManager>.IsCreated)
+			{
+				click("UI Root/Town UI/TownWindow/BtnWorldMap");
+				Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated));
+				Engine.Step(5);
+			}
+			click(MapPath + "/WorldMapWindow/Contents/League");
+			Assert.True(UIManagerSingleton<PvXSelectUIManager>.IsCreated);
+		}
+	}
+}
