@@ -122,6 +122,19 @@ namespace Player
 			{
 				Views = new[] { "Scenes/League/LeagueStage" },
 			},
+			// The tag match's stage (the tag match quest's scene, loaded by MultiDungeonManager): a
+			// place for each team's fighter (PlayerPosition1, 2, tagged as the player's marker), the
+			// following camera, the enemy manager and the scene's script, which puts the fighters on
+			// their places once both players have loaded it.
+			new SceneDef("Ch29_S01",
+				("PlayerPosition1", new string[0]),
+				("PlayerPosition2", new string[0]),
+				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }),
+				("EnemyManager", new[] { "EnemyManager" }),
+				("PvPTagPlayScene", new[] { "PvPTagPlayScene" }))
+			{
+				Views = new[] { "Scenes/PvP/Ch29_S01" },
+			},
 			// The database test screen (started with --scene MyDemo): its buttons use the database
 			// manager of the scene as well as their own connection.
 			new SceneDef("MyDemo",
@@ -173,6 +186,8 @@ namespace Player
 			Engine.RootTags[MainCamera] = "MainCamera";
 			// The marker the character manager puts the player on in the town and the stages.
 			Engine.RootTags["PlayerPosition"] = "PlayerPosition";
+			Engine.RootTags["PlayerPosition1"] = "PlayerPosition";
+			Engine.RootTags["PlayerPosition2"] = "PlayerPosition";
 			// The character the cross-fade viewer dresses.
 			Engine.RootTags["UIPlayer"] = "UIPlayer";
 		}

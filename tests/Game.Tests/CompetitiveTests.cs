@@ -20,6 +20,7 @@ namespace Game.Tests
 		const string PvXPath = "UI Root/PvXSelect UI/PvXSelectWindow";
 		const string LeaguePath = "UI Root/League UI";
 		const string TablePath = LeaguePath + "/LeagueHomeWindow/List/WrapContent";
+		const string TagPath = "UI Root/TagMatch UI";
 
 		[Fact]
 		public void ThePvPEntryOfTheMapOffersTheLeagueAndTheTagMatch()
@@ -72,6 +73,35 @@ namespace Game.Tests
 			Assert.True(UIManagerSingleton<WorldMapUIManager>.IsCreated);
 			Assert.Equal("Lee", label(TablePath + "/Bar1/CharInfo/LabelCharName"));
 			Assert.Equal("Won", label(TablePath + "/Bar2/Other/Attack/1/Label"));
+		}
+
+		[Fact]
+		public void TwoPlayersAreMatchedIntoOneTagMatch()
+		{
+			ServerCharacter other = seedCharacter("tagger", "Tag", 3, 2);
+			ServerCharacter character = toLeagueTown("matcher", "Mat");
+			openPvP();
+			click(PvXPath + "/TagMatch/BtnGO");
+			click(TagPath + "/TagMatchMyInfoWindow/btnReady");
+			Assert.True(active(TagPath + "/TagMatchReadyWindow/btnStart"));
+			click(TagPath + "/TagMatchReadyWindow/btnStart");
+			Assert.True(active(TagPath + "/TagMatchMatchingWindow"));
+			Engine.Step(30);
+			Assert.Equal(MultiDungeonManager.DungeonType.None, MultiDungeonManager.Instance.DGType);
+
+			// The other player asks for a match too: both are matched, get ready and load the stage.
+			using (var second = new OtherPlayer(server, other))
+			{
+				Assert.Equal(1, second.Request(Handlers.REQUEST_MATCH_PVPTAG).GetByte("0"));
+				Assert.Equal(character.Id + "," + other.Id, second.Receive(Handlers.RESULT_DUNGEON_MATCH_PVP).GetUtfString("3"));
+				second.Send(Handlers.REQUEST_CONSUME_CASHITEM_PVP);
+				Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Ch29_S01" && !LoadingManager.IsVisible));
+				Assert.NotNull(second.Take(Handlers.RESULT_DUNGEON_LOAD_PVP));
+				second.Send(Handlers.REQUEST_DUNGEON_LOAD_COMPLETE_PVP);
+				Assert.True(waitUntil(() => MultiDungeonManager.Instance.IsDungeonPlaying));
+				Assert.Equal(MultiDungeonManager.DungeonType.PvP, MultiDungeonManager.Instance.DGType);
+				Assert.True(waitUntil(() => GameObject.Find("Multi Player(Clone)") != null));
+			}
 		}
 
 		// ---- steps ----
