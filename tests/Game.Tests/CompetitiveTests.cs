@@ -100,7 +100,10 @@ namespace Game.Tests
 				second.Send(Handlers.REQUEST_DUNGEON_LOAD_COMPLETE_PVP);
 				Assert.True(waitUntil(() => MultiDungeonManager.Instance.IsDungeonPlaying));
 				Assert.Equal(MultiDungeonManager.DungeonType.PvP, MultiDungeonManager.Instance.DGType);
-				Assert.True(waitUntil(() => GameObject.Find("Multi Player(Clone)") != null));
+				// The other team's fighter stands on its place in the stage.
+				FriendData rival = Array.Find(UnityEngine.Object.FindObjectsOfType<FriendData>(), f => f.CharacterName == "Tag");
+				Assert.NotNull(rival);
+				Assert.True(rival.transform.position.y > -100);
 			}
 		}
 
