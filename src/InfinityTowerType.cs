@@ -75,6 +75,7 @@ public class InfinityTowerType : NonCreateSingleton<InfinityTowerType>
 			// The spawn cap equals the clear count, so exactly enough monsters spawn to reach the
 			// kill total.
 			EnemySpawnManager.Instance.MaxEnemy = DefenceClearCount;
+			StageMonster.OnMonsterDie += this.onMonsterDie;
 			StartCoroutine("Defence");
 			break;
 
@@ -131,8 +132,7 @@ public class InfinityTowerType : NonCreateSingleton<InfinityTowerType>
             this.atkRate = float.Parse(split[1]);
 
 			CharacterManager.Instance.Player.GetComponent<PlayerAttack>().IsPVP = true;
-			// Paired with the removal in OnDestroy; kills are counted only after this line, so
-			// only the duel floor subscribes.
+			// Paired with the removal in OnDestroy; kills are counted only after this line.
 			StageMonster.OnMonsterDie += this.onMonsterDie;
 
 			this.aiStatus = aiPlayer.GetComponent<CharacterStatus>();
@@ -225,8 +225,6 @@ public class InfinityTowerType : NonCreateSingleton<InfinityTowerType>
 		bool isFirst = true;
 		while (true)
 		{
-			// deathCount is raised only by onMonsterDie, which is subscribed only on the duel
-			// floor.
 			if (this.deathCount >= DefenceClearCount)
 			{
 				EnemySpawnManager.Instance.SpawnStop();

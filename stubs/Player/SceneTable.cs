@@ -112,6 +112,9 @@ namespace Player
 			Stage("Ch01_S00"),
 			Stage("Ch01_S01"), Stage("Ch01_S02"), Stage("Ch01_S03"),
 			Stage("Ch02_S01"), Stage("Ch02_S02"), Stage("Ch02_S03"),
+			// The trial tower's floors and the Infinity Forest: their floor type, spawner and forest
+			// manager are in the stage's view.
+			Stage("Ch32_S01"), Stage("Ch32_S02"), Stage("Ch60_S01"),
 			// The league's stage (LoadingManager.LoadLeagueStage): the player's marker, the following
 			// camera, the enemy manager and the scene's script, which makes the other character's AI
 			// copy and ends the fight; the ground they stand on is the scene's view.

@@ -1,5 +1,6 @@
 using System;
 using GameServer;
+using Script.Data.Enum;
 using Script.GameSystem.Manager;
 using Script.UI.Base;
 using Script.UI.League;
@@ -107,13 +108,32 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void ARestFloorOfTheTrialTowerReportsItsProgressAndOpensItsPortal()
+		{
+			ServerCharacter character = toTowerFloor("climber", "Cli", 320101);
+			Assert.True(waitUntil(portalOpen));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(320101, character.TrialTowerFloor);
+			}
+		}
+
+		[Fact]
+		public void ADefenceFloorIsClearedOnceFiftyMonstersHaveFallen()
+		{
+			toTowerFloor("defender", "Def", 320102);
+			fightUntil(() => InfinityTowerType.Instance.IsClear, 1000);
+			Assert.True(waitUntil(portalOpen));
+		}
+
 		// ---- steps ----
 
 		/// <summary>Presses the attack button until the condition holds (at most 200 presses).</summary>
-		static void fightUntil(Func<bool> condition)
+		static void fightUntil(Func<bool> condition, int presses = 200)
 		{
 			const string btnAttack = "UI Root/Control UI/ControlWindow/Widget/BtnBattle/BtnA";
-			for (int i = 0; i < 200 && !condition(); i++)
+			for (int i = 0; i < presses && !condition(); i++)
 			{
 				if (active(btnAttack)) Player.Program.Run("click " + btnAttack);
 				else Engine.Step(Player.Program.SettleFrames);
@@ -125,6 +145,25 @@ namespace Game.Tests
 		ServerCharacter toLeagueTown(string accountName, string name, byte job = 1, short level = 5)
 		{
 			return toTown(accountName, name, job, setup: c => c.Level = level);
+		}
+
+		/// <summary>
+		/// A strong character starts the trial tower's floor (nothing on the screens leads to the tower:
+		/// the stage starts as the game's StageManager starts it); the floor is loaded and its start
+		/// animation over.
+		/// </summary>
+		ServerCharacter toTowerFloor(string accountName, string name, int questId)
+		{
+			ServerCharacter character = toTown(accountName, name, setup: c => c.Level = 20);
+			Assert.True(StageManager.Instance.StartMission(questId, E_StageBuffType.None));
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName.StartsWith("Ch32") && !LoadingManager.IsVisible && !StageManager.Instance.TimePause));
+			return character;
+		}
+
+		/// <summary>The stage's portal shows.</summary>
+		static bool portalOpen()
+		{
+			return GameObject.FindWithTag("Portal").transform.FindChild("EF_Portal").gameObject.activeInHierarchy;
 		}
 
 		/// <summary>The world map and its PvP entry: the mode picker opens.</summary>
