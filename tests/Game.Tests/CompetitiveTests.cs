@@ -47,14 +47,7 @@ namespace Game.Tests
 			lock (server.State.Sync) rival.Level = 5;
 			// A stronger character than the rival's copy.
 			ServerCharacter character = toLeagueTown("leaguer", "Lee", level: 20);
-			openPvP();
-			click(PvXPath + "/League/BtnGO");
-			Assert.True(waitUntil(() => active(TablePath + "/Bar1/Other/BtnBattle")));
-
-			click(TablePath + "/Bar1/Other/BtnBattle");
-			click(MessageBoxPath + "/BtnYes");
-			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "LeagueStage" && !LoadingManager.IsVisible));
-			Assert.True(waitUntil(() => GameObject.FindWithTag("AIPlayer") != null));
+			startLeagueFight();
 
 			PlayerHealth copy = GameObject.FindWithTag("AIPlayer").GetComponent<PlayerHealth>();
 			fightUntil(() => copy.IsDie);
@@ -74,6 +67,68 @@ namespace Game.Tests
 			Assert.True(UIManagerSingleton<WorldMapUIManager>.IsCreated);
 			Assert.Equal("Lee", label(TablePath + "/Bar1/CharInfo/LabelCharName"));
 			Assert.Equal("Won", label(TablePath + "/Bar2/Other/Attack/1/Label"));
+		}
+
+		[Fact]
+		public void AGivenUpFightIsLostAndItsRetryWantsDiamonds()
+		{
+			ServerCharacter rival = seedCharacter("rival", "Rory", 2, 1);
+			lock (server.State.Sync) rival.Level = 5;
+			ServerCharacter character = toLeagueTown("loser", "Lou");
+			startLeagueFight();
+
+			// Giving up in the pause window once the fight is on ends it lost: the defender gets 3 points.
+			Assert.True(waitUntil(() => GameObject.FindWithTag("AIPlayer").GetComponent<PlayerAI>().AICode != null));
+			click("UI Root/LeagueBattle UI/LeagueBattleWindow/BtnSetting");
+			click("UI Root/Battle UI/BattlePauseWindow/Widget/BtnQuit");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => active("UI Root/LeagueResult UI/LeagueResultWindow/BtnClose")));
+			Assert.Equal("0", label("UI Root/LeagueResult UI/LeagueResultWindow/LabelGetPointValue"));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(0, character.LeaguePoint);
+				Assert.Equal(3, rival.LeaguePoint);
+				Assert.Equal(0, character.Gold);
+			}
+			click("UI Root/LeagueResult UI/LeagueResultWindow/BtnClose");
+
+			// The lost game may be fought again for diamonds; without them the retry is refused.
+			Assert.True(waitUntil(() => active(TablePath + "/Bar1/Other/Attack/1")));
+			click(TablePath + "/Bar1/Other/Attack/1");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(active("UI Root/Notice UI"));
+			Assert.Equal("You do not have enough diamonds.", label("UI Root/Notice UI/Label"));
+			Assert.True(UIManagerSingleton<LeagueUIManager>.Instance.IsClickAble);
+		}
+
+		[Fact]
+		public void TheSeasonsEndPaysTheRanksRewardsAndKeepsItsTable()
+		{
+			ServerCharacter rival = seedCharacter("rival", "Rory", 2, 1);
+			lock (server.State.Sync)
+			{
+				rival.Level = 5;
+				rival.LeaguePoint = 20;
+				server.State.LeagueEnd = server.State.NowMillis() - 1;
+			}
+			ServerCharacter character = toLeagueTown("season", "Sea", setup: c => c.LeaguePoint = 9);
+			openPvP();
+			click(PvXPath + "/League/BtnGO");
+			Assert.True(waitUntil(() => active(TablePath + "/Bar2")));
+			lock (server.State.Sync)
+			{
+				// The first of the beginners' league gets 65 diamonds, the second 60 (LeagueRewardData).
+				Assert.Equal(65, account("rival").Dia);
+				Assert.Equal(60, account("season").Dia);
+				Assert.Equal(0, character.LeaguePoint);
+				Assert.Equal(2, server.State.LeagueNo);
+			}
+
+			// Last season's table keeps the points and the order.
+			click(LeaguePath + "/LeagueHomeWindow/BtnBeforeResult");
+			string before = LeaguePath + "/LeagueBeforeResultWindow/List/WrapContent";
+			Assert.True(waitUntil(() => label(before + "/Bar1/CharInfo/LabelCharName") == "Rory"));
+			Assert.Equal("Sea", label(before + "/Bar2/CharInfo/LabelCharName"));
 		}
 
 		[Fact]
@@ -142,9 +197,25 @@ namespace Game.Tests
 		}
 
 		/// <summary>A character of the league's level in the town.</summary>
-		ServerCharacter toLeagueTown(string accountName, string name, byte job = 1, short level = 5)
+		ServerCharacter toLeagueTown(string accountName, string name, byte job = 1, short level = 5, Action<ServerCharacter> setup = null)
 		{
-			return toTown(accountName, name, job, setup: c => c.Level = level);
+			return toTown(accountName, name, job, setup: c =>
+			{
+				c.Level = level;
+				if (setup != null) setup(c);
+			});
+		}
+
+		/// <summary>From the town to the league's table, where the first member (another than the player) is attacked; the fight begins.</summary>
+		void startLeagueFight()
+		{
+			openPvP();
+			click(PvXPath + "/League/BtnGO");
+			Assert.True(waitUntil(() => active(TablePath + "/Bar1/Other/BtnBattle")));
+			click(TablePath + "/Bar1/Other/BtnBattle");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "LeagueStage" && !LoadingManager.IsVisible));
+			Assert.True(waitUntil(() => GameObject.FindWithTag("AIPlayer") != null));
 		}
 
 		/// <summary>
