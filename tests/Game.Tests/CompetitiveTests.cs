@@ -66,7 +66,7 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => active(TablePath + "/Bar2/Other/Attack/1")));
 			Assert.True(UIManagerSingleton<WorldMapUIManager>.IsCreated);
 			Assert.Equal("Lee", label(TablePath + "/Bar1/CharInfo/LabelCharName"));
-			Assert.Equal("Won", label(TablePath + "/Bar2/Other/Attack/1/Label"));
+			Assert.Equal("Win", label(TablePath + "/Bar2/Other/Attack/1/Label"));
 		}
 
 		[Fact]
