@@ -99,13 +99,14 @@ namespace Player
 			// The town: the player is put on the PlayerPosition marker and followed by the camera;
 			// LoadingManager.LoadTown opens the town screen. The roulette machine stands there. The
 			// follow marker leads the player to the NPC picked; the workshop NPCs (upgrade, costume
-			// and pet) open the workshop when reached.
+			// and pet) open the workshop when reached. The debug buttons (test) stand there, each with
+			// its E_TestButton value.
 			new SceneDef("Town",
 				("PlayerPosition", new string[0]),
 				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }),
 				("FollowObject", new[] { "Script.GameSystem.Autotargeting.FollowObject" }))
 			{
-				Views = new[] { "Scenes/Town/Roulette", "Scenes/Town/Workshop", "Scenes/Town/Atelier" },
+				Views = new[] { "Scenes/Town/Roulette", "Scenes/Town/Workshop", "Scenes/Town/Atelier", "Scenes/Town/TestButtons" },
 			},
 			// The intro stage the first tutorial plays in; its view holds the intro's triggers and dialogs.
 			Stage("Ch01_S00"),
