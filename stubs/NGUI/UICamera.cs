@@ -102,11 +102,54 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Plays one touch on the object as the device delivers it: OnPress(true), OnSelect, OnPress(false), then OnClick,
-	/// with current, currentCamera and currentTouch set meanwhile. False when the touch cannot reach it: the object is
-	/// inactive, its collider (or, with no collider, its button's stand-in one) is switched off, or the UI camera takes no touches.
+	/// Plays one touch on the object as the device delivers it: OnPress(true), OnSelect, OnPress(false), then OnClick.
+	/// False when the touch cannot reach it (see Touch).
 	/// </summary>
 	public static bool Tap(GameObject go)
+	{
+		return Touch(go, touch =>
+		{
+			Notify(go, "OnPress", true);
+			selectedObject = go;
+			touch.touchBegan = false;
+			Notify(go, "OnPress", false);
+			touch.clickTime = Time.unscaledTime;
+			if (touch.current == go) Notify(go, "OnClick", null);
+		});
+	}
+
+	/// <summary>
+	/// Plays one drag from an object onto another as the device delivers it: OnPress(true) and OnDragStart on the
+	/// first, OnDrag as the touch moves to the second, OnDragOver and OnDrop(first) on the second, then OnDragEnd and
+	/// OnPress(false) on the first (no click). False when the touch cannot reach the first or the camera takes no touches.
+	/// </summary>
+	public static bool Drag(GameObject from, GameObject to)
+	{
+		if (to == null) return false;
+		return Touch(from, touch =>
+		{
+			touch.dragged = from;
+			Notify(from, "OnPress", true);
+			touch.touchBegan = false;
+			touch.dragStarted = true;
+			Notify(from, "OnDragStart", null);
+			touch.pos = ScreenPoint(to);
+			touch.delta = touch.totalDelta = touch.pos - touch.lastPos;
+			Notify(from, "OnDrag", touch.delta);
+			touch.current = to;
+			Notify(to, "OnDragOver", from);
+			Notify(to, "OnDrop", from);
+			Notify(from, "OnDragEnd", null);
+			Notify(from, "OnPress", false);
+		});
+	}
+
+	/// <summary>
+	/// A touch that starts on the object, played with current, currentCamera and currentTouch set meanwhile (and put
+	/// back after). False when the touch cannot reach it: the object is inactive, its collider (or, with no collider,
+	/// its button's stand-in one) is switched off, or the UI camera takes no touches.
+	/// </summary>
+	static bool Touch(GameObject go, Action<MouseOrTouch> play)
 	{
 		if (go == null || !go.activeInHierarchy || !IsTouchable(go)) return false;
 		UICamera cam = eventHandler;
@@ -130,64 +173,7 @@ public class UICamera : MonoBehaviour
 		currentTouchID = 0;
 		try
 		{
-			Notify(go, "OnPress", true);
-			selectedObject = go;
-			touch.touchBegan = false;
-			Notify(go, "OnPress", false);
-			touch.clickTime = Time.unscaledTime;
-			if (touch.current == go) Notify(go, "OnClick", null);
-		}
-		finally
-		{
-			current = prevCurrent;
-			currentCamera = prevCamera;
-			currentTouch = prevTouch;
-			currentTouchID = prevID;
-		}
-		return true;
-	}
-
-	/// <summary>
-	/// Plays one drag from an object onto another as the device delivers it: OnPress(true) and OnDragStart on the
-	/// first, OnDrag as the touch moves to the second, OnDragOver and OnDrop(first) on the second, then OnDragEnd and
-	/// OnPress(false) on the first (no click). False when the touch cannot reach the first or the camera takes no touches.
-	/// </summary>
-	public static bool Drag(GameObject from, GameObject to)
-	{
-		if (from == null || to == null || !from.activeInHierarchy || !IsTouchable(from)) return false;
-		UICamera cam = eventHandler;
-		if (cam != null && !cam.useTouch) return false;
-
-		UICamera prevCurrent = current;
-		Camera prevCamera = currentCamera;
-		MouseOrTouch prevTouch = currentTouch;
-		int prevID = currentTouchID;
-
-		var touch = new MouseOrTouch();
-		touch.pos = touch.lastPos = ScreenPoint(from);
-		touch.current = touch.last = touch.pressed = touch.dragged = from;
-		touch.pressedCam = cam != null ? cam.cachedCamera : null;
-		touch.pressTime = Time.unscaledTime;
-		touch.pressStarted = true;
-
-		current = cam;
-		currentCamera = touch.pressedCam;
-		currentTouch = touch;
-		currentTouchID = 0;
-		try
-		{
-			Notify(from, "OnPress", true);
-			touch.touchBegan = false;
-			touch.dragStarted = true;
-			Notify(from, "OnDragStart", null);
-			touch.pos = ScreenPoint(to);
-			touch.delta = touch.totalDelta = touch.pos - touch.lastPos;
-			Notify(from, "OnDrag", touch.delta);
-			touch.current = to;
-			Notify(to, "OnDragOver", from);
-			Notify(to, "OnDrop", from);
-			Notify(from, "OnDragEnd", null);
-			Notify(from, "OnPress", false);
+			play(touch);
 		}
 		finally
 		{
