@@ -77,7 +77,6 @@ namespace Player
 					"BonusManager",
 					"Script.UI.Character.BuffManager",
 					"Script.UI.StoryBook.StoryBookManager",
-					"RaidManager",
 					"PvPTagManager",
 					"CheatingDetectors",
 				}),
@@ -100,18 +99,22 @@ namespace Player
 			// The town: the player is put on the PlayerPosition marker and followed by the camera;
 			// LoadingManager.LoadTown opens the town screen. The roulette machine stands there. The
 			// follow marker leads the player to the NPC picked; the workshop NPCs (upgrade, costume
-			// and pet) open the workshop when reached.
+			// and pet) open the workshop when reached. The debug buttons (test) stand there, each with
+			// its E_TestButton value.
 			new SceneDef("Town",
 				("PlayerPosition", new string[0]),
 				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }),
 				("FollowObject", new[] { "Script.GameSystem.Autotargeting.FollowObject" }))
 			{
-				Views = new[] { "Scenes/Town/Roulette", "Scenes/Town/Workshop", "Scenes/Town/Atelier" },
+				Views = new[] { "Scenes/Town/Roulette", "Scenes/Town/Workshop", "Scenes/Town/Atelier", "Scenes/Town/TestButtons" },
 			},
 			// The intro stage the first tutorial plays in; its view holds the intro's triggers and dialogs.
 			Stage("Ch01_S00"),
 			Stage("Ch01_S01"), Stage("Ch01_S02"), Stage("Ch01_S03"),
 			Stage("Ch02_S01"), Stage("Ch02_S02"), Stage("Ch02_S03"),
+			// The day dungeon (a stage a weekday), the raid, the hidden dungeon and chapter 1's time circle.
+			Stage("Ch30_S01"), Stage("Ch30_S02"), Stage("Ch30_S03"), Stage("Ch30_S04"), Stage("Ch30_S05"), Stage("Ch30_S06"), Stage("Ch30_S07"),
+			Stage("Ch20_S01"), Stage("Ch40_S01"), Stage("Ch50_S01"),
 			// The trial tower's floors and the Infinity Forest: their floor type, spawner and forest
 			// manager are in the stage's view.
 			Stage("Ch32_S01"), Stage("Ch32_S02"), Stage("Ch60_S01"),

@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using Sfs2X.Entities.Data;
+using Sfs2X.Util;
 using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
@@ -6,6 +9,7 @@ using Script.UI.Base;
 using Script.UI.LevelUp;
 using Script.UI.MissionAssist;
 using Script.UI.StageResult;
+using Script.UI.WorldMap;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -21,13 +25,17 @@ namespace Game.Tests
 		const string ResultUI = "UI Root/StageResult UI";
 		const string Cards = ResultUI + "/StageRewardWindow/Widget/Cards";
 		const string ClearWindow = ResultUI + "/StageClearWindow/Widget";
+		const string WorldMap = "UI Root/WorldMap UI";
 
 		[Fact]
-		public void TheFirstStoryStageIsFoughtToItsRewardsAndBackToTheTown()
+		public void TheFirstStoryStageIsFoughtToItsRewardsAndBackToTheTownWhereTheHiddenDungeonOpens()
 		{
 			ServerCharacter character = toStage("stager", "Sten", c => c.Exp = 60);
 
-			// The player's attacks take the monsters down; the boss last ends the stage.
+			// The player's attacks take the monsters down; the boss's bar shows its name; the boss
+			// last ends the stage.
+			fightUntil(() => EnemyManager.Instance.EnableEnemyList.Exists(e => e.m_EnemyHealth.IsBoss && e.m_EnemyHealth.CurrentHP < e.m_EnemyHealth.MaxHP));
+			Assert.Equal("Goblin Chief", label(BattleUI + "/BattleBossWindow/Widget/HP/LabelBossName"));
 			fightUntil(() => touchable(Cards + "/Card0/Back"));
 			click(Cards + "/Card0/Back");
 			Assert.True(waitUntil(() => active(ResultUI + "/StageRewardWindow/Widget/BtnViewResult")));
@@ -50,7 +58,74 @@ namespace Game.Tests
 			click(ClearWindow + "/Buttons/Town/BtnGoTown");
 			Assert.True(waitUntil(() => LoadingManager.LevelIsTown && !LoadingManager.IsVisible));
 			Assert.False(UIManagerSingleton<StageResultUIManager>.IsCreated);
-			Assert.True(active("UI Root/Town UI/TownWindow/BtnWorldMap"));
+
+			// The stage was cleared with three stars: in the town the hidden dungeon appears; entering
+			// it starts its stage.
+			string appearance = "UI Root/HiddenDungeon UI/AppearanceWindow/Widget";
+			Assert.True(waitUntil(() => active(appearance + "/EnterButton")));
+			click(appearance + "/EnterButton");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Ch40_S01" && !LoadingManager.IsVisible));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(0, character.HiddenDungeonKey);
+			}
+		}
+
+		[Fact]
+		public void TheClearWindowGoesOnToTheNextStageAndBackToTheWorldMap()
+		{
+			toStage("nexter", "Nex", c => c.Level = 10);
+			fightUntil(() => touchable(Cards + "/Card0/Back"));
+			click(Cards + "/Card0/Back");
+			Assert.True(waitUntil(() => active(ResultUI + "/StageRewardWindow/Widget/BtnViewResult")));
+			click(ResultUI + "/StageRewardWindow/Widget/BtnViewResult");
+			Assert.True(waitUntil(() => active(ClearWindow + "/StageClear")));
+
+			// The next stage's briefing opens on the world map; it starts as the first did.
+			click(ClearWindow + "/Buttons/Next/BtnNextStage");
+			Assert.True(waitUntil(() => active(WorldMap + "/QuickButtonWindow/BtnStart")));
+			Assert.Equal(10102, UIManagerSingleton<WorldMapUIManager>.Instance.GetWindow<StageInfoWindow>().QuestData.quest_id);
+			startStage();
+			Assert.Equal("Ch01_S02", LoadingManager.loadedLevelName);
+
+			// Given up there, the result leads back to the world map.
+			click(BattleUI + "/BattleSettingWindow/Widget/BtnSetting");
+			click(BattleUI + "/BattlePauseWindow/Widget/BtnQuit");
+			click(MessageBoxPath + "/BtnYes");
+			click(ClearWindow + "/Buttons/WorldMap/BtnGoWorldMap");
+			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated && !UIManagerSingleton<StageResultUIManager>.IsCreated));
+		}
+
+		[Fact]
+		public void TheTimeCircleOpensWithItsKeysAndTheDayDungeonWithTheDay()
+		{
+			ServerCharacter character = toTown("circler", "Cir", setup: c =>
+			{
+				c.BattlePoint = 5;
+				c.Level = 3;
+				c.TimeCircleCount[0] = 3;
+			});
+			server.State.Clock = () => new DateTime(2026, 1, 5, 12, 0, 0);
+
+			// Chapter 1's keys are all there: its time circle starts from the world map.
+			openWorldMap();
+			click(WorldMap + "/WorldMapWindow/Contents/TimeCircle");
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
+			Assert.True(active(WorldMap + "/TimeCircleWindow"));
+			startStage();
+			Assert.Equal("Ch50_S01", LoadingManager.loadedLevelName);
+
+			// Given up, the way back leads to the world map's day dungeon: Monday's stage.
+			click(BattleUI + "/BattleSettingWindow/Widget/BtnSetting");
+			click(BattleUI + "/BattlePauseWindow/Widget/BtnQuit");
+			click(MessageBoxPath + "/BtnYes");
+			click(ClearWindow + "/Buttons/WorldMap/BtnGoWorldMap");
+			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated && active(WorldMap + "/WorldMapWindow/Contents/DailyDungeon")));
+			click(WorldMap + "/WorldMapWindow/Contents/DailyDungeon");
+			Assert.Equal("Monday Dungeon", label(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/StageName"));
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
+			startStage();
+			Assert.Equal("Ch30_S01", LoadingManager.loadedLevelName);
 		}
 
 		[Fact]
@@ -86,7 +161,7 @@ namespace Game.Tests
 		public void ADeadPlayerRevivesForDiamondsWithAFullFeverGauge()
 		{
 			// The hard first stage's monsters hit hard enough to take a new character down.
-			toStage("reviver", "Rex", c => account("reviver").Dia = 25, 10201);
+			toStage("reviver", "Rex", c => account("reviver").Dia = 25, hard: true);
 			Assert.True(waitUntil(() => active(ResultUI + "/StageFailedWindow")));
 			Assert.True(CharacterManager.Instance.m_PlayerHealth.IsDie);
 
@@ -108,7 +183,7 @@ namespace Game.Tests
 		[Fact]
 		public void ARevivalWithoutDiamondsIsRefusedAndOffersTheShop()
 		{
-			toStage("poorhero", "Pim", questId: 10201);
+			toStage("poorhero", "Pim", hard: true);
 			Assert.True(waitUntil(() => active(ResultUI + "/StageFailedWindow")));
 
 			click(ResultUI + "/StageFailedWindow/Widget/BtnRevival");
@@ -152,11 +227,24 @@ namespace Game.Tests
 		public void AFriendTakenIntoTheStageFightsBesideThePlayerAndIsRevivedForGold()
 		{
 			ServerCharacter friend = seedCharacter("buddy", "Bud", 2, 1);
-			ServerCharacter character = toStage("leader", "Lea", c =>
+			ServerCharacter character = toTown("leader", "Lea", setup: c =>
 			{
+				c.ActionPoint = 30;
+				c.BattlePoint = 5;
 				c.Friends.Add(friend);
 				c.Gold = 1500;
-			}, fuid: friend.UserId, fcid: friend.Id);
+			});
+
+			// The briefing's companion button lists the friends; one is picked and comes along.
+			openStage(1);
+			click(WorldMap + "/StageAssistWindow/BtnFriend");
+			string friendBar = WorldMap + "/AccompanyWindow/MyFriends/WrapContent/Friend0";
+			Assert.True(waitUntil(() => active(friendBar)));
+			Assert.Equal("Bud", label(friendBar + "/LabelCharName"));
+			click(friendBar);
+			click(WorldMap + "/AccompanyWindow/BtnOK");
+			Assert.True(active(WorldMap + "/StageAssistWindow/Friend/FriendInfo"));
+			startStage();
 
 			GameObject ai = GameObject.FindWithTag("AIPlayer");
 			Assert.Equal("Bud", ai.GetComponent<FriendData>().CharacterName);
@@ -178,6 +266,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheAttackBuffIsFreeOnceADayAndTheExperienceBuffCostsDiamonds()
+		{
+			ServerCharacter character = toTown("buffer", "Buf", setup: c =>
+			{
+				c.ActionPoint = 30;
+				c.BattlePoint = 5;
+				account("buffer").Dia = 2500;
+			});
+			openStage(1);
+			click(WorldMap + "/StageAssistWindow/Buff1");
+			click(WorldMap + "/StageAssistWindow/Buff4");
+			startStage();
+			Assert.True(active(BattleUI + "/BattleBuffWindow/Widget/MisstionBuff01"));
+			Assert.True(active(BattleUI + "/BattleBuffWindow/Widget/MisstionBuff04"));
+			Assert.False(active(BattleUI + "/BattleBuffWindow/Widget/MisstionBuff02"));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(500, account("buffer").Dia);
+				Assert.True(character.DailyBuffAttackUsed);
+			}
+		}
+
+		[Fact]
 		public void WithoutBattlePointsTheStageOffersARechargeForDiamonds()
 		{
 			ServerCharacter character = toTown("charger", "Cha", setup: c =>
@@ -185,7 +296,8 @@ namespace Game.Tests
 				c.ActionPoint = 30;
 				account("charger").Dia = 25;
 			});
-			Assert.False(StageManager.Instance.StartMission(10101, E_StageBuffType.None));
+			openStage(1);
+			Assert.False(active(WorldMap + "/QuickButtonWindow"));
 			click(MessageBoxPath + "/BtnYes");
 			Assert.True(waitUntil(() => ActionPointManager.Instance.CurrentBP == 10));
 			lock (server.State.Sync)
@@ -194,41 +306,255 @@ namespace Game.Tests
 				Assert.Null(character.Stage);
 			}
 
-			Assert.True(StageManager.Instance.StartMission(10101, E_StageBuffType.None));
-			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Ch01_S01"));
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
+			startStage();
+			Assert.Equal("Ch01_S01", LoadingManager.loadedLevelName);
 		}
 
 		[Fact]
 		public void WithoutActionPointsNoStageStarts()
 		{
 			ServerCharacter character = toTown("tired", "Tia", setup: c => c.BattlePoint = 5);
-			Assert.False(StageManager.Instance.StartMission(10101, E_StageBuffType.None));
+			openStage(1);
 			Assert.True(active(MessageBoxPath + "/BtnYes"));
-			Engine.Step(30);
+			Assert.False(active(WorldMap + "/QuickButtonWindow"));
 			lock (server.State.Sync)
 			{
 				Assert.Null(character.Stage);
 			}
-			Assert.True(LoadingManager.LevelIsTown);
+		}
+
+		[Fact]
+		public void TwoFriendsFightTheRaidBossInOneRoomToItsRewards()
+		{
+			ServerCharacter character, bea;
+			using (OtherPlayer other = toRaid(out character, out bea))
+			{
+				EnemyHealth boss = GameObject.Find("Ch20_S01/RaidManager/Boss_GoblinChief").GetComponent<EnemyHealth>();
+				Assert.Equal(5000, (int)boss.MaxHP);
+
+				// Rai's blows and Bea's take the boss down.
+				fightUntil(() => boss.CurrentHP < boss.MaxHP);
+				for (int i = 0; i < 100 && server.State.DungeonRooms.Values.First().BossHp > 0; i++)
+				{
+					other.Send(Handlers.REQUEST_DUNGEONROOM_ATTACK, blow(bea.Id, 2011, 0f, 0f, 0));
+					other.Receive(Handlers.REQUEST_DUNGEONROOM_ATTACK);
+				}
+				other.Receive(Handlers.RESULT_RAID_DUNGEON_END);
+				// The boss struck back at Bea; Rai's screen shows her hurt.
+				Assert.NotNull(other.Take(Handlers.RESULT_MONSTER_SENDDATA));
+				PlayerHealth beaHealth = GameObject.FindWithTag("MultiPlayer").GetComponent<PlayerHealth>();
+				Assert.True(waitUntil(() => beaHealth.CurHealth < beaHealth.MaxHealth));
+
+				// The raid's end leads to its reward cards.
+				Assert.True(waitUntil(() => touchable(Cards + "/Card0/Back")));
+				Assert.Equal(0, (int)boss.CurrentHP);
+				click(Cards + "/Card0/Back");
+				Assert.True(waitUntil(() => active(ResultUI + "/StageRewardWindow/Widget/BtnViewResult")));
+				click(ResultUI + "/StageRewardWindow/Widget/BtnViewResult");
+				Assert.True(waitUntil(() => active(ClearWindow + "/StageClear")));
+				lock (server.State.Sync)
+				{
+					Assert.Equal(4, character.BattlePoint);
+					Assert.Equal(4, bea.BattlePoint);
+					Assert.Null(character.Stage);
+				}
+
+				// The raid's experience is a level up; Rai has left the room, and the town follows.
+				Assert.True(waitUntil(() => UIManagerSingleton<LevelUpUIManager>.IsCreated));
+				click("UI Root/LevelUp UI/LevelUpWindow/Widget/Buttons/BtnClose");
+				Assert.Equal(character.Id, other.Receive(Handlers.RESULT_OUT_DUNGEON_USER).GetInt("1"));
+				click(ClearWindow + "/Buttons/Town/BtnGoTown");
+				Assert.True(waitUntil(() => LoadingManager.LevelIsTown && !LoadingManager.IsVisible));
+				Assert.Equal(MultiDungeonManager.DungeonType.None, MultiDungeonManager.Instance.DGType);
+			}
+		}
+
+		[Fact]
+		public void InTheRaidRoomEachSeesTheOthersMovesBlowsAndTheBossHurt()
+		{
+			ServerCharacter character, bea;
+			using (OtherPlayer other = toRaid(out character, out bea))
+			{
+				// Bea walks: her character goes there on Rai's screen.
+				Transform beaOnScreen = GameObject.FindWithTag("MultiPlayer").transform;
+				SFSObject move = SFSObject.NewInstance();
+				move.PutInt("1", bea.Id);
+				move.PutIntArray("2", new[] { 2000, 0, -1000 });
+				move.PutByte("3", 1);
+				other.Send(Handlers.REQUEST_DUNGEONROOM_MOVE_USER, move);
+				Assert.True(waitUntil(() => Vector3.Distance(beaOnScreen.position, new Vector3(2f, beaOnScreen.position.y, -1f)) < 0.3f));
+
+				// Rai walks with the stick: Bea is told.
+				Player.Program.Run("drag \"" + Controls + "/Joystick\" 100 0 20");
+				Assert.Equal(character.Id, other.Receive(Handlers.REQUEST_DUNGEONROOM_MOVE_USER).GetInt("1"));
+
+				// Bea's blow hurts the boss on Rai's screen; Rai's blows reach Bea.
+				EnemyHealth boss = GameObject.Find("Ch20_S01/RaidManager/Boss_GoblinChief").GetComponent<EnemyHealth>();
+				other.Send(Handlers.REQUEST_DUNGEONROOM_ATTACK, blow(bea.Id, 2011, 2f, -1f, 0));
+				Assert.True(waitUntil(() => boss.CurrentHP < boss.MaxHP));
+				click(BtnAttack);
+				click(Controls + "/BtnBattle/BtnD");
+				Func<ISFSObject, bool> byRai = m => new ByteArray(m.GetByteArray(m.ContainsKey("1") ? "1" : "s").Bytes).ReadInt() == character.Id;
+				Assert.True(waitUntil(() => other.Take(Handlers.REQUEST_DUNGEONROOM_ATTACK, byRai) != null));
+			}
+		}
+
+		[Fact]
+		public void ARaidInvitationIsTurnedDownThenAcceptedIntoTheLeadersParty()
+		{
+			ServerCharacter bea = seedCharacter("raidlead", "Bea", 2, 1);
+			ServerCharacter character = toTown("invited", "Ivy", setup: c =>
+			{
+				c.BattlePoint = 5;
+				c.Friends.Add(bea);
+				bea.Friends.Add(c);
+			});
+			using (var other = new OtherPlayer(server, bea))
+			{
+				// Bea opens a raid room and invites Ivy: the town's raid button offers it, and Ivy says no.
+				SFSObject create = SFSObject.NewInstance();
+				create.PutInt("1", 200101);
+				create.PutInt("2", 3);
+				int room = other.Request(Handlers.REQUEST_CREATE_DUNGEON_DAILY, create).GetInt("1");
+				SFSObject invite = SFSObject.NewInstance();
+				invite.PutInt("1", character.UserId);
+				invite.PutInt("2", character.Id);
+				Assert.Equal(Handlers.SUCCESS, other.Request(Handlers.REQUEST_DUNGEON_DAILY_FRIEND, invite).GetByte("0"));
+				string raidButton = "UI Root/Town UI/TownWindow/BtnRaidInvite";
+				Assert.True(waitUntil(() => active(raidButton)));
+				click(raidButton);
+				click(MessageBoxPath + "/BtnNo");
+				Assert.Equal(character.Id, other.Receive(Handlers.RESULT_DUNGEON_INVITE_REJECT).GetInt("1"));
+				Assert.False(active(raidButton));
+
+				// Asked again, Ivy says yes: the world map shows Bea's party with Ivy in the second place.
+				Assert.Equal(Handlers.SUCCESS, other.Request(Handlers.REQUEST_DUNGEON_DAILY_FRIEND, invite).GetByte("0"));
+				Assert.True(waitUntil(() => active(raidButton)));
+				click(raidButton);
+				click(MessageBoxPath + "/BtnYes");
+				string members = WorldMap + "/PartyWindow/Members/";
+				Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated && active(WorldMap + "/PartyWindow")));
+				Engine.Step(5);
+				Assert.Equal("Bea", label(members + "Member0/PartyMemberData/LabelCharName"));
+				Assert.Equal("Ivy", label(members + "Member1/PartyMemberData/LabelCharName"));
+				Assert.True(active(WorldMap + "/PartyQuickButtonWindow/LabelWait"));
+				lock (server.State.Sync)
+				{
+					Assert.Equal(2, server.State.DungeonRooms[room].Members.Count);
+				}
+			}
 		}
 
 		// ---- steps ----
 
 		/// <summary>
-		/// A character with points to spend enters the town and starts the first story stage; the stage
-		/// is loaded and its start animation over.
+		/// Rai (the screen) and Bea (a plain client), friends and online, go into the raid: Rai opens
+		/// the party from the world map and invites Bea, who accepts; Rai starts and both load.
 		/// </summary>
-		ServerCharacter toStage(string accountName, string name, Action<ServerCharacter> setUp = null, int questId = 10101, int fuid = 0, int fcid = 0)
+		OtherPlayer toRaid(out ServerCharacter character, out ServerCharacter bea)
+		{
+			ServerCharacter friend = bea = seedCharacter("raidmate", "Bea", 2, 1);
+			character = toTown("raider", "Rai", setup: c =>
+			{
+				c.BattlePoint = 5;
+				c.ClearQuest(10101, 1);
+				c.Friends.Add(friend);
+				friend.Friends.Add(c);
+				friend.Level = 20;
+				friend.BattlePoint = 5;
+			});
+			var other = new OtherPlayer(server, bea);
+
+			// The raid's stage opens the party; the second place invites Bea, who is online.
+			openWorldMap();
+			click(WorldMap + "/WorldMapWindow/Contents/Raid");
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
+			Assert.True(active(WorldMap + "/PartyWindow"));
+			click(WorldMap + "/PartyWindow/Members/Member1/BtnInviteFriend");
+			string row = WorldMap + "/PartyInviteWindow/Friends/WrapContent/Friend0";
+			Assert.True(waitUntil(() => active(row) && label(row + "/LabelCharName") == "Bea"));
+			click(row + "/ToggleInvite");
+
+			// Bea gets the invitation and comes into the room.
+			ISFSObject invite = other.Receive(Handlers.RESULT_DUNGEON_REQUEST_FRIEND);
+			Assert.Equal("Rai", invite.GetUtfString("5"));
+			SFSObject accept = SFSObject.NewInstance();
+			accept.PutInt("1", invite.GetInt("1"));
+			accept.PutInt("2", invite.GetInt("2"));
+			accept.PutUtfString("3", invite.GetUtfString("3"));
+			accept.PutUtfString("4", invite.GetUtfString("4"));
+			ISFSObject joined = other.Request(Handlers.REQUEST_DUNGEON_DAILY_ACCEPT_INVITE, accept);
+			Assert.Equal(Handlers.SUCCESS, joined.GetByte("0"));
+			Assert.Equal(1, joined.GetInt("2"));
+
+			// The leader starts: both load the raid's scene, where Bea stands beside Rai.
+			click(WorldMap + "/PartyQuickButtonWindow/BtnStart");
+			Assert.Equal(200101, other.Receive(Handlers.RESULT_DUNGEON_LOAD).GetInt("2"));
+			other.Send(Handlers.REQUEST_DUNGEON_LOAD_COMPLETE);
+			Assert.True(waitUntil(() => MultiDungeonManager.Instance.IsDungeonPlaying && LoadingManager.loadedLevelName == "Ch20_S01" && !LoadingManager.IsVisible));
+			Assert.Equal("Bea", GameObject.FindWithTag("MultiPlayer").GetComponent<FriendData>().CharacterName);
+			return other;
+		}
+
+		/// <summary>An attack as the dungeon sends it: the attacker, the attack (a combo's plays its motion), where it stood, and the monsters reached.</summary>
+		static SFSObject blow(int cid, int attackId, float x, float z, params short[] monsters)
+		{
+			var data = new ByteArray();
+			data.WriteInt(cid);
+			data.WriteInt(attackId);
+			data.WriteByte(1);
+			data.WriteFloat(0f);
+			data.WriteFloat(x);
+			data.WriteFloat(z);
+			data.WriteFloat(0f);
+			foreach (short monster in monsters) data.WriteShort(monster);
+			SFSObject attack = SFSObject.NewInstance();
+			attack.PutByteArray("1", data);
+			return attack;
+		}
+
+		/// <summary>
+		/// A character with points to spend enters the town and starts the first story stage from the
+		/// world map (the hard one with hard); the stage is loaded and its start animation over.
+		/// </summary>
+		ServerCharacter toStage(string accountName, string name, Action<ServerCharacter> setUp = null, bool hard = false)
 		{
 			ServerCharacter character = toTown(accountName, name, setup: c =>
 			{
 				c.ActionPoint = 30;
 				c.BattlePoint = 5;
+				// A hard stage opens once its normal one is cleared.
+				if (hard) c.ClearQuest(10101, 1);
 				if (setUp != null) setUp(c);
 			});
-			StageManager.Instance.StartMission(questId, E_StageBuffType.None, fuid, fcid);
-			Assert.True(waitUntil(() => LoadingManager.loadedLevelName.StartsWith("Ch") && !LoadingManager.IsVisible && !StageManager.Instance.TimePause));
+			openStage(1, hard);
+			startStage();
 			return character;
+		}
+
+		/// <summary>The world map's first chapter (its hard stages with hard) and the briefing of a stage.</summary>
+		void openStage(int stage, bool hard = false)
+		{
+			openWorldMap();
+			click(WorldMap + "/WorldMapWindow/Chapters/Chapter01");
+			if (hard) click(WorldMap + "/ChapterInfoWindow/ToggleHard");
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage" + stage + "/BtnReady");
+		}
+
+		/// <summary>The town's world map button; the map is open.</summary>
+		void openWorldMap()
+		{
+			click("UI Root/Town UI/TownWindow/BtnWorldMap");
+			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated));
+			Engine.Step(5);
+		}
+
+		/// <summary>The briefing's start button; the stage is loaded and its start animation over.</summary>
+		void startStage()
+		{
+			click(WorldMap + "/QuickButtonWindow/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName.StartsWith("Ch") && !LoadingManager.IsVisible && !StageManager.Instance.TimePause));
 		}
 
 		/// <summary>Presses the attack button until the condition holds (at most 100 presses).</summary>
