@@ -3,6 +3,7 @@ using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
 using Script.UI.Base;
+using Script.UI.InfinityForest;
 using Script.UI.League;
 using Script.UI.LeagueResult;
 using Script.UI.PvXSelect;
@@ -22,6 +23,8 @@ namespace Game.Tests
 		const string LeaguePath = "UI Root/League UI";
 		const string TablePath = LeaguePath + "/LeagueHomeWindow/List/WrapContent";
 		const string TagPath = "UI Root/TagMatch UI";
+		const string ForestPath = "UI Root/InfinityForest UI";
+		const string GainPath = "UI Root/Battle UI/BattleGainInfoWindow/Widget/GainInfo";
 
 		[Fact]
 		public void ThePvPEntryOfTheMapOffersTheLeagueAndTheTagMatch()
@@ -161,6 +164,50 @@ namespace Game.Tests
 				Assert.NotNull(rival);
 				Assert.True(rival.transform.position.y > -100);
 			}
+		}
+
+		[Fact]
+		public void AnInfinityForestRunClearsItsWavesUntilThePlayerFalls()
+		{
+			ServerCharacter character = toTown("forester", "For", setup: c =>
+			{
+				c.Level = 10;
+				c.BattlePoint = 5;
+			});
+			// The world map's forest entry stays hidden (the game locks it); the forest opens as the
+			// result window's retry opens it: the world map with the forest's screen and its ranking.
+			QuestManager.Instance.StartInfinityForest();
+			Assert.True(waitUntil(() => UIManagerSingleton<InfinityForestUIManager>.IsCreated && active(MapPath + "/QuickButtonWindow/BtnStart")
+				&& QuestManager.Instance.InfinityNo == 1));
+			Assert.Equal("Unranked", label(ForestPath + "/InfinityForestTabWindow/labelRank"));
+
+			click(MapPath + "/QuickButtonWindow/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Ch60_S01" && !LoadingManager.IsVisible && !StageManager.Instance.TimePause));
+			Assert.Equal("Wave : 1", label(GainPath + "/labelWave"));
+
+			// The first wave's monsters fall: the second wave comes.
+			fightUntil(() => label(GainPath + "/labelWave") == "Wave : 2");
+			Assert.True(waitUntil(() => EnemyManager.Instance.GetEnemyCount == 2));
+			lock (server.State.Sync)
+			{
+				Assert.Equal(100, character.ForestBestScore);
+				Assert.Equal(1000, character.Gold);
+				Assert.Equal(4, character.BattlePoint);
+			}
+
+			// The player falls: the run's result shows the wave reached, its points and gold.
+			PlayerHealth health = CharacterManager.Instance.m_PlayerHealth;
+			health.AdjustCurrentHealth(-health.CurHealth, null);
+			string result = "UI Root/StageResult UI/InfinityResultWindow/Widget";
+			Assert.True(waitUntil(() => active(result + "/BtnRetry")));
+			Assert.Equal("Wave 2", label(result + "/labelWaveCount"));
+			Assert.Equal("100", label(result + "/labelScore"));
+			Assert.Equal("1000", label(result + "/labelGold"));
+
+			// Retry opens the forest again, with the run's points in the player's best.
+			click(result + "/BtnRetry");
+			Assert.True(waitUntil(() => UIManagerSingleton<InfinityForestUIManager>.IsCreated && label(ForestPath + "/InfinityForestTabWindow/labelWaveCount") == "1"));
+			Assert.Equal("For", label(ForestPath + "/InfinityForestRankWindow/List/WrapContent/Bar1/labelCharName"));
 		}
 
 		[Fact]
