@@ -4,7 +4,7 @@
 // league's intro shows: a won attack gives the attacker 9 and takes 5 from the defender, a lost one
 // gives the defender 3; a win pays the grade's gold (BasisDetailData 73). When the season's time is
 // over, the next table request closes it: each grade's members are ranked by their points and paid
-// the rank's rewards (LeagueRewardData), the table is kept as last season's and a new season begins.
+// their rank's rewards (LeagueRewardData), the table is kept as last season's and a new season begins.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -185,7 +185,10 @@ namespace GameServer
 				{
 					ServerCharacter member = table[rank - 1].m;
 					Account owner = state.Accounts.Values.First(a => a.Characters.Contains(member));
-					foreach (var row in rewards.Where(r => r.Int("league_no") == rewardNo && r.Int("league_grade") == grade.Key && r.Int("ranking") == rank))
+					// As the rewards window reads the table: the first row of rank 1 is every rank's up to
+					// the seventh, the other rows of the first three ranks are theirs.
+					foreach (var row in rewards.Where(r => r.Int("league_no") == rewardNo && r.Int("league_grade") == grade.Key
+						&& (r.Int("ranking") == 1 && r.Int("seq") == 1 && rank <= 7 || r.Int("ranking") == rank && r.Int("seq") > 1)))
 					{
 						giveGift(owner, member, row.Int("gift_type"), row.Int("gift"), row.Int("item_count"));
 					}

@@ -120,12 +120,21 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => active(TablePath + "/Bar2")));
 			lock (server.State.Sync)
 			{
-				// The first of the beginners' league gets 65 diamonds, the second 60 (LeagueRewardData).
-				Assert.Equal(65, account("rival").Dia);
-				Assert.Equal(60, account("season").Dia);
+				// Every rank of the beginners' league gets 10 diamonds, the first 1000 gold more and the
+				// second 500 (LeagueRewardData), as the rewards tab shows them.
+				Assert.Equal(10, account("rival").Dia);
+				Assert.Equal(10, account("season").Dia);
+				Assert.Equal(1000, rival.Gold);
+				Assert.Equal(500, character.Gold);
 				Assert.Equal(0, character.LeaguePoint);
 				Assert.Equal(2, server.State.LeagueNo);
 			}
+
+			click(LeaguePath + "/LeagueTabWindow/BasicTab/Reward");
+			Assert.Equal("10", label(LeaguePath + "/LeagueRewardWindow/Beginner/common/Item1/Scale/LabelOptionValue"));
+			Assert.Equal("1000", label(LeaguePath + "/LeagueRewardWindow/Beginner/1st/Item1/Scale/LabelOptionValue"));
+			Assert.Equal("500", label(LeaguePath + "/LeagueRewardWindow/Beginner/2nd/Item1/Scale/LabelOptionValue"));
+			click(LeaguePath + "/LeagueTabWindow/BasicTab/Home");
 
 			// Last season's table keeps the points and the order.
 			click(LeaguePath + "/LeagueHomeWindow/BtnBeforeResult");
