@@ -273,13 +273,13 @@ namespace GameServer
 		/// <summary>
 		/// Request "1" the friend's account number, "2" the sender's name. The friend's account gets
 		/// a gift of friend points (the name as its text); the same friend can get the next after
-		/// the set hours. FAIL to a non-friend or before then. Reply "1": when the next can go.
+		/// the set hours. A LINE friend who plays counts as a friend. FAIL to a non-friend or before then. Reply "1": when the next can go.
 		/// </summary>
 		public ISFSObject FriendPointSend(Session session, ISFSObject request)
 		{
 			ServerCharacter me = session.Account.Playing;
 			int fuid = request.GetInt("1");
-			ServerCharacter friend = me == null ? null : me.Friends.FirstOrDefault(f => f.UserId == fuid);
+			ServerCharacter friend = me == null ? null : me.Friends.FirstOrDefault(f => f.UserId == fuid) ?? lineFriendCharacter(session, fuid);
 			long now = state.NowMillis();
 			long unlock;
 			if (friend == null || (me.FriendPointUnlock.TryGetValue(fuid, out unlock) && unlock > now))

@@ -5,8 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.Json;
 using Sfs2X.Entities.Data;
 
@@ -382,25 +380,12 @@ namespace GameServer
 			return o;
 		}
 
-		/// <summary>The client's key for what it sends encrypted (NetworkManager).</summary>
-		private static readonly byte[] ClientKey = Encoding.ASCII.GetBytes("tk7Qm2Lx9Vb4Rn8W");
-		private static readonly byte[] ClientIv = Encoding.ASCII.GetBytes("c3Hp6Zs1Jd5Fy0Ug");
-
 		/// <summary>The order id of a store receipt for the product, or null when it does not read or names another product.</summary>
 		private static string receiptOrder(byte[] encrypted, string productId)
 		{
 			try
 			{
-				string json;
-				using (Aes aes = Aes.Create())
-				{
-					aes.Key = ClientKey;
-					aes.IV = ClientIv;
-					using (ICryptoTransform decryptor = aes.CreateDecryptor())
-					{
-						json = Encoding.UTF8.GetString(decryptor.TransformFinalBlock(encrypted, 0, encrypted.Length));
-					}
-				}
+				string json = ClientText(encrypted);
 				using (JsonDocument receipt = JsonDocument.Parse(json))
 				{
 					JsonElement product, order;

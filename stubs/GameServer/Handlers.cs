@@ -7,6 +7,8 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
 using Sfs2X.Entities.Data;
 
 namespace GameServer
@@ -79,6 +81,24 @@ namespace GameServer
 		public static SFSObject Success()
 		{
 			return Result(SUCCESS);
+		}
+
+		/// <summary>The client's key for what it sends encrypted (NetworkManager).</summary>
+		private static readonly byte[] ClientKey = Encoding.ASCII.GetBytes("tk7Qm2Lx9Vb4Rn8W");
+		private static readonly byte[] ClientIv = Encoding.ASCII.GetBytes("c3Hp6Zs1Jd5Fy0Ug");
+
+		/// <summary>The text the client sent encrypted with its key (a token, a store receipt).</summary>
+		public static string ClientText(byte[] encrypted)
+		{
+			using (Aes aes = Aes.Create())
+			{
+				aes.Key = ClientKey;
+				aes.IV = ClientIv;
+				using (ICryptoTransform decryptor = aes.CreateDecryptor())
+				{
+					return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(encrypted, 0, encrypted.Length));
+				}
+			}
 		}
 
 		public static SFSObject Result(byte code)

@@ -1,10 +1,19 @@
 // Plain stand-in for the LINE messenger's game SDK (namespace LGCoreLite): the calls the game
-// makes, answered as the SDK would on a device with no LINE account. Init succeeds, a login is
-// cancelled (OnLoginResult with CANCEL and no auth info), and every call that needs a logged-in
-// user answers with an error. No tamper or root state is ever reported.
+// makes, answered as the SDK would for the LINE account signed in on the device. That account is
+// a setting: the file line.json in the data folder (STANDIN_DATA), the user and its friends:
+//   {"id": "U1001", "name": "Aki", "friends": [{"id": "U1002", "name": "Ben", "game": true}, ...]}
+// ("game": the friend has signed in to this game with LINE, so it is one of the game friends).
+// With no setting there is no account: a login is cancelled (OnLoginResult with CANCEL and no auth
+// info) and every call that needs a logged-in user answers with an error. The access token names
+// the user and its friends (JSON), which the game's server stand-in reads in place of asking LINE.
+// No tamper or root state is ever reported.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using UnityEngine.StandIn;
 
 namespace LGCoreLite
 {
@@ -165,8 +174,12 @@ namespace LGCoreLite
 
 		internal static bool Initialized { get; private set; }
 		internal static bool Paused { get; private set; }
-		/// <summary>The signed-in user; the stand-in has no account, so this stays null.</summary>
+		/// <summary>The setting's file in the data folder.</summary>
+		public const string SettingFile = "line.json";
+
+		/// <summary>The signed-in user and its friends (with whether each plays the game); none before a login with the setting.</summary>
 		static UserAuth auth;
+		static List<(UserProfile profile, bool game)> friends = new List<(UserProfile, bool)>();
 
 		bool disposed;
 
@@ -179,11 +192,46 @@ namespace LGCoreLite
 			return LGCInitState.SUCCESS;
 		}
 
-		/// <summary>There is no account on this device, so the login screen is closed unfinished.</summary>
+		/// <summary>Signs in the setting's user; with no setting there is no account, so the login screen is closed unfinished.</summary>
 		public void login()
 		{
+			signIn();
 			if (auth != null) { OnLoginResult?.Invoke(LGCLoginState.SUCCESS, auth, null); return; }
 			OnLoginResult?.Invoke(LGCLoginState.CANCEL, null, null);
+		}
+
+		/// <summary>Reads the setting: its user becomes the signed-in one, with its friends; none without the file.</summary>
+		static void signIn()
+		{
+			auth = null;
+			friends = new List<(UserProfile, bool)>();
+			string path = Path.Combine(Settings.DataFolder, SettingFile);
+			if (!File.Exists(path)) return;
+			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path)))
+			{
+				JsonElement user = doc.RootElement, list;
+				if (user.TryGetProperty("friends", out list))
+				{
+					foreach (JsonElement f in list.EnumerateArray())
+					{
+						JsonElement game;
+						friends.Add((profile(f), f.TryGetProperty("game", out game) && game.GetBoolean()));
+					}
+				}
+				UserProfile me = profile(user);
+				string token = JsonSerializer.Serialize(new
+				{
+					id = me.getUserId(), name = me.getDisplayName(),
+					friends = friends.Select(f => new { id = f.profile.getUserId(), name = f.profile.getDisplayName() }),
+				});
+				auth = new UserAuth(token, me);
+			}
+		}
+
+		static UserProfile profile(JsonElement e)
+		{
+			JsonElement name;
+			return new UserProfile(e.GetProperty("id").GetString(), e.TryGetProperty("name", out name) ? name.GetString() : "", "", "");
 		}
 
 		public void deleteAuthInfo() { auth = null; }
@@ -205,17 +253,21 @@ namespace LGCoreLite
 
 		public void getUserFriends(int startIndex, int count, Action<bool, int, int, int, UserProfileList, Error> callback)
 		{
-			AnswerProfiles(startIndex, count, callback);
+			AnswerProfiles(friends.Select(f => f.profile), startIndex, count, callback);
 		}
 
+		/// <summary>The friends who have signed in to this game with LINE.</summary>
 		public void getGameFriends(int startIndex, int count, Action<bool, int, int, int, UserProfileList, Error> callback)
 		{
-			AnswerProfiles(startIndex, count, callback);
+			AnswerProfiles(friends.Where(f => f.game).Select(f => f.profile), startIndex, count, callback);
 		}
 
+		/// <summary>The profiles of those named among the user and its friends.</summary>
 		public void getProfiles(StringList users, Action<bool, int, int, int, UserProfileList, Error> callback)
 		{
-			AnswerProfiles(1, users == null ? 0 : users.Count, callback);
+			IEnumerable<UserProfile> known = auth == null ? new UserProfile[0] : friends.Select(f => f.profile).Prepend(auth.getUserProfile());
+			List<UserProfile> named = known.Where(p => users != null && users.Contains(p.getUserId())).ToList();
+			AnswerProfiles(named, 1, named.Count, callback);
 		}
 
 		public void sendMessage(StringList receivers, Message message, Action<bool, Error> callback)
@@ -224,11 +276,13 @@ namespace LGCoreLite
 			callback?.Invoke(true, null);
 		}
 
-		/// <summary>The user has no friends on the stand-in: an empty page, or an error without a login.</summary>
-		static void AnswerProfiles(int startIndex, int count, Action<bool, int, int, int, UserProfileList, Error> callback)
+		/// <summary>The page of the profiles from startIndex (from 1), with how many there are; an error without a login.</summary>
+		static void AnswerProfiles(IEnumerable<UserProfile> profiles, int startIndex, int count, Action<bool, int, int, int, UserProfileList, Error> callback)
 		{
 			if (auth == null) { callback?.Invoke(false, startIndex, count, 0, null, NotLoggedInError()); return; }
-			callback?.Invoke(true, startIndex, count, 0, new UserProfileList(), null);
+			var page = new UserProfileList();
+			foreach (UserProfile p in profiles.Skip(startIndex - 1).Take(count)) page.Add(p);
+			callback?.Invoke(true, startIndex, count, profiles.Count(), page, null);
 		}
 
 		static Error NotLoggedInError() { return new Error(NotLoggedIn, "No LINE account is logged in on this device."); }

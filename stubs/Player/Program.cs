@@ -20,6 +20,8 @@ namespace Player
 		{
 			Debug.ShowLogs = args.Contains("--logs");
 			Engine.SceneLoaded += name => Console.WriteLine("scene loaded: " + name);
+			int login = Array.IndexOf(args, "--login");
+			if (login >= 0 && login + 1 < args.Length) SceneTable.LoginType = args[login + 1];
 			int scene = Array.IndexOf(args, "--scene");
 			if (scene >= 0 && scene + 1 < args.Length) Start(args[scene + 1]);
 			else Start();

@@ -1,5 +1,6 @@
 // The host's scene table: each scene by name, in build order, with its root objects and the
 // scripts they carry, read from what the game's code expects to find in that scene.
+using System;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -8,6 +9,12 @@ namespace Player
 	public static class SceneTable
 	{
 		public const string FirstScene = "Start";
+
+		/// <summary>
+		/// The login type set on LoginManager in the managers' scene (an E_LoginType name, any case):
+		/// the start option --login; null keeps its default, the typed-ID login.
+		/// </summary>
+		public static string LoginType;
 
 		public static readonly SceneDef[] Scenes =
 		{
@@ -162,6 +169,12 @@ namespace Player
 			System.Reflection.Assembly.Load("Game");
 			Engine.Scenes.Clear();
 			Engine.Scenes.AddRange(Scenes);
+			string loginManager = LoginType == null ? "LoginManager"
+				: "LoginManager {\"LoginType\": \"" + Enum.Parse<LoginManager.E_LoginType>(LoginType, true) + "\"}";
+			foreach (SceneDef scene in Scenes)
+				foreach (var root in scene.Roots)
+					for (int i = 0; i < root.scripts.Length; i++)
+						if (root.scripts[i].Split(' ')[0] == "LoginManager") root.scripts[i] = loginManager;
 			Engine.RootTags[MainCamera] = "MainCamera";
 			// The marker the character manager puts the player on in the town and the stages.
 			Engine.RootTags["PlayerPosition"] = "PlayerPosition";

@@ -49,7 +49,8 @@ namespace UnityEngine.StandIn
 		/// <summary>Forgets every object, scene and clock value, for a fresh start (tests).</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in roots.ToArray()) DestroyNow(go);
+			// An OnDestroy may make an object (a singleton's Instance); it goes too, in the next pass.
+			for (int pass = 0; pass < 3 && roots.Count > 0; pass++) foreach (GameObject go in roots.ToArray()) DestroyNow(go);
 			roots.Clear();
 			destroyQueue.Clear();
 			pendingScene = null;
