@@ -93,11 +93,7 @@ namespace Game.Tests
 			// A guest's login goes on by itself at the next start, until it logs out.
 			toTitle();
 			seedCharacter(NonCreateSingleton<LoginManager>.Instance.UUID, "Gus", 1, 1).Tutorial = (int)E_TutorialType.Skip;
-			click(TitleWindowPath + "/BtnLineGuestLogin");
-			click(MessageBoxPath + "/BtnNo");
-			click(MessageBoxPath + "/BtnYes");
-			acceptTerms();
-			toCharacterScene();
+			guestLogin();
 			click(SelectWindowPath + "/BtnStart");
 			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
 			Assert.Equal(1, PlayerPrefs.GetInt("GUEST_AUTO_LOGIN", 0));

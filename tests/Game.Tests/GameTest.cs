@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
 using Script.UI.Character;
+using Script.UI.Common;
 using Script.UI.Title;
 using Script.UI.Town;
 using UnityEngine;
@@ -102,6 +104,39 @@ namespace Game.Tests
 			type(MessageBoxPath + "/Input", id);
 			click(MessageBoxPath + "/BtnYes");
 			toCharacterScene();
+		}
+
+		/// <summary>The title's guest button (no to an account login, yes to play as guest) and the terms: the device's account on the character screen.</summary>
+		protected void guestLogin()
+		{
+			click(TitleWindowPath + "/BtnLineGuestLogin");
+			click(MessageBoxPath + "/BtnNo");
+			click(MessageBoxPath + "/BtnYes");
+			acceptTerms();
+			toCharacterScene();
+		}
+
+		/// <summary>A sealed S-grade blade and a scroll to unseal it, given to the character (before it enters); the blade.</summary>
+		protected ServerItem giveSealedBlade(ServerCharacter character)
+		{
+			ServerItem blade = server.State.NewItem(106005);
+			character.Items.Add(blade);
+			character.Items.Add(server.State.NewItem(900001));
+			return blade;
+		}
+
+		/// <summary>In the town, a sealed item of the bag is used from the inventory (yes to unsealing it): the unseal window shows it.</summary>
+		protected void unseal(ServerItem item)
+		{
+			click("UI Root/Town UI/TownWindow/Quick/btnInventory");
+			const string Slots = "UI Root/Inventory UI/ItemSlotWindow/Scroll/Wrap";
+			Assert.True(waitUntil(() => active(Slots)));
+			Transform cell = GameObject.Find(Slots).transform.Cast<Transform>().First(t => t.GetComponent<UIItemSlot>().ItemInfo?.item_no == item.ItemNo);
+			click(Slots + "/" + cell.name);
+			click("UI Root/Inventory UI/HaveItemInfoWindow/BtnEquip");
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnYes")));
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => active("UI Root/UnSealProduction UI/UnSealProductionWindow")));
 		}
 
 		// ---- the server's side ----

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
@@ -145,22 +144,10 @@ namespace Game.Tests
 		public void SharingAnUnsealedItemPostsItOnTheLineTimeline()
 		{
 			ServerItem blade = null;
-			lineToTown(c =>
-			{
-				// A sealed S-grade blade and a scroll to unseal it: sharing is offered for S-grade items.
-				blade = server.State.NewItem(106005);
-				c.Items.Add(blade);
-				c.Items.Add(server.State.NewItem(900001));
-			});
-			click("UI Root/Town UI/TownWindow/Quick/btnInventory");
-			const string Slots = "UI Root/Inventory UI/ItemSlotWindow/Scroll/Wrap";
-			Assert.True(waitUntil(() => active(Slots)));
-			Transform cell = GameObject.Find(Slots).transform.Cast<Transform>().First(t => t.GetComponent<UIItemSlot>().ItemInfo?.item_no == blade.ItemNo);
-			click(Slots + "/" + cell.name);
-			click("UI Root/Inventory UI/HaveItemInfoWindow/BtnEquip");
-			confirm();
+			// Sharing is offered for S-grade items.
+			lineToTown(c => blade = giveSealedBlade(c));
+			unseal(blade);
 			const string Unseal = "UI Root/UnSealProduction UI/UnSealProductionWindow";
-			Assert.True(waitUntil(() => active(Unseal)));
 
 			click(Unseal + "/BtnShare");
 			confirm();
@@ -175,11 +162,7 @@ namespace Game.Tests
 			// A guest of the LINE login: its LINE screen offers the LINE login, which logs the guest out.
 			toTitle();
 			seedCharacter(NonCreateSingleton<LoginManager>.Instance.UUID, "Gus", 1, 1).Tutorial = (int)E_TutorialType.Skip;
-			click(TitleWindowPath + "/BtnLineGuestLogin");
-			click(MessageBoxPath + "/BtnNo");
-			click(MessageBoxPath + "/BtnYes");
-			acceptTerms();
-			toCharacterScene();
+			guestLogin();
 			enterTown();
 			openLineFriends("Guest");
 			Assert.Equal("Log in with LINE to see your LINE friends.", label(Line + "/LineFriendListWindow/Guest/labelLineInvite"));

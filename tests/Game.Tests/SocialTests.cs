@@ -1,4 +1,3 @@
-using System.Linq;
 using GameServer;
 using Script.GameSystem.Manager;
 using Script.UI.Common;
@@ -272,23 +271,10 @@ namespace Game.Tests
 		public void SharingAnUnsealedItemAsksFirstAndSendsNothingWithoutALineAccount()
 		{
 			ServerItem blade = null;
-			toTown("aldo", "Aldo", setup: c =>
-			{
-				// A sealed S-grade blade: sharing is offered for S-grade items.
-				blade = server.State.NewItem(106005);
-				c.Items.Add(blade);
-				c.Items.Add(server.State.NewItem(900001));
-			});
-			click(Town + "/Quick/btnInventory");
-			const string Slots = "UI Root/Inventory UI/ItemSlotWindow/Scroll/Wrap";
-			Assert.True(waitUntil(() => active(Slots)));
-			Transform cell = GameObject.Find(Slots).transform.Cast<Transform>()
-				.First(t => t.GetComponent<UIItemSlot>().ItemInfo != null && t.GetComponent<UIItemSlot>().ItemInfo.item_no == blade.ItemNo);
-			click(Slots + "/" + cell.name);
-			click("UI Root/Inventory UI/HaveItemInfoWindow/BtnEquip");
-			confirm();
+			// A sealed S-grade blade: sharing is offered for S-grade items.
+			toTown("aldo", "Aldo", setup: c => blade = giveSealedBlade(c));
+			unseal(blade);
 			const string Unseal = "UI Root/UnSealProduction UI/UnSealProductionWindow";
-			Assert.True(waitUntil(() => active(Unseal)));
 
 			click(Unseal + "/BtnShare");
 			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnYes")));
