@@ -273,7 +273,8 @@ namespace GameServer
 		/// <summary>
 		/// Request "1" the friend's account number, "2" the sender's name. The friend's account gets
 		/// a gift of friend points (the name as its text); the same friend can get the next after
-		/// the set hours. A LINE friend who plays counts as a friend. FAIL to a non-friend or before then. Reply "1": when the next can go.
+		/// the set hours; a LINE friend who plays counts as a friend. FAIL to a non-friend or before
+		/// then. Reply "1": when the next can go.
 		/// </summary>
 		public ISFSObject FriendPointSend(Session session, ISFSObject request)
 		{

@@ -175,7 +175,7 @@ namespace LGCoreLite
 		internal static bool Initialized { get; private set; }
 		internal static bool Paused { get; private set; }
 		/// <summary>The setting's file in the data folder.</summary>
-		public const string SettingFile = "line.json";
+		const string SettingFile = "line.json";
 
 		/// <summary>The signed-in user and its friends (with whether each plays the game); none before a login with the setting.</summary>
 		static UserAuth auth;

@@ -50,7 +50,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Aki with a character that skipped the tutorials, in the town through the LINE login; Ben plays too.</summary>
-		ServerCharacter lineToTown(System.Action<ServerCharacter> setup = null)
+		void lineToTown(System.Action<ServerCharacter> setup = null)
 		{
 			lineAccount();
 			seedCharacter("U200", "Benedict", 2, 1).Level = 7;
@@ -59,7 +59,6 @@ namespace Game.Tests
 			setup?.Invoke(aki);
 			lineLogin();
 			enterTown();
-			return aki;
 		}
 
 		void enterTown()
