@@ -36,7 +36,7 @@ namespace Game.Tests
 			click(PvXPath + "/TagMatch/BtnGO");
 			Assert.False(UIManagerSingleton<PvXSelectUIManager>.IsCreated);
 			Assert.True(UIManagerSingleton<TagMatchUIManager>.IsCreated);
-			click("UI Root/TagMatch UI/TagMatchTitleWindow/btnBack");
+			click(TagPath + "/TagMatchTitleWindow/btnBack");
 
 			openPvP();
 			click(PvXPath + "/League/BtnGO");
@@ -234,6 +234,7 @@ namespace Game.Tests
 		public void ADefenceFloorIsClearedOnceFiftyMonstersHaveFallen()
 		{
 			toTowerFloor("defender", "Def", 320102);
+			Assert.False(portalOpen());
 			fightUntil(() => InfinityTowerType.Instance.IsClear, 1000);
 			Assert.True(waitUntil(portalOpen));
 		}
@@ -262,7 +263,7 @@ namespace Game.Tests
 			});
 		}
 
-		/// <summary>From the town to the league's table, where the first member (another than the player) is attacked; the fight begins.</summary>
+		/// <summary>From the town to the league's table, where the first member (the rival, not the player) is attacked; the fight begins.</summary>
 		void startLeagueFight()
 		{
 			openPvP();
