@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Sfs2X.Entities.Data;
-using Script.GameSystem.Manager;
 using Script.UI.MessageBox;
 
 
