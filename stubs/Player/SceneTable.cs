@@ -1,5 +1,6 @@
 // The host's scene table: each scene by name, in build order, with its root objects and the
 // scripts they carry, read from what the game's code expects to find in that scene.
+using System;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -8,6 +9,12 @@ namespace Player
 	public static class SceneTable
 	{
 		public const string FirstScene = "Start";
+
+		/// <summary>
+		/// The login type set on LoginManager in the managers' scene (an E_LoginType name, any case):
+		/// the start option --login; null keeps its default, the typed-ID login.
+		/// </summary>
+		public static string LoginType;
 
 		public static readonly SceneDef[] Scenes =
 		{
@@ -99,13 +106,14 @@ namespace Player
 			// The town: the player is put on the PlayerPosition marker and followed by the camera;
 			// LoadingManager.LoadTown opens the town screen. The roulette machine stands there. The
 			// follow marker leads the player to the NPC picked; the workshop NPCs (upgrade, costume
-			// and pet) open the workshop when reached.
+			// and pet) open the workshop when reached. The debug buttons (test) stand there, each with
+			// its E_TestButton value.
 			new SceneDef("Town",
 				("PlayerPosition", new string[0]),
 				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }),
 				("FollowObject", new[] { "Script.GameSystem.Autotargeting.FollowObject" }))
 			{
-				Views = new[] { "Scenes/Town/Roulette", "Scenes/Town/Workshop", "Scenes/Town/Atelier" },
+				Views = new[] { "Scenes/Town/Roulette", "Scenes/Town/Workshop", "Scenes/Town/Atelier", "Scenes/Town/TestButtons" },
 			},
 			// The intro stage the first tutorial plays in; its view holds the intro's triggers and dialogs.
 			Stage("Ch01_S00"),
@@ -114,6 +122,33 @@ namespace Player
 			// The day dungeon (a stage a weekday), the raid, the hidden dungeon and chapter 1's time circle.
 			Stage("Ch30_S01"), Stage("Ch30_S02"), Stage("Ch30_S03"), Stage("Ch30_S04"), Stage("Ch30_S05"), Stage("Ch30_S06"), Stage("Ch30_S07"),
 			Stage("Ch20_S01"), Stage("Ch40_S01"), Stage("Ch50_S01"),
+			// The trial tower's floors and the Infinity Forest: their floor type, spawner and forest
+			// manager are in the stage's view.
+			Stage("Ch32_S01"), Stage("Ch32_S02"), Stage("Ch60_S01"),
+			// The league's stage (LoadingManager.LoadLeagueStage): the player's marker, the following
+			// camera, the enemy manager and the scene's script, which makes the other character's AI
+			// copy and ends the fight; the ground they stand on is the scene's view.
+			new SceneDef("LeagueStage",
+				("PlayerPosition", new string[0]),
+				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }),
+				("EnemyManager", new[] { "EnemyManager" }),
+				("PvPScene", new[] { "PvPScene" }))
+			{
+				Views = new[] { "Scenes/League/LeagueStage" },
+			},
+			// The tag match's stage (the tag match quest's scene, loaded by MultiDungeonManager): a
+			// place for each team's fighter (PlayerPosition1, 2, tagged as the player's marker), the
+			// following camera, the enemy manager and the scene's script, which puts the fighters on
+			// their places once both players have loaded it.
+			new SceneDef("Ch29_S01",
+				("PlayerPosition1", new string[0]),
+				("PlayerPosition2", new string[0]),
+				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }),
+				("EnemyManager", new[] { "EnemyManager" }),
+				("PvPTagPlayScene", new[] { "PvPTagPlayScene" }))
+			{
+				Views = new[] { "Scenes/PvP/Ch29_S01" },
+			},
 			// The database test screen (started with --scene MyDemo): its buttons use the database
 			// manager of the scene as well as their own connection.
 			new SceneDef("MyDemo",
@@ -162,9 +197,17 @@ namespace Player
 			System.Reflection.Assembly.Load("Game");
 			Engine.Scenes.Clear();
 			Engine.Scenes.AddRange(Scenes);
+			string loginManager = LoginType == null ? "LoginManager"
+				: "LoginManager {\"LoginType\": \"" + Enum.Parse<LoginManager.E_LoginType>(LoginType, true) + "\"}";
+			foreach (SceneDef scene in Scenes)
+				foreach (var root in scene.Roots)
+					for (int i = 0; i < root.scripts.Length; i++)
+						if (root.scripts[i].Split(' ')[0] == "LoginManager") root.scripts[i] = loginManager;
 			Engine.RootTags[MainCamera] = "MainCamera";
 			// The marker the character manager puts the player on in the town and the stages.
 			Engine.RootTags["PlayerPosition"] = "PlayerPosition";
+			Engine.RootTags["PlayerPosition1"] = "PlayerPosition";
+			Engine.RootTags["PlayerPosition2"] = "PlayerPosition";
 			// The character the cross-fade viewer dresses.
 			Engine.RootTags["UIPlayer"] = "UIPlayer";
 		}
