@@ -89,27 +89,17 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A gift (the tables' gift_type, gift, item_count) to the account or its character: an
-		/// item (gift: its code, item_count of it) into the bag; gold, diamonds, friend points (gift:
-		/// the amount); the other kinds are not kept here.
+		/// A gift (the tables' gift_type, gift, item_count) to the account or its character (Give);
+		/// with no character playing, only the account's diamonds and friend points are kept.
 		/// </summary>
 		private void giveGift(Account account, ServerCharacter character, int giftType, int gift, int count)
 		{
-			switch (giftType)
-			{
-				case 1:
-					if (character != null) character.Items.Add(new ServerItem { ItemNo = state.NextItemNo(), ItemId = gift, Size = (short)count });
-					break;
-				case 2:
-					if (character != null) character.Gold += gift;
-					break;
-				case 3:
-					account.Dia += gift;
-					break;
-				case 4:
-					account.FriendPoint += gift;
-					break;
-			}
+			if (character != null)
+				character.Give(state, account, giftType, gift, count, new ItemChanges(character));
+			else if (giftType == 3)
+				account.Dia += gift;
+			else if (giftType == 4)
+				account.FriendPoint += gift;
 		}
 	}
 

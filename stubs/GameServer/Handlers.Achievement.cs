@@ -56,7 +56,7 @@ namespace GameServer
 				return Fail();
 			}
 			character.AchievesRewarded.Add(achieve.Id);
-			character.Give(state, session.Account, achieve.GiftType, achieve.Gift, giftAmount(achieve.GiftType, achieve.Gift, achieve.ItemCount), new ItemChanges(character));
+			character.Give(state, session.Account, achieve.GiftType, achieve.Gift, achieve.ItemCount, new ItemChanges(character));
 			return Success();
 		}
 

@@ -291,7 +291,7 @@ namespace GameServer
 			me.FriendPointUnlock[fuid] = unlock;
 			state.AccountOf(fuid).Gifts.Add(new MailGift
 			{
-				Seq = state.NextMailSeq(), Contents = request.GetUtfString("2"), GiftType = GIFT_FP, Count = (short)state.FriendPointGift, UpdateTime = now,
+				Seq = state.NextMailSeq(), Contents = request.GetUtfString("2"), GiftType = GIFT_FP, Gift = state.FriendPointGift, UpdateTime = now,
 			});
 			SFSObject reply = Success();
 			reply.PutLong("1", unlock);

@@ -117,7 +117,7 @@ namespace GameServer
 			SFSArray gifts = SFSArray.NewInstance();
 			foreach (int[] gift in done.mission.Gifts)
 			{
-				character.Give(state, account, gift[0], gift[1], giftAmount(gift[0], gift[1], gift[3]), changes);
+				character.Give(state, account, gift[0], gift[1], gift[3], changes);
 				gifts.AddSFSObject(GiftObject(gift[0], gift[1], gift[2], gift[3]));
 			}
 			character.MainMissionsRewarded.Add(done.mission.Id);
@@ -179,12 +179,6 @@ namespace GameServer
 			{
 				session.SendExtension(RESULT_STORY_BOOK_OPEN, Success());
 			}
-		}
-
-		/// <summary>What a table's gift gives: an item its count, gold, diamonds and points the amount in its gift (as the client shows them).</summary>
-		private static int giftAmount(int giftType, int gift, int count)
-		{
-			return giftType == 1 ? count : gift;
 		}
 
 		/// <summary>A gift as DGiftObject reads it: "1" E_GiftType, "2" gift, "3" option, "4" count.</summary>

@@ -365,19 +365,13 @@ namespace GameServer
 
 		/// <summary>
 		/// Gives a table row's gift (gift_type, gift, item_count): an item and its count, or an amount
-		/// (the shop table keeps it in gift, the drop table in item_count). Returns it as DGiftObject reads it.
+		/// in gift. Returns it as DGiftObject reads it.
 		/// </summary>
 		private SFSObject give(ServerCharacter character, Account account, Dictionary<string, string> gift, ItemChanges changes)
 		{
 			int type = gift.Int("gift_type");
-			int amount = type == GIFT_ITEM ? gift.Int("item_count") : Math.Max(gift.Int("gift"), gift.Int("item_count"));
-			character.Give(state, account, type, gift.Int("gift"), amount, changes);
-			SFSObject o = SFSObject.NewInstance();
-			o.PutByte("1", (byte)type);
-			o.PutInt("2", type == GIFT_ITEM ? gift.Int("gift") : amount);
-			o.PutByte("3", 0);
-			o.PutShort("4", (short)(type == GIFT_ITEM ? amount : 0));
-			return o;
+			character.Give(state, account, type, gift.Int("gift"), gift.Int("item_count"), changes);
+			return GiftObject(type, gift.Int("gift"), 0, type == GIFT_ITEM ? gift.Int("item_count") : 0);
 		}
 
 		/// <summary>The order id of a store receipt for the product, or null when it does not read or names another product.</summary>

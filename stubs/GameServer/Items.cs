@@ -229,16 +229,19 @@ namespace GameServer
 			changes.Remove(item);
 		}
 
-		/// <summary>Gives a gift (E_GiftType: 1 item, 2 gold, 3 diamonds, 4 friend points, 6 action points) of a reward table's row.</summary>
+		/// <summary>
+		/// Gives a gift of a reward table's row as DGiftObject reads it (E_GiftType): an item (gift its
+		/// code, count of it), or gold, diamonds, friend points or action points (gift the amount).
+		/// </summary>
 		public void Give(ServerState state, Account account, int giftType, int gift, int count, ItemChanges changes)
 		{
 			switch (giftType)
 			{
 				case 1: AddItem(state, gift, (short)count, changes); break;
-				case 2: Gold += count; break;
-				case 3: account.Dia += count; break;
-				case 4: account.FriendPoint += count; break;
-				case 6: ActionPoint += count; break;
+				case 2: Gold += gift; break;
+				case 3: account.Dia += gift; break;
+				case 4: account.FriendPoint += gift; break;
+				case 6: ActionPoint += gift; break;
 			}
 		}
 	}
