@@ -124,6 +124,14 @@ namespace GameServer
 			StorageCount = Tables.Basis(Handlers.STORAGE_DEFAULT_SLOT);
 		}
 
+		/// <summary>Takes the diamonds a purchase costs; false (nothing taken) when the account has too few.</summary>
+		public bool PayDia(int price)
+		{
+			if (Dia < price) return false;
+			Dia -= price;
+			return true;
+		}
+
 		public ServerCharacter GetCharacter(int cid)
 		{
 			return Characters.Find(c => c.Id == cid);

@@ -157,11 +157,10 @@ namespace GameServer
 			{
 				return Fail();
 			}
-			if (account.Dia < state.CharacterSlotPrice)
+			if (!account.PayDia(state.CharacterSlotPrice))
 			{
 				return Result(NOT_ENOUGHT_CASH);
 			}
-			account.Dia -= state.CharacterSlotPrice;
 			account.CharacterSlot++;
 			SFSObject reply = Success();
 			reply.PutInt("1", account.Dia);

@@ -289,8 +289,7 @@ namespace GameServer
 			int cost = request.GetByte("1") == 1 ? Tables.Basis(INVEN_EXPAND_DIA) * (int)Math.Ceiling(remain / (double)Tables.Basis(INVEN_EXPAND_MILLISEC)) : 0;
 			if (character.InventoryCount >= Tables.Basis(INVEN_MAX_SLOT)) return Result(INVEN_IS_MAX_SIZE);
 			if (request.GetByte("1") != 1 && remain > 0) return Fail();
-			if (account.Dia < cost) return Result(NOT_ENOUGHT_CASH);
-			account.Dia -= cost;
+			if (!account.PayDia(cost)) return Result(NOT_ENOUGHT_CASH);
 			character.InventoryCount++;
 			character.InvenExpandAt = now + Tables.Basis(INVEN_EXPAND_MILLISEC);
 			SFSObject reply = Success();
@@ -309,8 +308,7 @@ namespace GameServer
 			Account account = session.Account;
 			int cost = Tables.Basis(STORAGE_EXPAND_DIA);
 			if (account.StorageCount >= Tables.Basis(STORAGE_MAX_SLOT)) return Result(STORAGE_IS_MAX_SIZE);
-			if (account.Dia < cost) return Result(NOT_ENOUGHT_CASH);
-			account.Dia -= cost;
+			if (!account.PayDia(cost)) return Result(NOT_ENOUGHT_CASH);
 			account.StorageCount = Math.Min(account.StorageCount + Tables.Basis(STORAGE_DEFAULT_SLOT), Tables.Basis(STORAGE_MAX_SLOT));
 			SFSObject reply = Success();
 			reply.PutInt("1", account.Dia);

@@ -92,11 +92,10 @@ namespace GameServer
 				return Fail();
 			}
 			int price = retry ? Tables.Basis(41) : 0;
-			if (session.Account.Dia < price)
+			if (!session.Account.PayDia(price))
 			{
 				return Result(NOT_ENOUGHT_CASH);
 			}
-			session.Account.Dia -= price;
 			character.LeagueFight = (opponent.Id, game);
 			SFSObject info = battleInfo(opponent);
 			info.PutByte("16", 0);

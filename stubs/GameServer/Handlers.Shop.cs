@@ -198,11 +198,10 @@ namespace GameServer
 			{
 				return Fail();
 			}
-			if (account.Dia < cost)
+			if (!account.PayDia(cost))
 			{
 				return Result(NOT_ENOUGHT_CASH);
 			}
-			account.Dia -= cost;
 			if (looks[0] != null) character.Face = looks[0].Id;
 			if (looks[1] != null) character.Hair = looks[1].Id;
 			if (looks[2] != null) character.HairColor = (byte)looks[2].Value1Min;

@@ -108,11 +108,10 @@ namespace GameServer
 			{
 				return Fail();
 			}
-			if (session.Account.Dia < price)
+			if (!session.Account.PayDia(price))
 			{
 				return Result(NOT_ENOUGHT_CASH);
 			}
-			session.Account.Dia -= price;
 			c.SkillPointBuyCount++;
 			c.SkillPoint++;
 			SFSObject reply = Success();
@@ -133,11 +132,10 @@ namespace GameServer
 			{
 				return Fail();
 			}
-			if (session.Account.Dia < price)
+			if (!session.Account.PayDia(price))
 			{
 				return Result(NOT_ENOUGHT_CASH);
 			}
-			session.Account.Dia -= price;
 			foreach (var skill in c.SkillLevels)
 			{
 				bool passive = Tables.Find("SkillData", "skill_id", skill.Key)["skill_type"] == "2";

@@ -68,11 +68,10 @@ namespace GameServer
 			bool[] wanted = Enumerable.Range(2, 4).Select(k => request.ContainsKey(k.ToString()) && request.GetByte(k.ToString()) == 1).ToArray();
 			bool[] free = { !character.DailyBuffAttackUsed, !character.DailyBuffDefenseUsed, !character.DailyBuffHealthUsed, false };
 			int buffDia = Enumerable.Range(0, 4).Where(i => wanted[i] && !free[i]).Sum(i => Tables.Basis(QUEST_START_BUFF_DIA, i + 1));
-			if (session.Account.Dia < buffDia)
+			if (!session.Account.PayDia(buffDia))
 			{
 				return Fail();
 			}
-			session.Account.Dia -= buffDia;
 			character.DailyBuffAttackUsed |= wanted[0];
 			character.DailyBuffDefenseUsed |= wanted[1];
 			character.DailyBuffHealthUsed |= wanted[2];
@@ -137,11 +136,10 @@ namespace GameServer
 			if (stage.Picks <= 0)
 			{
 				int price = Tables.Basis(20) << -stage.Picks;
-				if (session.Account.Dia < price)
+				if (!session.Account.PayDia(price))
 				{
 					return Result(NOT_ENOUGHT_CASH);
 				}
-				session.Account.Dia -= price;
 			}
 			stage.Cards[index] = (stage.Cards[index].row, true);
 			stage.Picks--;
@@ -274,11 +272,10 @@ namespace GameServer
 			{
 				return Fail();
 			}
-			if (session.Account.Dia < price)
+			if (!session.Account.PayDia(price))
 			{
 				return Result(NOT_ENOUGHT_CASH);
 			}
-			session.Account.Dia -= price;
 			character.BattlePoint = Math.Max(character.BattlePoint, Tables.Basis(53));
 			character.BattlePointTime = 0;
 			SFSObject reply = Success();
