@@ -1,6 +1,6 @@
 // Plain stand-in for the game's SmartFox server: the achievements' handlers. Each achievement's progress
 // is computed from the character's state (level, quests cleared, the counts it keeps); one whose goal is
-// reached waits for its reward, which ACHIEVE_REWARD gives once.
+// reached waits for its reward, which ACHIEVE_REWARD puts in the gift box once.
 using System;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
@@ -43,9 +43,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Request "1" the achievement's id: its gift goes to the character (gold) or its account
-		/// (diamonds, friend points), an item into its bag. FAIL for an achievement not done or whose
-		/// reward was taken.
+		/// Request "1" the achievement's id: its gift goes to the account's gift box. FAIL for an
+		/// achievement not done or whose reward was taken.
 		/// </summary>
 		public ISFSObject AchieveReward(Session session, ISFSObject request)
 		{
@@ -56,7 +55,7 @@ namespace GameServer
 				return Fail();
 			}
 			character.AchievesRewarded.Add(achieve.Id);
-			character.Give(state, session.Account, achieve.GiftType, achieve.Gift, achieve.ItemCount, new ItemChanges(character));
+			SendGift(session.Account, "Achievement reward", achieve.GiftType, achieve.Gift, achieve.ItemCount);
 			return Success();
 		}
 

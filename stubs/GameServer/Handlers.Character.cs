@@ -172,8 +172,8 @@ namespace GameServer
 		/// Request "1" character id. Reply "1" the character (DCharInfo), "2" its items (DCharItem),
 		/// "3" its skill levels, "4" whether an achievement waits for its reward, "5" its extra info (DCharExtInfo: "3" tutorials
 		/// finished), "9" and "10" whether the sale booth and the event shop are open. The session plays
-		/// that character from now on; its first entry of the day gets the login bonus first, and the
-		/// account's VIP state is pushed.
+		/// that character from now on; its first entry of the day gets the login bonus first, and what
+		/// waits in the mailbox and the account's VIP state are pushed.
 		/// </summary>
 		public ISFSObject JoinGameMap(Session session, ISFSObject request)
 		{
@@ -184,6 +184,7 @@ namespace GameServer
 			}
 			session.Account.Playing = character;
 			loginBonus(session, character);
+			pushNew(session);
 			pushVip(session);
 			SFSObject reply = Success();
 			reply.PutSFSObject("1", charInfo(character));

@@ -1,12 +1,11 @@
 // Plain stand-in for the game's SmartFox server: what is counted by the day. The account's day
 // (RESULT_USER_DAILY_CALC: LINE invites and friend deletes left, roulette spins used), the character's login bonus
-// (RESULT_CHAR_DAILY_CALC, once a day: the next day of the bonus table's latest month, whose
-// reward the character gets) and the roulette (ROULETTE_USE: a slot of the roulette table, paid
+// (RESULT_CHAR_DAILY_CALC, once a day: the next day of the bonus table's month of the day, whose
+// reward goes to the gift box) and the roulette (ROULETTE_USE: a slot of the roulette table, paid
 // with friend points or diamonds at the basis table's price, which rises with each spin of the
-// day; RESULT_ROULETTE tells everyone of a big prize).
+// day; its prize goes to the gift box; RESULT_ROULETTE tells everyone of a big prize).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Sfs2X.Entities.Data;
 
 namespace GameServer
@@ -55,15 +54,16 @@ namespace GameServer
 
 		/// <summary>
 		/// The character's first entry of the day: the next day of the login bonus (the bonus
-		/// table's latest month, yymm) and its reward, then "1" yymm, "2" the bonus row's id. Nothing
-		/// the second time the same day, nor past the month's last day.
+		/// table's rows of the day's month, yymm) and its reward into the gift box, then "1" yymm,
+		/// "2" the bonus row's id. Nothing the second time the same day, past the month's last row,
+		/// nor in a month the table has no rows for.
 		/// </summary>
 		private void loginBonus(Session session, ServerCharacter character)
 		{
 			DateTime today = state.Clock().Date;
 			List<Dictionary<string, string>> bonus = Tables.Rows("LoginBonusData");
-			if (character.BonusDay == today || bonus.Count == 0) return;
-			int yymm = bonus.Max(r => r.Int("yymm"));
+			if (character.BonusDay == today) return;
+			int yymm = today.Year % 100 * 100 + today.Month;
 			if (character.BonusYYMM != yymm)
 			{
 				character.BonusYYMM = yymm;
@@ -73,7 +73,7 @@ namespace GameServer
 			if (row == null) return;
 			character.BonusDay = today;
 			character.BonusDays++;
-			giveGift(session.Account, character, row.Int("gift_type"), row.Int("gift"), row.Int("item_count"));
+			session.Account.AddGift(state, "Login bonus", row.Int("gift_type"), row.Int("gift"), row.Int("item_count"));
 			SFSObject push = Success();
 			push.PutInt("1", yymm);
 			push.PutInt("2", row.Int("id"));
@@ -83,8 +83,8 @@ namespace GameServer
 		/// <summary>
 		/// Request "1": 0 friend points, 1 diamonds. The price is the basis table's (47, 48) plus its
 		/// rise (65, 66) for each spin of that kind today; NOT_ENOUGHT_COUNT (friend points) or
-		/// NOT_ENOUGHT_CASH (diamonds) when it cannot be paid. The slot's gift goes to the playing
-		/// character. Reply "1" the slot, "2" diamonds or "3" friend points left.
+		/// NOT_ENOUGHT_CASH (diamonds) when it cannot be paid. The slot's gift goes to the gift box.
+		/// Reply "1" the slot, "2" diamonds or "3" friend points left.
 		/// </summary>
 		public ISFSObject RouletteUse(Session session, ISFSObject request)
 		{
@@ -112,7 +112,7 @@ namespace GameServer
 				account.RouletteFPCount++;
 			}
 			Dictionary<string, string> slot = slots[state.RouletteSpin(slots.Count)];
-			giveGift(account, account.Playing, slot.Int("gift_type"), slot.Int("gift"), slot.Int("item_count"));
+			SendGift(account, "Roulette prize", slot.Int("gift_type"), slot.Int("gift"), slot.Int("item_count"));
 			SFSObject reply = Success();
 			reply.PutByte("1", (byte)slot.Int("id"));
 			if (dia) reply.PutInt("2", account.Dia);

@@ -272,7 +272,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Request "1" the friend's account number, "2" the sender's name. The friend's account gets
-		/// a gift of friend points (the name as its text); the same friend can get the next after
+		/// a gift of friend points (the name as its text; the friend, online, is told); the same friend can get the next after
 		/// the set hours; a LINE friend who plays counts as a friend. FAIL to a non-friend or before
 		/// then. Reply "1": when the next can go.
 		/// </summary>
@@ -289,10 +289,7 @@ namespace GameServer
 			}
 			unlock = now + (long)TimeSpan.FromHours(state.FriendPointHours).TotalMilliseconds;
 			me.FriendPointUnlock[fuid] = unlock;
-			state.AccountOf(fuid).Gifts.Add(new MailGift
-			{
-				Seq = state.NextMailSeq(), Contents = request.GetUtfString("2"), GiftType = GIFT_FP, Gift = state.FriendPointGift, UpdateTime = now,
-			});
+			SendGift(state.AccountOf(fuid), request.GetUtfString("2"), GIFT_FP, state.FriendPointGift, 0);
 			SFSObject reply = Success();
 			reply.PutLong("1", unlock);
 			return reply;

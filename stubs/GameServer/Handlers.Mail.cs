@@ -1,7 +1,8 @@
 // Plain stand-in for the game's SmartFox server: the mailbox. An account keeps its gifts (from the
 // game, or friend points from friends), a character the letters friends wrote to it. Claiming a
 // gift gives its item, gold, diamonds or friend points; the replies carry DUserMailGift, DCharLetter,
-// DGiftObject and the changed totals as CharUpdateData reads them.
+// DGiftObject and the changed totals as CharUpdateData reads them. A new gift is told to its user
+// (RESULT_USER_CHAR_NEW), as is what waits on entering the game.
 using System.Collections.Generic;
 using System.Linq;
 using Sfs2X.Entities.Data;
@@ -55,6 +56,12 @@ namespace GameServer
 	public partial class Account
 	{
 		public readonly List<MailGift> Gifts = new List<MailGift>();
+
+		/// <summary>A gift into the gift box: an item's code and count, or an amount in gift (E_GiftType).</summary>
+		public void AddGift(ServerState state, string contents, int giftType, int gift, int count)
+		{
+			Gifts.Add(new MailGift { Seq = state.NextMailSeq(), Contents = contents, GiftType = (byte)giftType, Gift = gift, Count = (short)count, UpdateTime = state.NowMillis() });
+		}
 	}
 
 	public partial class ServerCharacter
@@ -72,6 +79,7 @@ namespace GameServer
 		public const string LETTER_DELETE = "58";
 		public const string LETTER_GIFT_GET = "59";
 		public const string LETTER_READ = "60";
+		public const string RESULT_USER_CHAR_NEW = "91";
 
 		/// <summary>E_GiftType values a gift can have.</summary>
 		public const byte GIFT_ITEM = 1;
@@ -277,6 +285,30 @@ namespace GameServer
 		{
 			ServerCharacter me = session.Account.Playing;
 			return me == null ? null : me.Letters.FirstOrDefault(l => l.Seq == seq);
+		}
+
+		/// <summary>A gift into the account's gift box; its user, when online, is told.</summary>
+		public void SendGift(Account account, string contents, int giftType, int gift, int count)
+		{
+			account.AddGift(state, contents, giftType, gift, count);
+			Session session = state.SessionOf(account);
+			if (session != null) pushNew(session);
+		}
+
+		/// <summary>
+		/// What waits for the user, as PushNotification reads it: "1" 1 while a gift is in the box,
+		/// "2" the playing character's E_CharNotice (1 an unread letter, 4 a friend request to it).
+		/// </summary>
+		private void pushNew(Session session)
+		{
+			ServerCharacter c = session.Account.Playing;
+			byte notice = 0;
+			if (c != null && c.Letters.Any(l => !l.Read)) notice |= 1;
+			if (c != null && state.FriendRequests.Any(r => r.To == c)) notice |= 4;
+			SFSObject push = Success();
+			push.PutByte("1", (byte)(session.Account.Gifts.Count > 0 ? 1 : 0));
+			push.PutByte("2", notice);
+			session.SendExtension(RESULT_USER_CHAR_NEW, push);
 		}
 
 		/// <summary>Gives a gift to the playing character (Give) and adds it to what was given, as DGiftObject reads it.</summary>

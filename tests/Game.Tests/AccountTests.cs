@@ -163,40 +163,40 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheDaysLoginBonusShowsAndReachesTheCharacter()
+		public void TheDaysLoginBonusShowsAndGoesToTheGiftBox()
 		{
-			System.DateTime today = new System.DateTime(2024, 1, 10, 9, 0, 0);
+			System.DateTime today = new System.DateTime(2026, 12, 10, 9, 0, 0);
 			server.State.Clock = () => today;
-			ServerCharacter character = toTown("bonus", "Bo");
+			toTown("bonus", "Bo");
 
-			// The next day's first entry: the bonus table's first day, 1000 gold, already in the
-			// character's gold on entering.
+			// The next day's first entry: the first day of the month's bonus, 1000 gold, in the gift
+			// box, which the town's mail button shows.
 			today = today.AddDays(1);
 			reenterTown();
 			Assert.True(waitUntil(() => active(LoginEventPath + "/LoginRewardWindow")));
 			Assert.True(active(LoginEventPath + "/LoginEventWindow"));
 			Assert.Equal("Days logged in: 1", label(LoginEventPath + "/LoginEventWindow/LabelLoginCount"));
-			Assert.Equal("Event: 1/1 - 1/31", label(LoginEventPath + "/LoginEventWindow/LabelEventPeriod"));
+			Assert.Equal("Event: 12/1 - 12/31", label(LoginEventPath + "/LoginEventWindow/LabelEventPeriod"));
 			Assert.True(active(LoginEventPath + "/LoginEventWindow/ItemList/Day01/Check"));
 			Assert.False(active(LoginEventPath + "/LoginEventWindow/ItemList/Day02/Check"));
 			Assert.Equal("Here is your day 1 login reward.", label(LoginEventPath + "/LoginRewardWindow/LabelDescription"));
-			Assert.Equal(1000, character.Gold);
-			Assert.Equal(1000, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+			Assert.Equal(1000, account("bonus").Gifts.Single(g => g.GiftType == Handlers.GIFT_GOLD).Gift);
 			click(LoginEventPath + "/LoginRewardWindow/BtnClose");
 			click(LoginEventPath + "/LoginEventWindow/BtnClose");
 			Assert.False(LoginEventUIManager.IsCreated);
+			Assert.True(active(TownWindowPath + "/BtnMail/MailNewIcon"));
 		}
 
 		[Fact]
 		public void TheBonusComesOnceADayAndTheNextDayBringsTheNextOne()
 		{
-			System.DateTime today = new System.DateTime(2024, 1, 10, 9, 0, 0);
+			System.DateTime today = new System.DateTime(2026, 12, 10, 9, 0, 0);
 			server.State.Clock = () => today;
 			ServerCharacter character = toTown("daily", "Dai");
 			lock (server.State.Sync)
 			{
 				// Today it had the first day of the month's bonus.
-				character.BonusYYMM = 2401;
+				character.BonusYYMM = 2612;
 				character.BonusDays = 1;
 			}
 
@@ -209,7 +209,16 @@ namespace Game.Tests
 			reenterTown();
 			Assert.True(waitUntil(() => active(LoginEventPath + "/LoginRewardWindow")));
 			Assert.Equal("Days logged in: 2", label(LoginEventPath + "/LoginEventWindow/LabelLoginCount"));
-			Assert.Equal(10, account("daily").Dia);
+			Assert.Equal(10, account("daily").Gifts.Single(g => g.GiftType == Handlers.GIFT_DIA).Gift);
+
+			click(LoginEventPath + "/LoginRewardWindow/BtnClose");
+			click(LoginEventPath + "/LoginEventWindow/BtnClose");
+
+			// A month the table has no rows for has no bonus.
+			today = new System.DateTime(2030, 1, 1, 9, 0, 0);
+			reenterTown();
+			Assert.False(LoginEventUIManager.IsCreated);
+			Assert.Single(account("daily").Gifts);
 		}
 
 		const string RoulettePath = "UI Root/Roulette UI";
@@ -233,13 +242,13 @@ namespace Game.Tests
 		{
 			// The server's pick: the table's eighth slot, an item that everyone is told of.
 			server.State.RouletteSpin = count => 7;
-			ServerCharacter character = toRoulette("spinner", 150);
+			toRoulette("spinner", 150);
 			Assert.False(TownUIManager.IsVisible);
 			Assert.Equal("100", label("Roulette/BtnStart/LabelCost"));
 
 			click("Roulette/BtnStart");
 			Assert.True(waitUntil(() => active(RoulettePath + "/ResultWindow")));
-			Assert.Contains(character.Items, i => i.ItemId == 900026);
+			Assert.Contains(account("spinner").Gifts, g => g.GiftType == Handlers.GIFT_ITEM && g.Gift == 900026);
 			Assert.Equal(50, account("spinner").FriendPoint);
 			Assert.Equal(50, SaveDataManager.Instance.SaveData.FriendPoint);
 			Assert.Equal(1, DailyCheckManager.Instance.RouletteFPCount);
@@ -248,6 +257,7 @@ namespace Game.Tests
 			click(RoulettePath + "/RouletteWindow/BtnClose");
 			Assert.False(RouletteUIManager.IsCreated);
 			Assert.True(TownUIManager.IsVisible);
+			Assert.True(active(TownWindowPath + "/BtnMail/MailNewIcon"));
 		}
 
 		[Fact]

@@ -347,8 +347,8 @@ namespace Game.Tests
 			var bonus = LoginBonusDataManager.Instance;
 
 			Assert.Equal(28, bonus.GetEventPeriodDataList(1).Count);
-			Assert.Null(bonus.GetLoginBonusData(200));
-			Assert.Empty(bonus.GetEventPeriodDataList(200));
+			Assert.Null(bonus.GetLoginBonusData(253));
+			Assert.Empty(bonus.GetEventPeriodDataList(253));
 		}
 	}
 }

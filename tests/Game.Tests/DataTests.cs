@@ -84,9 +84,9 @@ namespace Game.Tests
 
 			var bonus = db.ReadObject<LoginBonusData>(1);
 			Assert.NotNull(bonus);
-			Assert.Equal("2401", bonus.yymm);
-			Assert.Null(db.ReadObject<LoginBonusData>(200));
-			Assert.Equal(28, db.GetLoginBonusDataYYMM("2401").Count);
+			Assert.Equal("2612", bonus.yymm);
+			Assert.Null(db.ReadObject<LoginBonusData>(253));
+			Assert.Equal(28, db.GetLoginBonusDataYYMM("2612").Count);
 			Assert.Empty(db.GetLoginBonusDataYYMM("9912"));
 
 			var items = db.ReadObjectList<DNItemData>(new List<int> { 280001, 290001, 5 });

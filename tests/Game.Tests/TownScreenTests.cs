@@ -170,10 +170,17 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => label(bar("Clear 3 stages today") + "/BtnReceive/Label") == "Received"));
 			Assert.False(enabled(bar("Clear 3 stages today") + "/BtnReceive"));
 			Assert.False(active(AchievePath + "/Tabs/Daily/New"));
-			lock (server.State.Sync)
-			{
-				Assert.Equal(10, account("achiever").Dia);
-			}
+
+			// The 10 diamonds wait in the gift box, as the mail button shows; received, they are on the screen.
+			click(AchievePath + "/BtnClose");
+			Assert.True(waitUntil(() => active(TownWindowPath + "/BtnMail/MailNewIcon")));
+			Assert.Equal("0", label(TownWindowPath + "/Coins/Dia/LabelValue"));
+			click(TownWindowPath + "/BtnMail");
+			const string Gift0 = "UI Root/MailBox UI/GiftListWindow/List/WrapContent/Cell0";
+			Assert.True(waitUntil(() => active(Gift0)));
+			click(Gift0 + "/BtnReceive");
+			Assert.True(waitUntil(() => label(TownWindowPath + "/Coins/Dia/LabelValue") == "10"));
+			Assert.Equal(10, account("achiever").Dia);
 		}
 
 		[Fact]
@@ -194,8 +201,7 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
 			lock (server.State.Sync)
 			{
-				Assert.Equal(10, account("achiever").Dia);
-				Assert.Equal(0, account("achiever").Playing.Gold);
+				Assert.Single(account("achiever").Gifts);
 			}
 		}
 
