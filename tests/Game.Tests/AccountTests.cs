@@ -76,11 +76,19 @@ namespace Game.Tests
 			// The option page shows what was kept; push on again registers the device.
 			click(SelectWindowPath + "/BtnStart");
 			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
+			Assert.Equal("업적", label(TownWindowPath + "/Quick/btnAchievement/Label"));
 			click(TownWindowPath + "/BtnSetting");
 			click(SettingPath + "/Tabs/ToggleOption");
 			Assert.True(GameObject.Find(OptionPath + "/GraphicLow").GetComponent<UIToggle>().value);
 			Assert.True(GameObject.Find(OptionPath + "/BgmOff").GetComponent<UIToggle>().value);
 			Assert.Equal("한국어", GameObject.Find(OptionPath + "/Language").GetComponent<UIPopupList>().value);
+			Assert.Equal("그래픽", label(OptionPath + "/LabelGraphic"));
+			// Every language of the list has its texts (the English ones where the project has none), English too.
+			foreach (string language in new[] { "ภาษาไทย", "tiếng Việt", "Bahasa Indonesia", "English" })
+			{
+				Player.Program.Run("choose \"" + OptionPath + "/Language\" " + language);
+				Assert.Equal("Achievements", label(TownWindowPath + "/Quick/btnAchievement/Label"));
+			}
 			click(OptionPath + "/MessageOn");
 			click(SettingPath + "/BtnClose");
 			Assert.True(waitUntil(() => account("optioner").PushToken != null));

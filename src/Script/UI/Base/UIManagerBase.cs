@@ -33,6 +33,8 @@ namespace Script.UI.Base
         private readonly List<WindowObject> windowList = new List<WindowObject>();
         private UIDepth uiDepth;
         private bool isInitialized;
+        /// <summary>Set as the initialization begins: a screen whose initialization threw is not initialized again at Start.</summary>
+        private bool isInitStarted;
         private bool isDestroyed;
         private Action onDestroyed;
         private Action backKeyAction;
@@ -146,7 +148,7 @@ namespace Script.UI.Base
         /// </summary>
         protected virtual void Start()
         {
-            if (!isInitialized)
+            if (!isInitStarted)
                 __initialize();
         }
 
@@ -181,6 +183,7 @@ namespace Script.UI.Base
         /// </summary>
         protected virtual void __initialize()
         {
+            isInitStarted = true;
             myTransform = transform;
             myRootPanel = GetComponent<UIPanel>();
 
