@@ -111,11 +111,15 @@ namespace GameServer
 				HairColor = state.StartingHairColor(gender),
 				InsertTime = state.NowMillis(),
 			};
-			character.Items.Add(new ServerItem { ItemNo = state.NextItemNo(), ItemId = state.StartingWeapon[job], Pos = 4 });
+			ServerItem weapon = state.NewItem(state.StartingWeapon[job]);
+			weapon.Pos = 4;
+			character.Items.Add(weapon);
 			int shield;
 			if (state.StartingShield.TryGetValue(job, out shield))
 			{
-				character.Items.Add(new ServerItem { ItemNo = state.NextItemNo(), ItemId = shield, Pos = 5 });
+				ServerItem worn = state.NewItem(shield);
+				worn.Pos = 5;
+				character.Items.Add(worn);
 			}
 			account.Characters.Add(character);
 			SFSObject reply = Success();

@@ -51,12 +51,16 @@ namespace GameServer
 			return reply;
 		}
 
-		/// <summary>An item becomes a new one of the table (one grade up), lying or worn where the old one was.</summary>
-		private ServerItem replace(ServerCharacter character, ServerItem old, ItemRow next, ItemChanges changes)
+		/// <summary>
+		/// An item becomes a new one of the table (one grade up), lying or worn where the old one was;
+		/// with roll its main values are rolled (a seal-type one unsealed) before the change is kept.
+		/// </summary>
+		private ServerItem replace(ServerCharacter character, ServerItem old, ItemRow next, ItemChanges changes, bool roll = false)
 		{
 			character.Items.Remove(old);
 			changes.Remove(old);
 			ServerItem made = state.NewItem(next.Id);
+			if (roll) state.RollValues(made);
 			made.Pos = old.Pos;
 			character.Items.Add(made);
 			changes.Create(made);
@@ -159,7 +163,7 @@ namespace GameServer
 			if (character.Gold < cost) return Result(NOT_ENOUGHT_GOLD);
 			character.Gold -= cost;
 			var changes = new ItemChanges(character);
-			state.RollValues(replace(character, main, next, changes));
+			replace(character, main, next, changes, true);
 			return goldReply(character, changes);
 		}
 

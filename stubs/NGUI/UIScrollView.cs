@@ -1,4 +1,4 @@
-// Replacement for NGUI's UIScrollView: moves a clipped panel's content (the panel and its clip offset together), with momentum, spring back and scroll bars.
+// Replacement for NGUI's UIScrollView: moves a clipped panel's content (the panel and its clip offset together) under a dragging finger, with momentum, spring back and scroll bars.
 using System;
 using UnityEngine;
 
@@ -83,6 +83,35 @@ public class UIScrollView : MonoBehaviour
 		}
 		UpdateScrollbars(false);
 	}
+
+	/// <summary>A finger pressed on the view stops it; let go, the content is brought back over the view where it went past an end.</summary>
+	public void Press(bool pressed)
+	{
+		mCalculatedBounds = false;
+		if (pressed)
+		{
+			mMomentum = Vector3.zero;
+			mMoving = false;
+			DisableSpring();
+			return;
+		}
+		UIPanel p = panel;
+		if (restrictWithinPanel && p != null && p.clipping != UIDrawCall.Clipping.None)
+			RestrictWithinBounds(dragEffect == DragEffect.None, canMoveHorizontally, canMoveVertically);
+		if (onDragFinished != null) onDragFinished();
+	}
+
+	/// <summary>The content follows the finger along the directions the view moves in.</summary>
+	public void Drag(Vector2 delta)
+	{
+		Vector3 offset = movement == Movement.Custom ? new Vector3(delta.x * customMovement.x, delta.y * customMovement.y, 0f)
+			: new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f);
+		MoveRelative(offset);
+	}
+
+	void OnPress(bool pressed) { Press(pressed); }
+
+	void OnDrag(Vector2 delta) { Drag(delta); }
 
 	public bool RestrictWithinBounds(bool instant) { return RestrictWithinBounds(instant, true, true); }
 
