@@ -9,6 +9,7 @@ using Script.UI.Base;
 using Script.UI.LevelUp;
 using Script.UI.MissionAssist;
 using Script.UI.StageResult;
+using Script.UI.Town;
 using Script.UI.WorldMap;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -68,6 +69,51 @@ namespace Game.Tests
 			lock (server.State.Sync)
 			{
 				Assert.Equal(0, character.HiddenDungeonKey);
+			}
+		}
+
+		[Fact]
+		public void TheStagesCardsBoughtOpenForDiamondsBringATreasureBoxThatAKeyOpens()
+		{
+			ServerCharacter character = toStage("boxer", "Bea", c =>
+			{
+				c.Level = 10;
+				server.State.GetAccount("boxer").Dia = 70;
+				c.Items.Add(server.State.NewItem(900024));
+			});
+			fightUntil(() => touchable(Cards + "/Card0/Back"));
+			click(Cards + "/Card0/Back");
+
+			// Each more card costs twice the last (10, 20, 40 diamonds): all four are turned.
+			string more = ResultUI + "/StageRewardWindow/Widget/BtnMoreOpen";
+			for (int pick = 1; pick < 4; pick++)
+			{
+				Assert.True(waitUntil(() => touchable(more) && GameObject.Find(more).GetComponent<UIButton>().isEnabled));
+				click(more);
+				string card = null;
+				Assert.True(waitUntil(() => (card = Enumerable.Range(0, 4).Select(i => Cards + "/Card" + i + "/Back").FirstOrDefault(touchable)) != null));
+				click(card);
+			}
+			Assert.True(waitUntil(() => touchable(ResultUI + "/StageRewardWindow/Widget/BtnViewResult") && !GameObject.Find(more).GetComponent<UIButton>().isEnabled));
+			click(ResultUI + "/StageRewardWindow/Widget/BtnViewResult");
+			click(ClearWindow + "/Buttons/Town/BtnGoTown");
+			Assert.True(waitUntil(() => LoadingManager.LevelIsTown && !LoadingManager.IsVisible && TownUIManager.IsCreated));
+
+			// The card's treasure box opens with the bronze key (the picker's first) into the key's drop.
+			click("UI Root/Town UI/TownWindow/Quick/btnInventory");
+			Assert.True(waitUntil(() => InventoryManager.Instance.GetItem(ItemPos.INVEN, 900028) != null));
+			const string Slots = "UI Root/Inventory UI/ItemSlotWindow/Scroll/Wrap";
+			long boxNo = InventoryManager.Instance.GetItem(ItemPos.INVEN, 900028).item_no;
+			Transform cell = GameObject.Find(Slots).transform.Cast<Transform>().First(t => t.GetComponent<Script.UI.Common.UIItemSlot>().ItemInfo?.item_no == boxNo);
+			click(Slots + "/" + cell.name);
+			click("UI Root/Inventory UI/ConsumableItemSellWindow/Buttons/BtnEquip");
+			click("UI Root/SelectKey UI/SelectKeyWindow/Grid/Key1");
+			Assert.True(waitUntil(() => active("UI Root/UnSealProduction UI/UnSealProductionWindow")));
+			lock (server.State.Sync)
+			{
+				Assert.Null(character.Stack(900028, 0));
+				Assert.Null(character.Stack(900024, 0));
+				Assert.NotNull(character.Stack(240001, 0));
 			}
 		}
 

@@ -157,8 +157,8 @@ namespace Game.Tests
 
 			// A box's drops come in their seq order.
 			var drops = items.GetBoxDropDataList(900026, false);
-			Assert.Equal(new[] { 1, 2, 3 }, drops.Select(d => (int)d.seq));
-			Assert.Equal(new[] { 280001, 1000, 240001 }, drops.Select(d => d.giftObject.gift));
+			Assert.Equal(new[] { 1, 2, 3, 4 }, drops.Select(d => (int)d.seq));
+			Assert.Equal(new[] { 280001, 1000, 240001, 106003 }, drops.Select(d => d.giftObject.gift));
 			Assert.Empty(items.GetBoxDropDataList(12345, false));
 		}
 

@@ -150,12 +150,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void UnsealingAnItemUsesAScrollAndShowsTheItem()
+		public void UnsealingAnItemUsesAScrollBoughtFromTheOfferAndShowsTheItem()
 		{
 			ServerItem sealedBlade = null;
-			ServerCharacter una = toTown("unsealer", "Una", setup: c => { sealedBlade = give(c, 106003); give(c, 900001); });
+			ServerCharacter una = toTown("unsealer", "Una", setup: c => { sealedBlade = give(c, 106003); c.Gold = 100; });
 			openInventory();
 
+			// Without a scroll the game offers one: yes opens the shop's page that sells it.
+			click(slotOf(sealedBlade));
+			click(Inventory + "/HaveItemInfoWindow/BtnEquip");
+			answerYes();
+			const string Goods = "UI Root/CashShop UI/CashShopSellWindow/ScrollView/Grid/";
+			Assert.True(waitUntil(() => active(Goods + "Slot3") && label(Goods + "Slot3/LabelName") == "Seal-off Scroll"));
+			click(Goods + "Slot3");
+			answerYes();
+			Assert.True(waitUntil(() => InventoryManager.Instance.GetItem(ItemPos.INVEN, 900001) != null));
+			click("UI Root/CashShop UI/CashShopTitleWindow/BtnBack");
+
+			openInventory();
 			click(slotOf(sealedBlade));
 			click(Inventory + "/HaveItemInfoWindow/BtnEquip");
 			answerYes();
@@ -165,6 +177,7 @@ namespace Game.Tests
 			{
 				Assert.InRange(una.Item(sealedBlade.ItemNo).BaseValue1, 30, 40);
 				Assert.Null(una.Stack(900001, 0));
+				Assert.Equal(0, una.Gold);
 			}
 			Assert.False(InventoryManager.Instance.GetItem(ItemPos.INVEN, sealedBlade.ItemNo).IsSeal);
 		}
@@ -231,10 +244,15 @@ namespace Game.Tests
 			click(slotOf(topped, Materials));
 			click(Upgrade + "/BtnUpgrade");
 			Assert.True(waitUntil(() => InventoryManager.Instance.ItemList.Exists(i => i.item_id == 106002 && !i.item_pos.IsCurEquipped)));
+			DCharItem shown = InventoryManager.Instance.ItemList.Find(i => i.item_id == 106002 && !i.item_pos.IsCurEquipped);
 			lock (server.State.Sync)
 			{
 				Assert.Null(una.Item(topped.ItemNo));
 				Assert.Equal(10000 - 121 - 11 * 20 * 11, una.Gold);
+				// The screen shows the new item as the server keeps it.
+				ServerItem made = una.Item(shown.item_no);
+				Assert.Equal((made.BaseValue1, made.BaseValue2), (shown.base_value1, shown.base_value2));
+				Assert.InRange(made.BaseValue1, 20, 26);
 			}
 		}
 
@@ -331,16 +349,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void FoodGrowsAPetAndAGrownPetEvolves()
+		public void FoodBoughtFromTheOfferGrowsAPetToItsTopWhereItEvolves()
 		{
-			ServerItem young = null, grown = null;
+			ServerItem young = null;
 			ServerCharacter pia = toTown("breeder", "Pia", setup: c =>
 			{
-				c.Gold = 2500;
+				c.Gold = 2050;
 				young = give(c, 290001);
-				grown = give(c, 290001);
-				grown.BaseValue1 = 10;
-				give(c, 900009, 5);
 				give(c, 900010);
 			});
 			openInventory();
@@ -350,21 +365,36 @@ namespace Game.Tests
 			reachWorkshop("UI Root/PetGrowthShop UI/PetGrowthShopWindow");
 			const string Pet = "UI Root/PetGrowthShop UI/PetGrowthShopWindow";
 
-			click(Pet + "/PetGrowthInfo/Food03/BtnPlus");
+			// Without food the quick button offers some: yes opens the consumable page's pet tab.
+			click(Pet + "/PetGrowthInfo/BtnQuick");
+			answerYes();
+			const string Goods = "UI Root/CashShop UI/CashShopSellWindow/ScrollView/Grid/";
+			Assert.True(waitUntil(() => active(Goods + "Slot") && label(Goods + "Slot/LabelName") == "Pet Food (S)"));
+			click(Goods + "Slot");
+			answerYes();
+			Assert.True(waitUntil(() => InventoryManager.Instance.GetItem(ItemPos.INVEN, 900007)?.size == 5));
+			click("UI Root/CashShop UI/CashShopTitleWindow/BtnBack");
+
+			// Back in the workshop the pet is picked again in its list.
+			click(slotOf(young, Materials));
+			click(Pet + "/PetGrowthInfo/Food01/BtnPlus");
 			for (int i = 0; i < 5; i++) click("UI Root/PetGrowthShop UI/PetFoodWindow/BtnPlus");
 			click("UI Root/PetGrowthShop UI/PetFoodWindow/BtnOK");
 			click(Pet + "/PetGrowthInfo/BtnGrowth");
 			Assert.True(waitUntil(() => active("UI Root/ContentsResult UI/ResultWindow")));
-			Assert.Equal(2, InventoryManager.Instance.GetItem(ItemPos.PET_INVEN, young.ItemNo).base_value1);
-			lock (server.State.Sync) Assert.Null(pia.Stack(900009, 0));
+			Assert.Equal(10, InventoryManager.Instance.GetItem(ItemPos.PET_INVEN, young.ItemNo).base_value1);
+			lock (server.State.Sync) Assert.Null(pia.Stack(900007, 0));
 
-			click(slotOf(grown, Materials));
+			// At its grade's top, picked again, it evolves with the grade's stone and gold.
+			click("UI Root/ContentsResult UI/ResultWindow/BtnOK");
+			click(slotOf(young, Materials));
 			click(Pet + "/PetEvolutionInfo/BtnEvolution");
 			Assert.True(waitUntil(() => InventoryManager.Instance.PetItemList.Exists(i => i.item_id == 290002)));
 			lock (server.State.Sync)
 			{
-				Assert.Null(pia.Item(grown.ItemNo));
-				Assert.Equal(500, pia.Gold);
+				Assert.Null(pia.Item(young.ItemNo));
+				Assert.Null(pia.Stack(900010, 0));
+				Assert.Equal(0, pia.Gold);
 			}
 		}
 

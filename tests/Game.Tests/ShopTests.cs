@@ -51,12 +51,13 @@ namespace Game.Tests
 			click(Slots + "Slot2");
 			click(MessageBoxPath + "/BtnYes");
 			Assert.True(waitUntil(() => active(Shop + "/CashShopBoxOpenWindow")));
-			Assert.True(active(Shop + "/CashShopBoxOpenWindow/Items/Item0"));
-			Assert.False(active(Shop + "/CashShopBoxOpenWindow/Items/Item1"));
+			Assert.True(active(Shop + "/CashShopBoxOpenWindow/Items/Item1"));
+			Assert.False(active(Shop + "/CashShopBoxOpenWindow/Items/Item2"));
 			lock (server.State.Sync)
 			{
 				Assert.Equal(800, sam.Gold);
 				Assert.Equal(10, account("shopper").Dia);
+				Assert.Equal(0, sam.Items.Single(i => i.ItemId == 106003).BaseValue1);
 			}
 			Assert.Equal(10, SaveDataManager.Instance.SaveData.Dia);
 		}
