@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
@@ -79,6 +80,25 @@ namespace Game.Tests
 		{
 			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnYes")));
 			click(MessageBoxPath + "/BtnYes");
+		}
+
+		[Fact]
+		public void AnInvitationListLongerThanItsCellsScrollsUnderTheFinger()
+		{
+			string friends = string.Join(", ", Enumerable.Range(0, 12).Select(i => "{\"id\": \"U" + (300 + i) + "\", \"name\": \"F" + i + "\"}"));
+			File.WriteAllText(Path.Combine(DataFolder, "line.json"), "{\"id\": \"U100\", \"name\": \"Aki\", \"friends\": [" + friends + "]}");
+			seedCharacter("U100", "Akira", 1, 1).Tutorial = (int)E_TutorialType.Skip;
+			lineLogin();
+			enterTown();
+			openLineFriends();
+			click(Line + "/LineFriendTabWindow/Tab/Invite");
+			Assert.True(waitUntil(() => active(InviteCell + "4")));
+			Assert.Equal("F4", label(InviteCell + "4/LabelLineID"));
+
+			// The list follows the finger up; its cells fill with the rows further down, to the last.
+			Player.Program.Run("drag \"" + Line + "/LineFriendInviteWindow/Line/List\" 0 1200 30");
+			string[] shown = Enumerable.Range(0, 5).Select(i => label(InviteCell + i + "/LabelLineID")).OrderBy(n => int.Parse(n.Substring(1))).ToArray();
+			Assert.Equal(new[] { "F7", "F8", "F9", "F10", "F11" }, shown);
 		}
 
 		[Fact]
