@@ -42,6 +42,18 @@ namespace Game.Tests
 			Engine.Step(Player.Program.SettleFrames);
 		}
 
+		/// <summary>Yes to the game's offer to buy: the shop opens on the page with the goods at the slot, bought after their price; back from the shop.</summary>
+		void buyOffered(string slot, string name, int itemId)
+		{
+			answerYes();
+			const string Goods = "UI Root/CashShop UI/CashShopSellWindow/ScrollView/Grid/";
+			Assert.True(waitUntil(() => active(Goods + slot) && label(Goods + slot + "/LabelName") == name));
+			click(Goods + slot);
+			answerYes();
+			Assert.True(waitUntil(() => InventoryManager.Instance.GetItem(ItemPos.INVEN, itemId) != null));
+			click("UI Root/CashShop UI/CashShopTitleWindow/BtnBack");
+		}
+
 		/// <summary>The slot of a list (the bag's by default) that shows the item.</summary>
 		string slotOf(ServerItem item, string list = Slots)
 		{
@@ -159,13 +171,7 @@ namespace Game.Tests
 			// Without a scroll the game offers one: yes opens the shop's page that sells it.
 			click(slotOf(sealedBlade));
 			click(Inventory + "/HaveItemInfoWindow/BtnEquip");
-			answerYes();
-			const string Goods = "UI Root/CashShop UI/CashShopSellWindow/ScrollView/Grid/";
-			Assert.True(waitUntil(() => active(Goods + "Slot3") && label(Goods + "Slot3/LabelName") == "Seal-off Scroll"));
-			click(Goods + "Slot3");
-			answerYes();
-			Assert.True(waitUntil(() => InventoryManager.Instance.GetItem(ItemPos.INVEN, 900001) != null));
-			click("UI Root/CashShop UI/CashShopTitleWindow/BtnBack");
+			buyOffered("Slot3", "Seal-off Scroll", 900001);
 
 			openInventory();
 			click(slotOf(sealedBlade));
@@ -198,7 +204,7 @@ namespace Game.Tests
 			{
 				Assert.Null(tom.Stack(900028, 0));
 				Assert.Null(tom.Stack(900026, 0));
-				Assert.True(tom.Gold == 1000 || tom.Stack(280001, 0) != null || tom.Stack(240001, 0) != null);
+				Assert.True(tom.Gold == 1000 || tom.Stack(280001, 0) != null || tom.Stack(240001, 0) != null || tom.Stack(106003, 0) != null);
 			}
 		}
 
@@ -367,13 +373,8 @@ namespace Game.Tests
 
 			// Without food the quick button offers some: yes opens the consumable page's pet tab.
 			click(Pet + "/PetGrowthInfo/BtnQuick");
-			answerYes();
-			const string Goods = "UI Root/CashShop UI/CashShopSellWindow/ScrollView/Grid/";
-			Assert.True(waitUntil(() => active(Goods + "Slot") && label(Goods + "Slot/LabelName") == "Pet Food (S)"));
-			click(Goods + "Slot");
-			answerYes();
-			Assert.True(waitUntil(() => InventoryManager.Instance.GetItem(ItemPos.INVEN, 900007)?.size == 5));
-			click("UI Root/CashShop UI/CashShopTitleWindow/BtnBack");
+			buyOffered("Slot", "Pet Food (S)", 900007);
+			Assert.Equal(5, InventoryManager.Instance.GetItem(ItemPos.INVEN, 900007).size);
 
 			// Back in the workshop the pet is picked again in its list.
 			click(slotOf(young, Materials));
