@@ -6,9 +6,15 @@ using System.Text;
 using Script.Data.Enum;
 using Script.Data.Manager.Base;
 using Script.GameSystem.Manager;
+using Script.UI.Chat;
+using Script.UI.Community;
 using Script.UI.Control;
+using Script.UI.LineFriend;
+using Script.UI.LoginEvent;
 using Script.UI.MessageBox;
+using Script.UI.Setting;
 using Script.UI.Title;
+using Script.UI.Town;
 using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Entities.Data;
@@ -102,7 +108,7 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 	public event LoadingSubProcessEvent onDownloadSubData;
 	public event LoadingSubProcessEvent onLoadSubData;
 	public event LoadingSubProcessEvent onLoadSubAnimation;
-	/// <summary>Raised when the game server's connection is lost.</summary>
+	/// <summary>Raised when the game server's connection is lost, or closed to go back to the title.</summary>
 	public event Action EventDisconnect;
 	#endregion
 
@@ -639,7 +645,10 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 	/// <summary>Goes on with a game paused while the application was away (NetworkManager.Pause.cs).</summary>
 	partial void resumeGame();
 
-	/// <summary>Closes the connection and goes back to the title, where the login starts anew.</summary>
+	/// <summary>
+	/// Closes the connection and goes back to the title, where the login starts anew; the town and
+	/// chat are told the connection is gone (EventDisconnect), so the next login joins them again.
+	/// </summary>
 	public void GoToTitle()
 	{
 		if (isQuitting)
@@ -651,7 +660,35 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 		loginState = E_ServerState.None;
 		isReconnect = false;
 		channelName = null;
+		if (EventDisconnect != null)
+		{
+			EventDisconnect();
+		}
+		LoadingManager.OnFadeInEnd += leaveGame;
 		LoadingManager.Instance.LoadLevel("Title", E_FADE_EFFECT.FadeInOut);
+	}
+
+	/// <summary>
+	/// Behind the loading screen on the way to the title: the character and the AI characters go
+	/// (their onGoToTitle), and the screens opened in the town close.
+	/// </summary>
+	private static void leaveGame()
+	{
+		if (CharacterManager.Instance != null)
+		{
+			CharacterManager.Instance.SendMessage("onGoToTitle");
+		}
+		foreach (PlayerAI ai in FindObjectsOfType<PlayerAI>())
+		{
+			ai.SendMessage("onGoToTitle");
+		}
+		TownUIManager.DestroyUI();
+		ControlUIManager.DestroyUI();
+		ChatUIManager.DestroyUI();
+		SettingUIManager.DestroyUI();
+		LoginEventUIManager.DestroyUI();
+		CommunityUIManager.DestroyUI();
+		LineFriendUIManager.DestroyUI();
 	}
 
 	/// <summary>Shows the message, then goes to the title on OK or after a few seconds.</summary>

@@ -98,16 +98,38 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
 			Assert.Equal(1, PlayerPrefs.GetInt("GUEST_AUTO_LOGIN", 0));
 
-			click(TownWindowPath + "/BtnSetting");
-			click(AccountPath + "/BtnLogOut");
-			click(MessageBoxPath + "/BtnYes");
-			toLoginButton();
+			logOut();
+			// Nothing of the town is left over the title (its character, its screens), and the
+			// frames go on without an error.
+			Assert.Null(GameObject.Find("Player(Clone)"));
+			Assert.Equal(new[] { "Camera", "TopBorder", "BottomBorder", "Title UI" }, GameObject.Find("UI Root").transform.Cast<Transform>().Select(t => t.name));
+			var output = new System.IO.StringWriter();
+			System.IO.TextWriter console = System.Console.Out;
+			System.Console.SetOut(output);
+			Engine.Step(60);
+			System.Console.SetOut(console);
+			Assert.DoesNotContain("[Exception]", output.ToString());
+
+			// Logging in again enters the town's room again.
+			guestLogin();
+			click(SelectWindowPath + "/BtnStart");
+			Assert.True(waitUntil(() => { lock (server.State.Sync) return server.State.TownMembers.Count == 1; }));
+			logOut();
 			Assert.Equal(NetworkManager.E_ServerState.None, NetworkManager.Instance.mLoginState);
 			Assert.Empty(server.State.Users);
 
 			restart();
 			Assert.Equal(LoginManager.E_LoginState.None, NonCreateSingleton<LoginManager>.Instance.LoginState);
 			Assert.Equal(NetworkManager.E_ServerState.None, NetworkManager.Instance.mLoginState);
+		}
+
+		/// <summary>From the town: settings, log out, yes; the title.</summary>
+		void logOut()
+		{
+			click(TownWindowPath + "/BtnSetting");
+			click(AccountPath + "/BtnLogOut");
+			click(MessageBoxPath + "/BtnYes");
+			toLoginButton();
 		}
 
 		[Fact]

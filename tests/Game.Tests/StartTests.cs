@@ -46,7 +46,7 @@ namespace Game.Tests
 			Engine.StepUntil(() => !LoadingManager.IsVisible);
 
 			Assert.Equal("ManagerLoading", LoadingManager.loadedLevelName);
-			Assert.Equal(new[] { "fade in ", "fade out ManagerLoading" }, steps);
+			Assert.Equal(new[] { "fade in ManagerLoading", "fade out ManagerLoading" }, steps);
 			Assert.Null(LoadingManager.OnFadeOutEnd);
 		}
 

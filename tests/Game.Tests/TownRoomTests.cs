@@ -101,9 +101,13 @@ namespace Game.Tests
 				Assert.Equal(1, bob.Request(Handlers.ITEM_MOVE, takeOff).GetByte("0"));
 				Assert.True(waitUntil(() => shown(bobs).CharBattleInfo.char_items.Count == 0));
 
-				// Bob leaves the town; his character goes from here.
-				bob.Request(Handlers.REQUEST_OUT_TOWN_ROOM);
-				Assert.True(waitUntil(() => MultiTownManager.Instance.GetMultiCharacterData(bobs.Id) == null));
+				// Tess goes back to the character screen (settings, change character): she leaves the
+				// town and Bob is told; his character goes from hers.
+				click("UI Root/Town UI/TownWindow/BtnSetting");
+				click("UI Root/Setting UI/AccountWindow/BtnCharacterChange");
+				click(MessageBoxPath + "/BtnYes");
+				Assert.True(waitUntil(() => bob.Take(Handlers.REQUEST_OUT_TOWN_ROOM) is ISFSObject left && left.GetInt("1") == tess.Id));
+				Assert.Null(MultiTownManager.Instance.GetMultiCharacterData(bobs.Id));
 			}
 		}
 

@@ -25,9 +25,11 @@ namespace Script.GameSystem.Manager
 
 		/// <summary>True while the loading screen covers the game.</summary>
 		public static bool IsVisible { get; set; }
-		public static string loadedLevelName { get { return Application.loadedLevelName; } }
+		/// <summary>The scene loaded; from the start of a change on, the scene it goes to.</summary>
+		public static string loadedLevelName { get { return nextLevelName ?? Application.loadedLevelName; } }
 		/// <summary>The scene that was loaded before the current change.</summary>
 		public static string preLoadedLevelName { get; private set; } = string.Empty;
+		static string nextLevelName;
 
 		public static bool LevelIsTown { get { return IsTownName(loadedLevelName); } }
 		public static bool LevelIsTitle { get { return loadedLevelName == "Title" || loadedLevelName == "Char_Create"; } }
@@ -101,7 +103,8 @@ namespace Script.GameSystem.Manager
 		IEnumerator loadLevel(string levelName, E_FADE_EFFECT fadeEffect)
 		{
 			isLoading = true;
-			preLoadedLevelName = loadedLevelName;
+			preLoadedLevelName = Application.loadedLevelName;
+			nextLevelName = levelName;
 			IsVisible = true;
 			if (OnSceneChangeStart != null)
 				OnSceneChangeStart();
@@ -112,6 +115,7 @@ namespace Script.GameSystem.Manager
 				OnFadeInEndEvent();
 
 			yield return Application.LoadLevelAsync(levelName);
+			nextLevelName = null;
 
 			if (OnSceneChangeEnd != null)
 				OnSceneChangeEnd();
