@@ -75,7 +75,6 @@ public class InfinityTowerType : NonCreateSingleton<InfinityTowerType>
 			// The spawn cap equals the clear count, so exactly enough monsters spawn to reach the
 			// kill total.
 			EnemySpawnManager.Instance.MaxEnemy = DefenceClearCount;
-			StageMonster.OnMonsterDie += this.onMonsterDie;
 			StartCoroutine("Defence");
 			break;
 
@@ -132,7 +131,8 @@ public class InfinityTowerType : NonCreateSingleton<InfinityTowerType>
             this.atkRate = float.Parse(split[1]);
 
 			CharacterManager.Instance.Player.GetComponent<PlayerAttack>().IsPVP = true;
-			// Paired with the removal in OnDestroy; kills are counted only after this line.
+			// Paired with the removal in OnDestroy; kills are counted only after this line, so
+			// only the duel floor subscribes.
 			StageMonster.OnMonsterDie += this.onMonsterDie;
 
 			this.aiStatus = aiPlayer.GetComponent<CharacterStatus>();
@@ -225,6 +225,8 @@ public class InfinityTowerType : NonCreateSingleton<InfinityTowerType>
 		bool isFirst = true;
 		while (true)
 		{
+			// deathCount is raised only by onMonsterDie, which is subscribed only on the duel
+			// floor.
 			if (this.deathCount >= DefenceClearCount)
 			{
 				EnemySpawnManager.Instance.SpawnStop();

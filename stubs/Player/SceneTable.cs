@@ -84,7 +84,6 @@ namespace Player
 					"BonusManager",
 					"Script.UI.Character.BuffManager",
 					"Script.UI.StoryBook.StoryBookManager",
-					"PvPTagManager",
 					"CheatingDetectors",
 				}),
 				("AndroidBackKey", new[] { "AndroidBackKey" }))
@@ -122,9 +121,6 @@ namespace Player
 			// The day dungeon (a stage a weekday), the raid, the hidden dungeon and chapter 1's time circle.
 			Stage("Ch30_S01"), Stage("Ch30_S02"), Stage("Ch30_S03"), Stage("Ch30_S04"), Stage("Ch30_S05"), Stage("Ch30_S06"), Stage("Ch30_S07"),
 			Stage("Ch20_S01"), Stage("Ch40_S01"), Stage("Ch50_S01"),
-			// The trial tower's floors and the Infinity Forest: their floor type, spawner and forest
-			// manager are in the stage's view.
-			Stage("Ch32_S01"), Stage("Ch32_S02"), Stage("Ch60_S01"),
 			// The league's stage (LoadingManager.LoadLeagueStage): the player's marker, the following
 			// camera, the enemy manager and the scene's script, which makes the other character's AI
 			// copy and ends the fight; the ground they stand on is the scene's view.
@@ -135,19 +131,6 @@ namespace Player
 				("PvPScene", new[] { "PvPScene" }))
 			{
 				Views = new[] { "Scenes/League/LeagueStage" },
-			},
-			// The tag match's stage (the tag match quest's scene, loaded by MultiDungeonManager): a
-			// place for each team's fighter (PlayerPosition1, 2, tagged as the player's marker), the
-			// following camera, the enemy manager and the scene's script, which puts the fighters on
-			// their places once both players have loaded it.
-			new SceneDef("Ch29_S01",
-				("PlayerPosition1", new string[0]),
-				("PlayerPosition2", new string[0]),
-				(MainCamera, new[] { "Camera", "AudioListener", "PlayerFollowCamera" }),
-				("EnemyManager", new[] { "EnemyManager" }),
-				("PvPTagPlayScene", new[] { "PvPTagPlayScene" }))
-			{
-				Views = new[] { "Scenes/PvP/Ch29_S01" },
 			},
 			// The database test screen (started with --scene MyDemo): its buttons use the database
 			// manager of the scene as well as their own connection.
@@ -206,8 +189,6 @@ namespace Player
 			Engine.RootTags[MainCamera] = "MainCamera";
 			// The marker the character manager puts the player on in the town and the stages.
 			Engine.RootTags["PlayerPosition"] = "PlayerPosition";
-			Engine.RootTags["PlayerPosition1"] = "PlayerPosition";
-			Engine.RootTags["PlayerPosition2"] = "PlayerPosition";
 			// The character the cross-fade viewer dresses.
 			Engine.RootTags["UIPlayer"] = "UIPlayer";
 		}

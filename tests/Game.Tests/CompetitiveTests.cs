@@ -3,11 +3,9 @@ using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
 using Script.UI.Base;
-using Script.UI.InfinityForest;
 using Script.UI.League;
 using Script.UI.LeagueResult;
 using Script.UI.PvXSelect;
-using Script.UI.TagMatch;
 using Script.UI.WorldMap;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -15,33 +13,13 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The competitive modes from the world map: the PvP mode picker, the league, the tag match, the Infinity Forest, the trial tower.</summary>
+	/// <summary>The league from the world map's PvP mode picker.</summary>
 	public class CompetitiveTests : GameTest
 	{
 		const string MapPath = "UI Root/WorldMap UI";
 		const string PvXPath = "UI Root/PvXSelect UI/PvXSelectWindow";
 		const string LeaguePath = "UI Root/League UI";
 		const string TablePath = LeaguePath + "/LeagueHomeWindow/List/WrapContent";
-		const string TagPath = "UI Root/TagMatch UI";
-		const string ForestPath = "UI Root/InfinityForest UI";
-		const string GainPath = "UI Root/Battle UI/BattleGainInfoWindow/Widget/GainInfo";
-
-		[Fact]
-		public void ThePvPEntryOfTheMapOffersTheLeagueAndTheTagMatch()
-		{
-			toLeagueTown("picker", "Pia");
-			openPvP();
-			Assert.True(active(PvXPath + "/League/BtnGO"));
-
-			click(PvXPath + "/TagMatch/BtnGO");
-			Assert.False(UIManagerSingleton<PvXSelectUIManager>.IsCreated);
-			Assert.True(UIManagerSingleton<TagMatchUIManager>.IsCreated);
-			click(TagPath + "/TagMatchTitleWindow/btnBack");
-
-			openPvP();
-			click(PvXPath + "/League/BtnGO");
-			Assert.True(UIManagerSingleton<LeagueUIManager>.IsCreated);
-		}
 
 		[Fact]
 		public void ALeagueFightAgainstTheOtherMembersCopyIsWonForPointsAndGold()
@@ -143,102 +121,6 @@ namespace Game.Tests
 			Assert.Equal("Sea", label(before + "/Bar2/CharInfo/LabelCharName"));
 		}
 
-		[Fact]
-		public void TwoPlayersAreMatchedIntoOneTagMatch()
-		{
-			ServerCharacter other = seedCharacter("tagger", "Tag", 3, 2);
-			ServerCharacter character = toLeagueTown("matcher", "Mat");
-			openPvP();
-			click(PvXPath + "/TagMatch/BtnGO");
-			click(TagPath + "/TagMatchMyInfoWindow/btnReady");
-			Assert.True(active(TagPath + "/TagMatchReadyWindow/btnStart"));
-			click(TagPath + "/TagMatchReadyWindow/btnStart");
-			Assert.True(active(TagPath + "/TagMatchMatchingWindow"));
-			Engine.Step(30);
-			Assert.Equal(MultiDungeonManager.DungeonType.None, MultiDungeonManager.Instance.DGType);
-
-			// The other player asks for a match too: both are matched, get ready and load the stage.
-			using (var second = new OtherPlayer(server, other))
-			{
-				Assert.Equal(1, second.Request(Handlers.REQUEST_MATCH_PVPTAG).GetByte("0"));
-				Assert.Equal(character.Id + "," + other.Id, second.Receive(Handlers.RESULT_DUNGEON_MATCH_PVP).GetUtfString("3"));
-				second.Send(Handlers.REQUEST_CONSUME_CASHITEM_PVP);
-				Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Ch29_S01" && !LoadingManager.IsVisible));
-				Assert.NotNull(second.Take(Handlers.RESULT_DUNGEON_LOAD_PVP));
-				second.Send(Handlers.REQUEST_DUNGEON_LOAD_COMPLETE_PVP);
-				Assert.True(waitUntil(() => MultiDungeonManager.Instance.IsDungeonPlaying));
-				Assert.Equal(MultiDungeonManager.DungeonType.PvP, MultiDungeonManager.Instance.DGType);
-				// The other team's fighter stands on its place in the stage.
-				FriendData rival = Array.Find(UnityEngine.Object.FindObjectsOfType<FriendData>(), f => f.CharacterName == "Tag");
-				Assert.NotNull(rival);
-				Assert.True(rival.transform.position.y > -100);
-			}
-		}
-
-		[Fact]
-		public void AnInfinityForestRunClearsItsWavesUntilThePlayerFalls()
-		{
-			ServerCharacter character = toTown("forester", "For", setup: c =>
-			{
-				c.Level = 10;
-				c.BattlePoint = 5;
-			});
-			// The world map's forest entry stays hidden (the game locks it); the forest opens as the
-			// result window's retry opens it: the world map with the forest's screen and its ranking.
-			QuestManager.Instance.StartInfinityForest();
-			Assert.True(waitUntil(() => UIManagerSingleton<InfinityForestUIManager>.IsCreated && active(MapPath + "/QuickButtonWindow/BtnStart")
-				&& QuestManager.Instance.InfinityNo == 1));
-			Assert.Equal("Unranked", label(ForestPath + "/InfinityForestTabWindow/labelRank"));
-
-			click(MapPath + "/QuickButtonWindow/BtnStart");
-			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Ch60_S01" && !LoadingManager.IsVisible && !StageManager.Instance.TimePause));
-			Assert.Equal("Wave : 1", label(GainPath + "/labelWave"));
-
-			// The first wave's monsters fall: the second wave comes.
-			fightUntil(() => label(GainPath + "/labelWave") == "Wave : 2");
-			Assert.True(waitUntil(() => EnemyManager.Instance.GetEnemyCount == 2));
-			lock (server.State.Sync)
-			{
-				Assert.Equal(100, character.ForestBestScore);
-				Assert.Equal(1000, character.Gold);
-				Assert.Equal(4, character.BattlePoint);
-			}
-
-			// The player falls: the run's result shows the wave reached, its points and gold.
-			PlayerHealth health = CharacterManager.Instance.m_PlayerHealth;
-			health.AdjustCurrentHealth(-health.CurHealth, null);
-			string result = "UI Root/StageResult UI/InfinityResultWindow/Widget";
-			Assert.True(waitUntil(() => active(result + "/BtnRetry")));
-			Assert.Equal("Wave 2", label(result + "/labelWaveCount"));
-			Assert.Equal("100", label(result + "/labelScore"));
-			Assert.Equal("1000", label(result + "/labelGold"));
-
-			// Retry opens the forest again, with the run's points in the player's best.
-			click(result + "/BtnRetry");
-			Assert.True(waitUntil(() => UIManagerSingleton<InfinityForestUIManager>.IsCreated && label(ForestPath + "/InfinityForestTabWindow/labelWaveCount") == "1"));
-			Assert.Equal("For", label(ForestPath + "/InfinityForestRankWindow/List/WrapContent/Bar1/labelCharName"));
-		}
-
-		[Fact]
-		public void ARestFloorOfTheTrialTowerReportsItsProgressAndOpensItsPortal()
-		{
-			ServerCharacter character = toTowerFloor("climber", "Cli", 320101);
-			Assert.True(waitUntil(portalOpen));
-			lock (server.State.Sync)
-			{
-				Assert.Equal(320101, character.TrialTowerFloor);
-			}
-		}
-
-		[Fact]
-		public void ADefenceFloorIsClearedOnceFiftyMonstersHaveFallen()
-		{
-			toTowerFloor("defender", "Def", 320102);
-			Assert.False(portalOpen());
-			fightUntil(() => InfinityTowerType.Instance.IsClear, 1000);
-			Assert.True(waitUntil(portalOpen));
-		}
-
 		// ---- steps ----
 
 		/// <summary>Presses the attack button until the condition holds (at most 200 presses).</summary>
@@ -273,25 +155,6 @@ namespace Game.Tests
 			click(MessageBoxPath + "/BtnYes");
 			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "LeagueStage" && !LoadingManager.IsVisible));
 			Assert.True(waitUntil(() => GameObject.FindWithTag("AIPlayer") != null));
-		}
-
-		/// <summary>
-		/// A strong character starts the trial tower's floor (nothing on the screens leads to the tower:
-		/// the stage starts as the game's StageManager starts it); the floor is loaded and its start
-		/// animation over.
-		/// </summary>
-		ServerCharacter toTowerFloor(string accountName, string name, int questId)
-		{
-			ServerCharacter character = toTown(accountName, name, setup: c => c.Level = 20);
-			Assert.True(StageManager.Instance.StartMission(questId, E_StageBuffType.None));
-			Assert.True(waitUntil(() => LoadingManager.loadedLevelName.StartsWith("Ch32") && !LoadingManager.IsVisible && !StageManager.Instance.TimePause));
-			return character;
-		}
-
-		/// <summary>The stage's portal shows.</summary>
-		static bool portalOpen()
-		{
-			return GameObject.FindWithTag("Portal").transform.FindChild("EF_Portal").gameObject.activeInHierarchy;
 		}
 
 		/// <summary>The world map and its PvP entry: the mode picker opens.</summary>

@@ -26,6 +26,9 @@ namespace Script.UI.PvXSelect
             leagueInfo = GetUIContainer.Get<PvXInfo>("leaueAnchor");
             tagMatchInfo = GetUIContainer.Get<PvXInfo>("tagMatchAnchor");
 
+            //임시
+            tagMatchInfo.BtnGO.isEnabled = false;
+
             uiCamera = NGUITools.FindCameraForLayer(myGameObject.layer);
 
             background2 = GetUIContainer.Get<UITexture>("background2");

@@ -37,7 +37,6 @@ namespace Script.UI.TagMatch
 			// Both events share one handler: ready passes true to open team selection, close
 			// passes false.
 			mTagMatchReadyWindow.onClickCloseEvent += onShowReadyWindow;
-			mTagMatchReadyWindow.onClickStartEvent += onStartMatch;
 		}
 		protected override void destroy()
 		{
@@ -71,17 +70,6 @@ namespace Script.UI.TagMatch
 			// Team selection and the assist window always open and close together.
 			mTagMatchReadyWindow.ShowWindow(show);
 			mTagMatchAssistWindow.ShowWindow(show);
-		}
-
-		/// <summary>
-		/// The team of the player's own character asks for a match; the matching window shows while
-		/// the server looks for the other team.
-		/// </summary>
-		private void onStartMatch()
-		{
-			mTagMatchMatchingWindow.ShowWindow(true);
-			NonCreateSingleton<PvPTagManager>.Instance.SendMatchPvPTag(1, NonCreateSingleton<Script.GameSystem.Manager.VIPManager>.Instance.VIPLevel != 0,
-				0, 0, 0, 0, 0);
 		}
 
 		#endregion
