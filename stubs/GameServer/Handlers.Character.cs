@@ -171,7 +171,7 @@ namespace GameServer
 		/// <summary>
 		/// Request "1" character id. Reply "1" the character (DCharInfo), "2" its items (DCharItem),
 		/// "3" its skill levels, "4" whether an achievement waits for its reward, "5" its extra info (DCharExtInfo: "3" tutorials
-		/// finished), "9" and "10" whether the sale booth and the event shop are open. The session plays
+		/// finished), "10" whether the event shop is open. The session plays
 		/// that character from now on; its first entry of the day gets the login bonus first, and the
 		/// account's VIP state is pushed.
 		/// </summary>
@@ -198,7 +198,6 @@ namespace GameServer
 			SFSObject ext = SFSObject.NewInstance();
 			ext.PutInt("3", character.Tutorial);
 			reply.PutSFSObject("5", ext);
-			reply.PutByte("9", state.SaleBoothOpen ? (byte)1 : (byte)0);
 			reply.PutByte("10", state.SaleEventOpen ? (byte)1 : (byte)0);
 			return reply;
 		}

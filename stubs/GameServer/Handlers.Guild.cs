@@ -1,6 +1,6 @@
 // Plain stand-in for the game's SmartFox server: a character's guild, as far as the client asks for
-// it (its own guild and the guild chat). No guild is founded or joined here: the client's guild
-// screens send nothing for that; a guild is set in the server's state.
+// it (its own guild and the guild chat). No guild is founded or joined here (nothing in the game opens
+// the guild screens); a guild is set in the server's state.
 using System.Linq;
 using Sfs2X.Entities.Data;
 
@@ -18,7 +18,6 @@ namespace GameServer
 	{
 		public const string GUILD_MY = "233";
 		public const string GUILD_CHAT_MSG = "241";
-		public const string GUILD_STATUS_CHANGE = "247";
 
 		public const byte CHAR_GUILD_NOT_FOUND = 70;
 
@@ -62,15 +61,6 @@ namespace GameServer
 				other.SendExtension(GUILD_CHAT_MSG, message);
 			}
 			return null;
-		}
-
-		/// <summary>Tells the members of the guild online that it changed (GUILD_STATUS_CHANGE); their game asks for its guild again.</summary>
-		public void GuildStatusChanged(int guildId)
-		{
-			foreach (Session member in state.Users.Values.Where(s => s.Account != null && s.Account.Playing != null && s.Account.Playing.GuildId == guildId))
-			{
-				member.SendExtension(GUILD_STATUS_CHANGE, Success());
-			}
 		}
 	}
 }

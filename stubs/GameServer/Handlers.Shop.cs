@@ -1,7 +1,7 @@
 // Plain stand-in for the game's SmartFox server: the shops. The cash shop's goods for game money
 // (BUY_ITEM) and looks (BUY_ALL_BEAUTY) at the shop table's prices (ItemShopData); goods for real
 // money (BUY_DIA_PRODUCT_ID, BUY_DIA_SHOP_DIA) only against a store receipt that checks out; the
-// season costume and the sale booth's event sales, open as the server's settings say.
+// season costume, on sale as the server's settings say.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,13 +17,10 @@ namespace GameServer
 		public const string BUY_DIA_PRODUCT_ID = "73";
 		public const string BUY_DIA_SHOP_DIA = "74";
 		public const string BUY_ALL_BEAUTY = "86";
-		public const string EVENT_SALES_BUY = "284";
-		public const string EVENT_SALES_LIST = "285";
 
 		/// <summary>ResultCode keys of the shop replies.</summary>
 		public const byte NOT_IN_PROGRESS = 20;
 		public const byte IAP_DUPLICATE_RECEIPT = 29;
-		public const byte VERSION_MISMATCH = 84;
 
 		/// <summary>E_GiftType keys and E_CoinType keys the shops read.</summary>
 		private const int GIFT_AP = 6;
@@ -43,8 +40,6 @@ namespace GameServer
 			Set(BUY_DIA_SHOP_DIA, BuyDiaShopDia);
 			Set(BUY_ALL_BEAUTY, BuyAllBeauty);
 			Set(SEASON_COSTUME, SeasonCostume);
-			Set(EVENT_SALES_LIST, EventSalesList);
-			Set(EVENT_SALES_BUY, EventSalesBuy);
 		}
 
 		/// <summary>
@@ -228,113 +223,6 @@ namespace GameServer
 			return reply;
 		}
 
-		/// <summary>
-		/// The sale booth's list, as DEventSalesWrapper reads it: "1" the event ("0" version, "1" its
-		/// seq, text, start, end, on; "2" the sales), "2" what the character bought of each. NOT_IN_PROGRESS
-		/// while the booth is closed.
-		/// </summary>
-		public ISFSObject EventSalesList(Session session, ISFSObject request)
-		{
-			ServerCharacter character = session.Account.Playing;
-			if (character == null || !state.SaleBoothOpen)
-			{
-				return Result(NOT_IN_PROGRESS);
-			}
-			long now = state.NowMillis();
-			SFSObject info = SFSObject.NewInstance();
-			info.PutInt("1", 1);
-			info.PutUtfString("2", string.Empty);
-			info.PutLong("3", now - (long)TimeSpan.FromDays(1).TotalMilliseconds);
-			info.PutLong("4", now + (long)TimeSpan.FromDays(7).TotalMilliseconds);
-			info.PutBool("5", true);
-			SFSArray sales = SFSArray.NewInstance();
-			SFSArray history = SFSArray.NewInstance();
-			foreach (EventSale sale in state.EventSales)
-			{
-				SFSObject o = SFSObject.NewInstance();
-				o.PutInt("0", 1);
-				o.PutInt("1", sale.Seq);
-				o.PutUtfString("2", string.Empty);
-				o.PutByte("3", (byte)sale.GiftType);
-				o.PutInt("4", sale.Gift);
-				o.PutByte("5", 0);
-				o.PutShort("6", sale.Count);
-				o.PutInt("7", sale.Limit);
-				o.PutInt("8", sale.IconType);
-				o.PutInt("9", sale.Price);
-				o.PutByte("10", (byte)sale.CoinType);
-				sales.AddSFSObject(o);
-				int bought;
-				if (character.EventSalesBought.TryGetValue(sale.Seq, out bought))
-				{
-					SFSObject h = SFSObject.NewInstance();
-					h.PutInt("1", sale.Seq);
-					h.PutInt("2", bought);
-					history.AddSFSObject(h);
-				}
-			}
-			SFSObject eventData = SFSObject.NewInstance();
-			eventData.PutInt("0", state.EventSalesVersion);
-			eventData.PutSFSObject("1", info);
-			eventData.PutSFSArray("2", sales);
-			SFSObject reply = Success();
-			reply.PutSFSObject("1", eventData);
-			reply.PutSFSArray("2", history);
-			return reply;
-		}
-
-		/// <summary>
-		/// Request "1" the sale's seq, "2" the list's version. NOT_IN_PROGRESS while the booth is closed,
-		/// VERSION_MISMATCH for an old list, NOT_ENOUGHT_COUNT past the sale's limit, NOT_ENOUGHT_CASH
-		/// or NOT_ENOUGHT_GOLD without the price. Reply "1" CharUpdateData, "2" what the character got.
-		/// </summary>
-		public ISFSObject EventSalesBuy(Session session, ISFSObject request)
-		{
-			Account account = session.Account;
-			ServerCharacter character = account.Playing;
-			if (character == null || !state.SaleBoothOpen)
-			{
-				return Result(NOT_IN_PROGRESS);
-			}
-			if (!request.ContainsKey("2") || request.GetInt("2") != state.EventSalesVersion)
-			{
-				return Result(VERSION_MISMATCH);
-			}
-			EventSale sale = request.ContainsKey("1") ? state.EventSales.Find(s => s.Seq == request.GetInt("1")) : null;
-			if (sale == null)
-			{
-				return Fail();
-			}
-			int bought;
-			character.EventSalesBought.TryGetValue(sale.Seq, out bought);
-			if (bought >= sale.Limit)
-			{
-				return Result(NOT_ENOUGHT_COUNT);
-			}
-			byte refused = notEnough(character, account, sale.CoinType, sale.Price);
-			if (refused != SUCCESS)
-			{
-				return Result(refused);
-			}
-			if (sale.GiftType == GIFT_ITEM && !character.HasRoomFor(sale.Gift))
-			{
-				return Result(INVEN_STORAGE_IS_FULL);
-			}
-			pay(character, account, sale.CoinType, sale.Price);
-			character.EventSalesBought[sale.Seq] = bought + 1;
-			var changes = new ItemChanges(character);
-			var gift = new Dictionary<string, string>
-			{
-				{ "gift_type", sale.GiftType.ToString() }, { "gift", sale.Gift.ToString() }, { "item_count", sale.Count.ToString() },
-			};
-			SFSArray got = SFSArray.NewInstance();
-			got.AddSFSObject(give(character, account, gift, changes));
-			SFSObject reply = Success();
-			reply.PutSFSObject("1", CharUpdate(character, account, changes));
-			reply.PutSFSArray("2", got);
-			return reply;
-		}
-
 		/// <summary>The first-purchase reward of a product (DiaShopFirstRewardData) in force this month, or null.</summary>
 		private Dictionary<string, string> firstReward(string code)
 		{
@@ -394,39 +282,16 @@ namespace GameServer
 		}
 	}
 
-	/// <summary>One sale of the sale booth: the gift, how many a character may buy, the price.</summary>
-	public class EventSale
-	{
-		public int Seq;
-		public int GiftType;
-		public int Gift;
-		public short Count;
-		public int Limit;
-		/// <summary>1 hot, 2 best (shown on a large card), else a plain row.</summary>
-		public int IconType;
-		public int Price;
-		public int CoinType;
-	}
-
 	public partial class ServerState
 	{
-		/// <summary>Whether the town shows the event shop's button (JOIN_GAME_MAP "10") and the sale booth is open ("9").</summary>
+		/// <summary>Whether the town shows the event shop's button (JOIN_GAME_MAP "10").</summary>
 		public bool SaleEventOpen = true;
-		public bool SaleBoothOpen = true;
 
 		/// <summary>The season costume on sale: its season, set (ItemSetOptionData), the days it lasts once bought, the sale's days left.</summary>
 		public short SeasonNo = 1;
 		public int SeasonSetId = 2;
 		public int SeasonValidDays = 30;
 		public int SeasonSaleDays = 14;
-
-		/// <summary>The sale booth's list and its version (a purchase from another version is refused).</summary>
-		public int EventSalesVersion = 1;
-		public readonly List<EventSale> EventSales = new List<EventSale>
-		{
-			new EventSale { Seq = 1, GiftType = 1, Gift = 280001, Count = 5, Limit = 3, IconType = 2, Price = 50, CoinType = 1 },
-			new EventSale { Seq = 2, GiftType = 1, Gift = 240001, Count = 1, Limit = 1, IconType = 0, Price = 20, CoinType = 2 },
-		};
 
 		/// <summary>The order ids of the store receipts already credited.</summary>
 		public readonly HashSet<string> Receipts = new HashSet<string>();
@@ -444,8 +309,5 @@ namespace GameServer
 		public short SeasonNo;
 		public int SeasonSetId;
 		public long SeasonExpire;
-
-		/// <summary>How many of each sale (by seq) the character bought.</summary>
-		public readonly Dictionary<int, int> EventSalesBought = new Dictionary<int, int>();
 	}
 }

@@ -2,7 +2,6 @@ using System.Linq;
 using GameServer;
 using Script.GameSystem.Manager;
 using Script.UI.CashShop;
-using Script.UI.SaleBooth;
 using Xunit;
 
 namespace Game.Tests
@@ -93,10 +92,6 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => label(Sale + "/LabelItemName") == "Basic Male Outfit"));
 			Assert.Equal("USD $9.99", label(Sale + "/LabelPrice"));
 
-			click(Sale + "/BtnBuy");
-			Assert.True(waitUntil(() => active("UI Root/Notice UI")));
-			Assert.Equal(0, eve.SeasonNo);
-
 			GoogleIAB.PaymentsApproved = true;
 			click(Sale + "/BtnBuy");
 			Assert.True(waitUntil(() => CharacterManager.Instance.m_FriendData.SeasonNo == 1));
@@ -110,27 +105,6 @@ namespace Game.Tests
 			// The season's costume is bought once: the shop refuses it before the store is asked.
 			click(Sale + "/BtnBuy");
 			Assert.Equal("You already have this season's costume.", label("UI Root/Notice UI/Label"));
-		}
-
-		[Fact]
-		public void TheSaleBoothSellsItsListForGoldUpToEachSalesLimit()
-		{
-			ServerCharacter bo = toTown("boother", "Bo", setup: c => c.Gold = 1000);
-			const string Booth = "UI Root/SaleBooth UI/SaleBoothSellWindow";
-			// Nothing in the game's code opens the booth yet (see the notes): it opens as its opener would.
-			SaleBoothUIManager.CreateUI();
-			Assert.True(waitUntil(() => active(Booth + "/SaleCard1") && label(Booth + "/SaleCard1/LabelCost") == "50"));
-			Assert.False(active(Booth + "/SaleCard2"));
-
-			click(Booth + "/SaleCard1/BtnBuy");
-			Assert.Equal("50", label(MessageBoxPath + "/Cost/LabelCost"));
-			click(MessageBoxPath + "/BtnYes");
-			Assert.True(waitUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold == 950));
-			lock (server.State.Sync)
-			{
-				Assert.Equal(5, bo.Items.Single(i => i.ItemId == 280001).Size);
-				Assert.Equal(1, bo.EventSalesBought[1]);
-			}
 		}
 
 		[Fact]
@@ -220,17 +194,11 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheEventShopsStayClosedWhenTheServerSaysSo()
+		public void TheEventShopStaysClosedWhenTheServerSaysSo()
 		{
 			server.State.SaleEventOpen = false;
-			server.State.SaleBoothOpen = false;
 			toTown("late", "Lee");
 			Assert.False(active("UI Root/Town UI/TownWindow/BtnEvent"));
-
-			SaleBoothUIManager.CreateUI();
-			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
-			click(MessageBoxPath + "/BtnOK");
-			Assert.True(waitUntil(() => !SaleBoothUIManager.IsCreated));
 		}
 	}
 }

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The social jobs (friends, profiles, mail, guild screens, LINE) through the game's code, from the program's start.</summary>
+	/// <summary>The social jobs (friends, profiles, mail, LINE) through the game's code, from the program's start.</summary>
 	public class SocialTests : GameTest
 	{
 		const string Town = "UI Root/Town UI/TownWindow";
