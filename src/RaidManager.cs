@@ -90,7 +90,7 @@ public class RaidManager : NonCreateSingleton<RaidManager>
         }
 
         // The sound manager is skipped while the application quits.
-        if (!isApplicationIsQuitting && SoundManager.Instance != null)
+        if (!isApplicationIsQuitting)
         {
             SoundManager.Instance.StopEffectLoop("Monster/Raid/Raid_buff_01");
         }

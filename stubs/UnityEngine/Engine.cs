@@ -49,6 +49,8 @@ namespace UnityEngine.StandIn
 		/// <summary>Forgets every object, scene and clock value, for a fresh start (tests).</summary>
 		public static void Reset()
 		{
+			// As in Unity, the program's end tells every script it quits before anything is destroyed.
+			if (roots.Any(Object.Alive)) Application.Quit();
 			// An OnDestroy may make an object (a singleton's Instance); it goes too, in the next pass.
 			for (int pass = 0; pass < 3 && roots.Count > 0; pass++) foreach (GameObject go in roots.ToArray()) DestroyNow(go);
 			roots.Clear();
