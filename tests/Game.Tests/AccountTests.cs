@@ -377,9 +377,10 @@ namespace Game.Tests
 		{
 			Player.Program.Start("FPSCounter");
 			Engine.Step(60);
-			string overlay = GuiInput.LastFrame.Last();
+			string[] overlay = GuiInput.LastFrame.Last().Split(System.Environment.NewLine);
 			Assert.Contains("Scene: FPSCounter", overlay);
-			Assert.Contains("Server: ", overlay);
+			Assert.Contains("Server: " + NetworkManager.Instance.mServerType, overlay);
+			Assert.Contains("Resol: " + Screen.width + "x" + Screen.height, overlay);
 		}
 	}
 }

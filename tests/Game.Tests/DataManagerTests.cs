@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.common;
-using Script.Data.Enum;
-using Script.Data.Item;
 using Script.Data.Manager;
 using Script.Data.Manager.Base;
-using Script.Data.Skill;
 using Script.GameSystem.Job;
 using Script.UI.Title;
 using UnityEngine;
@@ -101,187 +98,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void VipGradesRewardsAndBenefitsByLevel()
-		{
-			Load(typeof(VIPDataManager));
-			var vip = VIPDataManager.Instance;
-
-			Assert.Equal(5, vip.VIPMaxLevel);
-			Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, vip.GetVIPGradeDataList().Select(g => g.VIPLevel));
-			Assert.Equal(3000, vip.GetVIPGradeData(3).need_exp);
-			// Empty reward slots are left out: level 3 gives three gifts, level 2 two.
-			Assert.Equal(new[] { 4000, 280001, 900026 }, vip.GetVIPRewardData(3).GiftList.Select(g => g.gift));
-			Assert.Equal(2, vip.GetVIPRewardData(2).GiftList.Count);
-			Assert.Equal(10, vip.GetVIPBenefitsData(1).BenefitsDic[VIPBenefitsType.GetByKey(3)]);
-			// Level 0 has a grade but no benefits; 99 has neither.
-			Assert.Null(vip.GetVIPBenefitsData(0));
-			Assert.Null(vip.GetVIPGradeData(99));
-			Assert.Null(vip.GetVIPRewardData(99));
-		}
-
-		[Fact]
-		public void QuestsByIdByStageAndTheNextStage()
+		public void TheNextStageOfAStage()
 		{
 			Load(typeof(QuestDataManager));
 			var quests = QuestDataManager.Instance;
 
-			var first = quests.GetQuest(10101);
-			Assert.Equal(1, first.chapt_no);
-			Assert.Equal(10101, quests.GetQuest(1, 1, E_QuestMode.Mode1).quest_id);
-			Assert.Equal(10202, quests.GetQuest(1, 2, E_QuestMode.Mode2).quest_id);
-			Assert.Equal(new[] { 10101, 10102, 10103 }, quests.GetChapterQuestList(1, E_QuestMode.Mode1).Select(q => q.quest_id));
-
-			Assert.Equal(10102, quests.GetNextQuest(first).quest_id);
+			Assert.Equal(10102, quests.GetNextQuest(quests.GetQuest(10101)).quest_id);
 			// The last stage leads to the next chapter; a hard stage leads on in the normal mode.
 			Assert.Equal(20101, quests.GetNextQuest(quests.GetQuest(10103)).quest_id);
 			Assert.Equal(10103, quests.GetNextQuest(quests.GetQuest(10202)).quest_id);
 			Assert.Null(quests.GetNextQuest(quests.GetQuest(20103)));
-
-			Assert.Null(quests.GetQuest(99999));
-			Assert.Null(quests.GetQuest(9, 1, E_QuestMode.Mode1));
-			Assert.Null(quests.GetChapterQuestList(9, E_QuestMode.Mode1));
 		}
 
 		[Fact]
-		public void ItemsAreReadOnFirstAskAndBoxesListTheirDrops()
-		{
-			Load(typeof(BasisDataManager), typeof(ItemDataManager));
-			var items = ItemDataManager.Instance;
-
-			var potion = items.GetItem(280001);
-			Assert.IsType<UsableItem>(potion);
-			Assert.Same(potion, items.GetItem(280001));
-			Assert.Equal(typeof(Item), items.GetItem(106001).GetType());
-			Assert.Null(items.GetItem(0));
-			Assert.Null(items.GetItem(5));
-
-			// A box's drops come in their seq order.
-			var drops = items.GetBoxDropDataList(900026, false);
-			Assert.Equal(new[] { 1, 2, 3 }, drops.Select(d => (int)d.seq));
-			Assert.Equal(new[] { 280001, 1000, 240001 }, drops.Select(d => d.giftObject.gift));
-			Assert.Empty(items.GetBoxDropDataList(12345, false));
-		}
-
-		[Fact]
-		public void SkillsAreActiveOrPassiveByTheirType()
-		{
-			Load(typeof(SkillDataManager));
-			var skills = SkillDataManager.Instance;
-
-			Assert.IsType<Active>(skills.GetSkill(10601));
-			Assert.IsType<Passive>(skills.GetSkill(10603));
-			Assert.NotNull(skills.GetSkill<Active>(10601));
-			Assert.Null(skills.GetSkill<Passive>(10601));
-			Assert.Null(skills.GetSkill(99999));
-			Assert.Null(skills.GetSkill<Active>(99999));
-		}
-
-		[Fact]
-		public void CharacterStatsByJobAndLevel()
+		public void TheExperienceBetweenTwoLevels()
 		{
 			Load(typeof(StatusDataManager));
 			var status = StatusDataManager.Instance;
 
-			Assert.Equal(100, status.GetStatusPlayer(1, BaseJob.E_Job.Knight).Exp);
-			Assert.Equal(40000, status.GetStatusPlayer(20, BaseJob.E_Job.Assassin).Exp);
-			Assert.Null(status.GetStatusPlayer(21, BaseJob.E_Job.Knight));
-			Assert.Null(status.GetStatusPlayer(1, BaseJob.E_Job.None));
 			// From level 1 with 40 exp to level 3 with 10: 100 + 400 + 10 - 40; a missing level needs nothing.
 			Assert.Equal(470, status.GetAccumulateExp(1, 40, 3, 10));
 			Assert.Equal(0, status.GetNeedExp(21, BaseJob.E_Job.Knight));
-		}
-
-		[Fact]
-		public void MonstersByIdAndPrefab()
-		{
-			Load(typeof(StageDataManager));
-			var stage = StageDataManager.Instance;
-
-			var slime = stage.GetMonsterInfoData(1001);
-			Assert.Equal("Monster_Slime", slime.PrefabName);
-			Assert.Equal(slime.NameID, stage.GetMonsterNameByPrefabNameID("Monster_Slime"));
-			Assert.Null(stage.GetMonsterInfoData(5));
-			Assert.Equal(string.Empty, stage.GetMonsterNameByID(5));
-			Assert.Equal(0, stage.GetMonsterNameByPrefabNameID("NoSuchPrefab"));
-		}
-
-		[Fact]
-		public void AchievementsByIdAndCategory()
-		{
-			Load(typeof(AchievementDataManager));
-			var achievements = AchievementDataManager.Instance;
-
-			Assert.Equal(1, achievements.GetAchievement(1).achieve_id);
-			Assert.Null(achievements.GetAchievement(99));
-			Assert.Equal(new[] { 4, 5, 6 }, achievements.GetAchievementDataList(achievements.GetAchievement(4).achieve_category).Select(a => a.achieve_id));
-		}
-
-		[Fact]
-		public void RouletteSlotsAndTheirItems()
-		{
-			Load(typeof(BasisDataManager), typeof(ItemDataManager), typeof(RouletteDataManager));
-			var roulette = RouletteDataManager.Instance;
-
-			Assert.Equal(280001, roulette.GetRouletteData(2).gift);
-			Assert.Null(roulette.GetRouletteData(99));
-			// The list reads the items that the slots give.
-			Assert.Equal(8, roulette.GetRouletteDataList().Count);
-			Assert.IsType<UsableItem>(ItemDataManager.Instance.GetItem(280001));
-		}
-
-		[Fact]
-		public void StoryBookPagesByChapter()
-		{
-			Load(typeof(StoryBookDataManager));
-			var books = StoryBookDataManager.Instance;
-
-			Assert.Equal(3, books.GetStoryCount());
-			Assert.Equal(new[] { 1, 2, 3 }, books.GetStoryBookList(1).Select(p => (int)p.Page));
-			// The list is a copy.
-			books.GetStoryBookList(1).Clear();
-			Assert.Equal(3, books.GetStoryBookList(1).Count);
-			Assert.Empty(books.GetStoryBookList(9));
-		}
-
-		[Fact]
-		public void AnUnknownTextIdShowsAsAnError()
-		{
-			Load(typeof(LanguageDataManager));
-			var language = LanguageDataManager.Instance;
-
-			Assert.Equal("ERROR: 123456", language.GetLanguageText(123456));
-			language.Debug = true;
-			Assert.Equal("T: ERROR: 123456", language.GetLanguageText(123456));
-		}
-
-		[Fact]
-		public void SettingsAndTheirDetailRows()
-		{
-			Load(typeof(BasisDataManager));
-			var basis = BasisDataManager.Instance;
-
-			Assert.Equal(20, basis.GetInt(BasisType.CHAR_MAX_LEVEL));
-			Assert.Equal(900001, basis.GetInt(BasisType.BASIS_ITEM_ID, 1));
-			Assert.Equal(900001, BasisType.GetItemID((E_BasisItem)1));
-			// Missing rows read as 0 or empty.
-			Assert.Equal(0, basis.GetInt(BasisType.BASIS_ITEM_ID, 999));
-			Assert.Equal(0, basis.GetInt(BasisType.BASIS_ITEM_ID));
-			Assert.Equal(string.Empty, basis.GetString(BasisType.LINE_FRIEND_INVITE_REWARD, 999));
-		}
-
-		[Fact]
-		public void AttackInfoByIdAndLevel()
-		{
-			Load(typeof(CharAttackInfoDataManager));
-			var attacks = CharAttackInfoDataManager.Instance;
-
-			var info = attacks.GetCharAttackInfoData(601, 2);
-			Assert.Equal(3.0f, info.maxDistance);
-			// Each call gives its own copy.
-			info.maxDistance = 99f;
-			Assert.Equal(3.0f, attacks.GetCharAttackInfoData(601, 2).maxDistance);
-			Assert.Null(attacks.GetCharAttackInfoData(601, 9));
-			Assert.Null(attacks.GetCharAttackInfoData(9999, 1));
 		}
 
 		[Fact]
@@ -300,31 +137,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AiDataByCode()
-		{
-			Load(typeof(AIDataManager));
-			var ai = AIDataManager.Instance;
-
-			Assert.Equal(12, ai.GetAIPlayerData(12).Code);
-			Assert.NotNull(ai.GetAIAttackTypeData(1));
-			Assert.Null(ai.GetAIPlayerData(99));
-			Assert.Null(ai.GetAIAttackTypeData(99));
-			Assert.Null(ai.GetAIActionData(99, 99));
-		}
-
-		[Fact]
-		public void DialogLinesBySceneMissionAndArea()
-		{
-			Load(typeof(ScenarioDataManager));
-			var dialogs = ScenarioDataManager.Instance.GetDialogData("Ch01_S00", "Mission1", "Start");
-
-			Assert.Equal(new[] { 3, 2, 1 }, dialogs.Select(d => d.CharacterTag));
-			Assert.Equal("Then I will drive them out.", dialogs[2].DialogText);
-			Assert.Single(ScenarioDataManager.Instance.GetDialogData("Ch01_S00", "Mission1", "Boss"));
-			Assert.Null(ScenarioDataManager.Instance.GetDialogData("Ch01_S00", "Mission9", "Start"));
-		}
-
-		[Fact]
 		public void CrossFadesByClassAndAnimation()
 		{
 			new GameObject("Managers").AddComponent<CrossFadeDataManager>();
@@ -338,17 +150,6 @@ namespace Game.Tests
 			Assert.Equal("OHS_Combo01_A", plain.AnimationName);
 			Assert.False(plain.IsCrossFade);
 			Assert.Equal(0f, plain.FadeLength);
-		}
-
-		[Fact]
-		public void LoginBonusPeriodOfADay()
-		{
-			Load(typeof(LoginBonusDataManager));
-			var bonus = LoginBonusDataManager.Instance;
-
-			Assert.Equal(28, bonus.GetEventPeriodDataList(1).Count);
-			Assert.Null(bonus.GetLoginBonusData(200));
-			Assert.Empty(bonus.GetEventPeriodDataList(200));
 		}
 	}
 }

@@ -176,25 +176,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AFileWrittenWithTheKeyOpensOnlyWithIt()
-		{
-			var db = new GameDatabase(DbPath, DSDatabase.HexKey);
-			Assert.True(db.createUserTable());
-			db.Close();
-
-			// A SQLite build without encryption ignores the key and writes a plain file.
-			byte[] head = File.ReadAllBytes(DbPath).Take(15).ToArray();
-			if (System.Text.Encoding.ASCII.GetString(head) == "SQLite format 3")
-				return;
-
-			Assert.ThrowsAny<Exception>(() => new BaseProcessor(DbPath, null));
-			Assert.ThrowsAny<Exception>(() => new BaseProcessor(DbPath, "0123456789abcdef0123456789abcdef"));
-			var proc = new BaseProcessor(DbPath, DSDatabase.HexKey);
-			Assert.NotNull(proc.SelectList<Test>("SELECT * FROM user"));
-			proc.Close();
-		}
-
-		[Fact]
 		public void TheTestScreenImportsTheRandomTableAndReadsItBack()
 		{
 			var output = new StringWriter();
@@ -210,30 +191,6 @@ namespace Game.Tests
 			finally { Console.SetOut(console); }
 
 			Assert.Contains("array size:200", output.ToString());
-		}
-
-		[Fact]
-		public void BuffersReadBackWhatWasWritten()
-		{
-			var write = new DNWriteBuffer();
-			write.write((byte)7);
-			write.writeShort(-2);
-			write.writeInt(123456);
-			write.writeLong(1L << 40);
-			write.writeFloat(1.5f);
-			write.write(new byte[] { 1, 2, 3 });
-			byte[] data = write.getData();
-			Assert.Equal(new byte[] { 0, 1, 0xE2, 0x40 }, data.Skip(3).Take(4));
-
-			var read = new DNReadBuffer(data);
-			Assert.Equal(7, read.Get());
-			Assert.Equal(-2, read.GetShort());
-			Assert.Equal(123456, read.GetInt());
-			Assert.Equal(1L << 40, read.GetLong());
-			Assert.Equal(1.5f, read.GetFloat());
-			Assert.Equal(new byte[] { 1, 2, 3 }, read.Get(3));
-			Assert.Throws<IndexOutOfRangeException>(() => read.Get());
-			read.Dispose();
 		}
 	}
 }

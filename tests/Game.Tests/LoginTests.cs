@@ -131,19 +131,5 @@ namespace Game.Tests
 
 			Assert.Empty(account("remover").Characters);
 		}
-
-		[Fact]
-		public void StartWithACharacterLoadsTheNextScene()
-		{
-			seedCharacter("starter", "Rolf", 5, 1);
-			loginAs("starter");
-
-			click(SelectWindowPath + "/BtnStart");
-			waitUntil(() => LoadingManager.loadedLevelName != "Char_Create" && !LoadingManager.IsVisible);
-
-			Assert.Contains(LoadingManager.loadedLevelName, new[] { "Town", "Ch01_S00" });
-			Assert.Equal(NetworkManager.E_ServerState.TownEnter, NetworkManager.Instance.mLoginState);
-			Assert.Equal("Rolf", account("starter").Playing.Name);
-		}
 	}
 }

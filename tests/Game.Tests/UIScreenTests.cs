@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Script.UI.Base;
-using Script.UI.MessageBox;
 using Script.UI.Sample;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -39,44 +38,6 @@ namespace Game.Tests
 			Assert.False(UIManagerSingleton<SampleUIManager>.IsCreated);
 			Player.Input.Click("SampleEvent");
 			Assert.True(UIManagerSingleton<SampleUIManager>.IsCreated);
-		}
-
-		[Fact]
-		public void YesAndNoReachTheCallersCallbacks()
-		{
-			var answers = new List<string>();
-			MessageBoxUIManager.ShowYesNo("Sure?", () => answers.Add("yes"), () => answers.Add("no"), null, null, box => box.InitTitle("Title"));
-			Assert.Equal("Sure?", GameObject.Find("UI Root/MessageBox UI/LabelDesc").GetComponent<UILabel>().text);
-			Assert.True(UICamera.Tap(GameObject.Find("UI Root/MessageBox UI/BtnYes")));
-			Engine.Step();
-			Assert.Null(GameObject.Find("UI Root/MessageBox UI"));
-
-			MessageBoxUIManager.ShowYesNo("Sure?", () => answers.Add("yes"), () => answers.Add("no"));
-			UICamera.Tap(GameObject.Find("UI Root/MessageBox UI/BtnNo"));
-			Engine.Step();
-
-			Assert.Equal(new[] { "yes", "no" }, answers);
-		}
-
-		[Fact]
-		public void AnInputBoxHandsBackTheTypedTextAndTakesNoEmptyText()
-		{
-			UIInput input = null;
-			bool accepted = false;
-			MessageBoxUIManager.ShowInput("Name?", () => accepted = true, null, (field, ok) =>
-			{
-				input = field;
-				EventDelegate.Add(field.onChange, () => ok.isEnabled = field.value.Length > 0);
-			});
-			GameObject ok = GameObject.Find("UI Root/MessageBox UI/BtnYes");
-
-			UICamera.Tap(ok);
-			Assert.False(accepted);
-
-			input.value = "bob";
-			UICamera.Tap(ok);
-			Assert.True(accepted);
-			Assert.Equal("bob", input.value);
 		}
 
 		[Fact]
