@@ -1,8 +1,9 @@
-// The device's input for the player: a click reaches the object the way a touch does, typed text
-// goes into the object's input field, a drag holds a finger on an object and moves it, a touch on a
-// 3D object taps the screen where the main camera sees it, a popup list's item is chosen with two
-// touches, and the device's back key is the Escape key.
+// Part of the stand-in for the Unity player: the device's input. A click reaches the object the way
+// a touch does, typed text goes into the object's input field, a drag holds a finger on an object and
+// moves it, a touch on a 3D object taps the screen where the main camera sees it, a popup list's item
+// is chosen with two touches, and the device's back key is the Escape key.
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace Player
@@ -13,7 +14,12 @@ namespace Player
 		public static void Click(string path)
 		{
 			GameObject go = GameObject.Find(path);
-			if (go == null) { UnityEngine.StandIn.GuiInput.Click(path); return; }
+			if (go == null)
+			{
+				if (UnityEngine.StandIn.GuiInput.LastFrame.Contains("button: " + path)) UnityEngine.StandIn.GuiInput.Click(path);
+				else Console.WriteLine("no object or on-screen button at " + path);
+				return;
+			}
 			if (!UICamera.Tap(go)) Console.WriteLine("the touch does not reach " + path);
 		}
 

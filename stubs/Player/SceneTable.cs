@@ -1,5 +1,6 @@
-// The host's scene table: each scene by name, in build order, with its root objects and the
-// scripts they carry, read from what the game's code expects to find in that scene.
+// Part of the stand-in for the Unity player: its scene table, in place of the built scenes. Each scene
+// by name, in build order, with its root objects and the scripts they carry, read from what the
+// game's code expects to find in that scene.
 using System;
 using UnityEngine;
 using UnityEngine.StandIn;
