@@ -1,6 +1,6 @@
 // Plain stand-in for the native web view plugin's WebViewObject: it keeps the page address with a
 // back/forward history, the visibility, the margins and the scripts run on the page, and passes
-// messages from the page to the callback given to Init. No page is shown.
+// messages from the page to the callback given to Init. No page is drawn; the log names its address.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -80,6 +80,8 @@ public class WebViewObject : MonoBehaviour
 		LoadCount++;
 		// A page is loaded afresh, so the scripts evaluated on the old one are gone.
 		scripts.Clear();
+		// No page is drawn: the log names the address the view shows.
+		Debug.Log("WebView: " + Url);
 	}
 
 	/// <summary>A message from the page (the stand-in's page sends none by itself).</summary>
