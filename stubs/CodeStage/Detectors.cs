@@ -1,6 +1,5 @@
 // Plain stand-ins for the anti-cheat kit's detectors: StartDetection puts the detector on a
-// scene object and keeps the callback. The stand-in detects nothing by itself; only the host's
-// Detect (a test's own call) reports a detection.
+// scene object. The stand-in detects nothing.
 using System;
 using UnityEngine;
 
@@ -9,9 +8,6 @@ namespace CodeStage.AntiCheat.Detectors
 	public abstract class ActDetectorBase : MonoBehaviour
 	{
 		const string ContainerName = "Anti-Cheat Detectors";
-
-		/// <summary>Called on a detection; the stand-in has no check that would call it.</summary>
-		protected Action onDetection;
 
 		/// <summary>Destroy the detector after it has reported a detection.</summary>
 		public bool autoDispose = true;
@@ -27,13 +23,6 @@ namespace CodeStage.AntiCheat.Detectors
 			}
 		}
 		bool keepAliveRaw;
-
-		/// <summary>The host's call: a detection, reported as the kit does (the detector goes when autoDispose is set).</summary>
-		public void Detect()
-		{
-			if (onDetection != null) onDetection();
-			if (autoDispose) Destroy(this);
-		}
 
 		protected static T GetOrCreate<T>() where T : ActDetectorBase
 		{
@@ -52,7 +41,6 @@ namespace CodeStage.AntiCheat.Detectors
 		public static void StartDetection(Action callback)
 		{
 			if (instance == null) instance = GetOrCreate<InjectionDetector>();
-			instance.onDetection = callback;
 		}
 	}
 
@@ -66,7 +54,6 @@ namespace CodeStage.AntiCheat.Detectors
 		public static void StartDetection(Action callback)
 		{
 			if (instance == null) instance = GetOrCreate<ObscuredCheatingDetector>();
-			instance.onDetection = callback;
 		}
 	}
 }

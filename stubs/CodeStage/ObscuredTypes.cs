@@ -15,9 +15,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
 		public static implicit operator int(ObscuredInt value) { return value.value; }
 
-		public static ObscuredInt operator ++(ObscuredInt input) { return new ObscuredInt(input.value + 1); }
-		public static ObscuredInt operator --(ObscuredInt input) { return new ObscuredInt(input.value - 1); }
-
 		public bool Equals(ObscuredInt other) { return value == other.value; }
 		public override bool Equals(object obj)
 		{
@@ -36,8 +33,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			throw new ArgumentException("Argument must be an int or an ObscuredInt");
 		}
 		public override string ToString() { return value.ToString(); }
-		public string ToString(string format) { return value.ToString(format); }
-		public string ToString(IFormatProvider provider) { return value.ToString(provider); }
 		public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
 	}
 
@@ -49,7 +44,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		ObscuredBool(bool value) { this.value = value; }
 
 		public static implicit operator ObscuredBool(bool value) { return new ObscuredBool(value); }
-		public static implicit operator bool(ObscuredBool value) { return value.value; }
 
 		public bool Equals(ObscuredBool other) { return value == other.value; }
 		public override bool Equals(object obj)

@@ -1,22 +1,18 @@
-// Plain stand-ins for the ad-tracking SDK's iOS and Android plugins: they keep the session state
-// and the events the game reports, in memory; nothing is sent anywhere.
+// Plain stand-ins for the ad-tracking SDK's iOS and Android plugins: they keep the events the game
+// reports, in memory; nothing is sent anywhere.
 using System.Collections.Generic;
 
 public static class IgaworksADPluginIOS
 {
-	internal static string AppKey { get; private set; }
-	internal static string CallbackHandler { get; private set; }
 	internal static readonly List<string> Events = new List<string>();
 
 	public static void IgaworksADWithAppKey(string appKey, string hashKey, bool isUseIgaworksRewardServer)
 	{
-		AppKey = appKey;
 	}
 
 	/// <summary>The object that would receive the SDK's callbacks by message.</summary>
 	public static void _IgaworksADSetCallbackHandler(string handlerName)
 	{
-		CallbackHandler = handlerName;
 	}
 
 	public static void AdbrixFirstTimeExperience(string activityName) { Events.Add("firstTimeExperience:" + activityName); }
@@ -26,22 +22,17 @@ public static class IgaworksADPluginIOS
 
 public static class IgaworksUnityPluginAOS
 {
-	internal static bool Initialized { get; private set; }
 	internal static readonly List<string> Events = new List<string>();
 
 	public static void InitPlugin()
 	{
-		Initialized = true;
 	}
 
 	public static class Common
 	{
-		internal static bool Started { get; private set; }
-		internal static bool InSession { get; private set; }
-
-		public static void startApplication() { Started = true; }
-		public static void startSession() { InSession = true; }
-		public static void endSession() { InSession = false; }
+		public static void startApplication() { }
+		public static void startSession() { }
+		public static void endSession() { }
 	}
 
 	public static class Adbrix

@@ -91,13 +91,8 @@ namespace LGCoreLite
 	/// <summary>A message built from a template registered with the messenger.</summary>
 	public class Message
 	{
-		string templateId;
-		StringStringMap mainText;
-
-		public void setTemplateId(string id) { templateId = id; }
-		public void setMainText(StringStringMap text) { mainText = text; }
-		internal string TemplateId { get { return templateId; } }
-		internal StringStringMap MainText { get { return mainText; } }
+		public void setTemplateId(string id) { }
+		public void setMainText(StringStringMap text) { }
 	}
 
 	/// <summary>The game's store information sent with the notices.</summary>
@@ -171,9 +166,6 @@ namespace LGCoreLite
 		public static Action<LGCLitmusState> OnLitmusState;
 		public static Action<LGCLoginState, UserAuth, Error> OnLoginResult;
 		public static Action<bool, LGCLanState, NotificationPayload, Error> OnNoticeResult;
-
-		internal static bool Initialized { get; private set; }
-		internal static bool Paused { get; private set; }
 		/// <summary>The setting's file in the data folder.</summary>
 		const string SettingFile = "line.json";
 
@@ -181,14 +173,11 @@ namespace LGCoreLite
 		static UserAuth auth;
 		static List<(UserProfile profile, bool game)> friends = new List<(UserProfile, bool)>();
 
-		bool disposed;
-
 		internal LGCoreLiteAPI() { }
 
 		public LGCInitState init(string appId, LGCLogLevel logLevel, int timeoutInterval)
 		{
 			if (string.IsNullOrEmpty(appId) || timeoutInterval <= 0) return LGCInitState.INVALID_PARAMETER;
-			Initialized = true;
 			return LGCInitState.SUCCESS;
 		}
 
@@ -236,8 +225,8 @@ namespace LGCoreLite
 
 		public void deleteAuthInfo() { auth = null; }
 
-		public void pause(bool pause) { Paused = pause; }
-		public void resume() { Paused = false; }
+		public void pause(bool pause) { }
+		public void resume() { }
 
 		public void getNotice(bool showDialog)
 		{
@@ -287,9 +276,7 @@ namespace LGCoreLite
 
 		static Error NotLoggedInError() { return new Error(NotLoggedIn, "No LINE account is logged in on this device."); }
 
-		public void Dispose() { disposed = true; }
-
-		internal bool IsDisposed { get { return disposed; } }
+		public void Dispose() { }
 	}
 
 	public static class LGCoreLiteAPIFactory

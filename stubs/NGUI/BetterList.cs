@@ -28,8 +28,6 @@ public class BetterList<T> : IEnumerable<T>
 		buffer = bigger;
 	}
 
-	public void Clear() { size = 0; }
-
 	public void Add(T item)
 	{
 		if (buffer == null || size == buffer.Length) Grow();

@@ -54,8 +54,6 @@ public static class NGUITools
 	}
 
 	public static bool GetActive(Behaviour mb) { return mb != null && mb.enabled && mb.gameObject.activeInHierarchy; }
-
-	public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
 }
 
 /// <summary>Replacement for NGUI's NGUIText: the text settings the game names.</summary>

@@ -6,9 +6,6 @@ public class SpringPanel : MonoBehaviour
 {
 	public delegate void OnFinished();
 
-	/// <summary>The spring whose onFinished is running; null otherwise.</summary>
-	public static SpringPanel current;
-
 	public Vector3 target = Vector3.zero;
 	public float strength = 10f;
 	[NonSerialized] public OnFinished onFinished;
@@ -40,9 +37,7 @@ public class SpringPanel : MonoBehaviour
 
 		if (done && onFinished != null)
 		{
-			current = this;
-			try { onFinished(); }
-			finally { current = null; }
+			onFinished();
 		}
 	}
 

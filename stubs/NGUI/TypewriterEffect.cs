@@ -7,9 +7,6 @@ using UnityEngine;
 [RequireComponent(typeof(UILabel))]
 public class TypewriterEffect : MonoBehaviour
 {
-	/// <summary>The effect whose onFinished list is running; null otherwise.</summary>
-	public static TypewriterEffect current;
-
 	public int charsPerSecond = 20;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
@@ -41,9 +38,7 @@ public class TypewriterEffect : MonoBehaviour
 			mCurrentOffset = mFullText.Length;
 			if (mLabel != null) mLabel.text = mFullText;
 		}
-		current = this;
-		try { EventDelegate.Execute(onFinished); }
-		finally { current = null; }
+		EventDelegate.Execute(onFinished);
 	}
 
 	void OnEnable()

@@ -4,11 +4,9 @@ using UnityEngine;
 public abstract class UIBasicSprite : UIWidget
 {
 	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
-	public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 	public enum Flip { Nothing, Horizontally, Vertically, Both }
 
 	[SerializeField] protected Type mType = Type.Simple;
-	[SerializeField] protected FillDirection mFillDirection = FillDirection.Radial360;
 	[SerializeField] protected float mFillAmount = 1.0f;
 	[SerializeField] protected bool mInvert = false;
 	[SerializeField] protected Flip mFlip = Flip.Nothing;
@@ -23,12 +21,6 @@ public abstract class UIBasicSprite : UIWidget
 	{
 		get { return mFlip; }
 		set { if (mFlip != value) { mFlip = value; MarkAsChanged(); } }
-	}
-
-	public FillDirection fillDirection
-	{
-		get { return mFillDirection; }
-		set { if (mFillDirection != value) { mFillDirection = value; MarkAsChanged(); } }
 	}
 
 	/// <summary>The filled part of a Filled sprite, from 0 to 1.</summary>

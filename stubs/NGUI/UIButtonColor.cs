@@ -18,28 +18,6 @@ public class UIButtonColor : UIWidgetContainer
 	[NonSerialized] protected UIWidget mWidget;
 	[NonSerialized] protected State mState = State.Normal;
 
-	public State state
-	{
-		get { return mState; }
-		set { SetState(value, false); }
-	}
-
-	/// <summary>The tint of the normal state: the target's color when the button started.</summary>
-	public Color defaultColor
-	{
-		get
-		{
-			if (!mInitDone) OnInit();
-			return mDefaultColor;
-		}
-		set
-		{
-			if (!mInitDone) OnInit();
-			mDefaultColor = value;
-			if (mState == State.Normal) UpdateColor(true);
-		}
-	}
-
 	public virtual bool isEnabled
 	{
 		get { return enabled; }

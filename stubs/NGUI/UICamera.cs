@@ -15,12 +15,6 @@ public class UICamera : MonoBehaviour
 		public GameObject last;
 		public GameObject current;
 		public GameObject pressed;
-		public GameObject dragged;
-		public float pressTime = 0f;
-		public float clickTime = 0f;
-		public bool touchBegan = true;
-		public bool pressStarted = false;
-		public bool dragStarted = false;
 	}
 
 	/// <summary>Every enabled UI camera, in the order they were enabled.</summary>
@@ -32,7 +26,6 @@ public class UICamera : MonoBehaviour
 	/// <summary>The touch whose event is being delivered; null outside an event.</summary>
 	public static MouseOrTouch currentTouch = null;
 	public static int currentTouchID = -100;
-	public static GameObject hoveredObject;
 
 	static GameObject mSelected;
 
@@ -89,7 +82,6 @@ public class UICamera : MonoBehaviour
 	/// <summary>Finds the UI object under a screen point. The stand-in has no geometry to hit, so nothing is hit.</summary>
 	public static bool Raycast(Vector3 inPos)
 	{
-		hoveredObject = null;
 		return false;
 	}
 
@@ -111,9 +103,7 @@ public class UICamera : MonoBehaviour
 		{
 			Notify(go, "OnPress", true);
 			selectedObject = go;
-			touch.touchBegan = false;
 			Notify(go, "OnPress", false);
-			touch.clickTime = Time.unscaledTime;
 			if (touch.current == go) Notify(go, "OnClick", null);
 		});
 	}
@@ -128,10 +118,7 @@ public class UICamera : MonoBehaviour
 		if (to == null) return false;
 		return Touch(from, touch =>
 		{
-			touch.dragged = from;
 			Notify(from, "OnPress", true);
-			touch.touchBegan = false;
-			touch.dragStarted = true;
 			Notify(from, "OnDragStart", null);
 			touch.pos = ScreenPoint(to);
 			touch.delta = touch.totalDelta = touch.pos - touch.lastPos;
@@ -164,8 +151,6 @@ public class UICamera : MonoBehaviour
 		touch.pos = touch.lastPos = ScreenPoint(go);
 		touch.current = touch.last = touch.pressed = go;
 		touch.pressedCam = cam != null ? cam.cachedCamera : null;
-		touch.pressTime = Time.unscaledTime;
-		touch.pressStarted = true;
 
 		current = cam;
 		currentCamera = touch.pressedCam;

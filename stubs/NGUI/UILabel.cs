@@ -51,18 +51,6 @@ public class UILabel : UIWidget
 		}
 	}
 
-	public Overflow overflowMethod
-	{
-		get { return mOverflow; }
-		set
-		{
-			if (mOverflow == value) return;
-			mOverflow = value;
-			MarkAsChanged();
-			FitToText();
-		}
-	}
-
 	/// <summary>Whether the label reads markup codes in its text.</summary>
 	public bool supportEncoding
 	{

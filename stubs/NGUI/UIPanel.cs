@@ -33,16 +33,6 @@ public class UIPanel : UIRect
 		}
 	}
 
-	public override float finalAlpha
-	{
-		get
-		{
-			Transform up = cachedTransform.parent;
-			UIPanel parent = up != null ? NGUITools.FindInParents<UIPanel>(up) : null;
-			return mAlpha * (parent != null ? parent.finalAlpha : 1f);
-		}
-	}
-
 	public int depth
 	{
 		get { return mDepth; }

@@ -44,9 +44,6 @@ public abstract class UIRect : MonoBehaviour
 	/// <summary>This object's own alpha.</summary>
 	public abstract float alpha { get; set; }
 
-	/// <summary>The alpha it is drawn with: its own times that of the panels above it.</summary>
-	public abstract float finalAlpha { get; }
-
 	/// <summary>Corners in local space: bottom-left, top-left, top-right, bottom-right.</summary>
 	public abstract Vector3[] localCorners { get; }
 

@@ -16,10 +16,6 @@ public class UIWidget : UIRect
 	public bool autoResizeBoxCollider = false;
 	/// <summary>The part of the rectangle that is drawn: x0, y0, x1, y1 from 0 to 1.</summary>
 	public Vector4 drawRegion = new Vector4(0f, 0f, 1f, 1f);
-	[NonSerialized] bool mChanged = true;
-
-	/// <summary>True after a change, until its panel's next refresh.</summary>
-	public bool hasChanged { get { return mChanged; } }
 
 	public Color color
 	{
@@ -31,15 +27,6 @@ public class UIWidget : UIRect
 	{
 		get { return mColor.a; }
 		set { if (mColor.a != value) { mColor.a = value; MarkAsChanged(); } }
-	}
-
-	public override float finalAlpha
-	{
-		get
-		{
-			UIPanel p = panel;
-			return mColor.a * (p != null ? p.finalAlpha : 1f);
-		}
 	}
 
 	public int depth
@@ -122,12 +109,11 @@ public class UIWidget : UIRect
 	/// <summary>Records that the widget changed, so its panel brings it up to date.</summary>
 	public virtual void MarkAsChanged()
 	{
-		mChanged = true;
 		UIPanel p = panel;
 		if (p != null) p.SetDirty();
 	}
 
-	internal void ClearChanged() { mChanged = false; }
+	internal void ClearChanged() { }
 
 	/// <summary>Sizes the object's box collider to the widget's rectangle.</summary>
 	public void ResizeCollider()

@@ -73,7 +73,6 @@ public static class GoogleIAB
 	const int ResponseDeveloperError = 5;
 
 	static bool initialized;
-	static bool autoVerifySignatures = true;
 	static int orderCount;
 	static readonly List<GooglePurchase> owned = new List<GooglePurchase>();
 
@@ -83,13 +82,10 @@ public static class GoogleIAB
 	/// </summary>
 	internal static bool PaymentsApproved { get; set; }
 
-	internal static bool AutoVerifySignatures { get { return autoVerifySignatures; } }
-
 	/// <summary>A store as a new run of the game finds it: not set up, nothing owned, payments declined, no listeners.</summary>
 	internal static void Reset()
 	{
 		initialized = false;
-		autoVerifySignatures = true;
 		PaymentsApproved = false;
 		owned.Clear();
 		GoogleIABManager.Reset();
@@ -102,7 +98,6 @@ public static class GoogleIAB
 
 	public static void setAutoVerifySignatures(bool shouldVerify)
 	{
-		autoVerifySignatures = shouldVerify;
 	}
 
 	/// <summary>Answers the purchases owned and not yet consumed; the stand-in store has no product details.</summary>

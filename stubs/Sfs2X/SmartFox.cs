@@ -52,20 +52,11 @@ namespace Sfs2X
 			get { return connected; }
 		}
 
-		public string CurrentIp { get; private set; }
-
-		public int CurrentPort { get; private set; }
-
 		public string CurrentZone { get; private set; }
 
 		public User MySelf { get; private set; }
 
 		public Room LastJoinedRoom { get; private set; }
-
-		public List<Room> JoinedRooms
-		{
-			get { return new List<Room>(joinedRooms.Values); }
-		}
 
 		public Room GetRoomById(int id)
 		{
@@ -82,20 +73,6 @@ namespace Sfs2X
 				EventListenerDelegate d;
 				listeners.TryGetValue(eventType, out d);
 				listeners[eventType] = d + listener;
-			}
-		}
-
-		public void RemoveEventListener(string eventType, EventListenerDelegate listener)
-		{
-			lock (listeners)
-			{
-				EventListenerDelegate d;
-				if (listeners.TryGetValue(eventType, out d))
-				{
-					d -= listener;
-					if (d == null) listeners.Remove(eventType);
-					else listeners[eventType] = d;
-				}
 			}
 		}
 
@@ -165,8 +142,6 @@ namespace Sfs2X
 			{
 				throw new ArgumentException("Invalid port " + port, "port");
 			}
-			CurrentIp = host;
-			CurrentPort = port;
 			connecting = true;
 			Connection conn = new Connection();
 			current = conn;
@@ -379,7 +354,6 @@ namespace Sfs2X
 						{
 							room.AddUser(knownUser(users.GetSFSObject(i)));
 						}
-						room.IsJoined = true;
 						joinedRooms[room.Id] = room;
 						LastJoinedRoom = room;
 						args["room"] = room;
@@ -410,7 +384,6 @@ namespace Sfs2X
 						room.RemoveUser(user);
 						if (user.IsItMe)
 						{
-							room.IsJoined = false;
 							joinedRooms.Remove(room.Id);
 							if (LastJoinedRoom == room)
 							{

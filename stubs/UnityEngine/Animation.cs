@@ -22,10 +22,7 @@ namespace UnityEngine
 
 		/// <summary>The length in seconds; a blank placeholder clip has none.</summary>
 		public float length { get; internal set; }
-		public float frameRate { get; set; } = 30f;
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; } = true;
-		public Bounds localBounds { get; set; }
 	}
 
 	public sealed class AnimationState : TrackedReference
@@ -126,9 +123,7 @@ namespace UnityEngine
 		public AnimationClip clip { get; set; }
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
 		public AnimationCullingType cullingType { get; set; }
-		public Bounds localBounds { get; set; }
 
 		/// <summary>The state of the named clip. The game's clips are not here, so a name not yet known gets a blank clip.</summary>
 		public AnimationState this[string name] { get { return State(name); } }
@@ -192,19 +187,10 @@ namespace UnityEngine
 			s.weight = 1f;
 			return true;
 		}
-		/// <summary>The host's view: the fade length the last cross-fade asked for.</summary>
-		public float LastFadeLength { get; private set; }
 		public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
 		public void CrossFade(string animation, float fadeLength) { CrossFade(animation, fadeLength, PlayMode.StopSameLayer); }
 		/// <summary>Like Play; the stand-in has no poses to blend, so the others stop at once instead of fading.</summary>
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { LastFadeLength = fadeLength; Play(animation, mode); }
-		public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f)
-		{
-			Refresh();
-			AnimationState s = State(animation);
-			if (!s.RawEnabled) s.Start(Time.time);
-			s.weight = targetWeight;
-		}
+		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
 
 		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
 		public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
@@ -218,10 +204,9 @@ namespace UnityEngine
 			else if (!this.queue.Contains(s)) this.queue.Add(s);
 			return s;
 		}
-		public AnimationState CrossFadeQueued(string animation) { return CrossFadeQueued(animation, 0.3f); }
 		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return CrossFadeQueued(animation, fadeLength, QueueMode.CompleteOthers); }
 		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return CrossFadeQueued(animation, fadeLength, queue, PlayMode.StopSameLayer); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { LastFadeLength = fadeLength; return PlayQueued(animation, queue, mode); }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return PlayQueued(animation, queue, mode); }
 
 		public void Stop() { foreach (AnimationState s in states) s.Halt(); queue.Clear(); }
 		public void Stop(string name) { AnimationState s = Find(name); if (s != null) { s.Halt(); queue.Remove(s); } }
@@ -234,8 +219,6 @@ namespace UnityEngine
 			float t = playing[0].normalizedTime;
 			foreach (AnimationState s in playing.Skip(1)) s.normalizedTime = t;
 		}
-		public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = Find(name); if (s != null) s.time = 0f; }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
@@ -251,13 +234,8 @@ namespace UnityEngine
 			states.Remove(s);
 			queue.Remove(s);
 		}
-		public void RemoveClip(AnimationClip clip)
-		{
-			foreach (AnimationState s in states.Where(x => x.clip == clip).ToList()) { states.Remove(s); queue.Remove(s); }
-		}
 		/// <summary>The clip of the named state (a blank one for a name not yet known, as the game's clips are not here).</summary>
 		public AnimationClip GetClip(string name) { return State(name)?.clip; }
-		public int GetClipCount() { return states.Count; }
 
 		void IActivated.Activated() { if (playAutomatically && clip != null && enabled) Play(); }
 
@@ -277,11 +255,8 @@ namespace UnityEngine
 		public int nameHash { get; internal set; }
 		public float normalizedTime { get; internal set; }
 		public float length { get; internal set; }
-		public bool loop { get; internal set; }
 		public bool IsName(string name) { return stateName != null && (stateName == name || stateName.EndsWith("." + name)); }
 	}
-
-	public class RuntimeAnimatorController : Object { }
 
 	public class Animator : Behaviour, IClonedComponent
 	{
@@ -292,23 +267,12 @@ namespace UnityEngine
 		[SerializeField] string defaultState = "";
 
 		public float speed { get; set; } = 1f;
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public bool applyRootMotion { get; set; }
 
 		public static int StringToHash(string name) { return name == null ? 0 : name.Aggregate(17, (h, c) => unchecked(h * 31 + c)); }
 
 		public void SetFloat(string name, float value) { parameters[name] = value; }
-		public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
-		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
 		/// <summary>Sets a trigger; with no controller to consume it, it stays set until ResetTrigger.</summary>
 		public void SetTrigger(string name) { parameters[name] = true; }
-		public void ResetTrigger(string name) { parameters[name] = false; }
-
-		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { state = stateName; }
-		public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = 0f) { Play(stateName, layer, normalizedTime); }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{

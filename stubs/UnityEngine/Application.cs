@@ -35,19 +35,10 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get { return Settings.Platform; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-		public static string version { get { return "1.0"; } }
-		/// <summary>The last address OpenURL was asked to open; a desktop stand-in has no browser.</summary>
-		public static string LastOpenedURL { get; private set; }
 
 		public static string loadedLevelName { get { return Engine.LoadedScene; } }
-		public static int loadedLevel { get { return Engine.LoadedIndex; } }
-		public static int levelCount { get { return Engine.Scenes.Count; } }
-
-		public static void LoadLevel(string name) { Engine.RequestScene(name); }
 		public static void LoadLevel(int index) { Engine.RequestScene(Engine.Scenes[index].Name); }
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
@@ -57,8 +48,6 @@ namespace UnityEngine
 			void Done(string loaded) { op.isDone = true; Engine.SceneLoaded -= Done; }
 			return op;
 		}
-		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Engine.Scenes[index].Name); }
-		public static bool CanStreamedLevelBeLoaded(string name) { return Engine.Scenes.Any(s => s.Name == name); }
 
 		public static void Quit()
 		{
@@ -72,7 +61,6 @@ namespace UnityEngine
 
 		public static void OpenURL(string url)
 		{
-			LastOpenedURL = url;
 			Debug.Log("OpenURL: " + url);
 		}
 	}

@@ -12,12 +12,6 @@ namespace UnityEngine
 	public sealed class AssetBundleRequest : AsyncOperation
 	{
 		public Object asset { get; internal set; }
-		public Object[] allAssets { get; internal set; } = new Object[0];
-	}
-
-	public sealed class AssetBundleCreateRequest : AsyncOperation
-	{
-		public AssetBundle assetBundle { get; internal set; }
 	}
 
 	public sealed class AssetBundle : Object
@@ -56,13 +50,6 @@ namespace UnityEngine
 			return bundle;
 		}
 
-		public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? FromData(File.ReadAllBytes(path), path) : null; }
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return FromData(binary, null); }
-		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
-		{
-			return new AssetBundleCreateRequest { assetBundle = CreateFromMemoryImmediate(binary), isDone = true };
-		}
-
 		/// <summary>The entry whose path, or file name, without extension, is the asset name.</summary>
 		string Entry(string assetName)
 		{
@@ -77,24 +64,17 @@ namespace UnityEngine
 				if (string.Equals(Path.GetFileNameWithoutExtension(key), Path.GetFileName(n), StringComparison.OrdinalIgnoreCase)) return key;
 			return null;
 		}
-
-		public Object mainAsset { get { return entries.Count == 0 ? null : Make(entries.Keys.First(), typeof(Object)); } }
-		public bool Contains(string name) { return Entry(name) != null; }
-
-		public Object Load(string name) { return Load(name, typeof(Object)); }
 		public Object Load(string name, Type type)
 		{
 			if (destroyed) return null;
 			string key = Entry(name);
 			return key == null ? null : Make(key, type);
 		}
-		public T Load<T>(string name) where T : Object { return Load(name, typeof(T)) as T; }
 		public AssetBundleRequest LoadAsync(string name, Type type)
 		{
 			Object asset = Load(name, type);
-			return new AssetBundleRequest { asset = asset, allAssets = asset == null ? new Object[0] : new[] { asset }, isDone = true };
+			return new AssetBundleRequest { asset = asset, isDone = true };
 		}
-		public Object[] LoadAll() { return LoadAll(typeof(Object)); }
 		public Object[] LoadAll(Type type)
 		{
 			if (destroyed) return new Object[0];

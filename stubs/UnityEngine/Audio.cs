@@ -13,15 +13,6 @@ namespace UnityEngine
 
 		/// <summary>The length in seconds; a blank placeholder clip has none.</summary>
 		public float length { get; internal set; }
-		public int frequency { get; internal set; } = 44100;
-		public int channels { get; internal set; } = 2;
-		public int samples { get { return (int)(length * frequency); } }
-		public bool isReadyToPlay { get { return true; } }
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-		{
-			return new AudioClip(name, frequency > 0 ? (float)lengthSamples / frequency : 0f) { channels = channels, frequency = frequency };
-		}
 	}
 
 	public sealed class AudioSource : Behaviour, IActivated
@@ -33,18 +24,10 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public float minDistance { get; set; } = 1f;
 		public float maxDistance { get; set; } = 500f;
 		public AudioRolloffMode rolloffMode { get; set; }
-		public float panLevel { get; set; } = 1f;
-		public float pan { get; set; }
-		public int priority { get; set; } = 128;
-		public bool ignoreListenerVolume { get; set; }
-		public bool ignoreListenerPause { get; set; }
-		public bool bypassEffects { get; set; }
-		public float dopplerLevel { get; set; } = 1f;
 
 		float Duration { get { return clip == null ? 0f : clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f); } }
 
@@ -61,23 +44,9 @@ namespace UnityEngine
 			set { if (playing) startedAt = (pausedAt >= 0f ? pausedAt : Time.time) - value; }
 		}
 
-		/// <summary>True from Play until the clip's length has passed (a looping clip until Stop), or while a one-shot sounds.</summary>
-		public bool isPlaying
-		{
-			get
-			{
-				if (pausedAt >= 0f) return false;
-				bool main = playing && clip != null && (loop ? Duration > 0f : Time.time - startedAt < Duration);
-				return main || Time.time < oneShotEnd;
-			}
-		}
-
 		public void Play() { playing = true; startedAt = Time.time; pausedAt = -1f; }
-		public void Play(ulong delay) { Play(); startedAt += delay / 44100f; }
-		public void PlayDelayed(float delay) { Play(); startedAt += delay; }
 		public void Stop() { playing = false; pausedAt = -1f; oneShotEnd = 0f; }
 		public void Pause() { if (playing && pausedAt < 0f) pausedAt = Time.time; }
-		public void UnPause() { if (pausedAt >= 0f) { startedAt += Time.time - pausedAt; pausedAt = -1f; } }
 		void IActivated.Activated() { if (playOnAwake && clip != null && enabled) Play(); }
 
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
@@ -90,7 +59,5 @@ namespace UnityEngine
 
 	public sealed class AudioListener : Behaviour
 	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 }

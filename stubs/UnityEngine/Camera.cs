@@ -5,20 +5,14 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
-		public int eventMask { get; set; } = -1;
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		/// <summary>The viewport rectangle, in parts of the screen (or of the target texture).</summary>
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture { get; set; }
@@ -31,7 +25,6 @@ namespace UnityEngine
 			get { if (mAspect.HasValue) return mAspect.Value; Rect r = pixelRect; return r.height > 0f ? r.width / r.height : 1f; }
 			set { mAspect = value; }
 		}
-		public void ResetAspect() { mAspect = null; }
 
 		float TargetWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		float TargetHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
@@ -41,16 +34,12 @@ namespace UnityEngine
 			get { Rect r = rect; return new Rect(r.x * TargetWidth, r.y * TargetHeight, r.width * TargetWidth, r.height * TargetHeight); }
 			set { rect = new Rect(value.x / TargetWidth, value.y / TargetHeight, value.width / TargetWidth, value.height / TargetHeight); }
 		}
-		public int pixelWidth { get { return (int)pixelRect.width; } }
-		public int pixelHeight { get { return (int)pixelRect.height; } }
 
 		/// <summary>The first enabled, active camera tagged MainCamera.</summary>
 		public static Camera main
 		{
 			get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); }
 		}
-		/// <summary>The camera being drawn; the stand-in draws none, so this is the main camera.</summary>
-		public static Camera current { get { return main; } }
 		public static Camera[] allCameras
 		{
 			get
@@ -59,7 +48,6 @@ namespace UnityEngine
 					.SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).OrderBy(c => c.depth).ToArray();
 			}
 		}
-		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		public void Render() { renderCount++; }
 

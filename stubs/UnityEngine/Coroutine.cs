@@ -28,9 +28,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -49,8 +46,6 @@ namespace UnityEngine
 			this.methodName = methodName;
 			stack.Push(routine);
 		}
-
-		internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }
 		internal void Stop() { done = true; stack.Clear(); owner.coroutines.Remove(this); }
 
 		internal bool Ready(bool endOfFrame)

@@ -73,7 +73,6 @@ namespace UnityEngine.StandIn
 
 		internal static void AddRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
 		internal static void RemoveRoot(GameObject go) { roots.Remove(go); }
-		internal static int RootIndex(GameObject go) { return roots.IndexOf(go); }
 		public static IEnumerable<GameObject> Roots() { return roots.Where(Object.Alive).ToArray(); }
 
 		/// <summary>Every live object, parents before children, in scene order.</summary>

@@ -34,8 +34,6 @@ namespace UnityEngine
 		public bool wordWrap { get; set; }
 		public bool richText { get; set; } = true;
 		public GUIStyleState normal { get; set; } = new GUIStyleState();
-
-		public static implicit operator GUIStyle(string str) { return GUI.skin.Find(str); }
 	}
 
 	public sealed class GUIContent
@@ -43,28 +41,13 @@ namespace UnityEngine
 		public GUIContent() { }
 		public GUIContent(string text) { this.text = text; }
 		public string text { get; set; } = "";
-		public string tooltip { get; set; } = "";
-		public Texture image { get; set; }
 	}
 
 	public sealed class GUISkin : ScriptableObject
 	{
-		public Font font { get; set; }
 		public GUIStyle label { get; set; } = new GUIStyle { name = "label" };
 		public GUIStyle button { get; set; } = new GUIStyle { name = "button", alignment = TextAnchor.MiddleCenter };
 		public GUIStyle box { get; set; } = new GUIStyle { name = "box", alignment = TextAnchor.UpperCenter };
-		public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
-		internal GUIStyle Find(string styleName)
-		{
-			switch (styleName?.ToLowerInvariant())
-			{
-				case "label": return label;
-				case "button": return button;
-				case "box": return box;
-				case "textfield": return textField;
-				default: return new GUIStyle { name = styleName ?? "" };
-			}
-		}
 	}
 
 	public class ScriptableObject : Object { }
@@ -75,10 +58,7 @@ namespace UnityEngine
 
 		public static GUISkin skin { get { return mSkin ?? (mSkin = new GUISkin { name = "GameSkin" }); } set { mSkin = value; } }
 		public static Color color { get; set; } = Color.white;
-		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
 		public static bool enabled { get; set; } = true;
-		public static int depth { get; set; }
 
 		public static void Label(Rect position, string text) { GuiInput.Shown("label", text); }
 		public static void Label(Rect position, string text, GUIStyle style) { GuiInput.Shown("label", text); }
@@ -86,16 +66,12 @@ namespace UnityEngine
 		public static void Box(Rect position, string text) { GuiInput.Shown("box", text); }
 		/// <summary>True in the frame after the host clicked a button with this text (once per click).</summary>
 		public static bool Button(Rect position, string text) { GuiInput.Shown("button", text); return enabled && GuiInput.Take(text); }
-		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, text); }
-		public static bool Button(Rect position, GUIContent content) { return Button(position, content?.text); }
 	}
 
 	public static class GUIUtility
 	{
 		// Unity keeps the system clipboard here; the game reaches it by reflection.
 		static string systemCopyBuffer { get; set; } = "";
-		public static int hotControl { get; set; }
-		public static int keyboardControl { get; set; }
 	}
 }
 

@@ -7,8 +7,6 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-
 	public enum KeyCode
 	{
 		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
@@ -22,12 +20,7 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
-		public float deltaTime { get; internal set; }
-		public int tapCount { get; internal set; }
-		public TouchPhase phase { get; internal set; }
 	}
 
 	public static class Input
@@ -35,32 +28,11 @@ namespace UnityEngine
 		public static int touchCount { get { return Touches.Current.Length; } }
 		public static Touch[] touches { get { return (Touch[])Touches.Current.Clone(); } }
 		public static Touch GetTouch(int index) { if (index < 0 || index >= Touches.Current.Length) throw new ArgumentException("Index out of bounds."); return Touches.Current[index]; }
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported { get { return false; } }
-		public static bool mousePresent { get { return true; } }
 		/// <summary>The pointer rests in the middle of the screen.</summary>
 		public static Vector3 mousePosition { get { return new Vector3(Screen.width / 2, Screen.height / 2, 0f); } }
-		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-		public static Vector3 acceleration { get { return new Vector3(0f, 0f, -1f); } }
-		public static bool anyKey { get { return Keys.AnyHeld; } }
-		public static bool anyKeyDown { get { return Keys.AnyDown; } }
-		public static string inputString { get { return ""; } }
-
-		public static bool GetKey(KeyCode key) { return Keys.Held(key); }
 		public static bool GetKeyDown(KeyCode key) { return Keys.Down(key); }
-		public static bool GetKeyUp(KeyCode key) { return Keys.Up(key); }
-		public static bool GetKey(string name) { return GetKey(Keys.Parse(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(Keys.Parse(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(Keys.Parse(name)); }
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		/// <summary>Virtual buttons of Unity's default input settings ("Fire1" is the left mouse button or left control...).</summary>
-		public static bool GetButton(string buttonName) { return Keys.Button(buttonName, GetKey); }
 		public static bool GetButtonDown(string buttonName) { return Keys.Button(buttonName, GetKeyDown); }
-		public static bool GetButtonUp(string buttonName) { return Keys.Button(buttonName, GetKeyUp); }
-		public static float GetAxis(string axisName) { return 0f; }
-		public static float GetAxisRaw(string axisName) { return 0f; }
 	}
 }
 
@@ -84,7 +56,7 @@ namespace UnityEngine.StandIn
 		{
 			lock (none)
 			{
-				Current = pending.HasValue ? new[] { new Touch { position = pending.Value, phase = TouchPhase.Began, tapCount = 1 } } : none;
+				Current = pending.HasValue ? new[] { new Touch { position = pending.Value} } : none;
 				pending = null;
 			}
 		}
@@ -107,31 +79,7 @@ namespace UnityEngine.StandIn
 			lock (pressed) { down.UnionWith(pressed); pressed.Clear(); }
 		}
 		internal static void Reset() { lock (pressed) pressed.Clear(); down.Clear(); up.Clear(); }
-
-		internal static bool Held(KeyCode key) { return down.Contains(key); }
 		internal static bool Down(KeyCode key) { return down.Contains(key); }
-		internal static bool Up(KeyCode key) { return up.Contains(key); }
-		internal static bool AnyHeld { get { return down.Count > 0; } }
-		internal static bool AnyDown { get { return down.Count > 0; } }
-
-		internal static KeyCode Parse(string name)
-		{
-			switch (name)
-			{
-				case "escape": return KeyCode.Escape;
-				case "space": return KeyCode.Space;
-				case "return": case "enter": return KeyCode.Return;
-				case "backspace": return KeyCode.Backspace;
-				case "tab": return KeyCode.Tab;
-				case "up": return KeyCode.UpArrow;
-				case "down": return KeyCode.DownArrow;
-				case "left": return KeyCode.LeftArrow;
-				case "right": return KeyCode.RightArrow;
-			}
-			if (name != null && name.Length == 1 && char.IsLetterOrDigit(name[0]))
-				return char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0') : KeyCode.A + (char.ToLowerInvariant(name[0]) - 'a');
-			throw new ArgumentException("Input Key named: " + name + " is unknown");
-		}
 
 		internal static bool Button(string name, Func<KeyCode, bool> test)
 		{

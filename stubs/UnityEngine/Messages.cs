@@ -64,12 +64,5 @@ namespace UnityEngine.StandIn
 			list.Add(t.gameObject);
 			foreach (Transform c in t.children.ToArray()) Walk(c, list);
 		}
-
-		internal static void Upwards(GameObject go, string method, object value, bool hasValue, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = go.transform; t != null; t = t.parent) received |= Deliver(t.gameObject, method, value, hasValue);
-			Require(received, go, method, options);
-		}
 	}
 }

@@ -48,15 +48,12 @@ namespace UnityEngine
 		{
 			if (Alive(obj)) Engine.DestroyNow(obj);
 		}
-		public static void DestroyObject(Object obj, float t = 0f) { Destroy(obj, t); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
 		}
-
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			Object clone = Cloner.Clone(original, null);
@@ -64,9 +61,7 @@ namespace UnityEngine
 			if (t != null) { t.position = position; t.rotation = rotation; }
 			return clone;
 		}
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
 
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
@@ -84,7 +79,6 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
-		public static Object[] FindObjectsOfTypeAll(Type type) { return FindObjectsOfType(type); }
 	}
 
 	/// <summary>Copies a GameObject tree with its components' serialized fields, pointing references inside the tree at the copies.</summary>

@@ -31,13 +31,6 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int intVal) { return new LayerMask { mMask = intVal }; }
 
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-			return mask;
-		}
 	}
 
 	public struct Ray
@@ -53,29 +46,17 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public struct ContactPoint
 	{
 		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
-		public Collider thisCollider { get; internal set; }
-		public Collider otherCollider { get; internal set; }
 	}
 
 	public class Collision
 	{
-		/// <summary>The collider hit; null when the body landed on the stand-in's floor.</summary>
-		public Collider collider { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-		public Vector3 relativeVelocity { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
 	}
 
@@ -116,7 +97,7 @@ namespace UnityEngine
 		{
 			hitInfo = default(RaycastHit);
 			if (!PhysicsWorld.RayTest(this, ray, out float d, out Vector3 normal) || d > maxDistance) return false;
-			hitInfo = new RaycastHit { point = ray.GetPoint(d), normal = normal, distance = d, collider = this };
+			hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = this };
 			return true;
 		}
 	}
@@ -125,7 +106,6 @@ namespace UnityEngine
 	{
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
-		public Vector3 extents { get { return size * 0.5f; } set { size = value * 2f; } }
 		internal override void Shape(out Vector3 c, out Vector3 e, out float r) { BoxShape(center, size, out c, out e); r = 0f; }
 	}
 
@@ -154,17 +134,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
-		internal override void Shape(out Vector3 c, out Vector3 e, out float r)
-		{
-			Bounds b = sharedMesh != null ? sharedMesh.bounds : default(Bounds);
-			BoxShape(b.center, b.size, out c, out e); r = 0f;
-		}
-	}
-
 	public class Rigidbody : Component
 	{
 		internal float floorY;
@@ -177,16 +146,12 @@ namespace UnityEngine
 		public bool useGravity { get; set; } = true;
 		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
-		public bool detectCollisions { get; set; } = true;
 		public RigidbodyConstraints constraints { get; set; }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode) { if (!isKinematic) velocity += Change(force, mode); }
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 		public void AddTorque(Vector3 torque, ForceMode mode) { if (!isKinematic) angularVelocity += Change(torque, mode); }
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode = ForceMode.Force)
@@ -199,9 +164,6 @@ namespace UnityEngine
 			AddForce((distance > 0f ? dir / distance : Vector3.up) * explosionForce * falloff, mode);
 		}
 		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
 
 		Vector3 Change(Vector3 v, ForceMode mode)
 		{
@@ -225,9 +187,6 @@ namespace UnityEngine
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
 		public Vector3 center { get; set; }
-		public float slopeLimit { get; set; } = 45f;
-		public float stepOffset { get; set; } = 0.3f;
-		public bool detectCollisions { get; set; } = true;
 		public bool isGrounded { get; private set; }
 		public CollisionFlags collisionFlags { get; private set; }
 		/// <summary>The speed of the last Move.</summary>
@@ -253,24 +212,14 @@ namespace UnityEngine
 			collisionFlags = flags;
 			return flags;
 		}
-		public bool SimpleMove(Vector3 speed)
-		{
-			Move(new Vector3(speed.x, 0f, speed.z) * Time.deltaTime + Physics.gravity * Time.deltaTime);
-			return isGrounded;
-		}
 	}
 
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int AllLayers = -1;
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(new Ray(origin, direction), out _, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out _, distance, layerMask); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask); }
-		public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray, out _, distance, layerMask); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			RaycastHit[] hits = RaycastAll(ray, distance, layerMask);
@@ -285,14 +234,12 @@ namespace UnityEngine
 				if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out RaycastHit hit, distance)) hits.Add(hit);
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
 
 		/// <summary>Every collider touching the sphere.</summary>
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
 		{
 			return PhysicsWorld.Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && PhysicsWorld.SphereTouches(c, position, radius)).ToArray();
 		}
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) { return OverlapSphere(position, radius, layerMask).Length > 0; }
 
 		public static void IgnoreCollision(Collider collider1, Collider collider2) { IgnoreCollision(collider1, collider2, true); }
 		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
@@ -301,13 +248,11 @@ namespace UnityEngine
 			var key = PhysicsWorld.Pair(collider1, collider2);
 			if (ignore) PhysicsWorld.ignoredPairs.Add(key); else PhysicsWorld.ignoredPairs.Remove(key);
 		}
-		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
 		{
 			if (layer1 < 0 || layer2 < 0 || layer1 > 31 || layer2 > 31) return;
 			PhysicsWorld.layerIgnored[layer1, layer2] = PhysicsWorld.layerIgnored[layer2, layer1] = ignore;
 		}
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return PhysicsWorld.layerIgnored[layer1, layer2]; }
 	}
 }
 
@@ -436,12 +381,12 @@ namespace UnityEngine.StandIn
 				string[] names = ev.trigger ? new[] { "OnTriggerEnter", "OnTriggerStay", "OnTriggerExit" } : new[] { "OnCollisionEnter", "OnCollisionStay", "OnCollisionExit" };
 				string message = names[ev.Item4];
 				Collider a = ev.Item1, b = ev.Item2;
-				if (b == null) { Send(a, message, new Collision { relativeVelocity = ev.rel }); continue; }
+				if (b == null) { Send(a, message, new Collision { }); continue; }
 				if (ev.trigger) { Send(a, message, b); Send(b, message, a); }
 				else
 				{
-					Send(a, message, new Collision { collider = b, relativeVelocity = ev.rel, contacts = new[] { new ContactPoint { point = b.ClosestPointOnBounds(a.transform.position), thisCollider = a, otherCollider = b } } });
-					Send(b, message, new Collision { collider = a, relativeVelocity = ev.rel, contacts = new[] { new ContactPoint { point = a.ClosestPointOnBounds(b.transform.position), thisCollider = b, otherCollider = a } } });
+					Send(a, message, new Collision { contacts = new[] { new ContactPoint { point = b.ClosestPointOnBounds(a.transform.position)} } });
+					Send(b, message, new Collision { contacts = new[] { new ContactPoint { point = a.ClosestPointOnBounds(b.transform.position)} } });
 				}
 			}
 		}

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public class Collider2D : Behaviour
 	{
-		public bool isTrigger { get; set; }
 		/// <summary>The collider's rectangle in world x-y.</summary>
 		internal virtual Rect WorldRect { get { Vector3 p = transform.position; return new Rect(p.x, p.y, 0f, 0f); } }
 	}
@@ -28,19 +27,14 @@ namespace UnityEngine
 
 	public struct RaycastHit2D
 	{
-		public Vector2 point { get; internal set; }
-		public Vector2 normal { get; internal set; }
-		public float distance { get; internal set; }
 		public float fraction { get; internal set; }
 		public Collider2D collider { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
 	public static class Physics2D
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		public const int AllLayers = -1;
 
 		/// <summary>The nearest 2D collider on the ray; a ray with no direction tests the point it starts at.</summary>
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
@@ -55,7 +49,7 @@ namespace UnityEngine
 					Rect r = c.WorldRect;
 					if (!Hit(r, origin, d, out float t) || t > distance || t >= bestT) continue;
 					bestT = t;
-					best = new RaycastHit2D { collider = c, distance = t, point = origin + d * t, fraction = float.IsInfinity(distance) ? 0f : t / distance, normal = -d };
+					best = new RaycastHit2D { collider = c, fraction = float.IsInfinity(distance) ? 0f : t / distance};
 				}
 			return best;
 		}

@@ -9,7 +9,6 @@ using StbImageWriteSharp;
 namespace UnityEngine
 {
 	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, PVRTC_RGB2 = 30, PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34, ATC_RGB4 = 35, ATC_RGBA8 = 36 }
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, DefaultHDR = 9, ARGBFloat = 11 }
 
@@ -18,10 +17,7 @@ namespace UnityEngine
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
 		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
-		public Vector2 texelSize { get { return new Vector2(width == 0 ? 0f : 1f / width, height == 0 ? 0f : 1f / height); } }
 	}
 
 	public sealed class Texture2D : Texture, IPlainCopy
@@ -33,14 +29,12 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear)
 		{
-			this.format = format;
 			mipmapCount = mipmap ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(width, height)), 2)) : 1;
 			SetSize(width, height);
 		}
 
 		public override int width { get { return mWidth; } set { throw new NotSupportedException("Texture2D's width is set by Resize."); } }
 		public override int height { get { return mHeight; } set { throw new NotSupportedException("Texture2D's height is set by Resize."); } }
-		public TextureFormat format { get; private set; }
 		public int mipmapCount { get; private set; }
 		/// <summary>How many times Apply was called (the upload to the graphics card that a real engine does).</summary>
 		public int appliedCount { get; private set; }
@@ -50,51 +44,9 @@ namespace UnityEngine
 			mWidth = Math.Max(0, w); mHeight = Math.Max(0, h);
 			pixels = new Color32[mWidth * mHeight];
 		}
-		int Index(int x, int y)
-		{
-			if (mWidth == 0 || mHeight == 0) return -1;
-			if (wrapMode == TextureWrapMode.Clamp) { x = Mathf.Clamp(x, 0, mWidth - 1); y = Mathf.Clamp(y, 0, mHeight - 1); }
-			else { x = ((x % mWidth) + mWidth) % mWidth; y = ((y % mHeight) + mHeight) % mHeight; }
-			return y * mWidth + x;
-		}
-
-		public Color GetPixel(int x, int y) { int i = Index(x, y); return i < 0 ? Color.clear : (Color)pixels[i]; }
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x < 0 || y < 0 || x >= mWidth || y >= mHeight) return;
-			pixels[y * mWidth + x] = color;
-		}
-		public Color GetPixelBilinear(float u, float v)
-		{
-			float x = u * mWidth - 0.5f, y = v * mHeight - 0.5f;
-			int x0 = Mathf.FloorToInt(x), y0 = Mathf.FloorToInt(y);
-			float fx = x - x0, fy = y - y0;
-			Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), fx);
-			Color b = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), fx);
-			return Color.Lerp(a, b, fy);
-		}
-		public Color[] GetPixels()
-		{
-			var result = new Color[pixels.Length];
-			for (int i = 0; i < pixels.Length; i++) result[i] = pixels[i];
-			return result;
-		}
-		public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
-		public void SetPixels(Color[] colors)
-		{
-			if (colors == null || colors.Length != pixels.Length) throw new ArgumentException("Array size must be at least width*height");
-			for (int i = 0; i < pixels.Length; i++) pixels[i] = colors[i];
-		}
-		public void SetPixels32(Color32[] colors)
-		{
-			if (colors == null || colors.Length != pixels.Length) throw new ArgumentException("Array size must be at least width*height");
-			Array.Copy(colors, pixels, pixels.Length);
-		}
 		public void Apply() { appliedCount++; }
 		public void Apply(bool updateMipmaps) { Apply(); }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { Apply(); }
-		public bool Resize(int width, int height) { SetSize(width, height); return true; }
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; SetSize(width, height); return true; }
 
 		/// <summary>Reads PNG or JPG data into the texture, which takes the image's size; false (and a small blank texture) if the data is not an image.</summary>
 		public bool LoadImage(byte[] data)
@@ -104,7 +56,6 @@ namespace UnityEngine
 			catch (Exception) { image = null; }
 			if (image == null) { SetSize(8, 8); return false; }
 			SetSize(image.Width, image.Height);
-			format = TextureFormat.RGBA32;
 			// Image rows come top first; Unity's textures keep the bottom row first.
 			for (int y = 0; y < mHeight; y++)
 				for (int x = 0; x < mWidth; x++)
@@ -134,13 +85,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Copies from the active render texture; nothing is drawn in the stand-in, so the area becomes blank.</summary>
-		public void ReadPixels(Rect source, int destX, int destY)
-		{
-			for (int y = 0; y < (int)source.height; y++)
-				for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.clear);
-		}
-
 		void IPlainCopy.AfterCopy() { pixels = (Color32[])pixels.Clone(); }
 	}
 
@@ -149,28 +93,13 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
-			this.width = width; this.height = height; this.depth = depth; this.format = format;
+			this.width = width; this.height = height; this.format = format;
 		}
-
-		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
 		public bool generateMips { get; set; } = true;
-		public bool useMipMap { get; set; }
 		public bool isPowerOfTwo { get; set; }
-		public int antiAliasing { get; set; } = 1;
-		bool created;
 
 		/// <summary>The render texture cameras draw into when their target is none; the stand-in draws nothing.</summary>
 		public static RenderTexture active { get; set; }
-
-		public bool Create() { created = true; return true; }
-		public bool IsCreated() { return created; }
-		public void Release() { created = false; }
-
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
-		{
-			return new RenderTexture(width, height, depthBuffer, format);
-		}
-		public static void ReleaseTemporary(RenderTexture temp) { temp?.Release(); }
 	}
 }

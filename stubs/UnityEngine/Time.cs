@@ -12,11 +12,7 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-		public static float fixedTime { get { return time; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float maximumDeltaTime { get; set; } = 0.333f;
 		public static int frameCount { get; private set; }
 		public static float timeScale { get { return scale; } set { scale = value < 0f ? 0f : value; } }
 		static float levelLoadTime;

@@ -19,8 +19,6 @@ namespace UnityEngine
 
 		internal Transform() { }
 
-		public bool hasChanged { get; set; }
-
 		public Transform parent
 		{
 			get { return mParent; }
@@ -33,8 +31,6 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			if (newParent == this || (newParent != null && newParent.IsChildOf(this))) return;
@@ -51,7 +47,6 @@ namespace UnityEngine
 			bool isActive = gameObject.activeInHierarchy;
 			if (!wasActive && isActive) Engine.Activate(gameObject);
 			else if (wasActive && !isActive) Engine.Deactivate(gameObject);
-			hasChanged = true;
 		}
 		internal void SetParentRaw(Transform newParent)
 		{
@@ -63,24 +58,11 @@ namespace UnityEngine
 		{
 			mLocalPosition = other.mLocalPosition; mLocalRotation = other.mLocalRotation; mLocalScale = other.mLocalScale;
 		}
-		public void DetachChildren()
-		{
-			foreach (Transform c in children.ToArray()) c.parent = null;
-		}
 		public bool IsChildOf(Transform parent)
 		{
 			for (Transform t = this; t != null; t = t.mParent) if (t == parent) return true;
 			return false;
 		}
-		public int GetSiblingIndex() { return mParent == null ? Engine.RootIndex(gameObject) : mParent.children.IndexOf(this); }
-		public void SetSiblingIndex(int index)
-		{
-			if (mParent == null) return;
-			mParent.children.Remove(this);
-			mParent.children.Insert(Mathf.Clamp(index, 0, mParent.children.Count), this);
-		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public Transform Find(string name)
 		{
@@ -95,9 +77,9 @@ namespace UnityEngine
 		}
 		public Transform FindChild(string name) { return Find(name); }
 
-		public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; hasChanged = true; } }
-		public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; hasChanged = true; } }
-		public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; hasChanged = true; } }
+		public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
+		public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
+		public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
 		public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
@@ -125,50 +107,20 @@ namespace UnityEngine
 			Vector3 local = mLocalPosition + mLocalRotation * Vector3.Scale(mLocalScale, p);
 			return mParent == null ? local : mParent.TransformPoint(local);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 inParent = mParent == null ? p : mParent.InverseTransformPoint(p);
 			Vector3 v = Quaternion.Inverse(mLocalRotation) * (inParent - mLocalPosition);
 			return new Vector3(Div(v.x, mLocalScale.x), Div(v.y, mLocalScale.y), Div(v.z, mLocalScale.z));
 		}
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-		public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
-
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		}
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
-		public void Translate(Vector3 translation, Transform relativeTo)
-		{
-			position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);
-		}
 		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
 		{
 			Quaternion q = Quaternion.Euler(eulerAngles);
 			if (relativeTo == Space.Self) localRotation = mLocalRotation * q;
 			else rotation = q * rotation;
 		}
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			if (relativeTo == Space.Self) localRotation = mLocalRotation * q;
-			else rotation = q * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 		public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{

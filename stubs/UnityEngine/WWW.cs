@@ -24,7 +24,6 @@ namespace UnityEngine
 		bool bundleMade;
 		readonly int cacheVersion = -1;
 		readonly uint crc;
-		Dictionary<string, string> headers = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
@@ -46,9 +45,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public bool isDone { get { return done; } }
 		public float progress { get { return done ? 1f : 0f; } }
-		public float uploadProgress { get { return done ? 1f : 0f; } }
-		public int bytesDownloaded { get { return done ? data.Length : 0; } }
-		public int size { get { return done ? data.Length : 0; } }
 		public override bool keepWaiting { get { return !done; } }
 		/// <summary>Null on success; else what went wrong, as Unity words it ("404 Not Found", "Couldn't open file ...").</summary>
 		public string error { get { return done ? mError : null; } }
@@ -62,7 +58,6 @@ namespace UnityEngine
 				return bom ? Encoding.UTF8.GetString(data, 3, data.Length - 3) : Encoding.UTF8.GetString(data);
 			}
 		}
-		public Dictionary<string, string> responseHeaders { get { return done ? headers : new Dictionary<string, string>(); } }
 
 		/// <summary>A new texture made from the downloaded image (a small blank one if the data is not an image).</summary>
 		public Texture2D texture
@@ -74,8 +69,6 @@ namespace UnityEngine
 				return tex;
 			}
 		}
-		public Texture2D textureNonReadable { get { return texture; } }
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 
 		/// <summary>The asset bundle in the downloaded data (made once); null if the data is no bundle.</summary>
 		public AssetBundle assetBundle
@@ -96,8 +89,6 @@ namespace UnityEngine
 		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url, version, crc); }
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-		public static string EscapeURL(string s, Encoding e) { return WebUtility.UrlEncode(s); }
-		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 
 		public void Dispose() { data = new byte[0]; mBundle = null; }
 
@@ -152,7 +143,6 @@ namespace UnityEngine
 						var got = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 						foreach (var h in response.Headers.Concat(response.Content.Headers)) got[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
 						got["STATUS"] = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
-						headers = got;
 						Finish(body, response.IsSuccessStatusCode ? null : (int)response.StatusCode + " " + response.ReasonPhrase);
 					}
 				}

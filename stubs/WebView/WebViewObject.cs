@@ -1,30 +1,21 @@
 // Plain stand-in for the native web view plugin's WebViewObject: it keeps the page address with a
-// back/forward history, the visibility, the margins and the scripts run on the page, and passes
-// messages from the page to the callback given to Init. No page is drawn; the log names its address.
+// back/forward history and the scripts run on the page. No page is drawn; the log names its address.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
 {
-	Action<string> callback;
 	readonly List<string> history = new List<string>();
 	int current = -1;
 	readonly List<string> scripts = new List<string>();
 
 	public string Url { get { return current >= 0 ? history[current] : null; } }
-	public bool Visible { get; private set; }
-	internal int Left { get; private set; }
-	internal int Bottom { get; private set; }
-	internal int Right { get; private set; }
-	internal int Top { get; private set; }
-	internal IList<string> EvaluatedScripts { get { return scripts; } }
 	internal int LoadCount { get; private set; }
 
-	/// <summary>Sets the callback that receives the messages the page sends.</summary>
+	/// <summary>The callback would receive the messages the page sends; the stand-in's page sends none.</summary>
 	public void Init(Action<string> cb)
 	{
-		callback = cb;
 	}
 
 	public void LoadURL(string url)
@@ -44,16 +35,11 @@ public class WebViewObject : MonoBehaviour
 
 	public void SetVisibility(bool v)
 	{
-		Visible = v;
 	}
 
 	/// <summary>Insets of the view from the screen edges, in pixels.</summary>
 	public void SetMargins(int left, int top, int right, int bottom)
 	{
-		Left = left;
-		Top = top;
-		Right = right;
-		Bottom = bottom;
 	}
 
 	public void ControlBack()
@@ -84,14 +70,7 @@ public class WebViewObject : MonoBehaviour
 		Debug.Log("WebView: " + Url);
 	}
 
-	/// <summary>A message from the page (the stand-in's page sends none by itself).</summary>
-	internal void CallFromJS(string message)
-	{
-		callback?.Invoke(message);
-	}
-
 	void OnDestroy()
 	{
-		callback = null;
 	}
 }

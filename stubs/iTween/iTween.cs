@@ -34,7 +34,6 @@ public class iTween : MonoBehaviour
 	public float time;
 	public float delay;
 	public EaseType easeType = DefaultEase;
-	public bool isRunning;
 
 	Hashtable args;
 	bool isLocal;
@@ -119,7 +118,6 @@ public class iTween : MonoBehaviour
 		Callback("onupdate");
 		if (percentage >= 1f)
 		{
-			isRunning = false;
 			Callback("oncomplete");
 			Dispose();
 		}
@@ -128,7 +126,6 @@ public class iTween : MonoBehaviour
 	void Begin()
 	{
 		started = true;
-		isRunning = true;
 		from = Position;
 		to = from;
 		if (method == "to")
@@ -183,7 +180,6 @@ public class iTween : MonoBehaviour
 
 	void Dispose()
 	{
-		isRunning = false;
 		args = null;
 		Destroy(this);
 	}

@@ -13,9 +13,6 @@ public class tk2dTextMesh : MonoBehaviour
 		set { _text = value ?? ""; }
 	}
 
-	/// <summary>The text as last built (what the player would see).</summary>
-	internal string ShownText { get { return shownText; } }
-
 	/// <summary>Builds the text now instead of at the end of the frame.</summary>
 	public void ForceBuild()
 	{

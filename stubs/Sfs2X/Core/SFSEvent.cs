@@ -22,12 +22,6 @@ namespace Sfs2X.Core
 			this.arguments = args ?? new Dictionary<string, object>();
 		}
 
-		public string Type
-		{
-			get { return type; }
-			set { type = value; }
-		}
-
 		public Dictionary<string, object> Params
 		{
 			get { return arguments; }

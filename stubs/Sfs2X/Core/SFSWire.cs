@@ -41,7 +41,6 @@ namespace Sfs2X.Core
 		public const string KEY_ROOM_NAME = "n";
 		public const string KEY_ROOM_ID = "i";
 		public const string KEY_ROOM_TO_LEAVE = "l";
-		public const string KEY_SPECTATOR = "s";
 		public const string KEY_MESSAGE = "m";
 		public const string KEY_CMD = "c";
 		public const string KEY_ERROR_CODE = "ec";

@@ -9,13 +9,9 @@ namespace Sfs2X.Entities
 		int Id { get; }
 		string Name { get; }
 		string GroupId { get; }
-		bool IsJoined { get; }
 		bool IsGame { get; }
 		int MaxUsers { get; }
-		int UserCount { get; }
 		List<User> UserList { get; }
-		User GetUserById(int id);
-		bool ContainsUser(User user);
 	}
 
 	public class SFSRoom : Room
@@ -51,16 +47,9 @@ namespace Sfs2X.Entities
 			get { return groupId; }
 		}
 
-		public bool IsJoined { get; set; }
-
 		public bool IsGame { get; set; }
 
 		public int MaxUsers { get; set; }
-
-		public int UserCount
-		{
-			get { return users.Count; }
-		}
 
 		/// <summary>A copy of the users in the room.</summary>
 		public List<User> UserList

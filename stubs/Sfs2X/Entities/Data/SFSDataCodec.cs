@@ -196,17 +196,6 @@ namespace Sfs2X.Entities.Data
 			return readObjectBody(ba);
 		}
 
-		public static SFSArray ReadArray(ByteArray ba)
-		{
-			ba.Position = 0;
-			SFSDataType type = (SFSDataType)ba.ReadByte();
-			if (type != SFSDataType.SFS_ARRAY)
-			{
-				throw new FormatException("Binary data is a " + type + ", not an SFS_ARRAY");
-			}
-			return readArrayBody(ba);
-		}
-
 		private static int readCount(ByteArray ba, int unit)
 		{
 			int count = ba.ReadInt();

@@ -27,20 +27,9 @@ namespace Sfs2X.Entities.Data
 			return SFSDataCodec.ReadObject(ba);
 		}
 
-		public bool IsNull(string key)
-		{
-			SFSDataWrapper w;
-			return !data.TryGetValue(key, out w) || w.Data == null;
-		}
-
 		public bool ContainsKey(string key)
 		{
 			return data.ContainsKey(key);
-		}
-
-		public void RemoveElement(string key)
-		{
-			data.Remove(key);
 		}
 
 		public string[] GetKeys()
@@ -48,11 +37,6 @@ namespace Sfs2X.Entities.Data
 			string[] keys = new string[data.Count];
 			data.Keys.CopyTo(keys, 0);
 			return keys;
-		}
-
-		public int Size()
-		{
-			return data.Count;
 		}
 
 		public ByteArray ToBinary()
@@ -66,11 +50,6 @@ namespace Sfs2X.Entities.Data
 		public string GetDump(bool format)
 		{
 			return SFSDataCodec.Dump(this, format);
-		}
-
-		public string GetDump()
-		{
-			return GetDump(true);
 		}
 
 		public SFSDataWrapper GetData(string key)
@@ -113,17 +92,12 @@ namespace Sfs2X.Entities.Data
 		public int GetInt(string key) { return getValue<int>(key, SFSDataType.INT); }
 		public long GetLong(string key) { return getValue<long>(key, SFSDataType.LONG); }
 		public float GetFloat(string key) { return getValue<float>(key, SFSDataType.FLOAT); }
-		public double GetDouble(string key) { return getValue<double>(key, SFSDataType.DOUBLE); }
 		public string GetUtfString(string key) { return getRef<string>(key, SFSDataType.UTF_STRING); }
-		public string GetText(string key) { return getRef<string>(key, SFSDataType.TEXT); }
-		public bool[] GetBoolArray(string key) { return getRef<bool[]>(key, SFSDataType.BOOL_ARRAY); }
 		public ByteArray GetByteArray(string key) { return getRef<ByteArray>(key, SFSDataType.BYTE_ARRAY); }
 		public short[] GetShortArray(string key) { return getRef<short[]>(key, SFSDataType.SHORT_ARRAY); }
 		public int[] GetIntArray(string key) { return getRef<int[]>(key, SFSDataType.INT_ARRAY); }
 		public long[] GetLongArray(string key) { return getRef<long[]>(key, SFSDataType.LONG_ARRAY); }
 		public float[] GetFloatArray(string key) { return getRef<float[]>(key, SFSDataType.FLOAT_ARRAY); }
-		public double[] GetDoubleArray(string key) { return getRef<double[]>(key, SFSDataType.DOUBLE_ARRAY); }
-		public string[] GetUtfStringArray(string key) { return getRef<string[]>(key, SFSDataType.UTF_STRING_ARRAY); }
 		public ISFSArray GetSFSArray(string key) { return getRef<ISFSArray>(key, SFSDataType.SFS_ARRAY); }
 		public ISFSObject GetSFSObject(string key) { return getRef<ISFSObject>(key, SFSDataType.SFS_OBJECT); }
 
@@ -135,25 +109,17 @@ namespace Sfs2X.Entities.Data
 			}
 			data[key] = new SFSDataWrapper(val == null ? SFSDataType.NULL : type, val);
 		}
-
-		public void PutNull(string key) { put(key, SFSDataType.NULL, null); }
 		public void PutBool(string key, bool val) { put(key, SFSDataType.BOOL, val); }
 		public void PutByte(string key, byte val) { put(key, SFSDataType.BYTE, val); }
 		public void PutShort(string key, short val) { put(key, SFSDataType.SHORT, val); }
 		public void PutInt(string key, int val) { put(key, SFSDataType.INT, val); }
 		public void PutLong(string key, long val) { put(key, SFSDataType.LONG, val); }
 		public void PutFloat(string key, float val) { put(key, SFSDataType.FLOAT, val); }
-		public void PutDouble(string key, double val) { put(key, SFSDataType.DOUBLE, val); }
 		public void PutUtfString(string key, string val) { put(key, SFSDataType.UTF_STRING, val); }
-		public void PutText(string key, string val) { put(key, SFSDataType.TEXT, val); }
-		public void PutBoolArray(string key, bool[] val) { put(key, SFSDataType.BOOL_ARRAY, val); }
 		public void PutByteArray(string key, ByteArray val) { put(key, SFSDataType.BYTE_ARRAY, val); }
 		public void PutShortArray(string key, short[] val) { put(key, SFSDataType.SHORT_ARRAY, val); }
 		public void PutIntArray(string key, int[] val) { put(key, SFSDataType.INT_ARRAY, val); }
 		public void PutLongArray(string key, long[] val) { put(key, SFSDataType.LONG_ARRAY, val); }
-		public void PutFloatArray(string key, float[] val) { put(key, SFSDataType.FLOAT_ARRAY, val); }
-		public void PutDoubleArray(string key, double[] val) { put(key, SFSDataType.DOUBLE_ARRAY, val); }
-		public void PutUtfStringArray(string key, string[] val) { put(key, SFSDataType.UTF_STRING_ARRAY, val); }
 		public void PutSFSArray(string key, ISFSArray val) { put(key, SFSDataType.SFS_ARRAY, val); }
 		public void PutSFSObject(string key, ISFSObject val) { put(key, SFSDataType.SFS_OBJECT, val); }
 
