@@ -34,11 +34,6 @@ namespace GameServer
 			}
 		}
 
-		public ServerState State
-		{
-			get { return state; }
-		}
-
 		/// <summary>Where the table logs unknown commands and failing handlers.</summary>
 		public Action<string> Log { get; set; }
 
@@ -46,11 +41,6 @@ namespace GameServer
 		public void Set(string cmd, ExtensionHandler handler)
 		{
 			table[cmd] = handler;
-		}
-
-		public bool Has(string cmd)
-		{
-			return table.ContainsKey(cmd);
 		}
 
 		/// <summary>Runs the command's handler; FAIL when there is none or it throws.</summary>

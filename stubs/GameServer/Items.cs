@@ -259,8 +259,6 @@ namespace GameServer
 			this.character = character;
 		}
 
-		public int Count { get { return array.Count; } }
-
 		public void Create(ServerItem item) { array.AddSFSObject(Handlers.ItemObject(character, item, CREATE)); }
 		public void Update(ServerItem item) { array.AddSFSObject(Handlers.ItemObject(character, item, UPDATE)); }
 		public void Remove(ServerItem item) { array.AddSFSObject(Handlers.ItemObject(character, item, REMOVE)); }

@@ -112,10 +112,5 @@ namespace GameServer
 			}
 			return quests;
 		}
-
-		public QuestRow Quest(int questId)
-		{
-			return Quests().Find(q => q.Id == questId);
-		}
 	}
 }

@@ -18,7 +18,6 @@ namespace GameServer
 		public static class ErrorCodes
 		{
 			public const short ALREADY_LOGGED_IN = 1;
-			public const short BAD_USER_NAME = 2;
 			public const short DUPLICATE_LOGIN = 6;
 			public const short NOT_LOGGED_IN = 10;
 			public const short ROOM_NOT_FOUND = 19;
@@ -66,11 +65,6 @@ namespace GameServer
 
 		/// <summary>The port listened on (the free one picked when Start was given 0).</summary>
 		public int Port { get; private set; }
-
-		public bool IsRunning
-		{
-			get { return running; }
-		}
 
 		public void Start(int port)
 		{
