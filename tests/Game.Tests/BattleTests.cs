@@ -72,6 +72,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AMagiciansBallHitsTheMonstersBeforeIt()
+		{
+			// The staff's combo throws its ball a moment after the press; the ball hurts what it reaches.
+			toStage("magician", "Mae", job: 3);
+			fightUntil(() => EnemyManager.Instance.EnableEnemyList.Exists(e => e.m_EnemyHealth.CurrentHP < e.m_EnemyHealth.MaxHP));
+			Assert.Contains(Engine.AllObjects(), g => g.name == "EF_ST_Combo01_Ball(Clone)");
+		}
+
+		[Fact]
 		public void TheClearWindowGoesOnToTheNextStageAndBackToTheWorldMap()
 		{
 			toStage("nexter", "Nex", c => c.Level = 10);
@@ -515,12 +524,13 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A character with points to spend enters the town and starts the first story stage from the
-		/// world map (the hard one with hard); the stage is loaded and its start animation over.
+		/// A character (a knight unless job names another class) with points to spend enters the town
+		/// and starts the first story stage from the world map (the hard one with hard); the stage is
+		/// loaded and its start animation over.
 		/// </summary>
-		ServerCharacter toStage(string accountName, string name, Action<ServerCharacter> setUp = null, bool hard = false)
+		ServerCharacter toStage(string accountName, string name, Action<ServerCharacter> setUp = null, bool hard = false, byte job = 1)
 		{
-			ServerCharacter character = toTown(accountName, name, setup: c =>
+			ServerCharacter character = toTown(accountName, name, job, setup: c =>
 			{
 				c.ActionPoint = 30;
 				c.BattlePoint = 5;
