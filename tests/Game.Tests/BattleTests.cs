@@ -37,6 +37,7 @@ namespace Game.Tests
 			fightUntil(() => EnemyManager.Instance.EnableEnemyList.Exists(e => e.m_EnemyHealth.IsBoss && e.m_EnemyHealth.CurrentHP < e.m_EnemyHealth.MaxHP));
 			Assert.Equal("Goblin Chief", label(BattleUI + "/BattleBossWindow/Widget/HP/LabelBossName"));
 			fightUntil(() => touchable(Cards + "/Card0/Back"));
+			Assert.False(active(ResultUI + "/StageClearWindow"));
 			click(Cards + "/Card0/Back");
 			Assert.True(waitUntil(() => active(ResultUI + "/StageRewardWindow/Widget/BtnViewResult")));
 			click(ResultUI + "/StageRewardWindow/Widget/BtnViewResult");

@@ -72,6 +72,9 @@ public class StageResultUIManager : UIManagerSingleton<StageResultUIManager>
             ControlUIManager.Instance.SetVisible( false );
         }
 
+        // The clear window is built shown, so its item lists are ready for SetClearWindow; it stays
+        // hidden until the quest end or the give-up shows it.
+        mStageClearWindow.ShowWindow( false );
         mStageClearWindow.onClickedHelp = onClickedHelp;
         mStageFailedWindow.onMissionGiveUp = MissionGiveUp;
         mStageFailedWindow.onPlayerResurrection = onPlayerResurrection;
