@@ -38,6 +38,7 @@ namespace Game.Tests
 			fightUntil(() => EnemyManager.Instance.EnableEnemyList.Exists(e => e.m_EnemyHealth.IsBoss && e.m_EnemyHealth.CurrentHP < e.m_EnemyHealth.MaxHP));
 			Assert.Equal("Goblin Chief", label(BattleUI + "/BattleBossWindow/Widget/HP/LabelBossName"));
 			fightUntil(() => touchable(Cards + "/Card0/Back"));
+			Assert.False(active(ResultUI + "/StageClearWindow"));
 			click(Cards + "/Card0/Back");
 			Assert.True(waitUntil(() => active(ResultUI + "/StageRewardWindow/Widget/BtnViewResult")));
 			click(ResultUI + "/StageRewardWindow/Widget/BtnViewResult");
@@ -115,6 +116,15 @@ namespace Game.Tests
 				Assert.Null(character.Stack(900024, 0));
 				Assert.NotNull(character.Stack(240001, 0));
 			}
+		}
+
+		[Fact]
+		public void AMagiciansBallHitsTheMonstersBeforeIt()
+		{
+			// The staff's combo throws its ball a moment after the press; the ball hurts what it reaches.
+			toStage("magician", "Mae", job: 3);
+			fightUntil(() => EnemyManager.Instance.EnableEnemyList.Exists(e => e.m_EnemyHealth.CurrentHP < e.m_EnemyHealth.MaxHP));
+			Assert.Contains(Engine.AllObjects(), g => g.name == "EF_ST_Combo01_Ball(Clone)");
 		}
 
 		[Fact]
@@ -561,12 +571,13 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A character with points to spend enters the town and starts the first story stage from the
-		/// world map (the hard one with hard); the stage is loaded and its start animation over.
+		/// A character (a knight unless job names another class) with points to spend enters the town
+		/// and starts the first story stage from the world map (the hard one with hard); the stage is
+		/// loaded and its start animation over.
 		/// </summary>
-		ServerCharacter toStage(string accountName, string name, Action<ServerCharacter> setUp = null, bool hard = false)
+		ServerCharacter toStage(string accountName, string name, Action<ServerCharacter> setUp = null, bool hard = false, byte job = 1)
 		{
-			ServerCharacter character = toTown(accountName, name, setup: c =>
+			ServerCharacter character = toTown(accountName, name, job, setup: c =>
 			{
 				c.ActionPoint = 30;
 				c.BattlePoint = 5;
