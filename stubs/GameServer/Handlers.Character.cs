@@ -183,6 +183,7 @@ namespace GameServer
 				return Fail();
 			}
 			session.Account.Playing = character;
+			character.RefillPoints(session.Account, state.NowMillis());
 			loginBonus(session, character);
 			pushVip(session);
 			SFSObject reply = Success();

@@ -219,8 +219,15 @@ namespace GameServer
 		{
 			DungeonRoom room = state.DungeonRoomOf(session);
 			Dictionary<string, string> quest = Tables.Find("QuestData", "quest_id", request.GetInt("1"));
-			if (room == null || quest == null || room.Members[0] != session || room.Started || room.QuestId != quest.Int("quest_id")
-				|| room.Members.Any(m => m.Account.Playing.BattlePoint < quest.Int("battle_point")))
+			if (room == null || quest == null || room.Members[0] != session || room.Started || room.QuestId != quest.Int("quest_id"))
+			{
+				return Fail();
+			}
+			foreach (Session m in room.Members)
+			{
+				m.Account.Playing.RefillPoints(m.Account, state.NowMillis());
+			}
+			if (room.Members.Any(m => m.Account.Playing.BattlePoint < quest.Int("battle_point")))
 			{
 				return Fail();
 			}
@@ -246,7 +253,7 @@ namespace GameServer
 			foreach (Session member in room.Members)
 			{
 				ServerCharacter c = member.Account.Playing;
-				c.BattlePoint -= quest.Int("battle_point");
+				c.SpendPoints(state, member.Account, 0, quest.Int("battle_point"));
 				c.Stage = new StagePlay { QuestId = room.QuestId, MaxGold = quest.Int("gold") };
 			}
 			session.SendExtension(REQUEST_MATCH_DUNGEON_RAID, Success());

@@ -52,6 +52,7 @@ namespace GameServer
 			{
 				return Fail();
 			}
+			character.RefillPoints(session.Account, state.NowMillis());
 			int ap = quest.Int("action_point"), bp = quest.Int("battle_point");
 			bool isHidden = quest.Int("chapt_no") == HIDDEN_CHAPTER;
 			if (character.ActionPoint < ap || character.BattlePoint < bp || (isHidden && character.HiddenDungeonKey != quest.Int("quest_id")))
@@ -76,8 +77,7 @@ namespace GameServer
 			character.DailyBuffDefenseUsed |= wanted[1];
 			character.DailyBuffHealthUsed |= wanted[2];
 			if (isHidden) character.HiddenDungeonKey = 0;
-			character.ActionPoint -= ap;
-			character.BattlePoint -= bp;
+			character.SpendPoints(state, session.Account, ap, bp);
 			character.Stage = new StagePlay { QuestId = quest.Int("quest_id"), MaxGold = quest.Int("gold") };
 
 			SFSObject reply = Success();
@@ -154,7 +154,7 @@ namespace GameServer
 		/// its experience, its gold with the gold picked up (at most the stage's) and the rewards of the
 		/// cards picked; the clear and the experience count for its progress (Progress), with the time
 		/// circles and the day dungeon; a main stage cleared with three stars opens the hidden dungeon. Reply "1" the
-		/// character's update (CharUpdateData, with its level and experience), "2" the card rewards, "5"
+		/// character's update (CharUpdateData, with its level, experience and points), "2" the card rewards, "5"
 		/// the experience and "6" the gold gained, "19" the hidden dungeon's key (its quest, 0 for none).
 		/// FAIL when no stage of that quest was played.
 		/// </summary>
@@ -201,6 +201,10 @@ namespace GameServer
 			SFSObject update = CharUpdate(character, session.Account, changes);
 			update.PutShort("4", character.Level);
 			update.PutInt("5", character.Exp);
+			update.PutInt("8", character.ActionPoint);
+			update.PutLong("9", character.ActionPointTime);
+			update.PutInt("10", character.BattlePoint);
+			update.PutLong("11", character.BattlePointTime);
 			SFSObject reply = Success();
 			reply.PutSFSObject("1", update);
 			reply.PutSFSArray("2", rewards);

@@ -1,6 +1,6 @@
 // Plain stand-in for the game's SmartFox server, the console program: reads the port setting
-// (first argument, else the GAME_SERVER_PORT environment variable, else 9933), serves on
-// 127.0.0.1 until Ctrl+C or SIGTERM.
+// (first argument, else the GAME_SERVER_PORT environment variable, else 9933) and the points' refill
+// wait (GAME_SERVER_REFILL_SECONDS), serves on 127.0.0.1 until Ctrl+C or SIGTERM.
 using System;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -11,6 +11,7 @@ namespace GameServer
 	{
 		public const int DEFAULT_PORT = 9933;
 		public const string PORT_VARIABLE = "GAME_SERVER_PORT";
+		public const string REFILL_VARIABLE = "GAME_SERVER_REFILL_SECONDS";
 
 		public static int Main(string[] args)
 		{
@@ -25,6 +26,8 @@ namespace GameServer
 			using (PosixSignalRegistration onTerm = PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c.Cancel = true; stop.Set(); }))
 			using (Server server = new Server())
 			{
+				string refill = Environment.GetEnvironmentVariable(REFILL_VARIABLE);
+				if (!string.IsNullOrEmpty(refill)) server.State.PointRefillSeconds = int.Parse(refill);
 				server.Start(port);
 				Console.WriteLine("Game server stand-in listening on " + server.Address + ":" + server.Port + " (Ctrl+C to stop)");
 				stop.Wait();

@@ -325,6 +325,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SpentPointsAreFullAgainOnceTheServersWaitHasPassed()
+		{
+			server.State.PointRefillSeconds = 2;
+			ServerCharacter character = toStage("waiter", "Wai", c => c.BattlePoint = 1);
+			Assert.Equal(0, ActionPointManager.Instance.CurrentBP);
+
+			// Given up and back on the world map, the stage offers a recharge, turned down.
+			click(BattleUI + "/BattleSettingWindow/Widget/BtnSetting");
+			click(BattleUI + "/BattlePauseWindow/Widget/BtnQuit");
+			click(MessageBoxPath + "/BtnYes");
+			click(ClearWindow + "/Buttons/WorldMap/BtnGoWorldMap");
+			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated && !UIManagerSingleton<StageResultUIManager>.IsCreated));
+			click(WorldMap + "/WorldMapWindow/Chapters/Chapter01");
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
+			click(MessageBoxPath + "/BtnNo");
+
+			// Once the server's wait has passed the points are full again: the stage starts.
+			Assert.True(waitUntil(() => ActionPointManager.Instance.CurrentBP == 10 && ActionPointManager.Instance.CurrentAP == 60));
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
+			startStage();
+			lock (server.State.Sync)
+			{
+				Assert.Equal(10 - 1, character.BattlePoint);
+				Assert.Equal(60 - 5, character.ActionPoint);
+			}
+			Assert.Equal(9, ActionPointManager.Instance.CurrentBP);
+		}
+
+		[Fact]
 		public void TwoFriendsFightTheRaidBossInOneRoomToItsRewards()
 		{
 			ServerCharacter character, bea;
