@@ -42,14 +42,14 @@ namespace Game.Tests
 			click(ResultUI + "/StageRewardWindow/Widget/BtnViewResult");
 			Assert.True(waitUntil(() => active(ClearWindow + "/StageClear")));
 
-			// The clear pays the quest's experience: 60 + 50 of 100 is a level up, shown once the
+			// The clear pays the quest's experience: 60 + 120 of 100 is a level up, shown once the
 			// experience bar has filled.
 			Assert.True(waitUntil(() => UIManagerSingleton<LevelUpUIManager>.IsCreated));
 			click("UI Root/LevelUp UI/LevelUpWindow/Widget/Buttons/BtnClose");
 			lock (server.State.Sync)
 			{
 				Assert.Equal(2, character.Level);
-				Assert.Equal(10, character.Exp);
+				Assert.Equal(80, character.Exp);
 				Assert.Equal(30 - 5, character.ActionPoint);
 				Assert.True(character.Gold >= 100);
 				Assert.Null(character.Stage);
@@ -160,9 +160,9 @@ namespace Game.Tests
 		[Fact]
 		public void ADeadPlayerRevivesForDiamondsWithAFullFeverGauge()
 		{
-			// The hard first stage's monsters hit hard enough to take a new character down.
+			// Left standing, a new character is taken down by the hard first stage's monsters.
 			toStage("reviver", "Rex", c => account("reviver").Dia = 25, hard: true);
-			Assert.True(waitUntil(() => active(ResultUI + "/StageFailedWindow")));
+			Assert.True(Engine.StepUntil(() => active(ResultUI + "/StageFailedWindow"), 10000));
 			Assert.True(CharacterManager.Instance.m_PlayerHealth.IsDie);
 
 			click(ResultUI + "/StageFailedWindow/Widget/BtnRevival");
@@ -184,7 +184,7 @@ namespace Game.Tests
 		public void ARevivalWithoutDiamondsIsRefusedAndOffersTheShop()
 		{
 			toStage("poorhero", "Pim", hard: true);
-			Assert.True(waitUntil(() => active(ResultUI + "/StageFailedWindow")));
+			Assert.True(Engine.StepUntil(() => active(ResultUI + "/StageFailedWindow"), 10000));
 
 			click(ResultUI + "/StageFailedWindow/Widget/BtnRevival");
 			Assert.True(active(MessageBoxPath));
@@ -360,20 +360,27 @@ namespace Game.Tests
 			using (OtherPlayer other = toRaid(out character, out bea))
 			{
 				EnemyHealth boss = GameObject.Find("Ch20_S01/RaidManager/Boss_GoblinChief").GetComponent<EnemyHealth>();
-				Assert.Equal(5000, (int)boss.MaxHP);
+				Assert.Equal(1500, (int)boss.MaxHP);
 
-				// Rai's blows and Bea's take the boss down.
-				fightUntil(() => boss.CurrentHP < boss.MaxHP);
+				// Rai's blows and Bea's, new characters of the raid's level, take the boss down; its
+				// end reaches both, and Bea's cards are dealt as Rai's. The boss struck back at them;
+				// Rai's screen showed Bea hurt.
+				PlayerHealth beaHealth = GameObject.FindWithTag("MultiPlayer").GetComponent<PlayerHealth>();
+				bool beaHurt = false;
 				for (int i = 0; i < 100 && server.State.DungeonRooms.Values.First().BossHp > 0; i++)
 				{
+					click(BtnAttack);
 					other.Send(Handlers.REQUEST_DUNGEONROOM_ATTACK, blow(bea.Id, 2011, 0f, 0f, 0));
 					other.Receive(Handlers.REQUEST_DUNGEONROOM_ATTACK);
+					beaHurt |= beaHealth.CurHealth < beaHealth.MaxHealth;
 				}
 				other.Receive(Handlers.RESULT_RAID_DUNGEON_END);
-				// The boss struck back at Bea; Rai's screen shows her hurt.
+				SFSObject deal = SFSObject.NewInstance();
+				deal.PutInt("1", 200101);
+				deal.PutByte("2", 0);
+				Assert.True(other.Request(Handlers.QUEST_REWARD, deal).GetSFSArray("1").Size() > 0);
 				Assert.NotNull(other.Take(Handlers.RESULT_MONSTER_SENDDATA));
-				PlayerHealth beaHealth = GameObject.FindWithTag("MultiPlayer").GetComponent<PlayerHealth>();
-				Assert.True(waitUntil(() => beaHealth.CurHealth < beaHealth.MaxHealth));
+				Assert.True(beaHurt);
 
 				// The raid's end leads to its reward cards.
 				Assert.True(waitUntil(() => touchable(Cards + "/Card0/Back")));
@@ -490,7 +497,7 @@ namespace Game.Tests
 				c.ClearQuest(10101, 1);
 				c.Friends.Add(friend);
 				friend.Friends.Add(c);
-				friend.Level = 20;
+				friend.Level = 2;
 				friend.BattlePoint = 5;
 			});
 			var other = new OtherPlayer(server, bea);

@@ -1,7 +1,9 @@
 using GameServer;
 using Script.Data.Enum;
 using Script.GameSystem.Manager;
+using Script.UI.Base;
 using Script.UI.Character;
+using Script.UI.LevelUp;
 using Script.UI.Tutorial;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -112,6 +114,9 @@ namespace Game.Tests
 			click(card);
 			Assert.True(waitUntil(() => active(ResultPath + "/StageRewardWindow/Widget/BtnViewResult")));
 			click(ResultPath + "/StageRewardWindow/Widget/BtnViewResult");
+			// The clear's experience takes the new character to level 2.
+			Assert.True(waitUntil(() => UIManagerSingleton<LevelUpUIManager>.IsCreated));
+			click("UI Root/LevelUp UI/LevelUpWindow/Widget/Buttons/BtnClose");
 			Assert.True(waitUntil(() => active(ResultPath + "/StageClearWindow/Widget/Buttons/Town/BtnGoTown")));
 			click(ResultPath + "/StageClearWindow/Widget/Buttons/Town/BtnGoTown");
 			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible));
