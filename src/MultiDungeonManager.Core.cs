@@ -33,6 +33,8 @@ using Script.UI.Town;
 /// REQUEST_DUNGEON_LOAD_COMPLETE(_PVP), MISSION_NEWTWORK_NEXT_ZONE_READY  reply, once everyone
 ///                               has loaded: "1" random seed, "2" cids that run monster AI.
 /// RESULT_OUT_DUNGEON_USER       "1" cid.
+/// RESULT_JOIN_DUNGEONROOM       "1" the member who came into the room (as the members above).
+/// RESULT_DUNGEON_INVITE_REJECT  "1" cid of the friend who turned the invitation down.
 /// MISSION_NEWTWORK_CHOICEFORK   "1" road index; MISSION_NEWTWORK_NEXT_ZONE "1" portal index,
 ///                               reply "1" next zone.
 /// Pet skills ("pt" of REQUEST_DUNGEONROOM_ATTACK): "1" owner cid, "2" HP and "3" MP healed.
@@ -76,6 +78,8 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 	public event dungeonStageRoundChangeEvent OnDungeonStageRoundChangeEvent;
 	public event dungeonPlayComplete OnDungeonPlayerCompleteEvent;
 	public event OutDungeonUserEvent OnOutDungeonUserEvent;
+	public event InDungeonUserEvent OnInDungeonUserEvent;
+	public event DungeonInviteRejectEvent OnDungeonInviteRejectEvent;
 	public event dungeonRoomOutEvent OnDungeonRoomOutEvent;
 	#endregion
 
@@ -226,6 +230,8 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 		Protocol.REQUEST_CANCEL_MATCHING.AddEvent(onMatchCancel);
 		Protocol.REQUEST_OUT_DUNGEON_DAILY.AddEvent(onOutDungeonDaily);
 		Protocol.RESULT_OUT_DUNGEON_USER.AddEvent(onOutDungeonUser);
+		Protocol.RESULT_JOIN_DUNGEONROOM.AddEvent(onJoinDungeonRoom);
+		Protocol.RESULT_DUNGEON_INVITE_REJECT.AddEvent(onDungeonInviteReject);
 		Protocol.RESULT_DUNGEON_LOAD.AddEvent(onResultDungeonLoad);
 		Protocol.RESULT_DUNGEON_MATCH_PVP.AddEvent(onResultDungeonMatchPvP);
 		Protocol.REQUEST_DUNGEON_LOAD_COMPLETE.AddEvent(onDungeonLoadComplete);
@@ -270,6 +276,8 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 		Protocol.REQUEST_CANCEL_MATCHING.RemoveEvent(onMatchCancel);
 		Protocol.REQUEST_OUT_DUNGEON_DAILY.RemoveEvent(onOutDungeonDaily);
 		Protocol.RESULT_OUT_DUNGEON_USER.RemoveEvent(onOutDungeonUser);
+		Protocol.RESULT_JOIN_DUNGEONROOM.RemoveEvent(onJoinDungeonRoom);
+		Protocol.RESULT_DUNGEON_INVITE_REJECT.RemoveEvent(onDungeonInviteReject);
 		Protocol.RESULT_DUNGEON_LOAD.RemoveEvent(onResultDungeonLoad);
 		Protocol.RESULT_DUNGEON_MATCH_PVP.RemoveEvent(onResultDungeonMatchPvP);
 		Protocol.REQUEST_DUNGEON_LOAD_COMPLETE.RemoveEvent(onDungeonLoadComplete);
@@ -810,6 +818,24 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 		missionAIManagerList.Remove(cid);
 		destroyMultiPlayerGO(data);
 		multiCharDatas.Remove(cid);
+	}
+
+	/// <summary>
+	/// A friend invited has come into the room: the party shows it.
+	/// </summary>
+	private void onJoinDungeonRoom(bool isSuccess, SFSObject sfsObject, ResultCode rCode)
+	{
+		if (OnInDungeonUserEvent != null && sfsObject.ContainsKey("1"))
+			OnInDungeonUserEvent(new List<MultiCharacter> { GetMultiCharacterData(sfsObject.GetSFSObject("1")) }, DGType);
+	}
+
+	/// <summary>
+	/// A friend invited has turned the invitation down: the party frees its place.
+	/// </summary>
+	private void onDungeonInviteReject(bool isSuccess, SFSObject sfsObject, ResultCode rCode)
+	{
+		if (OnDungeonInviteRejectEvent != null && sfsObject.ContainsKey("1"))
+			OnDungeonInviteRejectEvent(sfsObject.GetInt("1"));
 	}
 
 	/// <summary>

@@ -62,6 +62,7 @@ namespace GameServer
 		public const string RESULT_OUT_DUNGEON_USER = "152";
 		public const string RESULT_DUNGEON_REQUEST_FRIEND = "154";
 		public const string RESULT_DUNGEON_INVITE_REJECT = "155";
+		public const string RESULT_JOIN_DUNGEONROOM = "156";
 		public const string REQUEST_DUNGEON_DAILY_FRIEND_CANCEL = "158";
 		public const string REQUEST_DUNGEONROOM_ATTACK = "160";
 		public const string REQUEST_DUNGEONROOM_MONSTERSKILL = "161";
@@ -167,7 +168,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Request "1" room, "2" the leader's character, "3" server, "4" account. Reply "1" room, "2"
-		/// this member's place, "3" the members already in (as the town's members). ACCEPT_INVITE_FAIL_NOT_ROOM
+		/// this member's place, "3" the members already in (as the town's members); they get
+		/// RESULT_JOIN_DUNGEONROOM "1" the new member. ACCEPT_INVITE_FAIL_NOT_ROOM
 		/// when the room is gone, started or full, ACCEPT_INVITE_FAIL_REQUESTCANCEL when the invitation was withdrawn.
 		/// </summary>
 		public ISFSObject AcceptDungeonInvite(Session session, ISFSObject request)
@@ -184,9 +186,12 @@ namespace GameServer
 			}
 			leaveDungeonRoom(session);
 			SFSArray others = SFSArray.NewInstance();
+			SFSObject joined = SFSObject.NewInstance();
+			joined.PutSFSObject("1", member(session));
 			foreach (Session m in room.Members)
 			{
 				others.AddSFSObject(member(m));
+				m.SendExtension(RESULT_JOIN_DUNGEONROOM, joined);
 			}
 			room.Members.Add(session);
 			SFSObject reply = Success();

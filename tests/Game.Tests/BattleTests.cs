@@ -502,27 +502,22 @@ namespace Game.Tests
 			});
 			var other = new OtherPlayer(server, bea);
 
-			// The raid's stage opens the party; the second place invites Bea, who is online.
+			// The raid's stage opens the party; the second place invites Bea, who is online and
+			// turns it down: the place is free again. Invited again, she comes into the room: the
+			// place shows her.
 			openWorldMap();
 			click(WorldMap + "/WorldMapWindow/Contents/Raid");
 			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
 			Assert.True(active(WorldMap + "/PartyWindow"));
-			click(WorldMap + "/PartyWindow/Members/Member1/BtnInviteFriend");
-			string row = WorldMap + "/PartyInviteWindow/Friends/WrapContent/Friend0";
-			Assert.True(waitUntil(() => active(row) && label(row + "/LabelCharName") == "Bea"));
-			click(row + "/ToggleInvite");
-
-			// Bea gets the invitation and comes into the room.
-			ISFSObject invite = other.Receive(Handlers.RESULT_DUNGEON_REQUEST_FRIEND);
-			Assert.Equal("Rai", invite.GetUtfString("5"));
-			SFSObject accept = SFSObject.NewInstance();
-			accept.PutInt("1", invite.GetInt("1"));
-			accept.PutInt("2", invite.GetInt("2"));
-			accept.PutUtfString("3", invite.GetUtfString("3"));
-			accept.PutUtfString("4", invite.GetUtfString("4"));
-			ISFSObject joined = other.Request(Handlers.REQUEST_DUNGEON_DAILY_ACCEPT_INVITE, accept);
+			string place = WorldMap + "/PartyWindow/Members/Member1";
+			SFSObject answer = inviteToRaid(other);
+			other.Send(Handlers.REQUEST_DUNGEON_DAILY_REJECT_INVITE, answer);
+			Assert.True(waitUntil(() => label(place + "/LabelWaiting") == "Empty"));
+			answer = inviteToRaid(other);
+			ISFSObject joined = other.Request(Handlers.REQUEST_DUNGEON_DAILY_ACCEPT_INVITE, answer);
 			Assert.Equal(Handlers.SUCCESS, joined.GetByte("0"));
 			Assert.Equal(1, joined.GetInt("2"));
+			Assert.True(waitUntil(() => label(place + "/PartyMemberData/LabelCharName") == "Bea" && label(place + "/LabelWaiting") == ""));
 
 			// The leader starts: both load the raid's scene, where Bea stands beside Rai.
 			click(WorldMap + "/PartyQuickButtonWindow/BtnStart");
@@ -531,6 +526,23 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => MultiDungeonManager.Instance.IsDungeonPlaying && LoadingManager.loadedLevelName == "Ch20_S01" && !LoadingManager.IsVisible));
 			Assert.Equal("Bea", GameObject.FindWithTag("MultiPlayer").GetComponent<FriendData>().CharacterName);
 			return other;
+		}
+
+		/// <summary>The party's second place invites Bea, who gets the invitation: the answer to it, as the town sends it.</summary>
+		SFSObject inviteToRaid(OtherPlayer bea)
+		{
+			click(WorldMap + "/PartyWindow/Members/Member1/BtnInviteFriend");
+			string row = WorldMap + "/PartyInviteWindow/Friends/WrapContent/Friend0";
+			Assert.True(waitUntil(() => active(row) && label(row + "/LabelCharName") == "Bea"));
+			click(row + "/ToggleInvite");
+			ISFSObject invite = bea.Receive(Handlers.RESULT_DUNGEON_REQUEST_FRIEND);
+			Assert.Equal("Rai", invite.GetUtfString("5"));
+			SFSObject answer = SFSObject.NewInstance();
+			answer.PutInt("1", invite.GetInt("1"));
+			answer.PutInt("2", invite.GetInt("2"));
+			answer.PutUtfString("3", invite.GetUtfString("3"));
+			answer.PutUtfString("4", invite.GetUtfString("4"));
+			return answer;
 		}
 
 		/// <summary>An attack as the dungeon sends it: the attacker, the attack (a combo's plays its motion), where it stood, and the monsters reached.</summary>

@@ -16,6 +16,8 @@ namespace Script.UI.WorldMap
 	{
 		private readonly List<PartyMemberInfoBar> memberBarList = new List<PartyMemberInfoBar>();
 		private readonly Dictionary<int, InviteInfo> inviteDic = new Dictionary<int, InviteInfo>();
+		/// <summary>Friends who came into the leader's room, by their place.</summary>
+		private readonly Dictionary<int, DCharBattleInfo> joinedDic = new Dictionary<int, DCharBattleInfo>();
 
 		private UILabel labelTitle;
 
@@ -56,10 +58,17 @@ namespace Script.UI.WorldMap
 				memberBarList[i].OnInvite += onInvite;
 				memberBarList[i].OnInviteCancel += InviteRemove;
 			}
+			MultiDungeonManager.Instance.OnInDungeonUserEvent += onInDungeonUser;
+			MultiDungeonManager.Instance.OnDungeonInviteRejectEvent += onInviteReject;
 		}
 
 		protected override void destroy()
 		{
+			if (MultiDungeonManager.Instance != null)
+			{
+				MultiDungeonManager.Instance.OnInDungeonUserEvent -= onInDungeonUser;
+				MultiDungeonManager.Instance.OnDungeonInviteRejectEvent -= onInviteReject;
+			}
 		}
 
 		protected override void overrideShowWindow(bool show)
@@ -73,6 +82,7 @@ namespace Script.UI.WorldMap
 			{
 				// Closing the party ends the pending invites and forgets a joined room.
 				inviteDic.Clear();
+				joinedDic.Clear();
 				roomMemberList = null;
 				myIndex = 0;
 				inviteIndex = -1;
@@ -189,11 +199,52 @@ namespace Script.UI.WorldMap
 			MessageBoxUIManager.ShowOK(rCode.Message);
 		}
 
+		/// <summary>
+		/// The friend invited to a place has come into the room: the place shows it.
+		/// </summary>
+		private void onInDungeonUser(List<Multi.Object.MultiCharacter> multiCharList, MultiDungeonManager.DungeonType dgType)
+		{
+			foreach (Multi.Object.MultiCharacter member in multiCharList)
+			{
+				int index = findInvite(member.CharBattleInfo.cid);
+				if (index < 0)
+					continue;
+				inviteDic[index].IsInvite = false;
+				inviteDic.Remove(index);
+				joinedDic[index] = member.CharBattleInfo;
+			}
+			if (IsShow)
+				updateSlots();
+		}
+
+		/// <summary>
+		/// The friend invited has turned it down: its place is free again.
+		/// </summary>
+		private void onInviteReject(int cid)
+		{
+			int index = findInvite(cid);
+			if (index < 0)
+				return;
+			inviteDic[index].IsInvite = false;
+			inviteDic.Remove(index);
+			memberBarList[index].SetEmptySlot();
+		}
+
+		private int findInvite(int cid)
+		{
+			foreach (KeyValuePair<int, InviteInfo> pair in inviteDic)
+			{
+				if (pair.Value.FriendInfo.fcid == cid)
+					return pair.Key;
+			}
+			return -1;
+		}
+
 		private int findEmptySlot()
 		{
 			for (int i = 1; i < memberBarList.Count; i++)
 			{
-				if (!inviteDic.ContainsKey(i) && (roomMemberList == null || i >= roomMemberList.Count))
+				if (!inviteDic.ContainsKey(i) && !joinedDic.ContainsKey(i) && (roomMemberList == null || i >= roomMemberList.Count))
 					return i;
 			}
 			return -1;
@@ -216,6 +267,8 @@ namespace Script.UI.WorldMap
 					member = i < roomMemberList.Count ? roomMemberList[i] : null;
 				else if (i == 0)
 					member = DCharBattleInfo.NewInstanceWithMyChar();
+				else
+					joinedDic.TryGetValue(i, out member);
 
 				InviteInfo invite;
 				if (member != null)
