@@ -187,6 +187,7 @@ namespace GameServer
 				return Fail();
 			}
 			session.Account.Playing = character;
+			character.RefillPoints(session.Account, state.NowMillis());
 			loginBonus(session, character);
 			pushNew(session);
 			pushVip(session);

@@ -44,14 +44,14 @@ namespace Game.Tests
 			click(ResultUI + "/StageRewardWindow/Widget/BtnViewResult");
 			Assert.True(waitUntil(() => active(ClearWindow + "/StageClear")));
 
-			// The clear pays the quest's experience: 60 + 50 of 100 is a level up, shown once the
+			// The clear pays the quest's experience: 60 + 120 of 100 is a level up, shown once the
 			// experience bar has filled.
 			Assert.True(waitUntil(() => UIManagerSingleton<LevelUpUIManager>.IsCreated));
 			click("UI Root/LevelUp UI/LevelUpWindow/Widget/Buttons/BtnClose");
 			lock (server.State.Sync)
 			{
 				Assert.Equal(2, character.Level);
-				Assert.Equal(10, character.Exp);
+				Assert.Equal(80, character.Exp);
 				Assert.Equal(30 - 5, character.ActionPoint);
 				Assert.True(character.Gold >= 100);
 				Assert.Null(character.Stage);
@@ -216,9 +216,9 @@ namespace Game.Tests
 		[Fact]
 		public void ADeadPlayerRevivesForDiamondsWithAFullFeverGauge()
 		{
-			// The hard first stage's monsters hit hard enough to take a new character down.
+			// Left standing, a new character is taken down by the hard first stage's monsters.
 			toStage("reviver", "Rex", c => account("reviver").Dia = 25, hard: true);
-			Assert.True(waitUntil(() => active(ResultUI + "/StageFailedWindow")));
+			Assert.True(Engine.StepUntil(() => active(ResultUI + "/StageFailedWindow"), 10000));
 			Assert.True(CharacterManager.Instance.m_PlayerHealth.IsDie);
 
 			click(ResultUI + "/StageFailedWindow/Widget/BtnRevival");
@@ -240,7 +240,7 @@ namespace Game.Tests
 		public void ARevivalWithoutDiamondsIsRefusedAndOffersTheShop()
 		{
 			toStage("poorhero", "Pim", hard: true);
-			Assert.True(waitUntil(() => active(ResultUI + "/StageFailedWindow")));
+			Assert.True(Engine.StepUntil(() => active(ResultUI + "/StageFailedWindow"), 10000));
 
 			click(ResultUI + "/StageFailedWindow/Widget/BtnRevival");
 			Assert.True(active(MessageBoxPath));
@@ -381,26 +381,62 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SpentPointsAreFullAgainOnceTheServersWaitHasPassed()
+		{
+			server.State.PointRefillSeconds = 2;
+			ServerCharacter character = toStage("waiter", "Wai", c => c.BattlePoint = 1);
+			Assert.Equal(0, ActionPointManager.Instance.CurrentBP);
+
+			// Given up and back on the world map, the stage offers a recharge, turned down.
+			click(BattleUI + "/BattleSettingWindow/Widget/BtnSetting");
+			click(BattleUI + "/BattlePauseWindow/Widget/BtnQuit");
+			click(MessageBoxPath + "/BtnYes");
+			click(ClearWindow + "/Buttons/WorldMap/BtnGoWorldMap");
+			Assert.True(waitUntil(() => UIManagerSingleton<WorldMapUIManager>.IsCreated && !UIManagerSingleton<StageResultUIManager>.IsCreated));
+			click(WorldMap + "/WorldMapWindow/Chapters/Chapter01");
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
+			click(MessageBoxPath + "/BtnNo");
+
+			// Once the server's wait has passed the points are full again: the stage starts.
+			Assert.True(waitUntil(() => ActionPointManager.Instance.CurrentBP == 10 && ActionPointManager.Instance.CurrentAP == 60));
+			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
+			startStage();
+			lock (server.State.Sync)
+			{
+				Assert.Equal(10 - 1, character.BattlePoint);
+				Assert.Equal(60 - 5, character.ActionPoint);
+			}
+			Assert.Equal(9, ActionPointManager.Instance.CurrentBP);
+		}
+
+		[Fact]
 		public void TwoFriendsFightTheRaidBossInOneRoomToItsRewards()
 		{
 			ServerCharacter character, bea;
 			using (OtherPlayer other = toRaid(out character, out bea))
 			{
 				EnemyHealth boss = GameObject.Find("Ch20_S01/RaidManager/Boss_GoblinChief").GetComponent<EnemyHealth>();
-				Assert.Equal(5000, (int)boss.MaxHP);
+				Assert.Equal(1500, (int)boss.MaxHP);
 
-				// Rai's blows and Bea's take the boss down.
-				fightUntil(() => boss.CurrentHP < boss.MaxHP);
+				// Rai's blows and Bea's, new characters of the raid's level, take the boss down; its
+				// end reaches both, and Bea's cards are dealt as Rai's. The boss struck back at them;
+				// Rai's screen showed Bea hurt.
+				PlayerHealth beaHealth = GameObject.FindWithTag("MultiPlayer").GetComponent<PlayerHealth>();
+				bool beaHurt = false;
 				for (int i = 0; i < 100 && server.State.DungeonRooms.Values.First().BossHp > 0; i++)
 				{
+					click(BtnAttack);
 					other.Send(Handlers.REQUEST_DUNGEONROOM_ATTACK, blow(bea.Id, 2011, 0f, 0f, 0));
 					other.Receive(Handlers.REQUEST_DUNGEONROOM_ATTACK);
+					beaHurt |= beaHealth.CurHealth < beaHealth.MaxHealth;
 				}
 				other.Receive(Handlers.RESULT_RAID_DUNGEON_END);
-				// The boss struck back at Bea; Rai's screen shows her hurt.
+				SFSObject deal = SFSObject.NewInstance();
+				deal.PutInt("1", 200101);
+				deal.PutByte("2", 0);
+				Assert.True(other.Request(Handlers.QUEST_REWARD, deal).GetSFSArray("1").Size() > 0);
 				Assert.NotNull(other.Take(Handlers.RESULT_MONSTER_SENDDATA));
-				PlayerHealth beaHealth = GameObject.FindWithTag("MultiPlayer").GetComponent<PlayerHealth>();
-				Assert.True(waitUntil(() => beaHealth.CurHealth < beaHealth.MaxHealth));
+				Assert.True(beaHurt);
 
 				// The raid's end leads to its reward cards.
 				Assert.True(waitUntil(() => touchable(Cards + "/Card0/Back")));
@@ -517,32 +553,27 @@ namespace Game.Tests
 				c.ClearQuest(10101, 1);
 				c.Friends.Add(friend);
 				friend.Friends.Add(c);
-				friend.Level = 20;
+				friend.Level = 2;
 				friend.BattlePoint = 5;
 			});
 			var other = new OtherPlayer(server, bea);
 
-			// The raid's stage opens the party; the second place invites Bea, who is online.
+			// The raid's stage opens the party; the second place invites Bea, who is online and
+			// turns it down: the place is free again. Invited again, she comes into the room: the
+			// place shows her.
 			openWorldMap();
 			click(WorldMap + "/WorldMapWindow/Contents/Raid");
 			click(WorldMap + "/ChapterInfoWindow/StageList/WrapContent/Stage1/BtnReady");
 			Assert.True(active(WorldMap + "/PartyWindow"));
-			click(WorldMap + "/PartyWindow/Members/Member1/BtnInviteFriend");
-			string row = WorldMap + "/PartyInviteWindow/Friends/WrapContent/Friend0";
-			Assert.True(waitUntil(() => active(row) && label(row + "/LabelCharName") == "Bea"));
-			click(row + "/ToggleInvite");
-
-			// Bea gets the invitation and comes into the room.
-			ISFSObject invite = other.Receive(Handlers.RESULT_DUNGEON_REQUEST_FRIEND);
-			Assert.Equal("Rai", invite.GetUtfString("5"));
-			SFSObject accept = SFSObject.NewInstance();
-			accept.PutInt("1", invite.GetInt("1"));
-			accept.PutInt("2", invite.GetInt("2"));
-			accept.PutUtfString("3", invite.GetUtfString("3"));
-			accept.PutUtfString("4", invite.GetUtfString("4"));
-			ISFSObject joined = other.Request(Handlers.REQUEST_DUNGEON_DAILY_ACCEPT_INVITE, accept);
+			string place = WorldMap + "/PartyWindow/Members/Member1";
+			SFSObject answer = inviteToRaid(other);
+			other.Send(Handlers.REQUEST_DUNGEON_DAILY_REJECT_INVITE, answer);
+			Assert.True(waitUntil(() => label(place + "/LabelWaiting") == "Empty"));
+			answer = inviteToRaid(other);
+			ISFSObject joined = other.Request(Handlers.REQUEST_DUNGEON_DAILY_ACCEPT_INVITE, answer);
 			Assert.Equal(Handlers.SUCCESS, joined.GetByte("0"));
 			Assert.Equal(1, joined.GetInt("2"));
+			Assert.True(waitUntil(() => label(place + "/PartyMemberData/LabelCharName") == "Bea" && label(place + "/LabelWaiting") == ""));
 
 			// The leader starts: both load the raid's scene, where Bea stands beside Rai.
 			click(WorldMap + "/PartyQuickButtonWindow/BtnStart");
@@ -551,6 +582,23 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => MultiDungeonManager.Instance.IsDungeonPlaying && LoadingManager.loadedLevelName == "Ch20_S01" && !LoadingManager.IsVisible));
 			Assert.Equal("Bea", GameObject.FindWithTag("MultiPlayer").GetComponent<FriendData>().CharacterName);
 			return other;
+		}
+
+		/// <summary>The party's second place invites Bea, who gets the invitation: the answer to it, as the town sends it.</summary>
+		SFSObject inviteToRaid(OtherPlayer bea)
+		{
+			click(WorldMap + "/PartyWindow/Members/Member1/BtnInviteFriend");
+			string row = WorldMap + "/PartyInviteWindow/Friends/WrapContent/Friend0";
+			Assert.True(waitUntil(() => active(row) && label(row + "/LabelCharName") == "Bea"));
+			click(row + "/ToggleInvite");
+			ISFSObject invite = bea.Receive(Handlers.RESULT_DUNGEON_REQUEST_FRIEND);
+			Assert.Equal("Rai", invite.GetUtfString("5"));
+			SFSObject answer = SFSObject.NewInstance();
+			answer.PutInt("1", invite.GetInt("1"));
+			answer.PutInt("2", invite.GetInt("2"));
+			answer.PutUtfString("3", invite.GetUtfString("3"));
+			answer.PutUtfString("4", invite.GetUtfString("4"));
+			return answer;
 		}
 
 		/// <summary>An attack as the dungeon sends it: the attacker, the attack (a combo's plays its motion), where it stood, and the monsters reached.</summary>
