@@ -113,8 +113,6 @@ public class UIScrollView : MonoBehaviour
 
 	void OnDrag(Vector2 delta) { Drag(delta); }
 
-	public bool RestrictWithinBounds(bool instant) { return RestrictWithinBounds(instant, true, true); }
-
 	/// <summary>Brings the content back over the view when it went past its end: at once, or by a spring. True when it had to move.</summary>
 	public bool RestrictWithinBounds(bool instant, bool horizontal, bool vertical)
 	{
