@@ -83,7 +83,6 @@ namespace GameServer
 
 		/// <summary>E_GiftType values a gift can have.</summary>
 		public const byte GIFT_ITEM = 1;
-		public const byte GIFT_GOLD = 2;
 		public const byte GIFT_FP = 4;
 
 		/// <summary>Gifts or letters a list page holds.</summary>

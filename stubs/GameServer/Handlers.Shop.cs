@@ -114,7 +114,7 @@ namespace GameServer
 		/// Request "1" shop index, "2" store, "3" product id, "4" the store's receipt (encrypted with the
 		/// client's key). The goods are given only when the receipt reads, names the row's product and
 		/// was not used before (IAP_DUPLICATE_RECEIPT); FAIL otherwise. Diamonds are credited (on the
-		/// account's first purchase the first-purchase reward instead, and "2" 1); the season costume is
+		/// account's first purchase the first-purchase reward instead, and "2" 1), each one VIP exp; the season costume is
 		/// the character's for its days. Reply "1" diamonds now; for the season costume "5" season, "6"
 		/// set, "7" end (milliseconds since 1970).
 		/// </summary>
@@ -151,12 +151,14 @@ namespace GameServer
 			{
 				// The account's first purchase gives the first-purchase reward of the month in force instead.
 				Dictionary<string, string> first = account.ReceivedDiaShopFirst ? null : firstReward(code);
+				int before = account.Dia;
 				give(character, account, first == null ? row : new Dictionary<string, string> { { "gift_type", row["gift_type"] }, { "gift", first["dia"] } }, new ItemChanges(character));
 				if (first != null)
 				{
 					account.ReceivedDiaShopFirst = true;
 					reply.PutByte("2", 1);
 				}
+				GiveVipExp(account, account.Dia - before);
 			}
 			reply.PutInt("1", account.Dia);
 			return reply;

@@ -220,7 +220,7 @@ namespace Game.Tests
 			Assert.True(active(LoginEventPath + "/LoginEventWindow/ItemList/Day01/Check"));
 			Assert.False(active(LoginEventPath + "/LoginEventWindow/ItemList/Day02/Check"));
 			Assert.Equal("Here is your day 1 login reward.", label(LoginEventPath + "/LoginRewardWindow/LabelDescription"));
-			Assert.Equal(1000, account("bonus").Gifts.Single(g => g.GiftType == Handlers.GIFT_GOLD).Gift);
+			Assert.Equal(1000, account("bonus").Gifts.Single(g => g.GiftType == (byte)E_GiftType.GOLD).Gift);
 			click(LoginEventPath + "/LoginRewardWindow/BtnClose");
 			click(LoginEventPath + "/LoginEventWindow/BtnClose");
 			Assert.False(LoginEventUIManager.IsCreated);
@@ -344,25 +344,23 @@ namespace Game.Tests
 			Assert.True(active(VIPPath + "/VIPRewardInfo/Item2"));
 			Assert.False(active(VIPPath + "/VIPRewardInfo/Item3"));
 
-			// Exp gained on the server: the new level is celebrated, then its benefits and rewards
-			// show; the character has the level's rewards.
-			lock (server.State.Sync)
-			{
-				server.Handlers.GiveVipExp(account("patron"), 60);
-			}
+			// Buying diamonds leads to the shop's diamond page; the diamonds bought (the first purchase's
+			// 120, paid by the test's own approval) are VIP exp: the new level is celebrated, and the
+			// character has the level's rewards.
+			click(VIPPath + "/BtnBuyDia");
+			Assert.True(CashShopUIManager.IsCreated);
+			Assert.Equal(E_ShopType.Diamond, CashShopUIManager.Instance.GetWindow<CashShopTabWindow>().NormalTabHelper.SelectedTab);
+			GoogleIAB.PaymentsApproved = true;
+			click("UI Root/CashShop UI/CashShopSellWindow/ScrollView/Grid/Slot");
 			Assert.True(waitUntil(() => active(VIPLevelUpPath + "/VIPLevelUpProductionWindow")));
 			Assert.Equal("You reached VIP 1!", label(VIPLevelUpPath + "/VIPLevelUpProductionWindow/LabelDescription"));
-			Assert.Equal("VIP1", label(VIPPath + "/MyVIPInfo/LabelVIPLevel"));
 			click(VIPLevelUpPath + "/VIPLevelUpProductionWindow/BtnOK");
 			Assert.True(active(VIPLevelUpPath + "/VIPLevelUpWindow"));
 			click(VIPLevelUpPath + "/VIPLevelUpWindow/BtnClose");
 			Assert.False(VIPLevelUpUIManager.IsCreated);
+			Assert.Equal("VIP1", label(VIPPath + "/MyVIPInfo/LabelVIPLevel"));
 			Assert.Equal(2000, character.Gold);
 			Assert.Contains(character.Items, i => i.ItemId == 280001 && i.Size == 10);
-			// Buying diamonds leads to the shop's diamond page.
-			click(VIPPath + "/BtnBuyDia");
-			Assert.True(CashShopUIManager.IsCreated);
-			Assert.Equal(E_ShopType.Diamond, CashShopUIManager.Instance.GetWindow<CashShopTabWindow>().NormalTabHelper.SelectedTab);
 		}
 
 		[Fact]

@@ -170,7 +170,7 @@ namespace Game.Tests
 		{
 			ServerCharacter bea = seedCharacter("bea", "Bea", 2, 2);
 			ServerCharacter aldo = toTown("aldo", "Aldo", setup: c =>
-				account("aldo").Gifts.Add(new MailGift { Seq = server.State.NextMailSeq(), Contents = "A welcome gift", GiftType = Handlers.GIFT_GOLD, Gift = 500 }));
+				account("aldo").Gifts.Add(new MailGift { Seq = server.State.NextMailSeq(), Contents = "A welcome gift", GiftType = (byte)Script.Data.Enum.E_GiftType.GOLD, Gift = 500 }));
 			using (var other = new OtherPlayer(server, bea))
 			{
 				write(other, aldo, "Hello Aldo");
