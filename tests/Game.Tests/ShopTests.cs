@@ -124,16 +124,16 @@ namespace Game.Tests
 			click(Shop + "/CashShopTabWindow/DetailTab/Detail03");
 			Assert.True(waitUntil(() => active(Rows + "Row1") && !active(Rows + "Row2")));
 			click(Rows + "Row0/Button");
-			Assert.Equal("200", label(Beauty + "/BtnBuy/Label"));
+			Assert.Equal("20", label(Beauty + "/BtnBuy/Label"));
 
 			click(Beauty + "/BtnBuy");
 			Assert.True(active(Shop + "/BeautyBuyWindow"));
-			Assert.Equal("200", label(Shop + "/BeautyBuyWindow/LabelTotalPrice"));
+			Assert.Equal("20", label(Shop + "/BeautyBuyWindow/LabelTotalPrice"));
 			click(Shop + "/BeautyBuyWindow/BtnOK");
-			Assert.True(waitUntil(() => SaveDataManager.Instance.SaveData.Dia == 300));
+			Assert.True(waitUntil(() => SaveDataManager.Instance.SaveData.Dia == 480));
 			lock (server.State.Sync)
 			{
-				Assert.Equal(300, account("looker").Dia);
+				Assert.Equal(480, account("looker").Dia);
 				Assert.Equal(410003, lu.Face);
 				Assert.Equal(3, lu.HairColor);
 			}
