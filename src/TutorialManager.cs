@@ -37,10 +37,16 @@ public class TutorialManager : BaseManager<TutorialManager>
 	{
 	}
 
+	/// <summary>
+	/// Back at the title or the character screen: nothing is finished or running any more, and a
+	/// tutorial left running (a log out in its middle) takes its screen with it.
+	/// </summary>
 	protected override void clearServerData()
 	{
 		finishedTutorial = E_TutorialType.NONE;
 		NowTutorial = E_TutorialType.NONE;
+		if (TutorialUIManager.IsCreated)
+			TutorialUIManager.DestroyUI();
 	}
 
 	/// <summary>

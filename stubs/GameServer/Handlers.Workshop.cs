@@ -142,6 +142,8 @@ namespace GameServer
 				main.Upgrade++;
 			}
 			if (main.Upgrade >= MAX_UPGRADE) main.ExpPoint = 0;
+			// Each upgrade made counts for the upgrade achievement.
+			Progress(session, c => c.ItemUpgrades++);
 			changes.Update(main);
 			SFSObject reply = goldReply(character, changes);
 			reply.PutByte("3", big ? (byte)1 : (byte)0);

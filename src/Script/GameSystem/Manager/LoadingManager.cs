@@ -73,6 +73,10 @@ namespace Script.GameSystem.Manager
 		{
 			if (withLock && isLoading)
 				return;
+			// Back to the character screen, the town screen goes behind the loading screen, as
+			// LoadTown opens it; the controls and the chat stay, hidden, as on the first way there.
+			if (levelName == "Char_Create")
+				OnFadeInEnd += closeTownUI;
 			StopAllCoroutines();
 			StartCoroutine(loadLevel(levelName, visible ? fadeEffect : E_FADE_EFFECT.None));
 		}
@@ -93,6 +97,11 @@ namespace Script.GameSystem.Manager
 		{
 			if (!TownUIManager.IsCreated)
 				TownUIManager.CreateUI();
+		}
+
+		static void closeTownUI()
+		{
+			TownUIManager.DestroyUI();
 		}
 
 		public void LoadLeagueStage(E_FADE_EFFECT fadeEffect)

@@ -135,6 +135,21 @@ namespace Script.UI.Base
             DestroyUI();
         }
 
+        /// <summary>
+        /// A change of language (NGUILocalization broadcasts OnLocalize under the UI root) labels
+        /// the open screen's windows again.
+        /// </summary>
+        private void OnLocalize()
+        {
+            if (!isInitialized || isDestroyed)
+                return;
+            for (int i = 0; i < windowList.Count; i++)
+            {
+                if (windowList[i] != null)
+                    windowList[i].__UpdateLocalize();
+            }
+        }
+
         protected abstract void init();
         protected abstract void destroy();
 
