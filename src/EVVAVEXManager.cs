@@ -1,12 +1,10 @@
+// Plain stand-in for the game's bridge to the phone's native storage and clipboard. On this host
+// the free space is that of the drive holding the data folder, and the clipboard text is kept
+// in memory, since there is no device clipboard to write to.
 using System;
 using System.IO;
 using UnityEngine;
 
-/// <summary>
-/// Plain stand-in for the game's bridge to the phone's native storage and clipboard. On this host
-/// the free space is that of the drive holding the data folder, and the clipboard text is kept
-/// in memory, since there is no device clipboard to write to.
-/// </summary>
 public class EVVAVEXManager : Singleton<EVVAVEXManager>
 {
 	public const long MB = 1024L * 1024L;

@@ -106,8 +106,9 @@ public class PlayerMulti : MonoBehaviour
                 return;
         }
 
-        // Until its model is made (a moment after it arrives) nothing holds the character back.
-        if (playerAnimation != null && GetComponentInChildren<Animation>() != null && (playerAnimation.IsCantMoveStatus || playerAnimation.IsDash() || playerAnimation.AttackCheckMovement()))
+        // Until its model is made (a moment after it arrives, with the finer town graphics) nothing
+        // holds the character back; its emoticon parts carry animations of their own.
+        if (playerAnimation != null && myTransform.FindChild(CharacterManager.ArmorObjName) != null && (playerAnimation.IsCantMoveStatus || playerAnimation.IsDash() || playerAnimation.AttackCheckMovement()))
             return;
 
         Vector3 target = currentMove.Position;

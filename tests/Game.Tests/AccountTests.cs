@@ -89,6 +89,8 @@ namespace Game.Tests
 				Player.Program.Run("choose \"" + OptionPath + "/Language\" " + language);
 				Assert.Equal("Achievements", label(TownWindowPath + "/Quick/btnAchievement/Label"));
 			}
+			// The open screen is labelled again at once.
+			Assert.Equal("Graphics", label(OptionPath + "/LabelGraphic"));
 			click(OptionPath + "/MessageOn");
 			click(SettingPath + "/BtnClose");
 			Assert.True(waitUntil(() => account("optioner").PushToken != null));
@@ -100,7 +102,8 @@ namespace Game.Tests
 		{
 			// A guest's login goes on by itself at the next start, until it logs out.
 			toTitle();
-			seedCharacter(NonCreateSingleton<LoginManager>.Instance.UUID, "Gus", 1, 1).Tutorial = (int)E_TutorialType.Skip;
+			ServerCharacter gus = seedCharacter(NonCreateSingleton<LoginManager>.Instance.UUID, "Gus", 1, 1);
+			gus.Tutorial = (int)E_TutorialType.Skip;
 			guestLogin();
 			click(SelectWindowPath + "/BtnStart");
 			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
@@ -118,11 +121,15 @@ namespace Game.Tests
 			System.Console.SetOut(console);
 			Assert.DoesNotContain("[Exception]", output.ToString());
 
-			// Logging in again enters the town's room again.
+			// Logging in again enters the town's room again; a log out in the middle of a tutorial
+			// (the first dungeon's, which starts in the town) takes its screen along.
+			lock (server.State.Sync) gus.Tutorial = (int)(E_TutorialType.Intro | E_TutorialType.Town);
 			guestLogin();
 			click(SelectWindowPath + "/BtnStart");
 			Assert.True(waitUntil(() => { lock (server.State.Sync) return server.State.TownMembers.Count == 1; }));
+			Assert.True(waitUntil(() => Script.UI.Tutorial.TutorialUIManager.IsCreated));
 			logOut();
+			Assert.False(Script.UI.Tutorial.TutorialUIManager.IsCreated);
 			Assert.Equal(NetworkManager.E_ServerState.None, NetworkManager.Instance.mLoginState);
 			Assert.Empty(server.State.Users);
 

@@ -42,9 +42,10 @@ namespace Game.Tests
 			Assert.Equal(ResultCode.FAIL.Message, label(MessageBoxPath + "/LabelDesc"));
 			click(MessageBoxPath + "/BtnOK");
 
-			// CharCreate: the character screen.
+			// CharCreate: the character screen, without the town screen over it.
 			click(Buttons + "CharCreate");
 			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Char_Create" && !LoadingManager.IsVisible && CharacterSelectUIManager.IsCreated));
+			Assert.False(Script.UI.Town.TownUIManager.IsCreated);
 		}
 	}
 }
