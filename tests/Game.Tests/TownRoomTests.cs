@@ -75,14 +75,25 @@ namespace Game.Tests
 				Assert.True(waitUntil(() => shown(bobs) != null));
 				Assert.Equal("Bob", shown(bobs).FriendData.CharacterName);
 
-				// Bob walks; his character here walks to where he went.
+				// Bob shows an emoticon and walks, before his model here is made; his character here
+				// walks to where he went, and nothing goes wrong.
+				SFSObject emoticon = SFSObject.NewInstance();
+				emoticon.PutInt("1", bobs.Id);
+				emoticon.PutByte("2", (byte)ClientRoomMessage.CLIENT2CLIENT_CHARACTER_EMOTICON_INFO);
+				emoticon.PutInt("3", (int)MultiTownManager.E_Emoticon.Thankyou);
+				bob.Send(Handlers.REQUEST_TOWN_ROOM_ALLSEND, emoticon);
 				SFSObject move = SFSObject.NewInstance();
 				move.PutInt("1", bobs.Id);
 				move.PutShortArray("2", new short[] { 1000, 0, 1000, 2000, 0, 2000 });
 				move.PutByte("3", 0);
 				bob.Send(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, move);
 				Transform bobHere = shown(bobs).FriendData.transform;
-				Assert.True(waitUntil(() => Vector3.Distance(bobHere.position, new Vector3(2f, 0f, 2f)) < 0.1f));
+				var output = new System.IO.StringWriter();
+				System.IO.TextWriter console = System.Console.Out;
+				System.Console.SetOut(output);
+				try { Assert.True(waitUntil(() => Vector3.Distance(bobHere.position, new Vector3(2f, 0f, 2f)) < 0.1f)); }
+				finally { System.Console.SetOut(console); }
+				Assert.DoesNotContain("[Exception]", output.ToString());
 
 				// Tess walks with the stick; Bob is told where she goes.
 				Vector3 start = CharacterManager.Instance.PlayerTransform.position;
