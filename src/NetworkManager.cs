@@ -14,7 +14,6 @@ using Script.UI.LoginEvent;
 using Script.UI.MessageBox;
 using Script.UI.Setting;
 using Script.UI.Title;
-using Script.UI.Town;
 using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Entities.Data;
@@ -670,7 +669,8 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 
 	/// <summary>
 	/// Behind the loading screen on the way to the title: the character and the AI characters go
-	/// (their onGoToTitle), and the screens opened in the town close.
+	/// (their onGoToTitle), and the screens opened in the town close (the town screen itself with
+	/// LoadingManager's change to the title).
 	/// </summary>
 	private static void leaveGame()
 	{
@@ -682,7 +682,6 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 		{
 			ai.SendMessage("onGoToTitle");
 		}
-		TownUIManager.DestroyUI();
 		ControlUIManager.DestroyUI();
 		ChatUIManager.DestroyUI();
 		SettingUIManager.DestroyUI();

@@ -73,9 +73,9 @@ namespace Script.GameSystem.Manager
 		{
 			if (withLock && isLoading)
 				return;
-			// Back to the character screen, the town screen goes behind the loading screen, as
-			// LoadTown opens it; the controls and the chat stay, hidden, as on the first way there.
-			if (levelName == "Char_Create")
+			// Back to the title or the character screen, the town screen goes behind the loading
+			// screen, as LoadTown opens it.
+			if (levelName == "Title" || levelName == "Char_Create")
 				OnFadeInEnd += closeTownUI;
 			StopAllCoroutines();
 			StartCoroutine(loadLevel(levelName, visible ? fadeEffect : E_FADE_EFFECT.None));
