@@ -6,13 +6,8 @@ using System.Text;
 using Script.Data.Enum;
 using Script.Data.Manager.Base;
 using Script.GameSystem.Manager;
-using Script.UI.Chat;
-using Script.UI.Community;
 using Script.UI.Control;
-using Script.UI.LineFriend;
-using Script.UI.LoginEvent;
 using Script.UI.MessageBox;
-using Script.UI.Setting;
 using Script.UI.Title;
 using Sfs2X;
 using Sfs2X.Core;
@@ -122,6 +117,8 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 	private bool isReconnect;
 	private bool isResumeAfterReconnect;
 	private bool isQuitting;
+	/// <summary>The data managers keep their tables across logins: only the managers' scene clears them.</summary>
+	private bool isDataLoaded;
 	private long delayTime;
 	private string channelName;
 
@@ -427,7 +424,7 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 		StartCoroutine(loadData(changed));
 	}
 
-	/// <summary>Downloads the changed tables one after another, then reads every data table.</summary>
+	/// <summary>Downloads the changed tables one after another, then reads every data table, at the first login or when a table changed.</summary>
 	private IEnumerator loadData(List<DResourceVersion> changed)
 	{
 		ServerType serverType = ServerType.GetByKey(mServerType);
@@ -446,7 +443,11 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 		}
 
 		yield return StartCoroutine(loadAnimation());
-		yield return StartCoroutine(DataReader.Load(onLoadData, onLoadSubData));
+		if (!isDataLoaded || changed.Count > 0)
+		{
+			yield return StartCoroutine(DataReader.Load(onLoadData, onLoadSubData));
+			isDataLoaded = true;
+		}
 
 		loginState = E_ServerState.Enter;
 		// Logged in, the device's push token can be registered with the game server.
@@ -663,31 +664,7 @@ public partial class NetworkManager : NonCreateSingleton<NetworkManager>
 		{
 			EventDisconnect();
 		}
-		LoadingManager.OnFadeInEnd += leaveGame;
 		LoadingManager.Instance.LoadLevel("Title", E_FADE_EFFECT.FadeInOut);
-	}
-
-	/// <summary>
-	/// Behind the loading screen on the way to the title: the character and the AI characters go
-	/// (their onGoToTitle), and the screens opened in the town close (the town screen itself with
-	/// LoadingManager's change to the title).
-	/// </summary>
-	private static void leaveGame()
-	{
-		if (CharacterManager.Instance != null)
-		{
-			CharacterManager.Instance.SendMessage("onGoToTitle");
-		}
-		foreach (PlayerAI ai in FindObjectsOfType<PlayerAI>())
-		{
-			ai.SendMessage("onGoToTitle");
-		}
-		ControlUIManager.DestroyUI();
-		ChatUIManager.DestroyUI();
-		SettingUIManager.DestroyUI();
-		LoginEventUIManager.DestroyUI();
-		CommunityUIManager.DestroyUI();
-		LineFriendUIManager.DestroyUI();
 	}
 
 	/// <summary>Shows the message, then goes to the title on OK or after a few seconds.</summary>

@@ -170,9 +170,17 @@ public class UICamera : MonoBehaviour
 		return true;
 	}
 
-	/// <summary>A touch reaches an object through its collider; an object with none counts as touchable, unless a button on it is switched off.</summary>
-	static bool IsTouchable(GameObject go)
+	/// <summary>
+	/// A touch reaches an object through its collider; an object with none counts as touchable, unless a button on it is
+	/// switched off. As NGUI's raycast, it passes over what a panel hides with an alpha of 0.
+	/// </summary>
+	public static bool IsTouchable(GameObject go)
 	{
+		for (Transform t = go.transform; t != null; t = t.parent)
+		{
+			UIPanel panel = t.GetComponent<UIPanel>();
+			if (panel != null && panel.alpha < 0.001f) return false;
+		}
 		Collider col = go.GetComponent<Collider>();
 		if (col != null) return col.enabled;
 		Collider2D col2 = go.GetComponent<Collider2D>();

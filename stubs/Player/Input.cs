@@ -31,12 +31,13 @@ namespace Player
 			if (!UICamera.Drag(a, b)) Console.WriteLine("the touch does not reach " + from);
 		}
 
-		/// <summary>Types the text into the input field at the path and submits it.</summary>
+		/// <summary>Types the text into the input field at the path (a touch must reach it) and submits it.</summary>
 		public static void Type(string path, string text)
 		{
 			GameObject go = GameObject.Find(path);
 			UIInput input = go == null ? null : go.GetComponent<UIInput>();
 			if (input == null) { Console.WriteLine("no input field at " + path); return; }
+			if (!UICamera.IsTouchable(go)) { Console.WriteLine("the touch does not reach " + path); return; }
 			input.value = input.Validate(text);
 			input.Submit();
 		}

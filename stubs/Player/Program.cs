@@ -151,7 +151,8 @@ namespace Player
 		{
 			GameObject go = t.gameObject;
 			string text = string.Concat(go.GetComponents<Component>().Select(Text));
-			Console.WriteLine(new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " (inactive)") + text);
+			UIPanel panel = go.GetComponent<UIPanel>();
+			Console.WriteLine(new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " (inactive)") + (panel != null && panel.alpha < 0.001f ? " (hidden)" : "") + text);
 			for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), depth + 1);
 		}
 

@@ -124,7 +124,8 @@ namespace Game.Tests
 			// Logging in again enters the town's room again; a log out in the middle of a tutorial
 			// (the first dungeon's, which starts in the town) takes its screen along.
 			lock (server.State.Sync) gus.Tutorial = (int)(E_TutorialType.Intro | E_TutorialType.Town);
-			guestLogin();
+			// The data tables, kept from the first login, are not read in a second time.
+			Assert.DoesNotContain("[Error]", logOf(guestLogin));
 			click(SelectWindowPath + "/BtnStart");
 			Assert.True(waitUntil(() => { lock (server.State.Sync) return server.State.TownMembers.Count == 1; }));
 			Assert.True(waitUntil(() => Script.UI.Tutorial.TutorialUIManager.IsCreated));

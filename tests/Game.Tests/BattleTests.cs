@@ -99,6 +99,9 @@ namespace Game.Tests
 			click(ResultUI + "/StageRewardWindow/Widget/BtnViewResult");
 			click(ClearWindow + "/Buttons/Town/BtnGoTown");
 			Assert.True(waitUntil(() => LoadingManager.LevelIsTown && !LoadingManager.IsVisible && TownUIManager.IsCreated));
+			// The three stars found the hidden dungeon: its window closes first.
+			Assert.True(waitUntil(() => active("UI Root/HiddenDungeon UI/AppearanceWindow/Widget/CloseButton")));
+			click("UI Root/HiddenDungeon UI/AppearanceWindow/Widget/CloseButton");
 
 			// The card's treasure box opens with the bronze key (the picker's first) into the key's drop.
 			click("UI Root/Town UI/TownWindow/Quick/btnInventory");
@@ -677,8 +680,7 @@ namespace Game.Tests
 		static bool touchable(string path)
 		{
 			GameObject go = GameObject.Find(path);
-			Collider2D col = go == null ? null : go.GetComponent<Collider2D>();
-			return go != null && go.activeInHierarchy && (col == null || col.enabled);
+			return go != null && go.activeInHierarchy && UICamera.IsTouchable(go);
 		}
 	}
 }

@@ -39,11 +39,7 @@ namespace Game.Tests
 			SFSObject channel = SFSObject.NewInstance();
 			channel.PutInt("1", 0);
 			Assert.Equal(ChattingManager.Instance.channelNo, bob.Request(Handlers.REQUEST_JOIN_CHANNEL_CHAT, channel).GetInt("1"));
-			standAway(bob, bobs);
-			touch(OtherPlayerPath);
-			click(MenuPath + "/OtherPlayer/Buttons/BtnWhisper");
-			Assert.True(ChatUIManager.IsVisible);
-			type(NamePath, string.Empty);
+			openChat(bob, bobs);
 			return bob;
 		}
 

@@ -6,6 +6,7 @@ using Script.UI.Base;
 using Script.UI.League;
 using Script.UI.LeagueResult;
 using Script.UI.PvXSelect;
+using Script.UI.Town;
 using Script.UI.WorldMap;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -48,6 +49,13 @@ namespace Game.Tests
 			Assert.True(UIManagerSingleton<WorldMapUIManager>.IsCreated);
 			Assert.Equal("Lee", label(TablePath + "/Bar1/CharInfo/LabelCharName"));
 			Assert.Equal("Win", label(TablePath + "/Bar2/Other/Attack/1/Label"));
+
+			// The back buttons lead to the town, and the world map opened over the league's scene
+			// closes once the town is loaded.
+			click(LeaguePath + "/LeagueTitleWindow/BtnBack");
+			click("UI Root/WorldMap UI/WorldMapTitleWindow/BtnBack");
+			Assert.True(waitUntil(() => LoadingManager.LevelIsTown && !LoadingManager.IsVisible && TownUIManager.IsCreated));
+			Assert.True(waitUntil(() => !UIManagerSingleton<WorldMapUIManager>.IsCreated));
 		}
 
 		[Fact]

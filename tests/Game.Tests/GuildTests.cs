@@ -8,10 +8,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The player's guild and the guild chat, from the town.</summary>
-	public class GuildTests : GameTest
+	/// <summary>The player's guild and the guild chat, from the town (the chat opened by a whisper to another there).</summary>
+	public class GuildTests : TownRoomTest
 	{
-		const string Chat = "UI Root/Chat UI";
+		const string Chat = ChatPath;
 
 		[Fact]
 		public void MyGuildsMembersChat()
@@ -27,8 +27,11 @@ namespace Game.Tests
 			Assert.Equal(7, GuildManager.Instance.GuildID);
 			Assert.Equal("Dawn", GuildManager.Instance.GuildName);
 
+			Assert.True(waitUntil(() => MultiTownManager.Instance.IsConnected));
 			using (var other = new OtherPlayer(server, bea))
 			{
+				Assert.Equal(1, other.Request(Handlers.REQUEST_JOIN_TOWN_ROOM).GetByte("0"));
+				openChat(other, bea);
 				// Aldo writes on the guild tab of the chat; Bea reads it.
 				click(Chat + "/ChatTabWindow/ToggleGuild");
 				type(Chat + "/ChatInputWindow/InputText", "Hello guild");
@@ -50,9 +53,14 @@ namespace Game.Tests
 		{
 			toTown("aldo", "Aldo");
 			Assert.Equal(0, GuildManager.Instance.GuildID);
-			click(Chat + "/ChatTabWindow/ToggleGuild");
-			type(Chat + "/ChatInputWindow/InputText", "Anyone?");
-			Assert.True(waitUntil(() => Object.FindObjectsOfType<UILabel>().Any(l => l.text.Contains("You are not in a guild."))));
+			Assert.True(waitUntil(() => MultiTownManager.Instance.IsConnected));
+			using (OtherPlayer bob = otherInTown("Bob", out ServerCharacter bobs))
+			{
+				openChat(bob, bobs);
+				click(Chat + "/ChatTabWindow/ToggleGuild");
+				type(Chat + "/ChatInputWindow/InputText", "Anyone?");
+				Assert.True(waitUntil(() => Object.FindObjectsOfType<UILabel>().Any(l => l.text.Contains("You are not in a guild."))));
+			}
 		}
 	}
 }

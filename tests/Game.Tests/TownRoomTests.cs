@@ -44,6 +44,16 @@ namespace Game.Tests
 				&& shown(character).FriendData.GetComponentInChildren<Animation>() != null));
 		}
 
+		/// <summary>The chat opened the way the town offers, the whisper on the other's card, its name cleared.</summary>
+		internal void openChat(OtherPlayer other, ServerCharacter character)
+		{
+			standAway(other, character);
+			touch(OtherPlayerPath);
+			click(MenuPath + "/OtherPlayer/Buttons/BtnWhisper");
+			Assert.True(Script.UI.Chat.ChatUIManager.IsVisible);
+			type(ChatPath + "/ChatInputWindow/InputCharName", string.Empty);
+		}
+
 		/// <summary>Whether a move message's last step is at the place (its steps are x, y, z in thousandths).</summary>
 		protected static bool reachedBy(ISFSObject move, Vector3 place)
 		{
@@ -119,6 +129,14 @@ namespace Game.Tests
 				click(MessageBoxPath + "/BtnYes");
 				Assert.True(waitUntil(() => bob.Take(Handlers.REQUEST_OUT_TOWN_ROOM) is ISFSObject left && left.GetInt("1") == tess.Id));
 				Assert.Null(MultiTownManager.Instance.GetMultiCharacterData(bobs.Id));
+
+				// Nothing of the town is left behind the character screen: her character, the town
+				// screen, or a control or chat that a touch still reaches.
+				Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Char_Create" && !LoadingManager.IsVisible && active(SelectWindowPath + "/BtnStart")));
+				Assert.Null(GameObject.Find("Player(Clone)"));
+				Assert.False(Script.UI.Town.TownUIManager.IsCreated);
+				Assert.False(UICamera.IsTouchable(GameObject.Find("UI Root/Control UI/ControlWindow/Widget/BtnBattle/BtnA")));
+				Assert.False(UICamera.IsTouchable(GameObject.Find(ChatPath + "/ChatInputWindow/InputText")));
 			}
 		}
 

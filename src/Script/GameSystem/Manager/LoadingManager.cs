@@ -1,6 +1,12 @@
 using System;
 using System.Collections;
 using Script.Data.Enum;
+using Script.UI.Chat;
+using Script.UI.Community;
+using Script.UI.Control;
+using Script.UI.LineFriend;
+using Script.UI.LoginEvent;
+using Script.UI.Setting;
 using Script.UI.Town;
 using UnityEngine;
 
@@ -73,10 +79,10 @@ namespace Script.GameSystem.Manager
 		{
 			if (withLock && isLoading)
 				return;
-			// Back to the title or the character screen, the town screen goes behind the loading
-			// screen, as LoadTown opens it.
-			if (levelName == "Title" || levelName == "Char_Create")
-				OnFadeInEnd += closeTownUI;
+			// Back to the title, or from the game to the character screen, the game goes behind the
+			// loading screen.
+			if (levelName == "Title" || levelName == "Char_Create" && !LevelIsTitle)
+				OnFadeInEnd += leaveGame;
 			StopAllCoroutines();
 			StartCoroutine(loadLevel(levelName, visible ? fadeEffect : E_FADE_EFFECT.None));
 		}
@@ -99,9 +105,26 @@ namespace Script.GameSystem.Manager
 				TownUIManager.CreateUI();
 		}
 
-		static void closeTownUI()
+		/// <summary>
+		/// The character and the AI characters go (their onGoToTitle: private, and nothing
+		/// subscribes them), and the screens opened in the game close: the town screen, as LoadTown
+		/// opens it, and the controls on the way to the title (the login makes them again; the
+		/// character screen hides them and the start with a character sets them up).
+		/// </summary>
+		static void leaveGame()
 		{
+			if (CharacterManager.Instance != null)
+				CharacterManager.Instance.SendMessage("onGoToTitle");
+			foreach (PlayerAI ai in FindObjectsOfType<PlayerAI>())
+				ai.SendMessage("onGoToTitle");
 			TownUIManager.DestroyUI();
+			if (loadedLevelName == "Title")
+				ControlUIManager.DestroyUI();
+			ChatUIManager.DestroyUI();
+			SettingUIManager.DestroyUI();
+			LoginEventUIManager.DestroyUI();
+			CommunityUIManager.DestroyUI();
+			LineFriendUIManager.DestroyUI();
 		}
 
 		public void LoadLeagueStage(E_FADE_EFFECT fadeEffect)
@@ -117,8 +140,11 @@ namespace Script.GameSystem.Manager
 			IsVisible = true;
 			if (OnSceneChangeStart != null)
 				OnSceneChangeStart();
+			// The callers add their handlers after the call: with no fade the step still waits a frame.
 			if (fadeEffect == E_FADE_EFFECT.FadeIn || fadeEffect == E_FADE_EFFECT.FadeInOut)
 				yield return new WaitForSeconds(FadeTime);
+			else
+				yield return null;
 			fire(ref OnFadeInEnd);
 			if (OnFadeInEndEvent != null)
 				OnFadeInEndEvent();
