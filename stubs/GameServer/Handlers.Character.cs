@@ -74,7 +74,7 @@ namespace GameServer
 		/// <summary>
 		/// Request "1" name, "2" job, "3" gender. Refused (FAIL) with an empty name, an unknown job
 		/// or gender, or every open slot taken; ALREADY_EXISTS when any account has the name.
-		/// Reply "1": the new character's simple info.
+		/// The game writes the new character its letter. Reply "1": the new character's simple info.
 		/// </summary>
 		public ISFSObject CreateCharacter(Session session, ISFSObject request)
 		{
@@ -122,6 +122,7 @@ namespace GameServer
 				character.Items.Add(worn);
 			}
 			account.Characters.Add(character);
+			writeGameLetter(character);
 			SFSObject reply = Success();
 			reply.PutSFSObject("1", simpleInfo(character));
 			return reply;

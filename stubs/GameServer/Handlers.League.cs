@@ -113,8 +113,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Request "1" the member fought, "2" 1 when the player won. The game's state and both members'
-		/// points change; a win pays the grade's gold. Reply "1" the character's points, "2" its attack
-		/// history on that member, "3" its gold. FAIL when no fight with that member was started.
+		/// points change; the game pays the grade's gold, which the result shows for either end. Reply
+		/// "1" the character's points, "2" its attack history on that member, "3" its gold. FAIL when no fight with that member was started.
 		/// </summary>
 		public ISFSObject LeagueBattleEnd(Session session, ISFSObject request)
 		{
@@ -129,7 +129,7 @@ namespace GameServer
 			character.LeagueFight = (0, 0);
 			character.LeaguePoint += win ? 9 : 0;
 			if (opponent != null) opponent.LeaguePoint += win ? -5 : 3;
-			if (win) character.Gold += Tables.Basis(73, character.LeagueGrade);
+			character.Gold += Tables.Basis(73, character.LeagueGrade);
 
 			SFSObject reply = Success();
 			reply.PutInt("1", character.LeaguePoint);

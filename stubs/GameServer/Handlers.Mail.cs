@@ -1,5 +1,6 @@
 // Plain stand-in for the game's SmartFox server: the mailbox. An account keeps its gifts (from the
-// game, or friend points from friends), a character the letters friends wrote to it. Claiming a
+// game, or friend points from friends), a character the letters friends wrote to it and the game's
+// letter to each new character (GameLetter: no sender character, a treasure box attached). Claiming a
 // gift gives its item, gold, diamonds or friend points; the replies carry DUserMailGift, DCharLetter,
 // DGiftObject and the changed totals as CharUpdateData reads them. A new gift is told to its user
 // (RESULT_USER_CHAR_NEW), as is what waits on entering the game.
@@ -40,7 +41,7 @@ namespace GameServer
 		public long UpdateTime;
 	}
 
-	/// <summary>A letter in a character's mailbox.</summary>
+	/// <summary>A letter in a character's mailbox; one from the game has no From.</summary>
 	public class Letter
 	{
 		public int Seq;
@@ -87,6 +88,9 @@ namespace GameServer
 
 		/// <summary>Gifts or letters a list page holds.</summary>
 		public const int MAILS_PER_PAGE = 10;
+
+		/// <summary>The sender's name and the text of the game's letter to a new character.</summary>
+		public const string GAME_LETTER_FROM = "GM", GAME_LETTER = "Welcome! Here is a treasure box for your journey.";
 
 		private void registerMail()
 		{
@@ -203,9 +207,9 @@ namespace GameServer
 			{
 				SFSObject o = SFSObject.NewInstance();
 				o.PutInt("1", l.Seq);
-				o.PutInt("2", l.From.UserId);
-				o.PutInt("3", l.From.Id);
-				o.PutUtfString("4", l.From.Name);
+				o.PutInt("2", l.From == null ? 0 : l.From.UserId);
+				o.PutInt("3", l.From == null ? 0 : l.From.Id);
+				o.PutUtfString("4", l.From == null ? GAME_LETTER_FROM : l.From.Name);
 				o.PutUtfString("5", l.Content ?? string.Empty);
 				o.PutByte("6", 0);
 				o.PutByte("7", l.GiftType);
@@ -277,6 +281,12 @@ namespace GameServer
 			reply.PutSFSObject("1", charUpdate(session, changes));
 			reply.PutSFSArray("2", given);
 			return reply;
+		}
+
+		/// <summary>The game's letter to a new character, with a treasure box attached.</summary>
+		private void writeGameLetter(ServerCharacter character)
+		{
+			character.Letters.Add(new Letter { Seq = state.NextMailSeq(), Content = GAME_LETTER, GiftType = GIFT_ITEM, Gift = BasisItem(TREASURE_BOX), Count = 1, InsertTime = state.NowMillis() });
 		}
 
 		private static Letter findLetter(Session session, int seq)

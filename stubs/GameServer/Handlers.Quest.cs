@@ -134,19 +134,22 @@ namespace GameServer
 		/// <summary>
 		/// The character's main mission: the first of the table (by seq) whose reward it has not
 		/// taken, with its progress and E_CompleteType (a stage mission is done once its quest is
-		/// cleared); the last one, taken, when every reward is; none for an empty table.
+		/// cleared); the last one, taken, with the progress it reached, when every reward is; none
+		/// for an empty table.
 		/// </summary>
 		public (MainMissionRow mission, short progress, byte state) MainMission(ServerCharacter character)
 		{
 			List<MainMissionRow> missions = state.MainMissions();
 			MainMissionRow mission = missions.Find(m => !character.MainMissionsRewarded.Contains(m.Id));
+			bool taken = mission == null;
+			if (taken) mission = missions.Count == 0 ? null : missions[missions.Count - 1];
 			if (mission == null)
 			{
-				return (missions.Count == 0 ? null : missions[missions.Count - 1], 0, RECEIVED_REWARD);
+				return (null, 0, RECEIVED_REWARD);
 			}
 			short progress = (short)(mission.IsStageClear && character.QuestClears.ContainsKey(mission.Comp) ? 1 : 0);
 			int goal = mission.IsStageClear ? 1 : mission.Comp;
-			return (mission, progress, progress >= goal ? STAND_BY_REWARD : PROGRESSING);
+			return (mission, progress, taken ? RECEIVED_REWARD : progress >= goal ? STAND_BY_REWARD : PROGRESSING);
 		}
 
 		/// <summary>

@@ -58,7 +58,8 @@ namespace Game.Tests
 			ServerCharacter character = toLeagueTown("loser", "Lou");
 			startLeagueFight();
 
-			// Giving up in the pause window once the fight is on ends it lost: the defender gets 3 points.
+			// Giving up in the pause window once the fight is on ends it lost: the defender gets 3 points;
+			// the gold the result shows is paid for a loss too.
 			Assert.True(waitUntil(() => GameObject.FindWithTag("AIPlayer").GetComponent<PlayerAI>().AICode != null));
 			click("UI Root/LeagueBattle UI/LeagueBattleWindow/BtnSetting");
 			click("UI Root/Battle UI/BattlePauseWindow/Widget/BtnQuit");
@@ -69,7 +70,7 @@ namespace Game.Tests
 			{
 				Assert.Equal(0, character.LeaguePoint);
 				Assert.Equal(3, rival.LeaguePoint);
-				Assert.Equal(0, character.Gold);
+				Assert.Equal(100, character.Gold);
 			}
 			click("UI Root/LeagueResult UI/LeagueResultWindow/BtnClose");
 

@@ -204,7 +204,7 @@ namespace Game.Tests
 			{
 				Assert.Null(tom.Stack(900028, 0));
 				Assert.Null(tom.Stack(900026, 0));
-				Assert.True(tom.Gold == 1000 || tom.Stack(280001, 0) != null || tom.Stack(240001, 0) != null || tom.Stack(106003, 0) != null);
+				Assert.NotNull(tom.Stack(106005, 0));
 			}
 		}
 

@@ -1,6 +1,9 @@
 using GameServer;
+using Script.Data.Enum;
 using Script.GameSystem.Manager;
+using Script.UI.Character;
 using Script.UI.Common;
+using Script.UI.Town;
 using Sfs2X.Entities.Data;
 using UnityEngine;
 using Xunit;
@@ -203,6 +206,41 @@ namespace Game.Tests
 				Assert.True(waitUntil(() => !active(Letter0)));
 				Assert.Empty(aldo.Letters);
 			}
+		}
+
+		[Fact]
+		public void ANewCharactersLetterFromTheGameIsReadItsGiftTakenAndItIsDeleted()
+		{
+			loginAs("newbie");
+			click(CreateWindowPath + "/ClassList/Knight");
+			type(CreateWindowPath + "/InputName", "Aldo");
+			click(CreateWindowPath + "/BtnCreate");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => account("newbie").Characters.Count == 1 && !CharacterCreateUIManager.IsCreated));
+			ServerCharacter aldo = account("newbie").Characters[0];
+			lock (server.State.Sync)
+			{
+				aldo.Tutorial = (int)E_TutorialType.Skip;
+			}
+			click(SelectWindowPath + "/BtnStart");
+			Assert.True(waitUntil(() => LoadingManager.loadedLevelName == "Town" && !LoadingManager.IsVisible && TownUIManager.IsCreated));
+
+			// The game's letter waits in the letter tab, unread; read, it has no answer.
+			click("UI Root/Town UI/TownWindow/BtnMail");
+			click(Mail + "/Tab/TabLetter");
+			Assert.True(waitUntil(() => active(Letter0) && label(Letter0 + "/LabelCharName") == "GM"));
+			Assert.True(active(Letter0 + "/IconNew"));
+			click(Letter0 + "/BtnRead");
+			Assert.True(waitUntil(() => active(ReadWrite) && label(ReadWrite + "/LabelContent") == Handlers.GAME_LETTER));
+			Assert.False(active(ReadWrite + "/BtnReply"));
+			click(ReadWrite + "/BtnClose");
+
+			// Its treasure box goes to the bag; then the letter is deleted.
+			click(Letter0 + "/BtnReceive");
+			Assert.True(waitUntil(() => InventoryManager.Instance.GetItem(ItemPos.INVEN, 900028) != null && active(Letter0 + "/BtnDelete")));
+			click(Letter0 + "/BtnDelete");
+			Assert.True(waitUntil(() => !active(Letter0)));
+			Assert.Empty(aldo.Letters);
 		}
 
 		static ISFSArray listLetters(OtherPlayer player)
