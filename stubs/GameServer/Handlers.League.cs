@@ -114,7 +114,8 @@ namespace GameServer
 		/// <summary>
 		/// Request "1" the member fought, "2" 1 when the player won. The game's state and both members'
 		/// points change; the game pays the grade's gold, which the result shows for either end. Reply
-		/// "1" the character's points, "2" its attack history on that member, "3" its gold. FAIL when no fight with that member was started.
+		/// "1" the character's points, "2" its attack history on that member, "3" its gold. FAIL when
+		/// no fight with that member was started.
 		/// </summary>
 		public ISFSObject LeagueBattleEnd(Session session, ISFSObject request)
 		{

@@ -1,6 +1,6 @@
 // Plain stand-in for the game's SmartFox server: the mailbox. An account keeps its gifts (from the
 // game, or friend points from friends), a character the letters friends wrote to it and the game's
-// letter to each new character (GameLetter: no sender character, a treasure box attached). Claiming a
+// letter to each new character (writeGameLetter: no sender character, a treasure box attached). Claiming a
 // gift gives its item, gold, diamonds or friend points; the replies carry DUserMailGift, DCharLetter,
 // DGiftObject and the changed totals as CharUpdateData reads them. A new gift is told to its user
 // (RESULT_USER_CHAR_NEW), as is what waits on entering the game.
