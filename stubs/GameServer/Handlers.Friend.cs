@@ -333,7 +333,7 @@ namespace GameServer
 				o.PutInt((10 + i).ToString(), c.SkillSlots[i]);
 			}
 			SFSArray items = SFSArray.NewInstance();
-			foreach (ServerItem item in c.Items.Where(i => i.Pos != 0))
+			foreach (ServerItem item in c.Items.Where(i => i.IsWorn))
 			{
 				items.AddSFSObject(ItemObject(c, item));
 			}
