@@ -1,5 +1,6 @@
-// Replacement for NGUI's UIPopupList: a list of choices with one chosen; choosing one fires onChange. A touch opens
-// the list beside it ("Drop-down List", a label per item named by its text); touching an item chooses it and closes it.
+// Replacement for NGUI's UIPopupList: a list of choices with one chosen; choosing one shows it on its label (textLabel)
+// and fires onChange. A touch opens the list beside it ("Drop-down List", a label per item named by its text); touching
+// an item chooses it and closes it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,6 +15,8 @@ public class UIPopupList : UIWidgetContainer
 	/// <summary>The data of each choice, by index.</summary>
 	public List<object> itemData = new List<object>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
+	/// <summary>The label that shows the chosen item, if any.</summary>
+	public UILabel textLabel;
 
 	[SerializeField] protected string mSelectedItem;
 	[NonSerialized] bool mExecuting = false;
@@ -25,7 +28,9 @@ public class UIPopupList : UIWidgetContainer
 		set
 		{
 			mSelectedItem = value;
-			if (mSelectedItem != null) TriggerCallbacks();
+			if (mSelectedItem == null) return;
+			if (textLabel != null) textLabel.text = mSelectedItem;
+			TriggerCallbacks();
 		}
 	}
 
