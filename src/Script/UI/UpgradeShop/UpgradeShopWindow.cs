@@ -422,11 +422,12 @@ namespace Script.UI.UpgradeShop
 
         /// <summary>
         /// The experience the picks give, and the level and experience the item would reach; the
-        /// experience of a level rises with the item's grade and level.
+        /// experience of a level rises with the item's grade and level. An item at upgrade 10 shows
+        /// its level and value as they are.
         /// </summary>
         private void updateSuccessInfo()
         {
-            if (successInfo == null || mainItemInfo == null || mainItemInfo.IsUpgradeNext)
+            if (successInfo == null || mainItemInfo == null)
             {
                 return;
             }
