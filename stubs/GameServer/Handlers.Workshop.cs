@@ -1,7 +1,8 @@
 // Plain stand-in for the game's SmartFox server: the workshop's handlers (upgrade and grade-up,
 // decompose, soul enchant and option change, costume compose, pet growth and evolution). The costs,
 // experience and rewards follow the settings of BasisData/BasisDetailData the client shows (the same
-// sums as UpgradeShopWindow, PetGrowthShopWindow), item kinds and grades the item table.
+// sums as UpgradeShopWindow, PetGrowthShopWindow), item kinds and grades the item table, an upgrade's
+// gain in main values ItemUpgradeData.
 using System;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
@@ -78,6 +79,12 @@ namespace GameServer
 			return (int)Math.Ceiling(row.Level / 5.0);
 		}
 
+		/// <summary>ItemUpgradeData's value of an upgrade level for the item's kind, level and grade group (ItemDataManager.GetUpgradeValue); 0 without a row.</summary>
+		private static short upgradeValue(ItemRow row, int upgrade)
+		{
+			return (short)Tables.Rows("ItemUpgradeData").Find(r => r.Int("item_option_pos") == row.EquipPos - 3 && r.Int("item_level") == row.Level && r.Int("item_grade_group") == row.GradeGroup).Int("upgrade" + upgrade);
+		}
+
 		/// <summary>Whether an item takes upgrades: a weapon or armour, grades D to A always, S and H up to 10 (DCharItem.IsUpgradable).</summary>
 		private static bool isUpgradable(ServerItem item)
 		{
@@ -90,7 +97,8 @@ namespace GameServer
 		/// Request "1" the item, "2" the items fed to it, "3" experience stones, "4" luck stones. Each
 		/// material and stone costs gold (NOT_ENOUGHT_GOLD without it) and gives experience; with the
 		/// big-success chance (luck stones, materials of the same kind or job) the experience doubles.
-		/// Experience past a level's need raises the upgrade, up to 10. Reply "1" gold, "2" the
+		/// Experience past a level's need raises the upgrade, up to 10, and each level gained the main
+		/// values by its upgrade value (what the client's preview adds). Reply "1" gold, "2" the
 		/// changes, "3" 1 for a big success.
 		/// </summary>
 		public ISFSObject ItemUpgrade(Session session, ISFSObject request)
@@ -140,6 +148,9 @@ namespace GameServer
 			{
 				main.ExpPoint -= need;
 				main.Upgrade++;
+				short raise = upgradeValue(row, main.Upgrade);
+				main.BaseValue1 += raise;
+				main.BaseValue2 += raise;
 			}
 			if (main.Upgrade >= MAX_UPGRADE) main.ExpPoint = 0;
 			// Each upgrade made counts for the upgrade achievement.

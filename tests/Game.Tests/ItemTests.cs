@@ -236,6 +236,9 @@ namespace Game.Tests
 			click("UI Root/UpgradeShop UI/LuckyStoneWindow/BtnPlus");
 			click("UI Root/UpgradeShop UI/LuckyStoneWindow/BtnOK");
 			Assert.Equal("1", label(Upgrade + "/LabelLuckyCount"));
+			short value = worn.BaseValue1;
+			CharacterStatus status = CharacterManager.Instance.m_FriendData.mStatus;
+			int attack = status.FinalStatus._MinATK;
 			click(Upgrade + "/BtnUpgrade");
 			Assert.True(waitUntil(() => InventoryManager.Instance.GetEquipItem(ItemPos.WEAPON).upgrade >= 1));
 			lock (server.State.Sync)
@@ -243,6 +246,12 @@ namespace Game.Tests
 				Assert.Equal(10000 - 121, una.Gold);
 				Assert.Null(una.Item(material.ItemNo));
 				Assert.Null(una.Stack(900003, 0));
+				// Each level gained raises the main values by ItemUpgradeData's value (a D blade of level 1: 3, 6, 9 ...);
+				// the screen shows them and the character's attack follows.
+				int raise = Enumerable.Range(1, worn.Upgrade).Sum(level => 3 * level);
+				Assert.Equal(value + raise, worn.BaseValue1);
+				Assert.Equal(worn.BaseValue1 + "~" + worn.BaseValue2, InventoryManager.Instance.GetEquipItem(ItemPos.WEAPON).GetMainOptionValueRange());
+				Assert.Equal(attack + raise, status.FinalStatus._MinATK);
 			}
 
 			// The item at 10 goes up a grade: picked in the list after the fed one is put back.
