@@ -152,8 +152,8 @@ namespace GameServer
 		/// <summary>
 		/// Request "1" quest id, "2" gold picked up, "3".."5" the missions, "6" the stars. The stage pays
 		/// its experience, its gold with the gold picked up (at most the stage's) and the rewards of the
-		/// cards picked; the clear and the experience count for its progress (Progress), with the time
-		/// circles and the day dungeon; a main stage cleared with three stars opens the hidden dungeon. Reply "1" the
+		/// cards picked; the clear, the stage's monsters (its rows of MonsterManageData) and the experience
+		/// count for its progress (Progress), with the time circles and the day dungeon; a main stage cleared with three stars opens the hidden dungeon. Reply "1" the
 		/// character's update (CharUpdateData, with its level, experience and points), "2" the card rewards, "5"
 		/// the experience and "6" the gold gained, "19" the hidden dungeon's key (its quest, 0 for none).
 		/// FAIL when no stage of that quest was played.
@@ -184,6 +184,7 @@ namespace GameServer
 			Progress(session, c =>
 			{
 				c.ClearQuest(stage.QuestId, request.GetByte("6"));
+				c.MonsterKills += Tables.Rows("MonsterManageData").Count(r => r.Int("chapt") == chapter && r.Int("stage") == quest.Int("stage_no") && r.Int("quest_mode") == quest.Int("quest_mode"));
 				addExp(c, exp);
 				// A main stage brings a key of its chapter's time circle; a time circle played is
 				// done for the day; a day dungeon's mode counts as finished.

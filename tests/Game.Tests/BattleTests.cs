@@ -55,6 +55,8 @@ namespace Game.Tests
 				Assert.Equal(30 - 5, character.ActionPoint);
 				Assert.True(character.Gold >= 100);
 				Assert.Null(character.Stage);
+				// The stage's three monsters count for "Defeat 30 monsters today".
+				Assert.Equal(3, character.MonsterKills);
 			}
 
 			click(ClearWindow + "/Buttons/Town/BtnGoTown");
