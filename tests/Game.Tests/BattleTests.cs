@@ -239,6 +239,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AChainOfHitsOnAHardBossFillsTheFeverGaugeWhoseButtonStartsTheFever()
+		{
+			// Each hit adds the combo's count to the gauge, full at 1000: a knight of the hard stage's
+			// level chains enough hits before its boss, a hard boss, falls.
+			toStage("feverer", "Fev", c => c.Level = 3, hard: true);
+			string fever = BattleUI + "/BattlePotionWindow/Widget/Potion/Fever";
+			fightUntil(() => active(fever + "/Border/IconFever"));
+			Assert.True(EnemyManager.Instance.IsRemainBoss());
+
+			// The fever starts: the hard stage's mission to use it once is done.
+			click(fever);
+			Assert.True(StageManager.Instance.IsClearMissionFever);
+		}
+
+		[Fact]
 		public void ARevivalWithoutDiamondsIsRefusedAndOffersTheShop()
 		{
 			toStage("poorhero", "Pim", hard: true);
