@@ -55,6 +55,8 @@ namespace Game.Tests
 				Assert.Equal(30 - 5, character.ActionPoint);
 				Assert.True(character.Gold >= 100);
 				Assert.Null(character.Stage);
+				// The stage's three monsters count for "Defeat 30 monsters today".
+				Assert.Equal(3, character.MonsterKills);
 			}
 
 			click(ClearWindow + "/Buttons/Town/BtnGoTown");
@@ -237,6 +239,21 @@ namespace Game.Tests
 			Assert.True(waitUntil(() => active(fever + "/Border/IconFever")));
 			click(fever);
 			Assert.True(waitUntil(() => active(fever) && !GameObject.Find(fever).GetComponent<UIButton>().isEnabled));
+		}
+
+		[Fact]
+		public void AChainOfHitsOnAHardBossFillsTheFeverGaugeWhoseButtonStartsTheFever()
+		{
+			// Each hit adds the combo's count to the gauge, full at 1000: a knight of the hard stage's
+			// level chains enough hits before its boss, a hard boss, falls.
+			toStage("feverer", "Fev", c => c.Level = 3, hard: true);
+			string fever = BattleUI + "/BattlePotionWindow/Widget/Potion/Fever";
+			fightUntil(() => active(fever + "/Border/IconFever"));
+			Assert.True(EnemyManager.Instance.IsRemainBoss());
+
+			// The fever starts: the hard stage's mission to use it once is done.
+			click(fever);
+			Assert.True(StageManager.Instance.IsClearMissionFever);
 		}
 
 		[Fact]
