@@ -140,13 +140,12 @@ namespace GameServer
 		public (MainMissionRow mission, short progress, byte state) MainMission(ServerCharacter character)
 		{
 			List<MainMissionRow> missions = state.MainMissions();
-			MainMissionRow mission = missions.Find(m => !character.MainMissionsRewarded.Contains(m.Id));
-			bool taken = mission == null;
-			if (taken) mission = missions.Count == 0 ? null : missions[missions.Count - 1];
+			MainMissionRow mission = missions.Find(m => !character.MainMissionsRewarded.Contains(m.Id)) ?? (missions.Count == 0 ? null : missions[missions.Count - 1]);
 			if (mission == null)
 			{
 				return (null, 0, RECEIVED_REWARD);
 			}
+			bool taken = character.MainMissionsRewarded.Contains(mission.Id);
 			short progress = (short)(mission.IsStageClear && character.QuestClears.ContainsKey(mission.Comp) ? 1 : 0);
 			int goal = mission.IsStageClear ? 1 : mission.Comp;
 			return (mission, progress, taken ? RECEIVED_REWARD : progress >= goal ? STAND_BY_REWARD : PROGRESSING);

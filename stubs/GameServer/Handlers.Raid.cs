@@ -238,8 +238,7 @@ namespace GameServer
 			}
 			room.Started = true;
 			room.Invited.Clear();
-			Dictionary<string, string> boss = Tables.Rows("MonsterManageData").FirstOrDefault(r => r.Int("chapt") == quest.Int("chapt_no") && r.Int("stage") == quest.Int("stage_no")
-				&& r.Int("quest_mode") == quest.Int("quest_mode") && r.Int("monster_grade") == RAID_BOSS_GRADE);
+			Dictionary<string, string> boss = questMonsters(quest).FirstOrDefault(r => r.Int("monster_grade") == RAID_BOSS_GRADE);
 			room.BossLevel = boss == null ? 1 : boss.Int("monster_level");
 			Dictionary<string, string> status = Tables.Rows("MonsterStatusData").FirstOrDefault(r => r.Int("monster_grade") == RAID_BOSS_GRADE && r.Int("level") == room.BossLevel);
 			room.BossHp = status == null ? 1 : status.Int("health");

@@ -184,7 +184,7 @@ namespace GameServer
 			Progress(session, c =>
 			{
 				c.ClearQuest(stage.QuestId, request.GetByte("6"));
-				c.MonsterKills += Tables.Rows("MonsterManageData").Count(r => r.Int("chapt") == chapter && r.Int("stage") == quest.Int("stage_no") && r.Int("quest_mode") == quest.Int("quest_mode"));
+				c.MonsterKills += questMonsters(quest).Count();
 				addExp(c, exp);
 				// A main stage brings a key of its chapter's time circle; a time circle played is
 				// done for the day; a day dungeon's mode counts as finished.
@@ -330,6 +330,13 @@ namespace GameServer
 				reply.PutByte("2", 1);
 			}
 			return reply;
+		}
+
+		/// <summary>The rows of MonsterManageData that place a quest's monsters: its chapter's, stage's and mode's.</summary>
+		private static IEnumerable<Dictionary<string, string>> questMonsters(Dictionary<string, string> quest)
+		{
+			return Tables.Rows("MonsterManageData").Where(r => r.Int("chapt") == quest.Int("chapt_no") && r.Int("stage") == quest.Int("stage_no")
+				&& r.Int("quest_mode") == quest.Int("quest_mode"));
 		}
 
 		/// <summary>Experience within the level; each level's need is the job's row of CharStatusData.</summary>

@@ -82,7 +82,8 @@ namespace GameServer
 		/// <summary>ItemUpgradeData's value of an upgrade level for the item's kind, level and grade group (ItemDataManager.GetUpgradeValue); 0 without a row.</summary>
 		private static short upgradeValue(ItemRow row, int upgrade)
 		{
-			return (short)Tables.Rows("ItemUpgradeData").Find(r => r.Int("item_option_pos") == row.EquipPos - 3 && r.Int("item_level") == row.Level && r.Int("item_grade_group") == row.GradeGroup).Int("upgrade" + upgrade);
+			Dictionary<string, string> values = Tables.Rows("ItemUpgradeData").Find(r => r.Int("item_option_pos") == row.EquipPos - 3 && r.Int("item_level") == row.Level && r.Int("item_grade_group") == row.GradeGroup);
+			return (short)(values == null ? 0 : values.Int("upgrade" + upgrade));
 		}
 
 		/// <summary>Whether an item takes upgrades: a weapon or armour, grades D to A always, S and H up to 10 (DCharItem.IsUpgradable).</summary>
