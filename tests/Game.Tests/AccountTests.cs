@@ -114,12 +114,7 @@ namespace Game.Tests
 			// frames go on without an error.
 			Assert.Null(GameObject.Find("Player(Clone)"));
 			Assert.Equal(new[] { "Camera", "TopBorder", "BottomBorder", "Title UI" }, GameObject.Find("UI Root").transform.Cast<Transform>().Select(t => t.name));
-			var output = new System.IO.StringWriter();
-			System.IO.TextWriter console = System.Console.Out;
-			System.Console.SetOut(output);
-			Engine.Step(60);
-			System.Console.SetOut(console);
-			Assert.DoesNotContain("[Exception]", output.ToString());
+			Assert.DoesNotContain("[Exception]", logOf(() => Engine.Step(60)));
 
 			// Logging in again enters the town's room again; a log out in the middle of a tutorial
 			// (the first dungeon's, which starts in the town) takes its screen along.
@@ -181,19 +176,6 @@ namespace Game.Tests
 			// addresses of the language file.
 			Assert.Contains("OpenURL: " + NGUILocalization.instance.Get(E_LocalizeKey.A1140), logOf(() => click(AccountPath + "/BtnIntro")));
 			Assert.Contains("OpenURL: " + NGUILocalization.instance.Get(E_LocalizeKey.A1179), logOf(() => click(AccountPath + "/BtnCredit")));
-		}
-
-		/// <summary>The game's log lines while the action runs.</summary>
-		static string logOf(System.Action action)
-		{
-			var output = new System.IO.StringWriter();
-			System.IO.TextWriter console = System.Console.Out;
-			bool shown = UnityEngine.Debug.ShowLogs;
-			System.Console.SetOut(output);
-			UnityEngine.Debug.ShowLogs = true;
-			try { action(); }
-			finally { System.Console.SetOut(console); UnityEngine.Debug.ShowLogs = shown; }
-			return output.ToString();
 		}
 
 		const string LoginEventPath = "UI Root/LoginEvent UI";

@@ -210,6 +210,19 @@ namespace Game.Tests
 			return true;
 		}
 
+		/// <summary>The game's log lines while the action runs.</summary>
+		protected static string logOf(System.Action action)
+		{
+			var output = new System.IO.StringWriter();
+			System.IO.TextWriter console = System.Console.Out;
+			bool shown = UnityEngine.Debug.ShowLogs;
+			System.Console.SetOut(output);
+			UnityEngine.Debug.ShowLogs = true;
+			try { action(); }
+			finally { System.Console.SetOut(console); UnityEngine.Debug.ShowLogs = shown; }
+			return output.ToString();
+		}
+
 		/// <summary>A touch on the object at the path, as the player's command does (frames run after it).</summary>
 		protected static void click(string path)
 		{

@@ -98,12 +98,7 @@ namespace Game.Tests
 				move.PutByte("3", 0);
 				bob.Send(Handlers.REQUEST_TOWN_ROOM_MOVE_USER, move);
 				Transform bobHere = shown(bobs).FriendData.transform;
-				var output = new System.IO.StringWriter();
-				System.IO.TextWriter console = System.Console.Out;
-				System.Console.SetOut(output);
-				try { Assert.True(waitUntil(() => Vector3.Distance(bobHere.position, new Vector3(2f, 0f, 2f)) < 0.1f)); }
-				finally { System.Console.SetOut(console); }
-				Assert.DoesNotContain("[Exception]", output.ToString());
+				Assert.DoesNotContain("[Exception]", logOf(() => Assert.True(waitUntil(() => Vector3.Distance(bobHere.position, new Vector3(2f, 0f, 2f)) < 0.1f))));
 
 				// Tess walks with the stick; Bob is told where she goes.
 				Vector3 start = CharacterManager.Instance.PlayerTransform.position;
