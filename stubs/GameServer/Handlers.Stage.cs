@@ -186,9 +186,9 @@ namespace GameServer
 				c.ClearQuest(stage.QuestId, request.GetByte("6"));
 				c.MonsterKills += questMonsters(quest).Count();
 				addExp(c, exp);
-				// A main stage brings a key of its chapter's time circle; a time circle played is
-				// done for the day; a day dungeon's mode counts as finished.
-				if (chapter >= 1 && chapter <= 10) c.TimeCircleCount[chapter - 1]++;
+				// A main stage brings a key of its chapter's time circle, up to the keys it needs
+				// (BasisData 77); a time circle played is done for the day; a day dungeon's mode counts as finished.
+				if (chapter >= 1 && chapter <= 10) c.TimeCircleCount[chapter - 1] = (byte)Math.Min(c.TimeCircleCount[chapter - 1] + 1, Tables.Basis(77));
 				else if (chapter == TIME_CIRCLE_CHAPTER) c.TimeCircleClear[Tables.Basis(78, stage.QuestId) - 1] = true;
 				else if (chapter == DAY_DUNGEON_CHAPTER) c.DailyQuestMode = Math.Max(c.DailyQuestMode, (byte)quest.Int("quest_mode"));
 			});

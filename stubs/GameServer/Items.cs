@@ -132,12 +132,15 @@ namespace GameServer
 			return item;
 		}
 
-		/// <summary>Rolls an item's main values within its table range (unsealing does this too).</summary>
+		/// <summary>
+		/// Rolls an item's main values within its table range (unsealing does this too); the ranges
+		/// overlap, so the second (the high end the client shows after "~") is rolled from the first on.
+		/// </summary>
 		public void RollValues(ServerItem item)
 		{
 			ItemRow row = item.Row;
 			item.BaseValue1 = (short)Random.Next(row.Value1Min, row.Value1Max + 1);
-			item.BaseValue2 = (short)Random.Next(row.Value2Min, row.Value2Max + 1);
+			item.BaseValue2 = (short)Random.Next(Math.Min(Math.Max(row.Value2Min, item.BaseValue1), row.Value2Max), row.Value2Max + 1);
 		}
 
 		/// <summary>

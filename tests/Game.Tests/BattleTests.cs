@@ -31,7 +31,11 @@ namespace Game.Tests
 		[Fact]
 		public void TheFirstStoryStageIsFoughtToItsRewardsAndBackToTheTownWhereTheHiddenDungeonOpens()
 		{
-			ServerCharacter character = toStage("stager", "Sten", c => c.Exp = 60);
+			ServerCharacter character = toStage("stager", "Sten", c =>
+			{
+				c.Exp = 60;
+				c.TimeCircleCount[0] = 3;
+			});
 
 			// The player's attacks take the monsters down; the boss's bar shows its name; the boss
 			// last ends the stage.
@@ -57,6 +61,8 @@ namespace Game.Tests
 				Assert.Null(character.Stage);
 				// The stage's three monsters count for "Defeat 30 monsters today".
 				Assert.Equal(3, character.MonsterKills);
+				// Its chapter's time circle keys stop at the three it needs.
+				Assert.Equal(3, character.TimeCircleCount[0]);
 			}
 
 			click(ClearWindow + "/Buttons/Town/BtnGoTown");
