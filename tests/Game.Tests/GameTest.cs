@@ -125,17 +125,18 @@ namespace Game.Tests
 			return blade;
 		}
 
-		/// <summary>In the town, a sealed item of the bag is used from the inventory (yes to unsealing it): the unseal window shows it.</summary>
-		protected void unseal(ServerItem item)
+		/// <summary>In the town, a sealed item of the bag is used from the inventory (yes to unsealing it; or a box, opened with the key
+		/// picked): the unseal window shows it.</summary>
+		protected void unseal(ServerItem item, string use = "HaveItemInfoWindow/BtnEquip", string answer = MessageBoxPath + "/BtnYes")
 		{
 			click("UI Root/Town UI/TownWindow/Quick/btnInventory");
 			const string Slots = "UI Root/Inventory UI/ItemSlotWindow/Scroll/Wrap";
 			Assert.True(waitUntil(() => active(Slots)));
 			Transform cell = GameObject.Find(Slots).transform.Cast<Transform>().First(t => t.GetComponent<UIItemSlot>().ItemInfo?.item_no == item.ItemNo);
 			click(Slots + "/" + cell.name);
-			click("UI Root/Inventory UI/HaveItemInfoWindow/BtnEquip");
-			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnYes")));
-			click(MessageBoxPath + "/BtnYes");
+			click("UI Root/Inventory UI/" + use);
+			Assert.True(waitUntil(() => active(answer)));
+			click(answer);
 			Assert.True(waitUntil(() => active("UI Root/UnSealProduction UI/UnSealProductionWindow")));
 		}
 

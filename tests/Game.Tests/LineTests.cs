@@ -176,6 +176,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SharingWhatATreasureBoxGavePostsItOnTheLineTimeline()
+		{
+			ServerItem box = null;
+			// The gold key's box gives the sealed S-grade blade.
+			lineToTown(c => { c.Items.Add(box = server.State.NewItem(900028)); c.Items.Add(server.State.NewItem(900026)); });
+			unseal(box, "ConsumableItemSellWindow/Buttons/BtnEquip", "UI Root/SelectKey UI/SelectKeyWindow/Grid/Key3");
+
+			click("UI Root/UnSealProduction UI/UnSealProductionWindow/BtnShare");
+			confirm();
+			Assert.True(waitUntil(() => account("U100").LineTimeline.Count == 1));
+			Assert.Equal(((byte)E_LineTimeLineType.ITEM_SEAL_OFF, "Unsealed a grade S item: " + InventoryManager.Instance.ItemList.Find(i => i.item_id == 106005).mItem.Name), account("U100").LineTimeline[0]);
+		}
+
+		[Fact]
 		public void LoggingOutFromTheLineScreenGoesBackToTheTitleForGood()
 		{
 			// A guest of the LINE login: its LINE screen offers the LINE login, which logs the guest out.

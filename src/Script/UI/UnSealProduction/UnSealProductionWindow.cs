@@ -74,7 +74,7 @@ namespace Script.UI.UnSealProduction
 			// uiItem.
 			MessageBoxUIManager.ShowYesNo(LocalUtil.ToText(E_LocalizeKey.A914), ()=>
 				{
-					LineGameManager.Instance.SendLineTimelineShare(Script.Login.Line.E_LineTimeLineType.ITEM_SEAL_OFF, LocalUtil.ToText(E_LocalizeKey.A644, "S") + " " + uiItem.CharItem.mItem.Name);
+					LineGameManager.Instance.SendLineTimelineShare(Script.Login.Line.E_LineTimeLineType.ITEM_SEAL_OFF, LocalUtil.ToText(E_LocalizeKey.A644, "S") + " " + (uiItem.CharItem != null ? uiItem.CharItem.mItem.Name : ItemDataManager.Instance.GetItem(uiItem.GiftObject.gift).Name));
 				});
 		}
 
