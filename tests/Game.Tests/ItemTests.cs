@@ -271,6 +271,22 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void TheStonesPreviewStopsAtUpgradeTen()
+		{
+			// Four stones give the worn sword at +9 some two levels of experience; the upgrade stops at +10.
+			toTown("previewer", "Pia", setup: c => { c.Items.Single().Upgrade = 9; give(c, 900002, 4); });
+			openInventory();
+			click(Inventory + "/CharacterInfoWindow/SlotBag/WEAPON");
+			click(Inventory + "/EquipItemInfoWindow/BtnUpgrade");
+			reachWorkshop("UI Root/UpgradeShop UI/UpgradeShopWindow");
+			click("UI Root/UpgradeShop UI/UpgradeShopTabWindow/Toggle/StoneUpgrade");
+			for (int i = 0; i < 4; i++) click("UI Root/UpgradeShop UI/UpgradeShopWindow/Stone/BtnStonePlus");
+
+			Engine.Step(60);
+			Assert.Equal("+10", label("UI Root/UpgradeShop UI/UpgradeShopWindow/SuccessInfo/LabelIncreaseStatus"));
+		}
+
 		/// <summary>A knight's blade of grade B, unsealed.</summary>
 		ServerItem blade(ServerCharacter c)
 		{

@@ -436,7 +436,7 @@ namespace Script.UI.UpgradeShop
             int gain = getGainExp(needExp);
 
             int level = mainItemInfo.upgrade;
-            int exp = mainItemInfo.item_exppoint + gain;
+            int exp = Mathf.Min(mainItemInfo.item_exppoint + gain, needExp * (MAX_UPGRADE - level));
             while (level < MAX_UPGRADE && needExp > 0 && exp >= needExp)
             {
                 exp -= needExp;
