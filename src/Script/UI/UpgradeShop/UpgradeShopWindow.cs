@@ -264,13 +264,11 @@ namespace Script.UI.UpgradeShop
         {
             if (isPickingMain)
             {
-                if (isCheck)
+                // Only another item checked is a pick: the list's refreshes (back from the shop, after an
+                // upgrade) uncheck and check again the picked item's slot, which a touch never unchecks.
+                if (isCheck && (mainItemInfo == null || charItem.item_no != mainItemInfo.item_no))
                 {
                     SetMainItem(charItem);
-                }
-                else if (mainItemInfo != null && charItem.item_no == mainItemInfo.item_no)
-                {
-                    SetMainItem(null);
                 }
                 return;
             }
