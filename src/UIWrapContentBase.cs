@@ -77,7 +77,7 @@ public abstract class UIWrapContentBase : MonoBehaviour
         get
         {
             if (mScroll == null)
-                mScroll = GetComponentInParent<UIScrollView>();
+                mScroll = NGUITools.FindInParents<UIScrollView>(gameObject);
             return mScroll;
         }
     }

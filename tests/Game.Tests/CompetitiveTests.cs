@@ -105,6 +105,7 @@ namespace Game.Tests
 			openPvP();
 			click(PvXPath + "/League/BtnGO");
 			Assert.True(waitUntil(() => active(TablePath + "/Bar2")));
+			Assert.False(active(LeaguePath + "/LeagueBeforeResultWindow"));
 			lock (server.State.Sync)
 			{
 				// Every rank of the beginners' league gets 10 diamonds, the first 1000 gold more and the
