@@ -818,5 +818,6 @@ namespace Script.Data.Enum
 		A1215 = 1215,
 		A1216 = 1216,
 		A1217 = 1217,
+		A1218 = 1218,
 	}
 }
