@@ -76,7 +76,7 @@ namespace Script.UI.CostumeCompose
 
         protected override void onLocalize()
         {
-            btnCompose.LocalKey = E_LocalizeKey.A170;
+            btnCompose.LocalKey = E_LocalizeKey.A275;
             setToggleText(toggleShape, E_LocalizeKey.A504);
             setToggleText(toggleOption, E_LocalizeKey.A505);
             setToggleText(toggleGrade, E_LocalizeKey.A506);
