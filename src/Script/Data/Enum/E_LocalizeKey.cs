@@ -818,6 +818,5 @@ namespace Script.Data.Enum
 		A1215 = 1215,
 		A1216 = 1216,
 		A1217 = 1217,
-		A1218 = 1218,
 	}
 }
