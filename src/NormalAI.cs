@@ -1,12 +1,14 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// Brain of an ordinary monster. It looks for a player within Cognizance, walks into attack reach
 /// (a ranged monster also backs off when the player comes closer than MinAttackDistance), waits
-/// AttackAbleTime and attacks, and goes back home when the player leaves. A monster sent against an
-/// object (IsObjectRun) walks to its FirstTarget instead of home. In a multiplayer dungeon only the
-/// controlling client decides targets and sends them to the others.
+/// AttackAbleTime and attacks, and goes back home when the player leaves. Every TargetChangeTime
+/// seconds it may turn on its last attacker or on another player near it, the companion too. A
+/// monster sent against an object (IsObjectRun) walks to its FirstTarget instead of home. In a
+/// multiplayer dungeon only the controlling client decides targets and sends them to the others.
 /// </summary>
 public class NormalAI : AI
 {
@@ -37,6 +39,7 @@ public class NormalAI : AI
     {
         Init();
         StartCoroutine("FSM");
+        StartCoroutine("TargetChange");
     }
 
     void OnDisable()
@@ -110,6 +113,25 @@ public class NormalAI : AI
         Transform found = null;
         float best = Cognizance * Cognizance;
 
+        foreach (Transform player in livingPlayers())
+        {
+            float sqr = (player.position - myTransform.position).sqrMagnitude;
+            if (sqr <= best)
+            {
+                best = sqr;
+                found = player;
+            }
+        }
+
+        return found;
+    }
+
+    /// <summary>
+    /// The living players within Cognizance that can be targeted.
+    /// </summary>
+    private List<Transform> livingPlayers()
+    {
+        List<Transform> players = new List<Transform>();
         cols = Physics.OverlapSphere(myTransform.position, Cognizance);
         foreach (Collider col in cols)
         {
@@ -117,18 +139,42 @@ public class NormalAI : AI
                 continue;
 
             PlayerHealth health = col.GetComponent<PlayerHealth>();
-            if (health == null || health.IsDie || health.IsNotTarget)
-                continue;
-
-            float sqr = (col.transform.position - myTransform.position).sqrMagnitude;
-            if (sqr <= best)
-            {
-                best = sqr;
-                found = col.transform;
-            }
+            if (health != null && !health.IsDie && !health.IsNotTarget)
+                players.Add(col.transform);
         }
 
-        return found;
+        return players;
+    }
+
+    /// <summary>
+    /// The boss's target shuffle, every TargetChangeTime seconds of a fight on the controlling
+    /// client: rolls of 1 to 45 keep the target, 46 to 70 take the last attacker if it is a living
+    /// player, 71 to 100 a random living player within Cognizance.
+    /// </summary>
+    private IEnumerator TargetChange()
+    {
+        while (Alive)
+        {
+            yield return new WaitForSeconds(TargetChangeTime);
+
+            // With one player near there is no other target to take.
+            List<Transform> players = livingPlayers();
+            if (state != State.Attack || !isMyControl() || players.Count < 2)
+                continue;
+
+            int nansu = NGUITools.RandomRange(1, 100);
+            if (nansu > 45 && nansu <= 70)
+            {
+                Transform attacker = enemyAttack.AttackerTF;
+                PlayerHealth health = attacker == null ? null : attacker.GetComponent<PlayerHealth>();
+                if (health != null && !health.IsDie)
+                    Target = attacker;
+            }
+            else if (nansu > 70)
+            {
+                Target = players[Random.Range(0, players.Count)];
+            }
+        }
     }
 
     private bool isTargetLost()

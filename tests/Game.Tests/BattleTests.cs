@@ -308,7 +308,7 @@ namespace Game.Tests
 		[Fact]
 		public void AFriendTakenIntoTheStageFightsBesideThePlayerAndIsRevivedForGold()
 		{
-			ServerCharacter friend = seedCharacter("buddy", "Bud", 2, 1);
+			ServerCharacter friend = seedCharacter("buddy", "Bud", 3, 1);
 			ServerCharacter character = toTown("leader", "Lea", setup: c =>
 			{
 				c.ActionPoint = 30;
@@ -334,8 +334,11 @@ namespace Game.Tests
 			Assert.True(active(info + "/Info"));
 			Assert.True(waitUntil(() => EnemyManager.Instance.EnableEnemyList.Exists(e => e.m_EnemyHealth.CurrentHP < e.m_EnemyHealth.MaxHP)));
 
-			// Blows take the friend down; the revive button shows in place of its health.
+			// The monsters it strikes turn on it and strike it too.
 			PlayerHealth friendHealth = ai.GetComponent<PlayerHealth>();
+			Assert.True(waitUntil(() => friendHealth.CurHealth < friendHealth.MaxHealth));
+
+			// Blows take the friend down; the revive button shows in place of its health.
 			friendHealth.AdjustCurrentHealth(-friendHealth.CurHealth, null);
 			Assert.True(waitUntil(() => active(info + "/BtnRevive")));
 			click(info + "/BtnRevive");
