@@ -157,9 +157,12 @@ public class NormalAI : AI
         {
             yield return new WaitForSeconds(TargetChangeTime);
 
+            if (state != State.Attack || !isMyControl())
+                continue;
+
             // With one player near there is no other target to take.
             List<Transform> players = livingPlayers();
-            if (state != State.Attack || !isMyControl() || players.Count < 2)
+            if (players.Count < 2)
                 continue;
 
             int nansu = NGUITools.RandomRange(1, 100);
