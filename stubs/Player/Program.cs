@@ -151,8 +151,8 @@ namespace Player
 		{
 			GameObject go = t.gameObject;
 			string text = string.Concat(go.GetComponents<Component>().Select(Text));
-			UIPanel panel = go.GetComponent<UIPanel>();
-			Console.WriteLine(new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " (inactive)") + (panel != null && panel.alpha < 0.001f ? " (hidden)" : "") + text);
+			bool hidden = go.GetComponents<UIRect>().Any(rect => rect.alpha < 0.001f);
+			Console.WriteLine(new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " (inactive)") + (hidden ? " (hidden)" : "") + text);
 			for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), depth + 1);
 		}
 

@@ -619,7 +619,11 @@ namespace Game.Tests
 			click(WorldMap + "/PartyWindow/Members/Member1/BtnInviteFriend");
 			string row = WorldMap + "/PartyInviteWindow/Friends/WrapContent/Friend0";
 			Assert.True(waitUntil(() => active(row) && label(row + "/LabelCharName") == "Bea"));
+			// The toggle reads Invite; its Invited label shows once it is on.
+			UILabel invited = GameObject.Find(row + "/ToggleInvite/LabelInvited").GetComponent<UILabel>();
+			Assert.Equal(("Invite", "Invited", 0f), (label(row + "/ToggleInvite/Label"), invited.text, invited.alpha));
 			click(row + "/ToggleInvite");
+			Assert.Equal(1f, invited.alpha);
 			ISFSObject invite = bea.Receive(Handlers.RESULT_DUNGEON_REQUEST_FRIEND);
 			Assert.Equal("Rai", invite.GetUtfString("5"));
 			SFSObject answer = SFSObject.NewInstance();
