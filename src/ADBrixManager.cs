@@ -156,17 +156,19 @@ public class ADBrixManager : NonCreateSingleton<ADBrixManager>
 
     /// <summary>
     /// The count is stored under the same key that marks the event as sent. With count 10, the
-    /// value goes 0 to 10 over ten calls, the eleventh call sees 10 and no longer 0, so the event
-    /// is never sent. Change the keys before changing this.
+    /// value goes 0 to 10 over ten calls, the eleventh call sends the event and stores count + 1,
+    /// so it is not sent again.
     /// </summary>
     private void firstTimeExperienceCount(ADBrixFirstTimeExperience val, int count)
     {
         int curCount = PlayerPrefs.GetInt(val.ToString(), 0);
-        if (curCount >= count)
+        if (curCount == count)
         {
+            PlayerPrefs.SetInt(val.ToString(), 0);
             firstTimeExperience(val.ToString());
+            PlayerPrefs.SetInt(val.ToString(), count + 1);
         }
-        else
+        else if (curCount < count)
         {
             PlayerPrefs.SetInt(val.ToString(), curCount + 1);
 			Constants.Log( "[ADBrix FirstTimeExperience] ", val.ToString(), ", CurCount: ", curCount, ", Count: ", count );
