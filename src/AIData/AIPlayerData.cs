@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 using Script.Data.Manager;
 using static Constants;
 
@@ -61,23 +62,23 @@ namespace AIData
             // throws, and text that is not a number throws FormatException from Parse.
             Code = int.Parse(node[Element_Code].InnerText);
 
-            // Parse uses the current culture, so a decimal written as "2.5" fails or misreads on a
-            // device whose culture uses a comma separator.
-            AttackDistance = float.Parse(node[Element_AttackDistance].InnerText);
-            SearchDistance = float.Parse(node[Element_SearchDistance].InnerText);
-            EscapeDistance = float.Parse(node[Element_EscapeDistance].InnerText);
-			AIPlayerMinDistance = float.Parse(node[Element_AIPlayerMinDistance].InnerText);
-            PlayerDistance = float.Parse(node[Element_PlayerDistance].InnerText);
+            // Decimals are parsed with the invariant culture, so a value written as "2.5" reads the
+            // same on every device.
+            AttackDistance = float.Parse(node[Element_AttackDistance].InnerText, CultureInfo.InvariantCulture);
+            SearchDistance = float.Parse(node[Element_SearchDistance].InnerText, CultureInfo.InvariantCulture);
+            EscapeDistance = float.Parse(node[Element_EscapeDistance].InnerText, CultureInfo.InvariantCulture);
+			AIPlayerMinDistance = float.Parse(node[Element_AIPlayerMinDistance].InnerText, CultureInfo.InvariantCulture);
+            PlayerDistance = float.Parse(node[Element_PlayerDistance].InnerText, CultureInfo.InvariantCulture);
             // ResetPositionDistance is fixed at 10 and not read from XML, so the 8.0 initializer
             // and the ResetPositionDistance element have no effect here.
             ResetPositionDistance = 10f;
 
-            StayTime = float.Parse(node[Element_StayTime].InnerText);
-            SkillPointIncreaseTime = float.Parse(node[Element_SkillPointIncreaseTime].InnerText);
+            StayTime = float.Parse(node[Element_StayTime].InnerText, CultureInfo.InvariantCulture);
+            SkillPointIncreaseTime = float.Parse(node[Element_SkillPointIncreaseTime].InnerText, CultureInfo.InvariantCulture);
             SkillPointIncreaseValue = int.Parse(node[Element_SkillPointIncreaseValue].InnerText);
-            InteractionPointIncreaseTime = float.Parse(node[Element_InteractionPointIncreaseTime].InnerText);
+            InteractionPointIncreaseTime = float.Parse(node[Element_InteractionPointIncreaseTime].InnerText, CultureInfo.InvariantCulture);
             InteractionPointIncreaseValue = int.Parse(node[Element_InteractionPointIncreaseValue].InnerText);
-            AttackAbleTime = float.Parse(node[Element_AttackAbleTime].InnerText);
+            AttackAbleTime = float.Parse(node[Element_AttackAbleTime].InnerText, CultureInfo.InvariantCulture);
             Initiative = int.Parse(node[Element_Initiative].InnerText);
 
             AttackType = int.Parse(node[Element_AttackType].InnerText);
