@@ -662,11 +662,6 @@ public class AutoTargeting : MonoBehaviour
             {
                 if (ControlUIManager.IsVisible && !LoadingManager.IsVisible)
                 {
-                    if (!IsTargetAttack)
-                    {
-                        endAttack();
-                    }
-
                     // While a skill is casting, the loop yields every frame instead of waiting
                     // 0.25 seconds, so the next action follows as soon as the cast ends.
                     if (skillAnimation.IsCasting)
@@ -675,7 +670,13 @@ public class AutoTargeting : MonoBehaviour
                         continue;
                     }
 
-                    switch (attackMode)
+                    E_AttackMode mode = attackMode;
+                    if (!IsTargetAttack)
+                    {
+                        endAttack();
+                    }
+
+                    switch (mode)
                     {
                         case E_AttackMode.Attack1:
                             // At the start of a combo, or right after an opening Magic hit, there
@@ -745,7 +746,7 @@ public class AutoTargeting : MonoBehaviour
                         case E_AttackMode.Skill4:
                             // Skill1 through Skill4 have values 0 to 3, which are used directly as
                             // the skill slot index.
-                            playerInput.Skill((int)attackMode, true);
+                            playerInput.Skill((int)mode, true);
                             break;
                         default:
                             yield break;
