@@ -58,11 +58,13 @@ public class BlackPortalDefenceSystem : NonCreateSingleton<BlackPortalDefenceSys
 	}
 	
 	public void EndSpawnEnemy(){
-		stopSpawnEnemy();
+		StopCoroutine("playerLifeObjectCheck");
 		
 		if(portalGroupList.Count > 0){
 			portalGroupList[0].m_PlayerLifeObject.collider.enabled = false;
 		}
+		
+		stopSpawnEnemy();
 	}
 	
 	public Transform GetFirstTargetTF(){
@@ -87,7 +89,9 @@ public class BlackPortalDefenceSystem : NonCreateSingleton<BlackPortalDefenceSys
 		
 		if(portalGroupList.Count > 0){
 			// Only the first portal is stopped, then the whole group is dropped from the list.
-			portalGroupList[0].PortalList[0].StopPortal();
+			if(portalGroupList[0].PortalList.Count > 0){
+				portalGroupList[0].PortalList[0].StopPortal();
+			}
 			portalGroupList.RemoveAt(0);
 		}
 	}
@@ -102,6 +106,7 @@ public class BlackPortalDefenceSystem : NonCreateSingleton<BlackPortalDefenceSys
 				|| portalGroupList.Count == 0 
 				|| portalGroupList[0].PortalList.Count == 0){
 				
+				StopCoroutine("playerLifeObjectCheck");
 				stopSpawnEnemy();
 				yield break;
 			}
