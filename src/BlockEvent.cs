@@ -24,8 +24,9 @@ public class BlockEvent : MonoBehaviour
 			
 			IgnoreCollision();
 			
-			// Subscribes in Start and again in OnEnable, so the first enable can leave the handler
-			// registered twice.
+			// Subscribes in Start and again in OnEnable, so any earlier registration is removed
+			// first to keep the handler registered once.
+			playerAI.blockIgnore -= new PlayerAI.BlockIgnore(IgnoreCollision);
 			playerAI.blockIgnore += new PlayerAI.BlockIgnore(IgnoreCollision);
 		}
 	}
