@@ -93,7 +93,10 @@ public class BlockManager : MonoBehaviour
 		foreach(Transform tf in MonsterGroup)
 		{
 			if(tf == null)
+			{
+				cnt++;
 				continue;
+			}
 			
 			int cnt2 = 0;
 			
@@ -133,7 +136,7 @@ public class BlockManager : MonoBehaviour
 				cnt++;
 		}
 		
-		// Null groups are skipped without counting, so one destroyed group keeps the gates closed.
+		// Null (destroyed) groups count as cleared.
 		if(MonsterGroup.Count == cnt)
 		{
 			foreach(List<BlockEvent> list in blockList)
