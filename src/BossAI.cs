@@ -535,7 +535,7 @@ public class BossAI : AI
     /// </summary>
     protected void LookTarget()
     {
-        if (myTransform != null && !enemyAttack.IsAttack && !enemyAttack.IsSkillActive)
+        if (myTransform != null && target != null && !enemyAttack.IsAttack && !enemyAttack.IsSkillActive)
         {
             if (m_backMove)
                 vec = -(target.position - myTransform.position);
