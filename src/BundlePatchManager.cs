@@ -243,7 +243,7 @@ public sealed class BundlePatchManager : Singleton<BundlePatchManager>
                     //다운로드시 용량 제한
                     if ((double)EVVAVEXManager.Instance.FreeDiskSpaceInBytes() / (double)EVVAVEXManager.MB < DiskErrorSizeMB)
                     {
-                        while (this.isFirstDiskError)
+                        if (this.isFirstDiskError)
                         {
                             MessageBoxUIManager.ShowYesNo(LocalUtil.ToText(E_LocalizeKey.A130),
                                                             delegate()
@@ -255,11 +255,20 @@ public sealed class BundlePatchManager : Singleton<BundlePatchManager>
                                 this.isFirstDiskError = false;
                             }, LocalUtil.ToText(E_LocalizeKey.A131), LocalUtil.ToText(E_LocalizeKey.A132));
 
-                            yield return null;
+                            while (this.isFirstDiskError)
+                            {
+                                yield return null;
+                            }
                         }
                     }
 
                     yield return null;
+                }
+
+                if (www.isDone == false)
+                {
+                    time = 0f;
+                    continue;
                 }
 
                 if (string.IsNullOrEmpty(www.error) == false)
