@@ -125,8 +125,11 @@ public class CameraEffect : MonoBehaviour
 		if ( false == IsCameraZoomInOut )
 			playerFollowCamera.SetDefaultView ();
 
-		if ( isStop ) 
+		if ( isStop ) {
 			StopCoroutine ( "delayCameraShakeAni" );
+			IsCameraShake = false;
+			isRaidShake = false;
+		}
 	}
 
 	private void playCameraZoomInFout ( float time, float power, float delay )
@@ -157,7 +160,7 @@ public class CameraEffect : MonoBehaviour
 			}
 			else {
 				power = val.Item2 * (time - halfTime) / halfTime;
-				playerFollowCamera.Distance = distance - power;
+				playerFollowCamera.Distance = distance + val.Item2 - power;
 			}
 			
 			time += Time.deltaTime;
@@ -171,9 +174,11 @@ public class CameraEffect : MonoBehaviour
 	private void stopCameraZoomInFout ( bool isStop = false )
 	{
 		playerFollowCamera.SetDefaultView ();
-		// This stops the shake coroutine, not the zoom coroutine.
-		if ( isStop ) 
-			StopCoroutine ( "delayCameraShakeAni" );
+		// This stops the zoom coroutine.
+		if ( isStop ) {
+			StopCoroutine ( "delayCameraZoomInOutAni" );
+			IsCameraZoomInOut = false;
+		}
 	}
 
 	private void playSlowEffect ( float time, float timeScale )
@@ -215,6 +220,7 @@ public class CameraEffect : MonoBehaviour
 		StopCoroutine ( "slowEffect" );
 		Time.timeScale = 1.0f;
 		useTouch ( true );
+		IsSlowEffect = false;
 	}
 
 	private void useTouch ( bool isTouch )
@@ -283,6 +289,7 @@ public class CameraEffect : MonoBehaviour
 	{
 		getCamera ();
 		cameraEffect.PlayStageCompleteEffect( time, timeScale);
+		cameraEffect.onEndSlowEffect = onEndSlowEffect;
 	}
 
 	void PlayStageCompleteEffect ( float time, float timeScale)
