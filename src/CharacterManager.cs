@@ -1335,7 +1335,7 @@ public class CharacterManager : MonoBehaviour
         }
         else
         {
-            CreateCharacter(player.tag, layer, isUI, isIdle, fd);
+            createCharacter(tag, layer, isUI, isIdle, fd, goPlayer);
         }
     }
 
@@ -2792,6 +2792,15 @@ public class CharacterManager : MonoBehaviour
             aniComponent.clip = aniComponent.GetClip("Idle_Weapon");
             aniComponent.CrossFade("Idle_Weapon");
             GameObject goParent = ( playerGO == null ) ? GameObject.FindWithTag(tag) : playerGO;
+
+            if(goParent != null)
+            {
+                Transform tfParent = goParent.transform;
+                tfArmor.parent = tfParent;
+                tfArmor.localPosition = Vector3.zero;
+                tfArmor.localRotation = Quaternion.identity;
+                tfArmor.localScale = Vector3.one;
+            }
 
             if(goParent != null && goParent.GetComponent<PlayerAnimation>() != null)
             {
