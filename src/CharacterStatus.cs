@@ -342,6 +342,9 @@ public class CharacterStatus : MonoBehaviour
         // starts.
         inProgressSkillOptionDic.Add(optionType, inProgressSkillOption);
 
+        // 반영
+        ReadStatus(false);
+
         while (inProgressSkillOption.IsProgress())
             yield return null;
 
