@@ -330,10 +330,15 @@ public class ChattingManager : NonCreateSingleton<ChattingManager>
 	}
 
 	/// <summary>
-	/// isSuccess is not checked, so a failed reply is read with the same keys as a successful one.
+	/// A failed reply shows the result message and raises no info event.
 	/// </summary>
 	private void onResultChatCharacterInfo( bool isSuccess , SFSObject sfsobject, ResultCode rCode )
 	{
+		if( !isSuccess )
+		{
+			MessageBoxUIManager.ShowOK(rCode.Message, null, null, null);
+			return;
+		}
 		int cuid = sfsobject.GetInt( "1" );
 		int ccid = sfsobject.GetInt( "2" );
 		string name = sfsobject.GetUtfString( "3" );
@@ -391,6 +396,11 @@ public class ChattingManager : NonCreateSingleton<ChattingManager>
 	
 	private void onChannelChatMSG(bool isSuccess, SFSObject sfsobject, ResultCode rCode )
 	{
+		if( !isSuccess )
+		{
+			SetChatUIMessage(new ChatData( eChatVariety.WorldSystem, rCode.Message, string.Empty));
+			return;
+		}
 		int cid = sfsobject.GetInt("1");
 		string charName = sfsobject.GetUtfString("2");
 		string msg = sfsobject.GetUtfString("3");
