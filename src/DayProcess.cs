@@ -77,12 +77,12 @@ public class DayProcess
 		DateTime initLocalTimeSetting = new DateTime(nowLocalTime.Year, nowLocalTime.Month, nowLocalTime.Day, this.INIT_HOUR, this.INIT_MINUTE, this.INIT_SECOND);
 
 		// 시간 차이
-		TimeSpan timeSetting = nowLocalTime.Subtract(initLocalTimeSetting);
+		TimeSpan timeSetting = initLocalTimeSetting.Subtract(nowLocalTime);
 
 		time_WaitInterval = timeSetting.TotalSeconds;
 
-		// A set time later today gives a negative value, which wraps to a day. For example, set
-		// 06:00 and now 04:00: -7,200 becomes 79,200.
+		// A set time earlier today gives a negative value, which wraps to a day. For example, set
+		// 06:00 and now 08:00: -7,200 becomes 79,200.
 		if (time_WaitInterval < 0)
 		{
 			time_WaitInterval += INTERVAL_SECONDS_OF_DAY;
