@@ -824,9 +824,10 @@ public class EnemyAttack : MonoBehaviour
             eTime += Time.deltaTime;
             // If the enemy dies while charging, the coroutine ends here. isSkillActive and
             // attackCoroutineCheck stay set, so Init must run before this enemy can attack again.
-            if (ai.IsDie == true && effect)
+            if (ai.IsDie == true)
             {
-                Destroy(effect);
+                if (effect) Destroy(effect);
+                if (idleEffect) Destroy(idleEffect);
                 yield break;
             }
 
