@@ -31,8 +31,8 @@ public class FriendData : MonoBehaviour
     /// </summary>
     private ItemInfoData totalEquipItem;
     /// <summary>
-    /// Built once on first access and never cleared here, so later changes to EquipActiveSkillList
-    /// do not show in it.
+    /// Built on first access; setEquipActiveSkill and SettingBattleInfo clear it so the next read
+    /// rebuilds it from EquipActiveSkillList.
     /// </summary>
     private List<int> realActiveSkillList;
     private bool isSupport = false;
@@ -366,6 +366,7 @@ public class FriendData : MonoBehaviour
     {
         EquipItemDic.Clear();
         EquipItemDic.AddRange(dic);
+        totalEquipItem = null;
     }
 
     public void AddBeautyItem(int face, int hair, int hairColor, bool isParse = false)
@@ -388,6 +389,7 @@ public class FriendData : MonoBehaviour
     {
         EquipActiveSkillList.Clear();
         EquipActiveSkillList.AddRange(list);
+        realActiveSkillList = null;
     }
 
     private void parse()
@@ -422,6 +424,7 @@ public class FriendData : MonoBehaviour
         // skill list.
         itemIntList.Clear();
         EquipActiveSkillList.Clear();
+        realActiveSkillList = null;
 
         if (data == null) return;
 
@@ -455,6 +458,7 @@ public class FriendData : MonoBehaviour
         //장착 아이템
         EquipItemDic.Clear();
         EquipItemDic.AddRange(data.char_items);
+        totalEquipItem = null;
 
         // The face and hair ids end up queued twice, once above and once inside AddBeautyItem.
         AddBeautyItem(data.face, data.hair, data.hair_color);
