@@ -42,7 +42,10 @@ public static class GlobalLoadingPig
             // this path.
             if(loadingPig != null)
             {
-                count--;
+                if (count > 0)
+                {
+                    count--;
+                }
                 Constants.Log("PigLoading Count: " , count);
 
                 if(count == 0)
