@@ -64,7 +64,10 @@ public class HashinaGateManager : MonoBehaviour {
 		foreach(Transform tf in MonsterGroup)
 		{
 			if(tf == null )
+			{
+				cnt++;
 				continue;
+			}
 			int cnt2 = 0;
 			for(int i=0;i<tf.childCount;i++)
 			{
@@ -99,7 +102,7 @@ public class HashinaGateManager : MonoBehaviour {
 				cnt++;
 		}
 
-		// Null groups are skipped and never counted, so a destroyed group keeps this from ever
+		// Null groups are counted as dead, so a destroyed group does not keep this from
 		// matching.
 		if(MonsterGroup.Count == cnt)
 		{
