@@ -81,6 +81,11 @@ public class ImageDownloadManager : Singleton<ImageDownloadManager>
                             mTex = Instantiate(mTex) as Texture2D;
                         }
                         tex.mainTexture = mTex;
+
+                        if (isPixelPerfect)
+                        {
+                            StartCoroutine("waitMakePixelPerfect", tex);
+                        }
                     }
                 }
                 else
@@ -177,6 +182,11 @@ public class ImageDownloadManager : Singleton<ImageDownloadManager>
                         mTex = Instantiate(mTex) as Texture2D;
                     }
                     uiTexture.mainTexture = mTex;
+
+                    if (isPixelPerfect)
+                    {
+                        StartCoroutine("waitMakePixelPerfect", uiTexture);
+                    }
                 }
             }
             else
