@@ -75,6 +75,7 @@ public class InfinityTowerType : NonCreateSingleton<InfinityTowerType>
 			// The spawn cap equals the clear count, so exactly enough monsters spawn to reach the
 			// kill total.
 			EnemySpawnManager.Instance.MaxEnemy = DefenceClearCount;
+			StageMonster.OnMonsterDie += this.onMonsterDie;
 			StartCoroutine("Defence");
 			break;
 
@@ -132,7 +133,7 @@ public class InfinityTowerType : NonCreateSingleton<InfinityTowerType>
 
 			CharacterManager.Instance.Player.GetComponent<PlayerAttack>().IsPVP = true;
 			// Paired with the removal in OnDestroy; kills are counted only after this line, so
-			// only the duel floor subscribes.
+			// the duel and defence floors subscribe.
 			StageMonster.OnMonsterDie += this.onMonsterDie;
 
 			this.aiStatus = aiPlayer.GetComponent<CharacterStatus>();
@@ -225,8 +226,8 @@ public class InfinityTowerType : NonCreateSingleton<InfinityTowerType>
 		bool isFirst = true;
 		while (true)
 		{
-			// deathCount is raised only by onMonsterDie, which is subscribed only on the duel
-			// floor.
+			// deathCount is raised only by onMonsterDie, which is subscribed on the duel and
+			// defence floors.
 			if (this.deathCount >= DefenceClearCount)
 			{
 				EnemySpawnManager.Instance.SpawnStop();
