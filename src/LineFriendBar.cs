@@ -165,27 +165,36 @@ public class LineFriendBar : BaseLocalizeLabel, IWrapContent<DLineFriendInfo>
 		sendObject.PutInt("1", data.uid);
 		sendObject.PutUtfString("2", NonCreateSingleton<LoginManager>.Instance.Nickname);
 
-		Protocol.FRIEND_POINT_SEND.Send(sendObject, onFriendPointSend);
+		DLineFriendInfo target = data;
+		Protocol.FRIEND_POINT_SEND.Send(sendObject, (isSuccess, sfsObject, rCode) => onFriendPointSend(target, isSuccess, sfsObject, rCode));
 	}
 
-	private void onFriendPointSend(bool isSuccess, SFSObject sfsObject, ResultCode rCode)
+	/// <summary>
+	/// target is the friend the points went to. The list reuses rows, so this row may show another
+	/// friend when the reply comes; then only the target's data takes the cooldown.
+	/// </summary>
+	private void onFriendPointSend(DLineFriendInfo target, bool isSuccess, SFSObject sfsObject, ResultCode rCode)
 	{
 		//* ui auto enable!!
-		btnSendDisable.SetActive(true);
+		if (target == data)
+			btnSendDisable.SetActive(true);
 
 		if (isSuccess)
 		{
-			string friendName = (data != null) ? data.name : string.Empty;
+			string friendName = (target != null) ? target.name : string.Empty;
 			LocalUtil.ShowNotice(LocalUtil.ToText(E_LocalizeKey.A911, friendName));
 
 			// The server returns the new cooldown unlock time under key "1". The countdown
 			// restarts from that time and the value is stored locally.
 			long unlockTime = sfsObject.GetLong("1");
 
-			StopCoroutine("checkTime");
-			StartCoroutine("checkTime", unlockTime);
+			if (target == data)
+			{
+				StopCoroutine("checkTime");
+				StartCoroutine("checkTime", unlockTime);
+			}
 
-			updateGameFriendDT(unlockTime);
+			updateGameFriendDT(target, unlockTime);
 		}
 		else
 		{
@@ -193,18 +202,18 @@ public class LineFriendBar : BaseLocalizeLabel, IWrapContent<DLineFriendInfo>
 		}
 	}
 
-	private void updateGameFriendDT(long unlockDateTime)
+	private void updateGameFriendDT(DLineFriendInfo friend, long unlockDateTime)
 	{
 		if (NonCreateSingleton<FriendManager>.Instance == null)
 			return;
 
-		if (data == null)
+		if (friend == null)
 			return;
 
-		// The value is written both to this row's data and to FriendManager, so a redraw of the
+		// The value is written both to the friend's data and to FriendManager, so a redraw of the
 		// row keeps the cooldown.
-		data.fp_unlock_datetime = unlockDateTime;
-		NonCreateSingleton<FriendManager>.Instance.UpdateFriendDT(data.uid, unlockDateTime);
+		friend.fp_unlock_datetime = unlockDateTime;
+		NonCreateSingleton<FriendManager>.Instance.UpdateFriendDT(friend.uid, unlockDateTime);
 	}
 
 	//* friend button time check
