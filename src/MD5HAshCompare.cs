@@ -33,14 +33,14 @@ public static class MD5HAshCompare
 	}
 
 	/// <summary>
-	/// string.Equals is ordinal and case-sensitive, so hash must use the same uppercase hex form
-	/// that ByteArrayToString produces.
+	/// string.Equals is ordinal and case-sensitive, so hash must be the digest's whole uppercase
+	/// hex form.
 	/// </summary>
 	public static bool EqulHash(byte[] sSourceData1, string hash)
 	{
 		byte[] tmpHash1 = new MD5CryptoServiceProvider().ComputeHash(sSourceData1);
 
-		return ByteArrayToString(tmpHash1).Equals(hash);
+		return System.BitConverter.ToString(tmpHash1).Replace("-", string.Empty).Equals(hash);
 	}
 
 	public static string GetHash(byte[] sourceData)
@@ -50,6 +50,10 @@ public static class MD5HAshCompare
 		return ByteArrayToString(tmpHash1);
 	}
 
+	/// <summary>
+	/// Leaves out the last byte. The hashes kept in PlayerPrefs (res_hash_ and the packaged
+	/// tables') are in this form, so it stays.
+	/// </summary>
 	public static string ByteArrayToString(byte[] arrInput)
 	{
 		int i;
