@@ -137,11 +137,15 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
             return;
 
         List<int> plInt = new List<int>();
+        List<Transform> plTrans = new List<Transform>();
         foreach (var player in targetPlayers)
         {
             int index = GetPlayerAndMultiCID(player);
             if (index != -1)
+            {
                 plInt.Add(index);
+                plTrans.Add(player);
+            }
         }
 
         if (plInt.Count == 0)
@@ -157,16 +161,15 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
         // The target count is written as a byte, so more than 255 targets would wrap.
         byteArrayNor.WriteByte((byte)plInt.Count);
 
-        // The index walks plInt, but positions are read from targetPlayers[i]. If any target was
-        // dropped above because its cid was -1, the positions after it no longer line up with
-        // their cids.
+        // The index walks plInt, and positions are read from plTrans, which holds the same
+        // targets in the same order, so each position lines up with its cid.
         for (int i = 0; i < plInt.Count; ++i)
         {
             byteArrayNor.WriteInt(plInt[i]);
-            byteArrayNor.WriteFloat(targetPlayers[i].position.x);
-            byteArrayNor.WriteFloat(targetPlayers[i].position.z);
-            byteArrayNor.WriteFloat(targetPlayers[i].position.y);
-            byteArrayNor.WriteFloat(targetPlayers[i].eulerAngles.y);
+            byteArrayNor.WriteFloat(plTrans[i].position.x);
+            byteArrayNor.WriteFloat(plTrans[i].position.z);
+            byteArrayNor.WriteFloat(plTrans[i].position.y);
+            byteArrayNor.WriteFloat(plTrans[i].eulerAngles.y);
         }
 
         var sfsobject = SFSObject.NewInstance();
