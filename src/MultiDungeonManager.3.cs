@@ -186,7 +186,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
         if (!playerMonsterAIDics.ContainsKey(playerCID))
             return;
         short index;
-        foreach (short _index in playerMonsterAIDics[playerCID].Keys)
+        foreach (short _index in new List<short>(playerMonsterAIDics[playerCID].Keys))
         {
             index = _index;
             playerMonsterAIDics[playerCID][index] = null;
