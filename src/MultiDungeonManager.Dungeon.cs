@@ -578,6 +578,10 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
             float atkY = byteArray.ReadFloat();
 
             Transform mtrans = GetMonsterTransformByIndex(_monsterUID);
+            if (mtrans == null)
+            {
+                continue;
+            }
 
             EnemyAttack mai = mtrans.GetComponent<EnemyAttack>();
         }
