@@ -536,7 +536,8 @@ public class PlayerAI : TargetAbleBase
                 StartCoroutine("WaitForReset");
             }
 
-            // Adds a handler on every non-town scene load; nothing shown removes it.
+            // Keeps a single handler across non-town scene loads; OnDestroy removes it.
+            LoadingManager.OnFadeOutEnd -= checkPlayerHP;
             LoadingManager.OnFadeOutEnd += checkPlayerHP;
 
             findPortal();
@@ -552,6 +553,8 @@ public class PlayerAI : TargetAbleBase
 
     void OnDestroy()
     {
+        LoadingManager.OnFadeOutEnd -= checkPlayerHP;
+
         if (e_AIMode == E_AIMode.PlayerSupport)
         {
             SupportAI = this;
