@@ -1286,6 +1286,7 @@ public class PlayerAnimation : MonoBehaviour
     {
         StopCoroutine("MoveDash");
         moveDash.IsPlay = false;
+        stopDash = false;
     }
 
     // 몇초동안 무적? 키기
