@@ -334,6 +334,9 @@ public class PlayerLifeObject : DamageAbleObjectBase
 	
 	void hpbarUpdate()
 	{
+		if (tk2dHpBarSprite == null)
+			return;
+		
 		// maxHitPoint of 0 gives NaN or infinity here; the check below only catches negatives.
 		float displayHealthRatio = (float)CurHitPoint / (float)maxHitPoint;
 		
