@@ -619,10 +619,10 @@ public class Protocol : EnumBaseType<Protocol, string, string>
         // The payload is queued before the cached-reply check, so even a send answered from the
         // cache leaves its payload in SendSFSObjectQueue.
         SendSFSObjectQueue.Enqueue(data);
-        // A per-call callback is queued only when given, so the queue pairs callbacks with replies
-        // in arrival order. A null tempEvent takes no slot, and the next reply goes to whichever
-        // callback is still at the head.
-        if (tempEvent != null) eventQueue.Enqueue(tempEvent);
+        // A per-call callback is queued on every send that expects a reply, so the queue pairs
+        // callbacks with replies in arrival order. A null tempEvent still takes a slot, so its
+        // reply runs no callback; a code that gets no reply queues only a callback given.
+        if (IsResponse || tempEvent != null) eventQueue.Enqueue(tempEvent);
         // A positive saveTime turns on reply caching: once the stored reply's expiry time has
         // passed it is dropped, so the request goes to the server again. With saveTime 0 (the
         // default for every entry shown) nothing is ever cached.
@@ -652,7 +652,7 @@ public class Protocol : EnumBaseType<Protocol, string, string>
     public void Send(SFSObject data, Action onSuccess)
     {
         this.onSuccessQueue.Enqueue(onSuccess);
-        // The cast picks the callback overload. The null callback takes no slot in eventQueue.
+        // The cast picks the callback overload. The null callback still takes a slot in eventQueue.
         Send(data, (OnSFSEvent)null);
     }
 
