@@ -33,6 +33,7 @@ public class PvPTagPlayScene : MonoBehaviour
 		// 캐릭 포지션 설정
 		string playerPositionTag = "PlayerPosition";
 		GameObject[] playerPosition = GameObject.FindGameObjectsWithTag(playerPositionTag);
+		System.Array.Sort(playerPosition, (a, b) => a.name.Length != b.name.Length ? a.name.Length.CompareTo(b.name.Length) : string.CompareOrdinal(a.name, b.name));
 		List<Multi.Object.PvPTagCharInfo> mainList = NonCreateSingleton<MultiDungeonManager>.Instance.GetPvPTagCharInfoAll();
 		int userMaxCount = NonCreateSingleton<MultiDungeonManager>.Instance.UserMaxCount;
 		// Positions must equal characters per user; a mismatch is logged but the placement still
