@@ -49,6 +49,7 @@ public class RaidBossSound : FindComponent
         {
             SoundData newData = new SoundData();
             newData.AniName = state.name;
+            newData.SoundSectionList = new List<SoundSection>();
 
             SoundDataList.Add(newData);
         }
