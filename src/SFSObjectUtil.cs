@@ -230,7 +230,7 @@ public class SFSObjectUtil
 			{
 				// A string is a 4-byte length followed by its UTF-8 bytes; "ab" gives length 2 and
 				// then 2 bytes.
-				string text = (string)field.GetValue(data);
+				string text = (string)field.GetValue(data) ?? string.Empty;
 				buffer.writeInt(Encoding.UTF8.GetByteCount(text));
 				buffer.write(Encoding.UTF8.GetBytes(text));
 			}
