@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Script.Data.DNData;
 
 namespace Script.Data.Stage
@@ -136,7 +137,7 @@ namespace Script.Data.Stage
 				string[] powers = data.power_divide.Split( separator, StringSplitOptions.RemoveEmptyEntries );
 
 				foreach( var power in powers )
-					Power.Add( float.Parse( power ) );
+					Power.Add( float.Parse( power, CultureInfo.InvariantCulture ) );
 			}
 
 
