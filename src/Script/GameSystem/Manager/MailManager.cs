@@ -536,9 +536,9 @@ namespace Script.GameSystem.Manager
                 {
                     LetterData.IsInit = true;
 
-                    // The first page uses the defaults, so hasNextPage is passed as false here
-                    // even when the server reports more pages.
-                    SetContent(LetterData.MailType);
+                    // The first page is shown with sorting enabled and passes the server's
+                    // next-page flag.
+                    SetContent(LetterData.MailType, true, hasNextPage);
                 }
                 else
                 {
