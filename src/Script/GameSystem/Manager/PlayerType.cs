@@ -16,11 +16,11 @@ namespace Script.GameSystem.Manager
 		public static PlayerType Player = new PlayerType(1, "플레이어", "Player", "Player", "Player");
 		public static PlayerType PlayerView = new PlayerType(2, "캐릭터 생성 플레이어", "AIPlayer", "PlayerUI", "Multi Player");
 		/// <summary>
-		/// UIPlayer and UIPlayerBtl share key 3, so anything that looks up a type by key cannot
+		/// UIPlayer and UIPlayerBtl use keys 3 and 4, so anything that looks up a type by key can
 		/// tell them apart.
 		/// </summary>
 		public static PlayerType UIPlayer = new PlayerType(3, "UI 플레이어 (대기자세)", "UIPlayer", "PlayerUI", string.Empty);
-		public static PlayerType UIPlayerBtl = new PlayerType(3, "UI 플레이어 (전투자세)", "UIPlayer", "PlayerUI", string.Empty);
+		public static PlayerType UIPlayerBtl = new PlayerType(4, "UI 플레이어 (전투자세)", "UIPlayer", "PlayerUI", string.Empty);
         public static PlayerType UIFriendPlayer = new PlayerType(5, "UI 플레이어 (친구)", "UIPlayer", "PlayerUI", "Multi Player2");
 		public static PlayerType SupportPlayer = new PlayerType(6, "동행 플레이어", "AIPlayer", "Player", "AI Player");
 		public static PlayerType LeaguePlayer = new PlayerType(7, "리그 대전 플레이어", "AIPlayer", "Player", "AI Player PvP");
