@@ -32,6 +32,7 @@ namespace Script.Login.Line
         public Action<bool, Error> OnSendLineMessage;
 
         bool m_initialized = false;
+        bool m_handlersRegistered = false;
         private bool isLogined = false;
         private string mid = null;
 
@@ -80,6 +81,7 @@ namespace Script.Login.Line
         {
             // Cleared so that any later Init registers everything again.
             m_initialized = false;
+            m_handlersRegistered = false;
 
             Protocol.LINE_FRIEND_LIST.RemoveEvent(onReceiveLineFriendList);
             Protocol.RESULT_USER_DAILY_CALC.RemoveEvent(onReceiveResultUserDailyCalc);
@@ -129,21 +131,25 @@ namespace Script.Login.Line
                 return true;
             }
 
-            // Runs once, because the m_initialized check above returns early. The handler is added
-            // before init, so it is also present when init fails and Init is called again. Each
-            // retry adds one more copy.
-            OnLogin += (arg) =>
+            if (!m_handlersRegistered)
             {
-                NonCreateSingleton<ADBrixManager>.Instance.firstTimeExperience(ADBrixManager.ADBrixFirstTimeExperience.LINEConnectSuccess);
-            };
-            // These server handlers are removed in OnDestroy. A retry after a failed init
-            // registers them again.
-            Protocol.LINE_FRIEND_LIST.AddEvent(onReceiveLineFriendList);
-            // 하루 라인 초대 횟수 갱신 추가
-            Protocol.RESULT_USER_DAILY_CALC.AddEvent(onReceiveResultUserDailyCalc);
-            Protocol.LINE_FRIEND_INVITE.AddEvent(onReceiveLineFriendInvite);
-            Protocol.LINE_FRIEND_INVITE_LOCK_LIST.AddEvent(onReceiveLineFriendInviteLockList);
-            Protocol.LINE_TIME_LINE_SEND.AddEvent(onReceiveLineTimeLineSend);
+                m_handlersRegistered = true;
+
+                // Added once. The handler is added before init, and m_handlersRegistered keeps a
+                // retry after a failed init from adding it again.
+                OnLogin += (arg) =>
+                {
+                    NonCreateSingleton<ADBrixManager>.Instance.firstTimeExperience(ADBrixManager.ADBrixFirstTimeExperience.LINEConnectSuccess);
+                };
+                // These server handlers are removed in OnDestroy, which also clears
+                // m_handlersRegistered.
+                Protocol.LINE_FRIEND_LIST.AddEvent(onReceiveLineFriendList);
+                // 하루 라인 초대 횟수 갱신 추가
+                Protocol.RESULT_USER_DAILY_CALC.AddEvent(onReceiveResultUserDailyCalc);
+                Protocol.LINE_FRIEND_INVITE.AddEvent(onReceiveLineFriendInvite);
+                Protocol.LINE_FRIEND_INVITE_LOCK_LIST.AddEvent(onReceiveLineFriendInviteLockList);
+                Protocol.LINE_TIME_LINE_SEND.AddEvent(onReceiveLineTimeLineSend);
+            }
 
             // Friend paging counters start at 1 for every friend type.
             ResetFriendList();
