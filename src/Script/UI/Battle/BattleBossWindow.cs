@@ -126,8 +126,8 @@ namespace Script.UI.Battle
         /// </summary>
         public void SetSize(float size)
         {
-            // Zero or negative sizes are ignored, and the slider keeps its last value.
-            if (size > 0f)
+            // Negative sizes are ignored, and the slider keeps its last value.
+            if (size >= 0f)
             {
                 hpSlider.value = size;
             }
