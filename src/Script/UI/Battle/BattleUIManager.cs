@@ -87,14 +87,15 @@ namespace Script.UI.Battle
         }
 
         /// <summary>
-        /// Unity message on scene load. A town load destroys the UI, yet initBattleUI still runs
-        /// after DestroyUI.
+        /// Unity message on scene load. A town load destroys the UI and returns without running
+        /// initBattleUI.
         /// </summary>
         private void OnLevelWasLoaded(int level)
         {
             if (LoadingManager.LevelIsTown)
             {
                 DestroyUI(null);
+                return;
             }
             initBattleUI();
         }
