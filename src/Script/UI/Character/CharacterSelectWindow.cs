@@ -402,10 +402,11 @@ namespace Script.UI.Character
 
         IEnumerator ChangeCharacter()
         {
-            // Clicking the featured slot does nothing, but the loading overlay shown by the click
-            // handler is then left visible.
+            // Clicking the featured slot does nothing beyond hiding the loading overlay shown by
+            // the click handler.
             if (charData.slotDataList[0] == clickedSlot)
             {
+                GlobalLoadingPig.Show(false);
                 yield break;
             }
 
