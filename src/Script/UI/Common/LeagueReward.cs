@@ -41,7 +41,7 @@ namespace Script.UI.Common
             
             SetActive(true);
 
-            // Any type not listed below, including AP and BP, falls back to the item path.
+            // Any type not listed below falls back to the item path.
             E_GiftType type = (E_GiftType)giftObject.gift_type;
 
             switch (type)
@@ -55,6 +55,8 @@ namespace Script.UI.Common
                 case E_GiftType.DIA:
                 case E_GiftType.FP:
                 case E_GiftType.EXP:
+                case E_GiftType.AP:
+                case E_GiftType.BP:
                     // 표기 출력
                     setData(type, giftObject.gift);
                     break;
