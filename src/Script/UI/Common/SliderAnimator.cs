@@ -210,9 +210,9 @@ namespace Script.UI.Common
             // With the defaults the target lies between 0.55 and 0.85.
             float ran = Random.Range(waitValue - waitValueRange, waitValue + waitValueRange);
 
-            while (start == ran)
+            while (start == ran && waitValueRange != 0f)
             {
-                getRandomWaitValue(start);
+                ran = Random.Range(waitValue - waitValueRange, waitValue + waitValueRange);
             }
 
             return ran;
