@@ -106,7 +106,7 @@ namespace Script.UI.Common
 
 			SetActive( true ) ;
 
-			CustomUtils.SetActive( goIconCompare, true ) ;
+			CustomUtils.SetActive( goIconCompare, false ) ;
 			CustomUtils.SetActive( goIconEquipped, false ) ;
 			CustomUtils.SetActive( goIconUnusable, false ) ;
 
