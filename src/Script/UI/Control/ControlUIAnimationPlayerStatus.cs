@@ -50,8 +50,8 @@ namespace Script.UI.Control
 
 		#region unity events
 		/// <summary>
-		/// Title scenes unsubscribe and clear the flag; other scenes subscribe only once until the
-		/// next title.
+		/// Title scenes unsubscribe and clear the flag; other scenes subscribe once a player health
+		/// exists, and then only once until the next title.
 		/// </summary>
 		void OnLevelWasLoaded(int level)
 		{
@@ -62,7 +62,7 @@ namespace Script.UI.Control
 			}
 			if (isAddEvent) return;
 
-			isAddEvent = true;
+			isAddEvent = mPlayerHealth != null;
 
 			addEvent();
 			init();
