@@ -22,8 +22,8 @@ namespace Script.UI.GoldShop
 
         private E_GoldShopType shopType;
         /// <summary>
-        /// Cache keyed by shop type; an entry is dropped on inventory update so the next
-        /// updateWindow rebuilds it from InventoryManager.
+        /// Cache keyed by shop type; the entries are dropped on inventory update so the next
+        /// updateWindow rebuilds them from InventoryManager.
         /// </summary>
         private Dictionary<E_GoldShopType, List<DCharItem>> itemDic = new Dictionary<E_GoldShopType, List<DCharItem>>(5);
 
@@ -131,13 +131,13 @@ namespace Script.UI.GoldShop
         }
 
         /// <summary>
-        /// Drops only the current type's cache; other types keep their old copies until they are
-        /// shown after their own removal.
+        /// Drops every type's cache so each type is rebuilt from the inventory when next shown.
         /// </summary>
         private void onUpdateItemList()
         {
-            if (this.itemDic.ContainsKey(this.shopType)) this.itemDic.Remove(this.shopType);
+            this.itemDic.Clear();
             this.updateWindow();
+            this.mWrapContent.UpdateItem();
         }
 
         public void UpdateWindow(E_GoldShopType shopType)
