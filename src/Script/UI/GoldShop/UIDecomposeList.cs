@@ -59,6 +59,7 @@ namespace Script.UI.GoldShop
 			set {
 				// The list is copied, so later changes to the caller's list do not reach the
 				// slots; null clears them.
+				if (value == itemInfoList) { updateWindow(); return; }
 				itemInfoList.Clear();
 				if (value != null) {
 					itemInfoList.AddRange(value);
