@@ -170,9 +170,8 @@ namespace Script.UI.GoldShop
 						return;
 					}
 						
-					// A notice is shown while the count is at or below maxItem, and with no
-					// selection this holds for any maxItem of 0 or more.
-					if(maxItem >= selectItemList.Count){
+					// A notice is shown once the count has reached maxItem.
+					if(selectItemList.Count >= maxItem){
 						LocalUtil.ShowNotice(E_LocalizeKey.A482);
 						return;
 					}
@@ -204,6 +203,11 @@ namespace Script.UI.GoldShop
 				this.isNullMainItem = mainItemInfo == null;
 
 				selectType = goldShopItemList.GetSelectType(ListType);
+
+				// The limits are read before the selection is applied below, so onItemChecked and
+				// its lock check use this list's maxItem.
+				maxItem = goldShopItemList.GetMaxItem(ListType);
+				maxItemSize = goldShopItemList.GetMaxItemSize(ListType);
 
 				// Main and Decompose lists are driven by the main item. When one is given it is
 				// selected automatically, and otherwise any previous selection is dropped.
@@ -244,11 +248,6 @@ namespace Script.UI.GoldShop
 
 				}
 
-
-				// The limits are read after the selection reset above. So onItemChecked and the
-				// lock check in that path still use the previous list's maxItem.
-				maxItem = goldShopItemList.GetMaxItem(ListType);
-				maxItemSize = goldShopItemList.GetMaxItemSize(ListType);
 
 				string desc = goldShopItemList.GetDescription(ListType);
 				UICustomUtils.SetText(this.label, desc);
