@@ -40,12 +40,13 @@ namespace Script.UI.GoldShop
             }
             set
             {
-                // The list is cleared before copying, so a caller may pass this same list or null;
-                // null empties every slot.
+                // The values are snapshotted before the list is cleared, so a caller may pass this
+                // same list or null; null empties every slot.
+                List<DCharItem> source = value != null ? new List<DCharItem>(value) : null;
                 this.itemInfoList.Clear();
-                if (value != null)
+                if (source != null)
                 {
-                    this.itemInfoList.AddRange(value);
+                    this.itemInfoList.AddRange(source);
                 }
 
                 this.updateWindow();
