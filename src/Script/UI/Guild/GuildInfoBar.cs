@@ -66,7 +66,7 @@ public class GuildInfoBar : BaseLocalizeLabel {
 		InfoType				= E_InfoType.GuildMaster;
 		switch(InfoType){
 		case E_InfoType.GuildMaster:
-			iconLabelInfo.LabelText	= string.Format("Lv.{0} {1}");
+			iconLabelInfo.LabelText	= string.Format("Lv.{0} {1}", 5, "GuildMaster(temp)");
 			iconLabelInfo.IconSpriteName = "Icon GuildMaster";
 			break;
 		case E_InfoType.GuildPoint:
