@@ -199,7 +199,7 @@ namespace Script.UI.Inventory
 
             var eventList = GameObject.FindObjectsOfType<ContentsShopEvent>();
 
-            if (eventList == null || UIManagerSingleton<WorldMapUIManager>.IsCreated == true)
+            if (eventList == null || eventList.Length == 0 || UIManagerSingleton<WorldMapUIManager>.IsCreated == true)
             {
                 // Pet checks come before costume, and costume before upgrade, so an item with
                 // several flags opens only the first matching tab.
@@ -246,7 +246,7 @@ namespace Script.UI.Inventory
             itemInfo = null;
             var eventList = GameObject.FindObjectsOfType<ContentsShopEvent>();
             
-            if (eventList == null || UIManagerSingleton<WorldMapUIManager>.IsCreated == true)
+            if (eventList == null || eventList.Length == 0 || UIManagerSingleton<WorldMapUIManager>.IsCreated == true)
             {
                 ContentsShopUIManager.CreateUI(Script.UI.ContentsShop.Data.E_ContentsShopTab.Decompose, itemInfo);
             }
