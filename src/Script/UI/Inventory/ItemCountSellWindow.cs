@@ -55,7 +55,7 @@ namespace Script.UI.Inventory
         private short count;
         /// <summary>
         /// The setter skips equal values, so labels and the OK state change only on a real change.
-        /// OK stays disabled while the price is zero, and that applies in storage mode too.
+        /// OK stays disabled while the price is zero, except in storage mode.
         /// </summary>
         private short mCount
         {
@@ -75,7 +75,7 @@ namespace Script.UI.Inventory
                 // 360.
                 int price = sellGold * count;
                 labelPriceNum.text = price.ToString();
-                btnOK.isEnabled = price > 0;
+                btnOK.isEnabled = isStorage || price > 0;
             }
         }
 
