@@ -96,8 +96,8 @@ namespace Script.UI.Inventory
 
 		void updateData()
 		{
-			// Reads the manager without the null check used on the next line.
-			labelNotice.text = NonCreateSingleton<InventoryManager>.Instance.PetItemList.Count <= 0 ? 
+			// Reads the manager with the same null check used on the next line.
+			labelNotice.text = NonCreateSingleton<InventoryManager>.Instance == null || NonCreateSingleton<InventoryManager>.Instance.PetItemList.Count <= 0 ? 
 				LocalUtil.ToText(E_LocalizeKey.A514) : LocalUtil.ToText(E_LocalizeKey.A634);
 
 			DCharItem petInfo = NonCreateSingleton<InventoryManager>.Instance == null ? null : NonCreateSingleton<InventoryManager>.Instance.GetEquipItem(ItemPos.PET);
