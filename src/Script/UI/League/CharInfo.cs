@@ -26,9 +26,15 @@ namespace Script.UI.League
         {
             base.Awake();
             EventDelegate.Add(btnIcon.onClick, onClickedCharInfo);
-            // This subscribes on Awake and is never removed here, so every CharInfo instance opens
-            // the info UI once per reply.
-            FriendManager.Instance.onShowFriendInfo += onShowFriendInfo;
+            // The reply handler is subscribed only by the clicked row and removed when the reply
+            // arrives or the row is destroyed.
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            if (NonCreateSingleton<FriendManager>.IsInatance)
+                NonCreateSingleton<FriendManager>.Instance.onShowFriendInfo -= onShowFriendInfo;
         }
 
         protected override void onLocalize()
@@ -64,11 +70,14 @@ namespace Script.UI.League
 
         void onClickedCharInfo()
         {
+            FriendManager.Instance.onShowFriendInfo -= onShowFriendInfo;
+            FriendManager.Instance.onShowFriendInfo += onShowFriendInfo;
             NonCreateSingleton<FriendManager>.Instance.SendFriendInfo(this.myData.uid, this.myData.cid);
         }
 
         void onShowFriendInfo(DCharBattleInfo obj)
         {
+            FriendManager.Instance.onShowFriendInfo -= onShowFriendInfo;
             Script.UI.CharacterInformation.CharacterInformationUIManager.CreateUI(obj);
         }
     }
