@@ -109,8 +109,8 @@ namespace Script.UI.League
             }
             else
             {
-                // On failure, only the server message is shown, and IsClickAble is not changed
-                // here.
+                // On failure, clicks are allowed again and the server message is shown.
+                IsClickAble = true;
                 MessageBoxUIManager.ShowOK(rCode.Message);
             }
         }
