@@ -256,6 +256,7 @@ namespace Script.UI.League
 			
 			labelCoolTime.text = leftTime;
 			btnBattleCoolTime.gameObject.SetActive (false);
+			btnBattle.gameObject.SetActive (true);
 		}
 	}
 }
