@@ -68,6 +68,12 @@ namespace Script.UI.MailBox.Data
             Constants.TimeStampLeftUtc(_giftInfo.update_dt,
                 NonCreateSingleton<NetworkManager>.Instance.DelayTime,
                 out startRecordDate);
+
+            if (gameObject.activeInHierarchy)
+            {
+                StopCoroutine("timeCheck");
+                StartCoroutine("timeCheck");
+            }
         }
 
         private IEnumerator timeCheck()
