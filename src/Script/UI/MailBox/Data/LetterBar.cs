@@ -72,6 +72,11 @@ namespace Script.UI.MailBox.Data
 
             if (letterData == null) return;
 
+            // Restart the timer so the remaining time matches the new letter right away.
+            StopCoroutine("timeCheck");
+            if (gameObject.activeInHierarchy)
+                StartCoroutine("timeCheck");
+
             // Rows are reused by the wrap content, so the placeholder is set first to hide the
             // previous sender's picture while the new one downloads.
             UICustomUtils.SetTexture(icon, "Public/Texture/Basic/JobIcon/No Image");
