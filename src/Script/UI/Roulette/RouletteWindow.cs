@@ -220,6 +220,7 @@ namespace Script.UI.Roulette
                 TouchNoticeUIManager.ShowDescriptionNotice(rCode.Message);
                 btnStart.isEnabled = true;
                 btnClose.isEnabled = true;
+                CustomUtils.Execute(onSendProtocol, false);
             }
         }
         
