@@ -324,8 +324,8 @@ namespace Script.UI.StageResult
                 return;
             }
 
-            // Only the raid and infinity branches of RestartMission set isBtnClick. For other
-            // dungeon types a double click can start the quest twice.
+            // RestartMission sets isBtnClick once a restart is under way: not for the time dungeon,
+            // which only shows a notice, nor when the raid's battle point check fails.
             RestartMission();
         }
 
@@ -529,10 +529,11 @@ namespace Script.UI.StageResult
 
                 if (NonCreateSingleton<MultiDungeonManager>.Instance != null)
                 {
+                    isBtnClick = true;
                     NonCreateSingleton<MultiDungeonManager>.Instance.SendOutDungeonDaily((isSuccess, sfsObject, rCode) =>
                     {
-                        // The callback sets isBtnClick to true whether or not the server
-                        // succeeded, so a failed exit request still locks the buttons.
+                        // The buttons are locked while the request is pending and unlocked
+                        // again if the server rejects the exit request.
                         Constants.LogError("마을 이동 확인 필요 => destroyStageMap");
                         if (isSuccess == true)
                         {
@@ -544,7 +545,10 @@ namespace Script.UI.StageResult
                             UIManagerSingleton<BattleUIManager>.DestroyUI();
                         }
 
-                        isBtnClick = true;
+                        if (isSuccess == false)
+                        {
+                            isBtnClick = false;
+                        }
                     });
                 }
             }
@@ -568,6 +572,7 @@ namespace Script.UI.StageResult
             }
             else
             {
+                isBtnClick = true;
                 destoryStageMap();
                 if (NonCreateSingleton<QuestManager>.Instance != null)
                 {
