@@ -56,9 +56,8 @@ namespace Script.UI.TagMatch
 		/// <param name="rank"></param>
 		private void UpdateRank(int rank, int allCount)
 		{
-			// Integer division: rank / allCount is 0 for every rank below allCount, e.g. 5 / 100
-			// gives 0; allCount 0 throws.
-			labelRank.text = LocalUtil.ToText(E_LocalizeKey.A1152, rank, rank/allCount);
+			// Floating-point ratio of rank to allCount, e.g. 5 / 100 gives 0.05; allCount 0 gives 0.
+			labelRank.text = LocalUtil.ToText(E_LocalizeKey.A1152, rank, allCount > 0 ? (float)rank / allCount : 0f);
 		}
 
 		/// <summary>
