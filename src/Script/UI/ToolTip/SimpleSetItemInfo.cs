@@ -39,6 +39,7 @@ namespace Script.UI.ToolTip
 		[SerializeField]
 		private List<UILabel> SetOptionList = new List<UILabel>();
 		private readonly Color COLOR_SET_EFFECT = new Color32(254, 225, 32, 255);
+		private readonly Dictionary<UILabel, Color> defaultColors = new Dictionary<UILabel, Color>();
 
 		#region ▶ BaseMethod ◀
 		public void SetActive(bool active) 
@@ -122,12 +123,11 @@ namespace Script.UI.ToolTip
 				}
 
 				// A part counts only when the equipped item in that slot matches both the grade
-				// group and the level.
+				// group and the level; a non-matching part goes back to the label's original colour.
+				SetPartList[i].color = getDefaultColor(SetPartList[i]);
 				if(isSetEffect(itemPos, grade, level))
 				{
 					++applySetPartCount;
-					// A non-matching part's colour is never reset, so a label keeps the highlight
-					// from an earlier set.
 					SetPartList[i].color = COLOR_SET_EFFECT;
 				}
 
@@ -146,9 +146,9 @@ namespace Script.UI.ToolTip
 				{
 					var key = itemSetSkillEnumerator.Current.Key;
 
-					// As with the parts, the colour is only ever set, never cleared.
-					if(applySetPartCount >= key)
-						SetOptionList[i].color = COLOR_SET_EFFECT;
+					// As with the parts, an unmet bonus goes back to the label's original colour.
+					var defaultColor = getDefaultColor(SetOptionList[i]);
+					SetOptionList[i].color = (applySetPartCount >= key) ? COLOR_SET_EFFECT : defaultColor;
 
 					SetOptionList[i].text = 
 						LocalUtil.ToText(Enum.E_LocalizeKey.A650, key) + " : " + 
@@ -184,6 +184,17 @@ namespace Script.UI.ToolTip
 				case 6: return Enum.ItemPos.NECKLACE;
 				default: return null;
 			}
+		}
+
+		private Color getDefaultColor(UILabel label)
+		{
+			Color color;
+			if(!defaultColors.TryGetValue(label, out color))
+			{
+				color = label.color;
+				defaultColors[label] = color;
+			}
+			return color;
 		}
 
 		/// <summary>
