@@ -95,11 +95,12 @@ namespace Script.UI.Town
 
         void onTouched(Vector3 position, GameObject go)
         {
-            // targetFD is overwritten on every hit, including hits on objects without FriendData.
-            // In that case it becomes null and the card state is left as it was.
-            targetFD = go.GetComponent<FriendData>();
-            if (targetFD != null)
+            // targetFD is only replaced on hits on objects with FriendData.
+            // Other hits leave the target and the card state as they were.
+            FriendData hitFD = go.GetComponent<FriendData>();
+            if (hitFD != null)
             {
+                targetFD = hitFD;
                 // A tap on your own character shows the emote panel instead of the friend card.
                 if (targetFD.CharacterID == SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.CharacterID)
                 {
