@@ -186,7 +186,10 @@ namespace Script.UI.Town
             iconMailNew.SetActive((userNotice & PushNotification.E_UserNoice.Gift) > 0 || (charNotice & PushNotification.E_CharNotice.Letter) > 0);
             UpdateCommunity((charNotice & PushNotification.E_CharNotice.FriendList) > 0 || (charNotice & PushNotification.E_CharNotice.FriendRequest) > 0);
             UpdateSkill(((charNotice & PushNotification.E_CharNotice.SkillLearn) > 0));
-			UpdateStoryBook(NonCreateSingleton<StoryBookManager>.Instance.IsNewStory);
+			if (NonCreateSingleton<StoryBookManager>.Instance != null)
+			{
+				UpdateStoryBook(NonCreateSingleton<StoryBookManager>.Instance.IsNewStory);
+			}
         }
 
         public void UpdateInventory(bool isNew)
