@@ -184,11 +184,11 @@ namespace Script.UI.Tutorial
                 position.y = easeFucn(startPosition.y, endPosition.y, percentage);
                 position.z = easeFucn(startPosition.z, endPosition.z, percentage);
 
-                // Each Euler angle is eased on its own value, so going from 350 to 10 degrees
-                // turns the long way round.
-                eulerAngles.x = easeFucn(startEulerAngles.x, endEulerAngles.x, percentage);
-                eulerAngles.y = easeFucn(startEulerAngles.y, endEulerAngles.y, percentage);
-                eulerAngles.z = easeFucn(startEulerAngles.z, endEulerAngles.z, percentage);
+                // Each Euler angle is eased on its own value toward the nearest equivalent
+                // target angle, so going from 350 to 10 degrees takes the short turn.
+                eulerAngles.x = easeFucn(startEulerAngles.x, startEulerAngles.x + Mathf.DeltaAngle(startEulerAngles.x, endEulerAngles.x), percentage);
+                eulerAngles.y = easeFucn(startEulerAngles.y, startEulerAngles.y + Mathf.DeltaAngle(startEulerAngles.y, endEulerAngles.y), percentage);
+                eulerAngles.z = easeFucn(startEulerAngles.z, startEulerAngles.z + Mathf.DeltaAngle(startEulerAngles.z, endEulerAngles.z), percentage);
 
                 TF_Camera.position = position;
                 TF_Camera.eulerAngles = eulerAngles;
