@@ -77,19 +77,18 @@ namespace Script.UI.VIP.Sub
         //VIP 레벨이 변경되었을때
         private void onUpdateVIPLevel(int vipLevel)
         {
-            // Reads VIPLevel from the manager rather than the argument, so it is null-unsafe and
-            // ignores the passed value.
-            this.labelVIPLevel.text = "VIP" + VIPManager.Instance.VIPLevel;
-            this.labelNextLevel.text = "Lv." + (VIPManager.Instance.VIPLevel+1);
+            // Uses the passed level, so it also works when there is no manager.
+            this.labelVIPLevel.text = "VIP" + vipLevel;
+            this.labelNextLevel.text = "Lv." + (vipLevel+1);
         }
 
         //VIP 경험치가 변경되었을때
         private void onUpdateVIPExp(int vipExp)
         {
-            int needExp = VIPManager.Instance.NeedExp;
+            int needExp = VIPManager.Instance != null ? VIPManager.Instance.NeedExp : 0;
 
             this.labelMyExpValue.text = vipExp.ToString();
-            this.labelNeedExpValue.text = VIPManager.Instance.RemainExp.ToString();
+            this.labelNeedExpValue.text = VIPManager.Instance != null ? VIPManager.Instance.RemainExp.ToString() : "0";
 
             // A zero requirement gives an empty bar instead of dividing by zero; example 30 of 120
             // exp gives 0.25.
