@@ -163,6 +163,7 @@ namespace Script.UI.WorldMap.Data
                 // Gauge fraction of keys collected, for example 3 of 5 keys gives 0.6. If maxCount
                 // is zero, the float division gives infinity or NaN, not an exception.
                 this.timeCircleProgressBar.value = (float)timeCircleCount/(float)maxCount;
+                StopCoroutine("TimeCircleTImer");
 
                 // A full gauge either asks the player to enter or, once cleared, resets the gauge
                 // and counts down to the next daily reset.
