@@ -590,7 +590,8 @@ public class SkillAnimation : MonoBehaviour {
     /// present is the job compared.
     /// </summary>
     public bool IsAbleSkill(int skillIndex, E_ItemJob itemJob = E_ItemJob.ALL) {
-        Active skill = GetActiveSkill(skillIndex).Skill;
+        ActiveSkillInfoData activeInfo = GetActiveSkill(skillIndex);
+        Active skill = activeInfo != null ? activeInfo.Skill : null;
         if (skill != null && fd.mWeaponItemInfo != null) {
             if(BaseJob.Compare(skill.E_Class, fd.CharacterJob) || skill.E_Class == itemJob) {
                 return true;                
