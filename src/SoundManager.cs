@@ -251,6 +251,7 @@ public class SoundManager : MonoBehaviour {
         // The name is stored before the mute check so MuteBGM(false) can resume the music
         // requested while muted.
         playedBGMName = soundName;
+        playedBGMNative = false;
 
         if (isMuteBGM) 
 		    return;
@@ -276,6 +277,7 @@ public class SoundManager : MonoBehaviour {
     public void PlayBgmNative(string soundName)
     {
         playedBGMName = soundName;
+        playedBGMNative = true;
 
         if (isMuteBGM)
             return;
@@ -445,7 +447,10 @@ public class SoundManager : MonoBehaviour {
 		{
 			// Unmuting restarts the last requested track; if none was requested, the name is empty
 			// and the load fails with an error log.
-			PlayBgm(playedBGMName);
+			if (playedBGMNative)
+				PlayBgmNative(playedBGMName);
+			else
+				PlayBgm(playedBGMName);
 		}
 	}
 	
@@ -731,6 +736,7 @@ public class SoundManager : MonoBehaviour {
 
 
     string playedBGMName = string.Empty;
+    bool playedBGMNative = false;
     
     /// <summary>
     /// A delay of 0 still waits for the next frame before playing.
