@@ -94,10 +94,11 @@ public class ObstacleTarget : ObstacleData
 
 	public override void OnTriggerEnterAttack(Collider col = null, Transform obstacleTrans = null)
 	{
-		// Damage goes to the target picked by Decision, whichever collider touched the trap.
-		if(target != null && target.GetComponent<PlayerAttack>() != null)
+		// Damage goes to the collider that touched the trap, or to the target picked by Decision when no collider is given.
+		Transform hitTrans = col != null ? col.transform : target;
+		if(hitTrans != null && hitTrans.GetComponent<PlayerAttack>() != null)
 		{
-			target.GetComponent<PlayerAttack>().TrapDamage(StateRate, actionOption);
+			hitTrans.GetComponent<PlayerAttack>().TrapDamage(StateRate, actionOption);
 		}
 	}
 
