@@ -20,7 +20,7 @@ public class StageEnemySpawner : MonoBehaviour
         StartCoroutine("EnemySpawn");
     }
 
-    void OnDisalbe()
+    void OnDisable()
     {
         StopCoroutine("EnemySpawn");
     }
