@@ -45,7 +45,7 @@ public class TouchEventManager
 			{
 				// A hit on the ignored layer swallows the tap rather than letting it pass through
 				// to objects behind.
-				if( ( hit.collider.gameObject.layer & (int)ignoreLayerMask ) == (int)ignoreLayerMask )
+				if( hit.collider.gameObject.layer == (int)ignoreLayerMask )
 					return;
 
 				// A null collider accepts any hit on the masked layers.
@@ -91,7 +91,7 @@ public class TouchEventManager
 
 			if( Physics.Raycast( ray, out hit, Mathf.Infinity, layerMask | ( 1 << (int)ignoreLayerMask ) ) )
 			{
-				if( ( hit.collider.gameObject.layer & (int)ignoreLayerMask ) == (int)ignoreLayerMask )
+				if( hit.collider.gameObject.layer == (int)ignoreLayerMask )
 					return;
 
 				if( collider == null || hit.collider == collider )
