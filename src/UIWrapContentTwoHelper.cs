@@ -212,16 +212,16 @@ public class UIWrapContentTwoHelper<T, T2> : IDisposable where T : Component, IW
         Vector2 bmax = b.max;
         //Calculate the boarders of the scroll view
         Vector4 clip = content.GetScrollView.panel.finalClipRegion;
-        int intViewSize = Mathf.RoundToInt(clip.w);
+        int intViewSize = Mathf.RoundToInt(content.GetmHorizontal ? clip.z : clip.w);
         if ((intViewSize & 1) != 0) intViewSize--;
         float halfViewSize = intViewSize * 0.5f;
         halfViewSize = Mathf.Round(halfViewSize);
         if (content.GetScrollView.panel.clipping == UIDrawCall.Clipping.SoftClip)
         {
-            halfViewSize -= content.GetScrollView.panel.clipSoftness.y;
+            halfViewSize -= content.GetmHorizontal ? content.GetScrollView.panel.clipSoftness.x : content.GetScrollView.panel.clipSoftness.y;
         }
 
-        float contentSize = bmax.y - bmin.y;
+        float contentSize = content.GetmHorizontal ? bmax.x - bmin.x : bmax.y - bmin.y;
         float viewSize = halfViewSize * 2f;
 
         // The cell size along the scroll axis is the slack for content that almost fits.
