@@ -85,7 +85,7 @@ public class WebViewManager : MonoBehaviour
                             + @"	window.Unity = {"
                             + @"		call:function(msg) {"
                             + @"			var iframe = document.createElement('IFRAME');"
-                            + @"			iframe.setAttribute('src', 'unity:', msg);"
+                            + @"			iframe.setAttribute('src', 'unity:' + msg);"
                             + @"			document.documentElement.appendChild(iframe);"
                             + @"			iframe.parentNode.removeChild(iframe);"
                             + @"			iframe = null;"
