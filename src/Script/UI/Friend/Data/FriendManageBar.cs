@@ -237,28 +237,35 @@ namespace Script.UI.Friend.Data
             // Without player data an empty name is sent.
             obj.PutUtfString("2", !SaveDataManager.IsPlayerData ? string.Empty : SaveDataManager.Instance.m_PlayerName);
 
-            Protocol.FRIEND_POINT_SEND.Send(obj, onFriendPointSend);
+            DFriendInfo target = data;
+            Protocol.FRIEND_POINT_SEND.Send(obj, (isSuccess, sfsObject, rCode) => onFriendPointSend(target, isSuccess, sfsObject, rCode));
         }
 
         /// <summary>
-        /// After success the cooldown coroutine restarts with the new expiry, and the row's data
-        /// and the LINE friend record are updated with it.
+        /// After success the cooldown coroutine restarts with the new expiry, and the friend's data
+        /// and the LINE friend record are updated with it. target is the friend the points went to;
+        /// the list reuses rows, so when this row shows another friend by now its button and
+        /// countdown are left alone.
         /// </summary>
-        private void onFriendPointSend(bool isSuccess, SFSObject sfsObject, ResultCode rCode)
+        private void onFriendPointSend(DFriendInfo target, bool isSuccess, SFSObject sfsObject, ResultCode rCode)
         {
-            btnSendDisable.isEnabled = true;
+            if (target == data)
+                btnSendDisable.isEnabled = true;
             if (isSuccess)
             {
-                string name = data != null ? data.name : string.Empty;
+                string name = target != null ? target.name : string.Empty;
                 LocalUtil.ShowNotice(LocalUtil.ToText(E_LocalizeKey.A911, name));
 
                 long expiredDT = sfsObject.GetLong("1");
 
                 // Stopping first keeps a single countdown per row.
-                StopCoroutine("checkTime");
-                StartCoroutine("checkTime", expiredDT);
+                if (target == data)
+                {
+                    StopCoroutine("checkTime");
+                    StartCoroutine("checkTime", expiredDT);
+                }
 
-                updateLineFriendDT(expiredDT);
+                updateLineFriendDT(target, expiredDT);
             }
             else
             {
@@ -403,17 +410,17 @@ namespace Script.UI.Friend.Data
             return Vector3.zero;
         }
 
-        private void updateLineFriendDT(long unlockDateTime)
+        private void updateLineFriendDT(DFriendInfo friend, long unlockDateTime)
         {
             if (LineGameManager.Instance == null)
                 return;
 
-            if (data == null)
+            if (friend == null)
                 return;
 
-            data.fp_unlock_datetime = unlockDateTime;
+            friend.fp_unlock_datetime = unlockDateTime;
 
-            LineGameManager.Instance.UpdateFriendDT(data.fuid, unlockDateTime);
+            LineGameManager.Instance.UpdateFriendDT(friend.fuid, unlockDateTime);
         }
 
         /// <summary>
