@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 using Script.Data.Manager.Base;
 using AIData;
@@ -431,7 +432,7 @@ namespace AIActionData
                 (
                  isNullOrBlank(node, Element_ATK) ? (int?)null : int.Parse(node[Element_ATK].InnerText),
                  isNullOrBlank(node, Element_DEF) ? (int?)null : int.Parse(node[Element_DEF].InnerText),
-                 isNullOrBlank(node, Element_Duration) ? (float?)null : float.Parse(node[Element_Duration].InnerText)
+                 isNullOrBlank(node, Element_Duration) ? (float?)null : float.Parse(node[Element_Duration].InnerText, CultureInfo.InvariantCulture)
                 );
 
             string use = !isNullOrBlank(node, Element_Use) ? node[Element_Use].InnerText : null;
