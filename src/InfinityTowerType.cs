@@ -128,8 +128,8 @@ public class InfinityTowerType : NonCreateSingleton<InfinityTowerType>
             // The Rate file must hold at least two non-empty lines: the HP rate first, then the
             // attack rate. Missing or non-numeric lines throw here and stop the duel setup.
             string[] split = text.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
-            this.hpRate = float.Parse(split[0]);
-            this.atkRate = float.Parse(split[1]);
+            this.hpRate = float.Parse(split[0], System.Globalization.CultureInfo.InvariantCulture);
+            this.atkRate = float.Parse(split[1], System.Globalization.CultureInfo.InvariantCulture);
 
 			CharacterManager.Instance.Player.GetComponent<PlayerAttack>().IsPVP = true;
 			// Paired with the removal in OnDestroy; kills are counted only after this line, so
