@@ -62,7 +62,10 @@ public class ElevatorBlockManager : TargetAbleBase
 		foreach(Transform tf in MonsterGroup)
 		{
 			if(tf == null)
+			{
+				cnt++;
 				continue;
+			}
 			
 			int cnt2 = 0;
 			
