@@ -302,6 +302,11 @@ public class MultiTownManager : NonCreateSingleton<MultiTownManager> {
 	
 	private void onChannelRoomChat(bool isSuccess, SFSObject sfsobject, ResultCode rCode)
 	{
+		if( !isSuccess )
+		{
+			ChattingManager.Instance.SetChatUIMessage(new ChattingManager.ChatData(ChattingManager.eChatVariety.WorldSystem, rCode.Message, string.Empty));
+			return;
+		}
 		ChattingManager.ChatData chatData = new ChattingManager.ChatData(ChattingManager.eChatVariety.Town,
 			sfsobject.GetUtfString("3"), sfsobject.GetUtfString("2"), sfsobject.GetInt("1"));
 		ChattingManager.Instance.SetChatUIMessage(chatData);
