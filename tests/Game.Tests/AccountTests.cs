@@ -309,6 +309,19 @@ namespace Game.Tests
 			Assert.Equal(0, account("loser").RouletteDiaCount);
 		}
 
+		[Fact]
+		public void ASpinTheServerRefusesLeavesTheBackKeyWorking()
+		{
+			// The screen saw friend points that the server no longer holds, so it asks and is refused.
+			toRoulette("refused", 150);
+			lock (server.State.Sync) account("refused").FriendPoint = 0;
+			click("Roulette/BtnStart");
+			Assert.True(waitUntil(() => GameObject.Find(RoulettePath + "/RouletteWindow/BtnClose").GetComponent<UIButton>().isEnabled));
+
+			Player.Program.Run("back");
+			Assert.False(RouletteUIManager.IsCreated);
+		}
+
 		const string VIPPath = "UI Root/VIP UI/MyVIPWindow";
 		const string VIPLevelUpPath = "UI Root/VIPLevelUp UI";
 

@@ -92,6 +92,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFightTheServerRefusesLeavesTheTableClickable()
+		{
+			ServerCharacter rival = seedCharacter("rival", "Rory", 2, 1);
+			lock (server.State.Sync) rival.Level = 5;
+			toLeagueTown("refused", "Ref");
+			openPvP();
+			click(PvXPath + "/League/BtnGO");
+			Assert.True(waitUntil(() => active(TablePath + "/Bar1/Other/BtnBattle")));
+
+			// The rival has left this league meanwhile: the server refuses the fight.
+			lock (server.State.Sync) rival.LeagueGrade = 2;
+			click(TablePath + "/Bar1/Other/BtnBattle");
+			click(MessageBoxPath + "/BtnYes");
+			Assert.True(waitUntil(() => active(MessageBoxPath + "/BtnOK")));
+			click(MessageBoxPath + "/BtnOK");
+			Assert.True(UIManagerSingleton<LeagueUIManager>.Instance.IsClickAble);
+		}
+
+		[Fact]
 		public void TheSeasonsEndPaysTheRanksRewardsAndKeepsItsTable()
 		{
 			ServerCharacter rival = seedCharacter("rival", "Rory", 2, 1);

@@ -137,6 +137,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void DecimalsReadTheSameWhereACommaIsTheDecimalSeparator()
+		{
+			var culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				Load(typeof(AIDataManager), typeof(StageDataManager));
+				// The tables write 6.0, 3.0 and 0.5,0.5, which this culture had read as 60, 30 and 5.
+				Assert.Equal(6f, AIDataManager.Instance.GetAIPlayerData(13).AttackDistance);
+				Assert.Equal(3f, AIDataManager.Instance.GetAIActionData(2, 0).A101.Duration);
+				Assert.Equal(new[] { 0.5f, 0.5f }, StageDataManager.Instance.GetManageSkillData(2).Power);
+			}
+			finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+		}
+
+		[Fact]
 		public void CrossFadesByClassAndAnimation()
 		{
 			new GameObject("Managers").AddComponent<CrossFadeDataManager>();

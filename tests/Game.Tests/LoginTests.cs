@@ -33,6 +33,30 @@ namespace Game.Tests
 			Assert.Equal("typist", NonCreateSingleton<LoginManager>.Instance.LoginID);
 			Assert.True(CharacterSelectUIManager.IsCreated);
 			Assert.Equal("Aldo", label(SelectWindowPath + "/CharData/Slot0/SimpleInfo/LabelName"));
+
+			// Touching the character already shown changes nothing and leaves no loading overlay.
+			click(SelectWindowPath + "/CharData/Slot0");
+			Engine.Step(5);
+			Assert.False(GlobalLoadingPig.IsShow);
+		}
+
+		[Fact]
+		public void EachReplyRunsTheCallbackOfItsOwnRequest()
+		{
+			seedCharacter("pairer", "Pia", 1, 1);
+			loginAs("pairer");
+			int replies = 0, atCallback = 0;
+			Protocol.OnSFSEvent count = (ok, obj, code) => replies++;
+			Protocol.USER_INFO.AddEvent(count);
+			try
+			{
+				// The first request has no callback, so its reply runs none; the second's runs on its own reply.
+				Protocol.USER_INFO.Send();
+				Protocol.USER_INFO.Send((ok, obj, code) => atCallback = replies);
+				Assert.True(waitUntil(() => replies == 2));
+			}
+			finally { Protocol.USER_INFO.RemoveEvent(count); }
+			Assert.Equal(2, atCallback);
 		}
 
 		[Fact]
