@@ -94,7 +94,7 @@ public static class FindComponentUtil
                     string typeName = typeof(T).ToString();
                     // A child named after its widget type, such as "Label" for a UILabel, is
                     // matched by its parent's name plus that type name: parent "Title" with child
-                    // "Label" binds a field named titleLabel.
+                    // "Label" binds a field named labelTitle.
                     if ((go is UIWidget) && typeName.StartsWith("UI"))
                     {
                         typeName = typeName.Replace("UI", string.Empty);
