@@ -13,8 +13,8 @@ namespace Script.UI.Battle
             GetWindow<LeagueBattleWindow>().ShowWindow(true);
             
 
-            // The handler is never removed, so each init adds another DestroyUI call on later
-            // fade-ins.
+            // OnFadeInEnd is one-shot (LoadingManager clears it as it fires), so this runs once, at
+            // the next scene change's fade-in.
             GameSystem.Manager.LoadingManager.OnFadeInEnd += delegate 
                 {
                     DestroyUI(null);
