@@ -8,7 +8,7 @@ public class TouchEventManager
 
 
 	//Collider체크가 필요없을때 touchEvent
-	public static void TouchObjectEvent( string CameraName, Collider collider, OnTouched touchEvent, LayerMask layerMask, LayerMask ignoreLayerMask )
+	public static void TouchObjectEvent( string CameraName, Collider collider, OnTouched touchEvent, LayerMask layerMask, LayerMask ignoreLayer )
 	{
 		if( UICamera.isOverUI )
 		{
@@ -41,11 +41,11 @@ public class TouchEventManager
 			var ray = cam.ScreenPointToRay( screenPos );
 			RaycastHit hit;
 
-			if( Physics.Raycast( ray, out hit, Mathf.Infinity, layerMask | ( 1 << (int)ignoreLayerMask ) ) )
+			if( Physics.Raycast( ray, out hit, Mathf.Infinity, layerMask | ( 1 << (int)ignoreLayer ) ) )
 			{
 				// A hit on the ignored layer swallows the tap rather than letting it pass through
 				// to objects behind.
-				if( hit.collider.gameObject.layer == (int)ignoreLayerMask )
+				if( hit.collider.gameObject.layer == (int)ignoreLayer )
 					return;
 
 				// A null collider accepts any hit on the masked layers.
@@ -59,7 +59,7 @@ public class TouchEventManager
 	}
 
 	//Collider체크가 필요없을때 touchEvent
-	public static void TouchObjectEvent( string CameraName, Collider collider, OnTouchedPosAndGameObject touchEvent, LayerMask layerMask, LayerMask ignoreLayerMask )
+	public static void TouchObjectEvent( string CameraName, Collider collider, OnTouchedPosAndGameObject touchEvent, LayerMask layerMask, LayerMask ignoreLayer )
 	{
 		if( UICamera.isOverUI )
 		{
@@ -89,9 +89,9 @@ public class TouchEventManager
 			var ray = cam.ScreenPointToRay( screenPos );
 			RaycastHit hit;
 
-			if( Physics.Raycast( ray, out hit, Mathf.Infinity, layerMask | ( 1 << (int)ignoreLayerMask ) ) )
+			if( Physics.Raycast( ray, out hit, Mathf.Infinity, layerMask | ( 1 << (int)ignoreLayer ) ) )
 			{
-				if( hit.collider.gameObject.layer == (int)ignoreLayerMask )
+				if( hit.collider.gameObject.layer == (int)ignoreLayer )
 					return;
 
 				if( collider == null || hit.collider == collider )
