@@ -163,6 +163,8 @@ namespace Script.UI.WorldMap.Data
                 // Gauge fraction of keys collected, for example 3 of 5 keys gives 0.6. If maxCount
                 // is zero, the float division gives infinity or NaN, not an exception.
                 this.timeCircleProgressBar.value = (float)timeCircleCount/(float)maxCount;
+                // Stopping first keeps a single timer running, and none on a row filled again
+                // with a gauge that is not cleared.
                 StopCoroutine("TimeCircleTImer");
 
                 // A full gauge either asks the player to enter or, once cleared, resets the gauge
@@ -174,9 +176,6 @@ namespace Script.UI.WorldMap.Data
                     else
                     {
                         this.timeCircleProgressBar.value = 0.0f;
-                        // Stopping first keeps a single timer running when the row is filled
-                        // again.
-                        StopCoroutine("TimeCircleTImer");
                         StartCoroutine("TimeCircleTImer");
                     }
                 }
