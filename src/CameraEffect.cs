@@ -289,6 +289,8 @@ public class CameraEffect : MonoBehaviour
 	{
 		getCamera ();
 		cameraEffect.PlayStageCompleteEffect( time, timeScale);
+		// Set after the start: the coroutine runs at once up to its first wait, and its
+		// playSlowEffect ends a previous slow effect, which fires and clears that callback.
 		cameraEffect.onEndSlowEffect = onEndSlowEffect;
 	}
 
@@ -304,8 +306,6 @@ public class CameraEffect : MonoBehaviour
 		Script.UI.Battle.BattleUIManager.DestroyUI ();
 
 		cameraEffect.playSlowEffect ( time, timeScale );
-		// This is the instance field, so the static onEndSlowEffect argument is not used here.
-		cameraEffect.onEndSlowEffect = onEndSlowEffect;
 
 		// With scaled time the 1.5 second wait stretches under slow motion.
 		yield return new WaitForSeconds(1.5f);
