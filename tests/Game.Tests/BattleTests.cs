@@ -619,6 +619,7 @@ namespace Game.Tests
 			click(WorldMap + "/PartyWindow/Members/Member1/BtnInviteFriend");
 			string row = WorldMap + "/PartyInviteWindow/Friends/WrapContent/Friend0";
 			Assert.True(waitUntil(() => active(row) && label(row + "/LabelCharName") == "Bea"));
+			Assert.Equal("Warrior", label(row + "/LabelJob"));
 			// The toggle reads Invite; its Invited label shows once it is on.
 			UILabel invited = GameObject.Find(row + "/ToggleInvite/LabelInvited").GetComponent<UILabel>();
 			Assert.Equal(("Invite", "Invited", 0f), (label(row + "/ToggleInvite/Label"), invited.text, invited.alpha));

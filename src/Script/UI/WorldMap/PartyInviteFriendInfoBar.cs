@@ -111,6 +111,7 @@ namespace Script.UI.WorldMap
             UICustomUtils.SetTexture(this.icon, BaseJob.GetClassRule3(job, "Public/Texture/Basic/JobIcon/Icon ", string.Empty), false);
             this.labelLevel.text    = "Lv. "    + this.info.FriendInfo.level;
             this.labelCharName.text = this.info.FriendInfo.name;
+            this.labelJob.text      = JobUtil.GetJobName(job, string.Empty, string.Empty);
             // connect equal to 1 counts as online, and any other value counts as offline.
             this.logState.isEnabled = this.info.FriendInfo.connect == 1 ? true : false;
 
