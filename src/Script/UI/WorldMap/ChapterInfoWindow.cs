@@ -166,11 +166,11 @@ namespace Script.UI.WorldMap
 			labelProgressBar.text = string.Format("{0}/{1}", timeCircleCount, count);
 
 			// Once the daily keys are complete the bar empties and the label becomes a countdown;
-			// stopping first keeps only one timer running.
+			// stopping first keeps only one timer running, and none over another chapter's keys.
+			StopCoroutine("TimeCircleTImer");
 			if(isClearTimeCircle)
 			{
 				progressBar.value = 0f;
-				StopCoroutine("TimeCircleTImer");
 				StartCoroutine("TimeCircleTImer");
 			}
 
