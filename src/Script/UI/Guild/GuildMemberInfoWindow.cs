@@ -8,7 +8,7 @@ namespace Script.UI.Guild
 
 	/// <summary>
 	/// Popup showing one guild member's details and the mandate, grade-up and ban actions; closing
-	/// it tears down the whole GuildManagementUIManager.
+	/// it tears down its GuildMemberInfoUIManager.
 	/// </summary>
 	public class GuildMemberInfoWindow : WindowObject
 	{
@@ -43,7 +43,7 @@ namespace Script.UI.Guild
 			// touches it.
 			EventDelegate.Add(GetUIContainer.Get<UIButton>("btnClose").onClick, () => {
 				_playEffect(E_SoundPath.BtnBack01);
-				UIManagerSingleton<GuildManagementUIManager>.DestroyUI();
+				UIManagerSingleton<GuildMemberInfoUIManager>.DestroyUI();
 			});
 		}
 
