@@ -13,6 +13,7 @@ namespace Script.UI.Guild
 		protected override void init()
 		{
 			mGuildSkillWindow = GetWindow<GuildSkillWindow>();
+			mGuildSkillWindow.OnClose = () => DestroyUI();
 			// The learn window is fetched here and never shown by this manager.
 			mGuildSkillLearnWindow = GetWindow<GuildSkillLearnWindow>();
 
